@@ -1,0 +1,10 @@
+using Common;
+
+namespace Game
+{
+	[Group("Game.Funds")]
+	public class AddFundsPerElectricObject : AddMultipliedFunds
+	{
+		protected override int Multiplier => EventUtils.ElectricObjectsCount;
+	}
+}

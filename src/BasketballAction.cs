@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Game {
+    /// <summary>
+    /// Actions in the basketball task.
+    /// </summary>
+    public enum BasketballAction {
+        PASS,
+        SHOOT
+    }
+}

@@ -1,0 +1,29 @@
+using Common;
+
+namespace Game
+{
+  /// <summary>
+  /// Met up to and including the configured day. The text shows the base class's ValueToCompare.
+  /// </summary>
+  [Group("Game.Time")]
+  public class IsDayLesserThanOrEqual : DayComparison
+  {
+    private readonly LocalizedFormattedText unmetText = new LocalizedFormattedText("Events/Requirement.IsDayLesserThanOrEqual.Unmet", 1);
+
+
+    protected override bool IsMet(int day, int compareValue)
+    {
+      return day <= compareValue;
+    }
+
+
+    public override string UnmetText
+    {
+      get
+      {
+        unmetText.SetParameter(0, ValueToCompare.ToString());
+        return unmetText.ToString();
+      }
+    }
+  }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Game {
+    /// <summary>
+    /// The kinds of pet.
+    /// </summary>
+    public enum PetType {
+        DOG,
+        CAT
+    }
+}

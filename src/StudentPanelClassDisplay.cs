@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Game
+{
+	class StudentPanelClassDisplay : MonoBehaviour
+	{
+		[SerializeField]
+		private GameObject itemPrefab;
+	}
+}

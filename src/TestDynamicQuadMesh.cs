@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Empty placeholder type.
+	/// </summary>
+	internal class TestDynamicQuadMesh
+	{
+	}
+}

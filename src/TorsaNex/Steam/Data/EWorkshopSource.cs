@@ -1,0 +1,12 @@
+namespace TorsaNex.Steam.Data
+{
+    /// <summary>
+    /// Where workshop items are listed from.
+    /// </summary>
+    public enum EWorkshopSource
+    {
+        PUBLIC,
+        SUBSCRIBED,
+        OWNED
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+namespace Game
+{
+    [Serializable]
+    public struct TrackWaypointLane
+    {
+        [SerializeField]
+        public TrackWaypointEntry[] waypoints;
+
+        public int Count => waypoints.Length;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game
+{
+    public class TrackWaypointsHolder : MonoBehaviour
+    {
+        public Transform[] lanes;
+    }
+}
