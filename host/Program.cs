@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using Common.Signal;
+using Game;
+using RTC.Core;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays the engine's part. It sets the paths, loads the scene, runs the player
+    /// loop and reads lines from standard input until "quit" or the end of input. A line is a
+    /// developer-console command, or one of the engine's inputs:
+    ///   wait SECONDS               runs the player loop for that much game time
+    ///   click COMPONENT.METHOD     a click on a button bound to that method
+    ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
+    ///   signal NAME                a HUD click that dispatches that parameterless signal
+    /// After each line the loop runs for a short while so that its effects play out.
+    /// </summary>
+    public static class Program
+    {
+        public const float STEP = 1f / 30f;
+        public const float SECONDS_AFTER_LINE = 0.5f;
+
+        public static int Main(string[] args)
+        {
+            Setup(AppContext.BaseDirectory, Path.Combine(AppContext.BaseDirectory, "PersistentData"));
+            GameScene.Load();
+            // The splash, its fade out and the loading screen's fade in.
+            Engine.RunFor(GameScene.SPLASH_DURATION + 4f);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line == "quit")
+                {
+                    break;
+                }
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                Console.WriteLine("> " + line);
+                Execute(line);
+                Engine.RunFor(SECONDS_AFTER_LINE);
+            }
+            return 0;
+        }
+
+        public static void Setup(string baseDirectory, string persistentDataPath)
+        {
+            Time.fixedStep = STEP;
+            Application.streamingAssetsPath = Path.Combine(baseDirectory, "StreamingAssets");
+            Application.persistentDataPath = persistentDataPath;
+            Directory.CreateDirectory(persistentDataPath);
+        }
+
+        public static void Execute(string line)
+        {
+            string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
+            switch (words[0])
+            {
+                case "wait":
+                    Engine.RunFor(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    Click(argument);
+                    break;
+                case "press":
+                    Press(argument);
+                    break;
+                case "signal":
+                    var field = typeof(GameSignals).GetField(argument);
+                    if (field?.GetValue(null) is Signal signal)
+                    {
+                        signal.ClearParameters();
+                        signal.Dispatch();
+                    }
+                    else
+                    {
+                        Debug.Log("No such signal: " + argument);
+                    }
+                    break;
+                default:
+                    RTConsole.Instance.Execute(line);
+                    break;
+            }
+        }
+
+        private static void Click(string target)
+        {
+            int dot = target.LastIndexOf('.');
+            var type = Scene.ResolveType(target.Substring(0, dot));
+            Component component = FindComponent(type);
+            if (component == null)
+            {
+                Debug.Log("Nothing to click: " + target);
+                return;
+            }
+            type.GetMethod(target.Substring(dot + 1)).Invoke(component, null);
+        }
+
+        public static Component FindComponent(Type type)
+        {
+            var method = typeof(Engine).GetMethod(nameof(Engine.FindObjectOfType)).MakeGenericMethod(type);
+            return (Component)method.Invoke(null, null);
+        }
+
+        private static void Press(string key)
+        {
+            if (Enum.TryParse(key, out KeyCode keyCode))
+            {
+                Input.Press(keyCode);
+            }
+            else
+            {
+                Rewired.ReInput.players.GetPlayer(0).Press(key);
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine.Assertions;
+
+namespace Common
+{
+    /// <summary>
+    /// Checks that stop the caller with an AssertionException when they fail.
+    /// </summary>
+    public static class Assertion
+    {
+        public static void Assert(bool expression, string message = null)
+        {
+            if (!expression)
+            {
+                throw new AssertionException(message ?? "Assertion failed");
+            }
+        }
+
+        /// <summary>
+        /// A destroyed engine object counts as null, as the engine's own test does.
+        /// </summary>
+        public static void AssertNotNull(this object pointer, string name = null)
+        {
+            if (pointer == null || (pointer is UnityEngine.Object unityObject && !unityObject))
+            {
+                throw new AssertionException((name ?? "Pointer") + " should not be null");
+            }
+        }
+
+        public static void AssertNotEmpty(string text, string name = null)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                throw new AssertionException((name ?? "String") + " should not be empty");
+            }
+        }
+    }
+}

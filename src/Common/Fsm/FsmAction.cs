@@ -1,0 +1,138 @@
+using System;
+
+namespace Common.Fsm
+{
+    public interface FsmAction
+    {
+        FsmState GetOwner();
+
+        void OnEnter();
+
+        void OnUpdate();
+
+        void OnExit();
+    }
+
+    /// <summary>
+    /// An action that does nothing by itself; subclasses override what they need.
+    /// </summary>
+    public abstract class FsmActionAdapter : FsmAction
+    {
+        private readonly FsmState owner;
+
+        protected FsmActionAdapter(FsmState owner)
+        {
+            this.owner = owner;
+        }
+
+        public FsmState GetOwner()
+        {
+            return owner;
+        }
+
+        public virtual void OnEnter()
+        {
+        }
+
+        public virtual void OnUpdate()
+        {
+        }
+
+        public virtual void OnExit()
+        {
+        }
+    }
+
+    public delegate void FsmActionRoutine(FsmState owner);
+
+    /// <summary>
+    /// An action made of delegates for entering, updating and leaving its state.
+    /// </summary>
+    public class FsmDelegateAction : FsmActionAdapter
+    {
+        private readonly FsmActionRoutine onEnterRoutine;
+        private readonly FsmActionRoutine onUpdateRoutine;
+        private readonly FsmActionRoutine onExitRoutine;
+
+        public FsmDelegateAction(FsmState owner, FsmActionRoutine onEnterRoutine, FsmActionRoutine onUpdateRoutine = null, FsmActionRoutine onExitRoutine = null) : base(owner)
+        {
+            this.onEnterRoutine = onEnterRoutine;
+            this.onUpdateRoutine = onUpdateRoutine;
+            this.onExitRoutine = onExitRoutine;
+        }
+
+        public override void OnEnter()
+        {
+            onEnterRoutine?.Invoke(GetOwner());
+        }
+
+        public override void OnUpdate()
+        {
+            onUpdateRoutine?.Invoke(GetOwner());
+        }
+
+        public override void OnExit()
+        {
+            onExitRoutine?.Invoke(GetOwner());
+        }
+    }
+
+    /// <summary>
+    /// Blends a graphic's colour from one value to another over a duration on a named timeline,
+    /// then runs its callback and sends its finish event.
+    /// </summary>
+    public class InterpolateGraphicColor : FsmActionAdapter
+    {
+        private readonly UnityEngine.UI.Graphic graphic;
+        private readonly CountdownTimer timer;
+        private readonly string finishEvent;
+        private readonly Option<Action> onComplete;
+        private UnityEngine.Color from;
+        private UnityEngine.Color to;
+
+        public InterpolateGraphicColor(FsmState owner, UnityEngine.UI.Graphic graphic, string timeReferenceName, string finishEvent, Option<Action> onComplete) : base(owner)
+        {
+            this.graphic = graphic;
+            this.finishEvent = finishEvent;
+            this.onComplete = onComplete;
+            timer = new CountdownTimer(1, timeReferenceName);
+        }
+
+        public void Init(UnityEngine.Color from, UnityEngine.Color to, float duration)
+        {
+            this.from = from;
+            this.to = to;
+            timer.Reset(duration);
+        }
+
+        public override void OnEnter()
+        {
+            timer.Reset();
+            graphic.color = from;
+        }
+
+        public override void OnUpdate()
+        {
+            timer.Update();
+            graphic.color = UnityEngine.Color.Lerp(from, to, timer.GetRatio());
+            if (timer.HasElapsed())
+            {
+                graphic.color = to;
+                onComplete.Match(new InvokeMatcher());
+                GetOwner().SendEvent(finishEvent);
+            }
+        }
+
+        private readonly struct InvokeMatcher : IOptionMatcher<Action>
+        {
+            public void OnSome(Action action)
+            {
+                action();
+            }
+
+            public void OnNone()
+            {
+            }
+        }
+    }
+}

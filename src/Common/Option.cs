@@ -1,0 +1,47 @@
+namespace Common
+{
+    public interface IOptionMatcher<in T>
+    {
+        void OnSome(T value);
+
+        void OnNone();
+    }
+
+    /// <summary>
+    /// A value that may be absent.
+    /// </summary>
+    public readonly struct Option<T>
+    {
+        public static readonly Option<T> NONE = default;
+
+        private readonly T value;
+
+        private Option(T value)
+        {
+            this.value = value;
+            IsSome = true;
+        }
+
+        public static Option<T> Some(T value)
+        {
+            Assertion.AssertNotNull(value);
+            return new Option<T>(value);
+        }
+
+        public bool IsSome { get; }
+
+        public bool IsNone => !IsSome;
+
+        public void Match<TMatcher>(TMatcher matcher) where TMatcher : IOptionMatcher<T>
+        {
+            if (IsSome)
+            {
+                matcher.OnSome(value);
+            }
+            else
+            {
+                matcher.OnNone();
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Common
+{
+    /// <summary>
+    /// Shorthands over the engine's objects.
+    /// </summary>
+    public static class UnityUtils
+    {
+        public static void Activate(this GameObject gameObject)
+        {
+            gameObject.SetActive(true);
+        }
+
+        public static void Deactivate(this GameObject gameObject)
+        {
+            gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// Like GetComponent, but asserts that the component is there.
+        /// </summary>
+        public static T GetRequiredComponent<T>(this GameObject gameObject) where T : Component
+        {
+            T component = gameObject.GetComponent<T>();
+            Assertion.AssertNotNull(component, typeof(T).Name);
+            return component;
+        }
+    }
+
+    public static class ColorUtils
+    {
+        public static readonly Color BLACK = new Color(0, 0, 0, 1);
+
+        public static readonly Color BLACK_ZERO_ALPHA = new Color(0, 0, 0, 0);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Game
+{
+    public readonly struct DeltaPrestige
+    {
+        public readonly int amount;
+
+        public DeltaPrestige(int amount)
+        {
+            this.amount = amount;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using Common.Signal;
+
+namespace Game
+{
+    /// <summary>
+    /// The game's signals.
+    /// </summary>
+    public static class GameSignals
+    {
+        // Start, title screen and scene transitions
+        public static readonly TypedSignal<TransitionParameter> REQUEST_SCENE_TRANSITION = new TypedSignal<TransitionParameter>();
+        public static readonly Signal START_TEXTURE_PACKING_PROCESS = new Signal("StartTexturePackingProcess");
+        public static readonly Signal OPEN_LOADING_ANIMATION_SCREEN = new Signal("OpenLoadingAnimationScreen");
+        public static readonly TypedSignal<UpdateLoadingProgress> UPDATE_LOADING_PROGRESS = new TypedSignal<UpdateLoadingProgress>();
+        public static readonly TypedSignal<UpdateLoadingProgress> UPDATE_LOADING_LABEL = new TypedSignal<UpdateLoadingProgress>();
+        public static readonly Signal CLOSE_TITLE_SCREEN = new Signal("CloseTitleScreen");
+        public static readonly Signal OPEN_CUSTOM_LOGO_PANEL = new Signal("OpenCustomLogoPanel");
+        public static readonly Signal REMOVE_TITLE_VIDEO = new Signal("RemoveTitleVideo");
+        public static readonly Signal RESTORE_TITLE_VIDEO = new Signal("RestoreTitleVideo");
+        public static readonly Signal SHOW_TIME_SINCE_START = new Signal("ShowTimeSinceStart");
+
+        // Developer console
+        public static readonly Signal PRINT_STUDENTS = new Signal("PrintStudents");
+        public static readonly Signal PRINT_SICK_STUDENTS = new Signal("PrintSickStudents");
+        public static readonly TypedSignal<PrintClassrooms> PRINT_CLASSROOMS = new TypedSignal<PrintClassrooms>();
+        public static readonly Signal PRINT_ZONE_TILE_COUNT = new Signal("PrintZoneTileCount");
+        public static readonly Signal PRINT_CLASSROOMS_STATES = new Signal("PrintClassroomsStates");
+        public static readonly Signal PRINT_SELL_SCHOOL_PRICE = new Signal("PrintSellSchoolPrice");
+        public static readonly Signal PRINT_SCENARIO_IDS = new Signal("PrintScenarioIds");
+        public static readonly Signal MARK_SCENARIO_COMPLETED = new Signal("MarkScenarioCompleted");
+        public static readonly Signal MARK_SCENARIO_INCOMPLETE = new Signal("MarkScenarioIncomplete");
+        public static readonly TypedSignal<AchievementConsoleParameter> ACHIEVEMENT_CONSOLE_COMMAND = new TypedSignal<AchievementConsoleParameter>();
+        public static readonly TypedSignal<AchievementConsoleParameter> STEAM_ACHIEVEMENT_SIGNAL = new TypedSignal<AchievementConsoleParameter>();
+
+        // Research
+        public static readonly Signal COMPLETE_ALL_RESEARCH = new Signal("CompleteAllResearch");
+        public static readonly Signal COMPLETE_RESEARCH = new Signal("CompleteResearch");
+        public static readonly Signal COMPLETE_RESEARCH_WITH_PARENTS = new Signal("CompleteResearchWithParents");
+        public static readonly Signal UNCOMPLETE_RESEARCH = new Signal("UncompleteResearch");
+        public static readonly Signal UNCOMPLETE_RESEARCH_WITH_CHILDREN = new Signal("UncompleteResearchWithChildren");
+        public static readonly Signal LOCK_RESEARCH = new Signal("LockResearch");
+
+        // Funds and prestige
+        public static readonly TypedSignal<FundParameters> ADD_FUNDS = new TypedSignal<FundParameters>();
+        public static readonly TypedSignal<DeltaPrestige> ADD_PRESTIGE = new TypedSignal<DeltaPrestige>();
+        public static readonly TypedSignal<DeltaPrestige> SUBTRACT_PRESTIGE = new TypedSignal<DeltaPrestige>();
+
+        // Students and staff
+        public static readonly TypedSignal<AddTransfereeStudents> ADD_TRANSFEREE_STUDENTS = new TypedSignal<AddTransfereeStudents>();
+        public static readonly TypedSignal<StudentLeaveParameter> EXPEL_RANDOM_NUMBER_OF_STUDENTS = new TypedSignal<StudentLeaveParameter>();
+        public static readonly TypedSignal<StudentLeaveParameter> FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE = new TypedSignal<StudentLeaveParameter>();
+        public static readonly Signal FORCE_DROPOUT_A_STUDENT = new Signal("ForceDropOutAStudent");
+        public static readonly TypedSignal<SetDelinquents> SET_DELINQUENTS = new TypedSignal<SetDelinquents>();
+        public static readonly TypedSignal<FireTeacherInDepartment> FIRE_TEACHER_IN_DEPARTMENT = new TypedSignal<FireTeacherInDepartment>();
+
+        // World
+        public static readonly Signal REMOVE_NON_ROAD_OBJECTS = new Signal("RemoveNonRoadObjects");
+        public static readonly TypedSignal<int> STOP_TRASH_COLLECTION_BY_DAYS = new TypedSignal<int>();
+        public static readonly TypedSignal<float> SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER = new TypedSignal<float>();
+        public static readonly TypedSignal<bool> SET_FLAGS_VISIBILITY = new TypedSignal<bool>();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Game
+{
+    public readonly struct PrintClassrooms
+    {
+        public readonly int yearLevel;
+
+        public PrintClassrooms(int yearLevel)
+        {
+            this.yearLevel = yearLevel;
+        }
+    }
+}

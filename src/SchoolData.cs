@@ -1,0 +1,13 @@
+namespace Game
+{
+    /// <summary>
+    /// The player's school as chosen when a game starts.
+    /// </summary>
+    public class SchoolData
+    {
+        /// <summary>
+        /// A sandbox game is started from the title screen's sandbox button.
+        /// </summary>
+        public bool SandboxMode { get; set; }
+    }
+}

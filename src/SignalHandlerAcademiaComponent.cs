@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using Common.Signal;
+
+namespace Game
+{
+    /// <summary>
+    /// A component whose signal listeners, added through AddSignalListener, are removed when it is
+    /// destroyed.
+    /// </summary>
+    public abstract class SignalHandlerAcademiaComponent : AcademiaComponent
+    {
+        private readonly List<KeyValuePair<Signal, SignalListener>> listeners = new List<KeyValuePair<Signal, SignalListener>>();
+
+        protected virtual void Awake()
+        {
+        }
+
+        protected void AddSignalListener(Signal signal, SignalListener listener)
+        {
+            signal.AddListener(listener);
+            listeners.Add(new KeyValuePair<Signal, SignalListener>(signal, listener));
+        }
+
+        protected virtual void OnDestroy()
+        {
+            foreach (KeyValuePair<Signal, SignalListener> pair in listeners)
+            {
+                pair.Key.RemoveListener(pair.Value);
+            }
+            listeners.Clear();
+        }
+    }
+}

@@ -1,0 +1,107 @@
+// Stand-in for the Unity engine: video, scenes and the keyboard. The host or a test presses keys.
+using System.Collections.Generic;
+
+namespace UnityEngine.Video
+{
+    public class VideoPlayer : MonoBehaviour
+    {
+        public bool playOnAwake = true;
+
+        public bool isPlaying { get; private set; }
+
+        private void OnEnable()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
+        }
+
+        public void Play() => isPlaying = gameObject.activeInHierarchy;
+
+        public void Stop() => isPlaying = false;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone => true;
+    }
+
+    public static class SceneManager
+    {
+        private static readonly List<string> unloaded = new List<string>();
+
+        /// <summary>Scenes unloaded so far, in order.</summary>
+        public static IReadOnlyList<string> Unloaded => unloaded;
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            unloaded.Add(sceneName);
+            Debug.Log("Scene unloaded: " + sceneName);
+            return new AsyncOperation();
+        }
+
+        internal static void Clear() => unloaded.Clear();
+    }
+}
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        LeftShift = 304,
+        LeftControl = 306,
+        Mouse0 = 323,
+        Mouse1 = 324,
+    }
+
+    /// <summary>Keys held down; Press holds a key for the next frame only.</summary>
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static int pressFrame = -1;
+
+        public static void Press(KeyCode key)
+        {
+            if (pressFrame != Time.frameCount + 1)
+            {
+                pressed.Clear();
+            }
+            pressed.Add(key);
+            pressFrame = Time.frameCount + 1;
+        }
+
+        public static void Hold(KeyCode key, bool down)
+        {
+            if (down)
+            {
+                held.Add(key);
+            }
+            else
+            {
+                held.Remove(key);
+            }
+        }
+
+        private static bool PressedNow(KeyCode key) => Time.frameCount == pressFrame && pressed.Contains(key);
+
+        public static bool GetKey(KeyCode key) => held.Contains(key) || PressedNow(key);
+
+        public static bool GetKeyDown(KeyCode key) => PressedNow(key);
+
+        internal static void Clear()
+        {
+            held.Clear();
+            pressed.Clear();
+        }
+    }
+}

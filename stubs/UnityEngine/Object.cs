@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine (UnityEngine.Object): names, destruction and the engine's null test.
+using System;
+
+namespace UnityEngine
+{
+    public partial class Object
+    {
+        private static int nextInstanceId = 1;
+        private readonly int instanceId = nextInstanceId++;
+
+        internal bool destroyed;
+
+        public string name { get; set; }
+
+        public int GetInstanceID() => instanceId;
+
+        /// <summary>Destroys at the end of the frame, as the engine does.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj is not null)
+            {
+                Engine.QueueDestroy(obj);
+            }
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj is not null)
+            {
+                Engine.DestroyNow(obj);
+            }
+        }
+
+        public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = a is null || a.destroyed;
+            bool bNull = b is null || b.destroyed;
+            if (aNull || bNull)
+            {
+                return aNull && bNull;
+            }
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+
+        public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
+
+        public override int GetHashCode() => instanceId;
+
+        public override string ToString() => name;
+    }
+
+    /// <summary>Data assets; created with ScriptableObject.CreateInstance and filled by the host.</summary>
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject, new()
+        {
+            return new T { name = typeof(T).Name };
+        }
+    }
+}

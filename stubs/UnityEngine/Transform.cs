@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine: Transform and RectTransform (positions add up the parent chain).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        private readonly List<Transform> children = new List<Transform>();
+        private Transform parentTransform;
+
+        public Vector3 localPosition { get; set; }
+
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Quaternion rotation { get; set; } = Quaternion.identity;
+
+        public Vector3 position
+        {
+            get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
+            set => localPosition = parentTransform == null ? value : value - parentTransform.position;
+        }
+
+        public Transform parent
+        {
+            get => parentTransform;
+            set => SetParent(value);
+        }
+
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            bool wasActive = gameObject.activeInHierarchy;
+            Vector3 world = position;
+            parentTransform?.children.Remove(this);
+            parentTransform = newParent;
+            newParent?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = world;
+            }
+            if (wasActive != gameObject.activeInHierarchy)
+            {
+                Engine.OnHierarchyActiveChanged(gameObject, gameObject.activeInHierarchy);
+            }
+        }
+
+        public void SetAsLastSibling()
+        {
+            if (parentTransform != null)
+            {
+                parentTransform.children.Remove(this);
+                parentTransform.children.Add(this);
+            }
+        }
+
+        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform != null)
+            {
+                parentTransform.children.Remove(this);
+                parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+            }
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; }
+
+        public Vector2 anchoredPosition { get; set; }
+    }
+}

@@ -1,0 +1,178 @@
+// Stand-in for Unity's UI package (UnityEngine.UI): the widgets keep their state and raise their
+// events; nothing is drawn. A click is the host calling the button's onClick.
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+
+        public RectTransform rectTransform => (RectTransform)transform;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite { get; set; }
+        public float fillAmount { get; set; } = 1f;
+    }
+
+    public class Text : Graphic
+    {
+        public string text { get; set; } = string.Empty;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField]
+        private bool m_IsOn;
+
+        [SerializeField]
+        private ToggleGroup m_Group;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set
+            {
+                m_Group?.toggles.Remove(this);
+                m_Group = value;
+                m_Group?.toggles.Add(this);
+                if (m_IsOn)
+                {
+                    m_Group?.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                if (!value && m_Group != null && !m_Group.allowSwitchOff && m_Group.ActiveToggle == this)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                if (value)
+                {
+                    m_Group?.NotifyToggleOn(this);
+                }
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        internal Toggle ActiveToggle => toggles.Find(t => t.isOn);
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            bool allow = allowSwitchOff;
+            allowSwitchOff = true;
+            foreach (var other in toggles.ToArray())
+            {
+                if (other != toggle)
+                {
+                    other.isOn = false;
+                }
+            }
+            allowSwitchOff = allow;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField]
+        private float m_Value;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue { get; set; }
+
+        public float maxValue { get; set; } = 1f;
+
+        public bool wholeNumbers { get; set; }
+
+        public float value
+        {
+            get => m_Value;
+            set
+            {
+                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                if (wholeNumbers)
+                {
+                    clamped = Mathf.Round(clamped);
+                }
+                if (m_Value == clamped)
+                {
+                    return;
+                }
+                m_Value = clamped;
+                onValueChanged.Invoke(clamped);
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        private string textValue = string.Empty;
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
+
+        public string text
+        {
+            get => textValue;
+            set
+            {
+                if (textValue == value)
+                {
+                    return;
+                }
+                textValue = value ?? string.Empty;
+                onValueChanged.Invoke(textValue);
+            }
+        }
+    }
+}
