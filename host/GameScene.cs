@@ -1,3 +1,4 @@
+using Common;
 using Game;
 using Game.Console;
 using UnityEngine;
@@ -13,10 +14,119 @@ namespace Host
     public static class GameScene
     {
         public const float SPLASH_DURATION = 3f;
+        public const float SECONDS_PER_GAME_MINUTE = 1f;
+        public const int STARTING_FUNDS = 50000;
+
+        /// <summary>The bank's loan tiers: amount, interest rate and prestige needed.</summary>
+        public static readonly (int amount, float interestRate, int prestige)[] LOAN_TIERS =
+        {
+            (10000, 0.1f, 0),
+            (25000, 0.12f, 50),
+            (50000, 0.15f, 150),
+        };
 
         public static void Load()
         {
             LoadTitle();
+            LoadGame();
+        }
+
+        private static void LoadGame()
+        {
+            var dayTimer = Scene.Create("DayTimerRoot");
+            Scene.Add<DayTimer>(dayTimer, "secondsPerGameMinute", SECONDS_PER_GAME_MINUTE);
+
+            var school = Scene.Create("SchoolRoot");
+            Scene.Add<SchoolManager>(school, "funds", STARTING_FUNDS);
+
+            var managers = Scene.Create("GameManagers");
+            Scene.Add<VariableCashflowManager>(managers);
+            Scene.Add<ResearchHandler>(managers);
+            Scene.Add<TuitionHandler>(managers);
+            Scene.Add(managers, "LeanTweenCustomization");
+
+            var emergencyLoan = Scene.Create("EmergencyLoanScreen");
+            Scene.Add<EmergencyLoanHandler>(emergencyLoan, "text", Scene.Child<Text>(emergencyLoan, "Message"));
+
+            var hud = Scene.Create("MainHud");
+            Scene.Add(hud, "MainHudHandler", "rootView", hud);
+            var timerHotkeys = Scene.Create("TimerHotkeys", hud.transform);
+            Scene.Add<TimerHotkeyManager>(timerHotkeys, "inputProcessor", Scene.Add<InputProcessor>(timerHotkeys));
+            var toolHotkeys = Scene.Create("ToolHotkeys", hud.transform);
+            Scene.Add<MainHudHotkeyManager>(toolHotkeys,
+                "inputProcessor", Scene.Add<InputProcessor>(toolHotkeys),
+                "buildToggleGroup", Toolbar(hud, "BuildToolbar"),
+                "objectToggleGroup", Toolbar(hud, "ObjectToolbar"),
+                "layoutToggleGroup", Toolbar(hud, "LayoutToolbar"));
+            timerHotkeys.SetActive(true);
+            toolHotkeys.SetActive(true);
+
+            foreach (var go in new[] { dayTimer, school, managers, LoadBank(), emergencyLoan, hud })
+            {
+                go.SetActive(true);
+            }
+        }
+
+        /// <summary>A HUD toolbar, closed until the player opens it.</summary>
+        private static ToggleGroup Toolbar(GameObject hud, string name)
+        {
+            var toolbar = Scene.Create(name, hud.transform);
+            return toolbar.AddComponent<ToggleGroup>();
+        }
+
+        private static GameObject LoadBank()
+        {
+            var loanData = ScriptableObject.CreateInstance<LoanData>();
+            var items = new LoanItem[LOAN_TIERS.Length];
+            for (int i = 0; i < items.Length; i++)
+            {
+                object item = new LoanItem();
+                Engine.SetField(item, "amount", LOAN_TIERS[i].amount);
+                Engine.SetField(item, "interestRate", LOAN_TIERS[i].interestRate);
+                Engine.SetField(item, "prestigeRequirement", LOAN_TIERS[i].prestige);
+                items[i] = (LoanItem)item;
+            }
+            Engine.SetField(loanData, "items", items);
+
+            var bank = Scene.Create("BankLoanRoot");
+            var pool = Scene.Add<PrefabManager>(bank, "prefabs", new[] { LoanSelectablePrefab() });
+            var active = Scene.Create("ActiveLoan", bank.transform);
+            var inactive = Scene.Create("LoanChoices", bank.transform);
+            var grid = Scene.Create("LoansGrid", inactive.transform);
+            Scene.Add<LoanHandler>(bank,
+                "loanData", loanData,
+                "pool", pool,
+                "loansGrid", (RectTransform)grid.transform,
+                "loanSelectionGroup", grid.AddComponent<ToggleGroup>(),
+                "loanAmountValue", Scene.Child<Text>(inactive, "LoanAmount"),
+                "interestValue", Scene.Child<Text>(inactive, "Interest"),
+                "amountOwedValue", Scene.Child<Text>(bank, "AmountOwed"),
+                "dailyPaymentValue", Scene.Child<Text>(bank, "DailyPayment"),
+                "loanBalanceValue", Scene.Child<Text>(active, "LoanBalance"),
+                "paySlider", Scene.Child<Slider>(active, "PaySlider"),
+                "payAmountField", Scene.Child<InputField>(active, "PayAmount"),
+                "borrowButton", Scene.Child<Button>(inactive, "Borrow"),
+                "loanActiveObjects", new[] { active },
+                "loanInactiveObjects", new[] { inactive });
+            grid.SetActive(true);
+            return bank;
+        }
+
+        /// <summary>A loan tier row: its toggle tells the row and its colour setter.</summary>
+        private static GameObject LoanSelectablePrefab()
+        {
+            var prefab = Scene.Create("LoanSelectable");
+            var toggle = prefab.AddComponent<Toggle>();
+            var background = Scene.Child<Image>(prefab, "Background");
+            var colorSetter = Scene.Add<SetGraphicColorOnToggle>(prefab, "graphic", background, "onColor", Color.white, "offColor", new Color(0.6f, 0.6f, 0.6f));
+            var selectable = Scene.Add<LoanSelectable>(prefab,
+                "amountLabel", Scene.Child<Text>(prefab, "Amount"),
+                "toggle", toggle,
+                "colorSetter", colorSetter,
+                "tooltipDispatcher", prefab.AddComponent<PointerFollowingTooltipDispatcher>());
+            toggle.onValueChanged.AddPersistentListener(selectable, "ToggleValue");
+            toggle.onValueChanged.AddPersistentListener(colorSetter, "ToggleValue");
+            return prefab;
         }
 
         private static void LoadTitle()
@@ -52,7 +162,6 @@ namespace Host
 
             var managers = Scene.Create("Managers");
             Scene.Add<GameLoadTimer>(managers);
-            Scene.Add<SchoolDataHandler>(managers);
             Scene.Add<ConsoleCommandsInstaller>(managers);
 
             foreach (var go in new[] { splash, loading, title, calendar, fade, managers })

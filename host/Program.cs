@@ -15,6 +15,7 @@ namespace Host
     ///   click COMPONENT.METHOD     a click on a button bound to that method
     ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
     ///   signal NAME                a HUD click that dispatches that parameterless signal
+    ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -82,6 +83,13 @@ namespace Host
                     {
                         Debug.Log("No such signal: " + argument);
                     }
+                    break;
+                case "query":
+                    var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
+                    var execute = query?.GetType().GetMethod("Execute");
+                    Debug.Log(execute == null || execute.GetParameters()[0].ParameterType != typeof(object)
+                        ? "No such query: " + argument
+                        : argument + " = " + execute.Invoke(query, new object[] { null }));
                     break;
                 default:
                     RTConsole.Instance.Execute(line);

@@ -1,11 +1,21 @@
+using System.Xml;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
 {
     /// <summary>
-    /// Base of the game's components.
+    /// Base of the game's components. A component that is saved with the game writes itself into
+    /// its element and reads itself back.
     /// </summary>
     public abstract class AcademiaComponent : MonoBehaviour
     {
+        public virtual void Serialize(XmlWriter writer)
+        {
+        }
+
+        public virtual void Deserialize(SimpleXmlNode node)
+        {
+        }
     }
 }

@@ -31,7 +31,7 @@ namespace Game {
             text.text = message.ToString();
         }
 
-        private void DoContinue() {
+        public void DoContinue() {
             GameSignals.PLAY.Dispatch();
             int dailyCashflow = GameQueries.GET_DAILY_CASHFLOW.Execute();
             // When cash flow is negative, the day's loss is added on top so that funds still hold

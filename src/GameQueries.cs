@@ -11,9 +11,27 @@ namespace Game
         public static readonly Query<object, bool> IS_SCENE_TRANSITION_IDLE = new Query<object, bool>();
 
         // Clock
+        public static readonly Query<object, int> GET_MINUTES = new Query<object, int>();
+        public static readonly Query<object, int> GET_HOUR = new Query<object, int>();
         public static readonly Query<object, int> GET_DAY = new Query<object, int>();
+        public static readonly Query<object, int> GET_TOTAL_DAYS = new Query<object, int>();
         public static readonly Query<object, int> GET_YEAR = new Query<object, int>();
+        public static readonly Query<object, float> GET_SECONDS_PER_GAME_MINUTE = new Query<object, float>();
+        public static readonly Query<object, bool> IS_PAUSED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_TIME_CONTROLS_LOCKED = new Query<object, bool>();
         public static readonly Query<object, bool> IS_SCHOOL_STARTED = new Query<object, bool>();
+
+        // Funds, prestige and loans
+        public static readonly Query<object, int> GET_FUNDS = new Query<object, int>();
+        public static readonly Query<object, int> GET_CURRENT_PRESTIGE_VALUE = new Query<object, int>();
+        public static readonly Query<object, int> GET_DAILY_CASHFLOW = new Query<object, int>();
+        public static readonly Query<int, int> GET_TUITION = new Query<int, int>();
+        public static readonly Query<object, bool> HAS_ACTIVE_LOAN = new Query<object, bool>();
+        public static readonly Query<object, int> GET_REMAINING_UNPAID_LOAN_AMOUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_LOAN_AMOUNT_OWED = new Query<object, int>();
+
+        // Research
+        public static readonly Query<IsResearchLocked, bool> IS_RESEARCH_LOCKED = new Query<IsResearchLocked, bool>();
 
         // School grades
         public static readonly Query<object, string> GET_CLEANLINESS_LETTER_GRADE = new Query<object, string>();

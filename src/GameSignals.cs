@@ -40,10 +40,58 @@ namespace Game
         public static readonly Signal UNCOMPLETE_RESEARCH_WITH_CHILDREN = new Signal("UncompleteResearchWithChildren");
         public static readonly Signal LOCK_RESEARCH = new Signal("LockResearch");
 
+        // Clock
+        public static readonly TypedSignal<HourChanged> HOUR_CHANGED = new TypedSignal<HourChanged>();
+        public static readonly Signal DAY_CHANGED = new Signal("DayChanged");
+        public static readonly Signal YEAR_CHANGED = new Signal("YearChanged");
+        public static readonly Signal START_SCHOOL_YEAR = new Signal("StartSchoolYear");
+        public static readonly Signal SCHOOL_YEAR_STARTED = new Signal("SchoolYearStarted");
+        public static readonly Signal TRANSITION_TO_NEXT_DAY = new Signal("TransitionToNextDay");
+        public static readonly Signal PLAY = new Signal("Play");
+        public static readonly Signal PLAY_FORWARD = new Signal("PlayForward");
+        public static readonly Signal PLAY_FASTER_FORWARD = new Signal("PlayFasterForward");
+        public static readonly Signal PAUSE = new Signal("Pause");
+        public static readonly Signal LOCK_TIME_CONTROLS = new Signal("LockTimeControls");
+        public static readonly Signal UNLOCK_TIME_CONTROLS = new Signal("UnlockTimeControls");
+        public static readonly TypedSignal<float> SCALED_TIME_CHANGED = new TypedSignal<float>();
+        public static readonly Signal HIDE_LIGHT_OVERLAY = new Signal("HideLightOverlay");
+        public static readonly Signal SHOW_LIGHT_OVERLAY = new Signal("ShowLightOverlay");
+
         // Funds and prestige
         public static readonly TypedSignal<FundParameters> ADD_FUNDS = new TypedSignal<FundParameters>();
+        public static readonly TypedSignal<FundParameters> USE_FUNDS = new TypedSignal<FundParameters>();
+        public static readonly TypedSignal<int> SET_FUNDS = new TypedSignal<int>();
         public static readonly TypedSignal<DeltaPrestige> ADD_PRESTIGE = new TypedSignal<DeltaPrestige>();
         public static readonly TypedSignal<DeltaPrestige> SUBTRACT_PRESTIGE = new TypedSignal<DeltaPrestige>();
+        public static readonly TypedSignal<int> SET_PRESTIGE = new TypedSignal<int>();
+        public static readonly Signal CASHFLOW_CHANGED = new Signal("CashflowChanged");
+        public static readonly Signal CASHFLOW_PROCESSED = new Signal("CashflowProcessed");
+        public static readonly TypedSignal<TuitionOverride> SET_TUITION_OVERRIDE = new TypedSignal<TuitionOverride>();
+        public static readonly Signal CLEAR_TUITION_OVERRIDE = new Signal("ClearTuitionOverride");
+
+        // Bank loans
+        public static readonly Signal OPEN_BANK_LOAN = new Signal("OpenBankLoan");
+        public static readonly Signal CLOSE_BANK_LOAN = new Signal("CloseBankLoan");
+        public static readonly Signal TOGGLE_ON_BANK_LOAN = new Signal("ToggleOnBankLoan");
+        public static readonly Signal TOGGLE_OFF_BANK_LOAN = new Signal("ToggleOffBankLoan");
+        public static readonly TypedSignal<SetLoan> SET_LOAN = new TypedSignal<SetLoan>();
+        public static readonly Signal APPLY_LOAN = new Signal("ApplyLoan");
+        public static readonly Signal PAY_LOAN = new Signal("PayLoan");
+        public static readonly Signal LOAN_FULLY_PAID = new Signal("LoanFullyPaid");
+        public static readonly TypedSignal<int> UPDATE_LOAN_EXPENSE = new TypedSignal<int>();
+        public static readonly TypedSignal<float> SET_DAILY_LOAN_PAYMENT_RATE = new TypedSignal<float>();
+        public static readonly Signal REVERT_DAILY_LOAN_PAYMENT_RATE = new Signal("RevertDailyLoanPaymentRate");
+        public static readonly Signal OPEN_EMERGENCY_LOAN_SCREEN = new Signal("OpenEmergencyLoanScreen");
+        public static readonly Signal CLOSE_EMERGENCY_LOAN_SCREEN = new Signal("CloseEmergencyLoanScreen");
+
+        // HUD and panels
+        public static readonly Signal CLOSE_ALL_PANELS = new Signal("CloseAllPanels");
+        public static readonly Signal CHANGE_POINTER_BEHAVIOUR = new Signal("ChangePointerBehaviour");
+        public static readonly TypedSignal<AchievementRequirementParams> UPDATE_ACHIEVEMENT_REQUIREMENT = new TypedSignal<AchievementRequirementParams>();
+
+        // Saving and loading
+        public static readonly Signal DESERIALIZATION_STARTED = new Signal("DeserializationStarted");
+        public static readonly Signal DESERIALIZATION_DONE = new Signal("DeserializationDone");
 
         // Students and staff
         public static readonly TypedSignal<AddTransfereeStudents> ADD_TRANSFEREE_STUDENTS = new TypedSignal<AddTransfereeStudents>();

@@ -393,6 +393,7 @@ namespace Game {
         /// </summary>
         private void Reset() {
             this.loanActive = false;
+            this.paidAmount = 0;
             this.UpdateDisplay();
             var selectable = this.selectables[0];
             selectable.Select();

@@ -26,6 +26,12 @@ namespace Common
             Assertion.AssertNotNull(component, typeof(T).Name);
             return component;
         }
+
+        public static void SetValueExtents(this UnityEngine.UI.Slider slider, float minValue, float maxValue)
+        {
+            slider.minValue = minValue;
+            slider.maxValue = maxValue;
+        }
     }
 
     public static class ColorUtils

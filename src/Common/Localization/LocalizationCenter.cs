@@ -63,10 +63,15 @@ namespace Common
             {
                 parameters[i] = values[i];
             }
-            return ToString();
+            return Format();
         }
 
         public override string ToString()
+        {
+            return Format();
+        }
+
+        private string Format()
         {
             return string.Format(LocalizationCenter.GetTranslation(termId), parameters);
         }

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace Game
+{
+    /// <summary>
+    /// Progress toward an achievement requirement, with named values.
+    /// </summary>
+    public class AchievementRequirementParams
+    {
+        private readonly Dictionary<string, int> intParameters = new Dictionary<string, int>();
+
+        public AchievementRequirementParams(string requirementId)
+        {
+            RequirementId = requirementId;
+        }
+
+        public string RequirementId { get; }
+
+        public void AddIntParameter(string key, int value)
+        {
+            intParameters[key] = value;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+namespace Common
+{
+    /// <summary>
+    /// A growable array with direct access to its items.
+    /// </summary>
+    public class SimpleList<T>
+    {
+        private T[] buffer;
+        private int count;
+
+        public SimpleList(int capacity = 8)
+        {
+            buffer = new T[capacity > 0 ? capacity : 1];
+        }
+
+        public int Count => count;
+
+        public T this[int index]
+        {
+            get
+            {
+                Assertion.Assert(index >= 0 && index < count, "Index out of range");
+                return buffer[index];
+            }
+            set
+            {
+                Assertion.Assert(index >= 0 && index < count, "Index out of range");
+                buffer[index] = value;
+            }
+        }
+
+        public void Add(T item)
+        {
+            if (count == buffer.Length)
+            {
+                Array.Resize(ref buffer, buffer.Length * 2);
+            }
+            buffer[count++] = item;
+        }
+
+        public void Clear()
+        {
+            Array.Clear(buffer, 0, count);
+            count = 0;
+        }
+    }
+}

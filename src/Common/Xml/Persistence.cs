@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Xml;
+
+namespace Common.Xml
+{
+    /// <summary>
+    /// Marks a property that is saved as an attribute of its owner's element.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PersistAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// An element of a loaded XML document.
+    /// </summary>
+    public class SimpleXmlNode
+    {
+        private readonly Dictionary<string, string> attributes = new Dictionary<string, string>();
+
+        public SimpleXmlNode(string tagName)
+        {
+            TagName = tagName;
+        }
+
+        public string TagName { get; }
+
+        public List<SimpleXmlNode> Children { get; } = new List<SimpleXmlNode>();
+
+        public void AddAttribute(string key, string value)
+        {
+            attributes[key] = value;
+        }
+
+        public bool HasAttribute(string key)
+        {
+            return attributes.ContainsKey(key);
+        }
+
+        public string GetAttribute(string key)
+        {
+            return attributes.TryGetValue(key, out string value) ? value : null;
+        }
+    }
+
+    /// <summary>
+    /// Writes the [Persist] properties of an instance as attributes of the current element.
+    /// </summary>
+    public class InstanceWriter
+    {
+        private readonly List<PropertyInfo> properties = new List<PropertyInfo>();
+
+        public InstanceWriter(Type type)
+        {
+            foreach (PropertyInfo property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (property.IsDefined(typeof(PersistAttribute), true))
+                {
+                    properties.Add(property);
+                }
+            }
+        }
+
+        internal IReadOnlyList<PropertyInfo> Properties => properties;
+
+        public void WriteProperties(XmlWriter writer, object instance)
+        {
+            foreach (PropertyInfo property in properties)
+            {
+                object value = property.GetValue(instance);
+                if (value != null)
+                {
+                    writer.WriteAttributeString(property.Name, Convert.ToString(value, CultureInfo.InvariantCulture));
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Sets the [Persist] properties of an instance from the attributes of an element; a missing
+    /// attribute leaves its property as it is.
+    /// </summary>
+    public class InstanceLoader
+    {
+        private readonly InstanceWriter properties;
+
+        public InstanceLoader(Type type)
+        {
+            properties = new InstanceWriter(type);
+        }
+
+        public void Load(SimpleXmlNode node, object instance)
+        {
+            foreach (PropertyInfo property in properties.Properties)
+            {
+                if (node.HasAttribute(property.Name))
+                {
+                    object value = Convert.ChangeType(node.GetAttribute(property.Name), property.PropertyType, CultureInfo.InvariantCulture);
+                    property.SetValue(instance, value);
+                }
+            }
+        }
+    }
+}

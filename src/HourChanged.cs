@@ -1,0 +1,12 @@
+namespace Game
+{
+    public readonly struct HourChanged
+    {
+        public readonly int hour;
+
+        public HourChanged(int hour)
+        {
+            this.hour = hour;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using Common.Signal;
+
+namespace Game
+{
+    /// <summary>
+    /// Which research is completed. Research that is not completed is locked.
+    /// </summary>
+    public class ResearchHandler : SignalHandlerAcademiaComponent
+    {
+        private const string RESEARCH_CATEGORY = "ResearchCategory";
+
+        private readonly HashSet<string> completed = new HashSet<string>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            GameQueries.IS_RESEARCH_LOCKED.RegisterProvider(request => !completed.Contains(request.researchCategory));
+            AddSignalListener(GameSignals.COMPLETE_RESEARCH, parameters => completed.Add(Category(parameters)));
+            AddSignalListener(GameSignals.UNCOMPLETE_RESEARCH, parameters => completed.Remove(Category(parameters)));
+            AddSignalListener(GameSignals.LOCK_RESEARCH, parameters => completed.Remove(Category(parameters)));
+        }
+
+        private static string Category(ISignalParameters parameters)
+        {
+            return (string)parameters.GetParameter(RESEARCH_CATEGORY);
+        }
+    }
+
+    public readonly struct IsResearchLocked
+    {
+        public readonly string researchCategory;
+
+        public IsResearchLocked(string researchCategory)
+        {
+            this.researchCategory = researchCategory;
+        }
+    }
+
+    public static class ResearchUtils
+    {
+        public static bool IsLocked(string researchCategory)
+        {
+            return GameQueries.IS_RESEARCH_LOCKED.Execute(new IsResearchLocked(researchCategory));
+        }
+    }
+}

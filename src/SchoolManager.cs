@@ -1,0 +1,75 @@
+using Common;
+using Common.Query;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the school of the running game: its data, funds and prestige. Answers "GetSchoolData",
+    /// GET_FUNDS and GET_CURRENT_PRESTIGE_VALUE, and changes funds and prestige on their signals.
+    /// </summary>
+    public class SchoolManager : AcademiaComponent
+    {
+        [SerializeField]
+        private int funds;
+
+        [SerializeField]
+        private int prestige;
+
+        private readonly SchoolData schoolData = new SchoolData();
+
+        private void Awake()
+        {
+            QuerySystem.RegisterResolver("GetSchoolData", request => schoolData);
+            GameQueries.GET_FUNDS.RegisterProvider(a => funds);
+            GameQueries.GET_CURRENT_PRESTIGE_VALUE.RegisterProvider(a => prestige);
+
+            GameSignals.ADD_FUNDS.AddListener(AddFunds);
+            GameSignals.USE_FUNDS.AddListener(UseFunds);
+            GameSignals.SET_FUNDS.AddListener(SetFunds);
+            GameSignals.ADD_PRESTIGE.AddListener(AddPrestige);
+            GameSignals.SUBTRACT_PRESTIGE.AddListener(SubtractPrestige);
+            GameSignals.SET_PRESTIGE.AddListener(SetPrestige);
+        }
+
+        private void OnDestroy()
+        {
+            GameSignals.ADD_FUNDS.RemoveListener(AddFunds);
+            GameSignals.USE_FUNDS.RemoveListener(UseFunds);
+            GameSignals.SET_FUNDS.RemoveListener(SetFunds);
+            GameSignals.ADD_PRESTIGE.RemoveListener(AddPrestige);
+            GameSignals.SUBTRACT_PRESTIGE.RemoveListener(SubtractPrestige);
+            GameSignals.SET_PRESTIGE.RemoveListener(SetPrestige);
+        }
+
+        private void AddFunds(FundParameters parameters)
+        {
+            funds += parameters.amount;
+        }
+
+        private void UseFunds(FundParameters parameters)
+        {
+            funds -= parameters.amount;
+        }
+
+        private void SetFunds(int value)
+        {
+            funds = value;
+        }
+
+        private void AddPrestige(DeltaPrestige parameter)
+        {
+            prestige += parameter.amount;
+        }
+
+        private void SubtractPrestige(DeltaPrestige parameter)
+        {
+            prestige -= parameter.amount;
+        }
+
+        private void SetPrestige(int value)
+        {
+            prestige = value;
+        }
+    }
+}

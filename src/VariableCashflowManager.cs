@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Common;
+
+namespace Game
+{
+    /// <summary>
+    /// The school's daily expenses that change from day to day, such as the bank loan payment.
+    /// Answers GET_DAILY_CASHFLOW and books the expenses when a new day starts, then dispatches
+    /// CASHFLOW_PROCESSED.
+    /// </summary>
+    public class VariableCashflowManager : SignalHandlerAcademiaComponent
+    {
+        private const string BANK_LOAN = "BankLoan";
+
+        private readonly Dictionary<string, int> dailyExpenses = new Dictionary<string, int>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            GameQueries.GET_DAILY_CASHFLOW.RegisterProvider(a => DailyCashflow);
+            GameSignals.UPDATE_LOAN_EXPENSE.AddListener(UpdateLoanExpense);
+            AddSignalListener(GameSignals.DAY_CHANGED, parameters => ProcessCashflow());
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameSignals.UPDATE_LOAN_EXPENSE.RemoveListener(UpdateLoanExpense);
+        }
+
+        private int DailyCashflow
+        {
+            get
+            {
+                int cashflow = 0;
+                foreach (int expense in dailyExpenses.Values)
+                {
+                    cashflow -= expense;
+                }
+                return cashflow;
+            }
+        }
+
+        private void UpdateLoanExpense(int amount)
+        {
+            dailyExpenses[BANK_LOAN] = amount;
+            GameSignals.CASHFLOW_CHANGED.Dispatch();
+        }
+
+        private void ProcessCashflow()
+        {
+            foreach (KeyValuePair<string, int> expense in new List<KeyValuePair<string, int>>(dailyExpenses))
+            {
+                if (expense.Value != 0)
+                {
+                    GameSignals.USE_FUNDS.Dispatch(new FundParameters(expense.Value, expense.Key));
+                }
+            }
+            GameSignals.CASHFLOW_PROCESSED.Dispatch();
+        }
+    }
+}
