@@ -40,6 +40,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame()
         {
+            Unity.Entities.DefaultWorldInitialization.EnsureDefaultWorld();
             Time.Advance();
             Phase?.Invoke("Initialization");
             var snapshot = behaviours.ToArray();

@@ -1,0 +1,151 @@
+// Stand-in for the Unity Entities package: queries over archetypes, their chunks and typed access to them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Unity.Collections;
+
+namespace Unity.Entities
+{
+    /// <summary>Matches the entities that have every one of its component types.</summary>
+    public sealed class EntityQuery
+    {
+        private readonly EntityManager entityManager;
+        private readonly Type[] required;
+
+        internal EntityQuery(EntityManager entityManager, ComponentType[] componentTypes)
+        {
+            this.entityManager = entityManager;
+            required = componentTypes.Select(componentType => componentType.type).Distinct().ToArray();
+        }
+
+        public bool IsEmptyIgnoreFilter => !Chunks().Any();
+
+        /// <summary>One chunk for each matching archetype that has entities.</summary>
+        public NativeArray<ArchetypeChunk> CreateArchetypeChunkArray(Allocator allocator)
+        {
+            List<Archetype> chunks = Chunks().ToList();
+            var result = new NativeArray<ArchetypeChunk>(chunks.Count, allocator);
+            for (int i = 0; i < chunks.Count; i++)
+            {
+                result[i] = new ArchetypeChunk(chunks[i]);
+            }
+            return result;
+        }
+
+        public NativeArray<Entity> ToEntityArray(Allocator allocator)
+        {
+            return Gather(allocator, archetype => archetype.entities);
+        }
+
+        public NativeArray<T> ToComponentDataArray<T>(Allocator allocator) where T : struct, IComponentData
+        {
+            return Gather(allocator, archetype => archetype.Column<T>());
+        }
+
+        public Entity GetSingletonEntity()
+        {
+            List<Archetype> chunks = Chunks().ToList();
+            int count = chunks.Sum(archetype => archetype.Count);
+            if (count != 1)
+            {
+                throw new InvalidOperationException($"GetSingletonEntity() requires that exactly one entity matches, but there are {count}");
+            }
+            return chunks[0].entities.items[0];
+        }
+
+        private IEnumerable<Archetype> Chunks()
+        {
+            return entityManager.archetypes.Where(archetype => archetype.Count > 0 && archetype.HasAll(required));
+        }
+
+        private NativeArray<T> Gather<T>(Allocator allocator, Func<Archetype, ComponentColumn<T>> column) where T : struct
+        {
+            List<Archetype> chunks = Chunks().ToList();
+            var result = new NativeArray<T>(chunks.Sum(archetype => archetype.Count), allocator);
+            int index = 0;
+            foreach (Archetype archetype in chunks)
+            {
+                ComponentColumn<T> values = column(archetype);
+                for (int row = 0; row < archetype.Count; row++)
+                {
+                    result[index++] = values.items[row];
+                }
+            }
+            return result;
+        }
+    }
+
+    /// <summary>The entities of one archetype, with their components.</summary>
+    public struct ArchetypeChunk
+    {
+        private readonly Archetype archetype;
+
+        internal ArchetypeChunk(Archetype archetype)
+        {
+            this.archetype = archetype;
+        }
+
+        /// <summary>A view of the chunk's values, valid until the next structural change; empty when the chunk lacks the type.</summary>
+        public NativeArray<T> GetNativeArray<T>(ComponentTypeHandle<T> typeHandle) where T : struct, IComponentData
+        {
+            ComponentColumn<T> column = archetype.Column<T>();
+            return column == null ? new NativeArray<T>(Array.Empty<T>(), 0) : new NativeArray<T>(column.items, archetype.Count);
+        }
+
+        public BufferAccessor<T> GetBufferAccessor<T>(BufferTypeHandle<T> bufferTypeHandle) where T : struct, IBufferElementData
+        {
+            BufferColumn<T> column = archetype.BufferColumn<T>();
+            return column == null ? new BufferAccessor<T>(Array.Empty<BufferData<T>>(), 0) : new BufferAccessor<T>(column.items, archetype.Count);
+        }
+    }
+
+    /// <summary>The entities' buffers of one chunk, by row.</summary>
+    public struct BufferAccessor<T> where T : struct, IBufferElementData
+    {
+        private readonly BufferData<T>[] buffers;
+        private readonly int length;
+
+        internal BufferAccessor(BufferData<T>[] buffers, int length)
+        {
+            this.buffers = buffers;
+            this.length = length;
+        }
+
+        public int Length => length;
+
+        public DynamicBuffer<T> this[int index]
+        {
+            get
+            {
+                if ((uint)index >= (uint)length)
+                {
+                    throw new IndexOutOfRangeException($"Index {index} is out of range of '{length}' Length");
+                }
+                return new DynamicBuffer<T>(buffers[index]);
+            }
+        }
+    }
+
+    /// <summary>Names a component type for chunk access.</summary>
+    public struct ComponentTypeHandle<T> where T : struct, IComponentData
+    {
+    }
+
+    /// <summary>Names a buffer type for chunk access.</summary>
+    public struct BufferTypeHandle<T> where T : struct, IBufferElementData
+    {
+    }
+
+    /// <summary>Reads a component of any entity.</summary>
+    public struct ComponentDataFromEntity<T> where T : struct, IComponentData
+    {
+        private readonly EntityManager entityManager;
+
+        internal ComponentDataFromEntity(EntityManager entityManager)
+        {
+            this.entityManager = entityManager;
+        }
+
+        public T this[Entity entity] => entityManager.GetComponentData<T>(entity);
+    }
+}
