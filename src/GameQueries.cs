@@ -1,4 +1,5 @@
 using Common;
+using Unity.Entities;
 
 namespace Game
 {
@@ -20,5 +21,8 @@ namespace Game
         public static readonly Query<object, string> GET_DELINQUENCY_LETTER_GRADE = new Query<object, string>();
         public static readonly Query<object, string> GET_GRADUATE_PEDIGREE_LETTER_GRADE = new Query<object, string>();
         public static readonly Query<object, string> GET_PASSING_RATE_LETTER_GRADE = new Query<object, string>();
+
+        // Tile grid
+        public static readonly Query<object, Maybe<Entity>> GET_GRID_ENTITY = new Query<object, Maybe<Entity>>();
     }
 }
