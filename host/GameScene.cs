@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common;
 using Game;
 using Game.Console;
@@ -25,16 +26,50 @@ namespace Host
             (50000, 0.15f, 150),
         };
 
+        public const int LOT_COLUMNS = 160;
+        public const int LOT_ROWS = 100;
+
+        /// <summary>The day and night tint: the hour each colour applies from.</summary>
+        public static readonly (int hour, Color color)[] TIME_COLORS =
+        {
+            (0, new Color(0.25f, 0.3f, 0.55f)),
+            (6, new Color(0.85f, 0.75f, 0.7f)),
+            (12, new Color(1f, 1f, 1f)),
+            (18, new Color(0.9f, 0.6f, 0.45f)),
+            (24, new Color(0.25f, 0.3f, 0.55f)),
+        };
+
         public static void Load()
         {
             LoadTitle();
             LoadGame();
         }
 
+        private static GameObject LoadLightMap()
+        {
+            var timeColors = new List<TimeColor>();
+            foreach (var (hour, color) in TIME_COLORS)
+            {
+                var timeColor = new TimeColor();
+                Engine.SetField(timeColor, "hour", hour);
+                Engine.SetField(timeColor, "color", color);
+                timeColors.Add(timeColor);
+            }
+            var lightMap = Scene.Create("LightMap");
+            Scene.Add<LightMapHandler>(lightMap,
+                "spriteHolder", Scene.Child<SpriteRenderer>(lightMap, "Overlay"),
+                "material", new Material { name = "LightMap" },
+                "timeColors", timeColors);
+            return lightMap;
+        }
+
         private static void LoadGame()
         {
             var dayTimer = Scene.Create("DayTimerRoot");
             Scene.Add<DayTimer>(dayTimer, "secondsPerGameMinute", SECONDS_PER_GAME_MINUTE);
+
+            var tiles = Scene.Create("TileGrid");
+            Scene.Add<TileGridHandler>(tiles, "columnCount", LOT_COLUMNS, "rowCount", LOT_ROWS);
 
             var school = Scene.Create("SchoolRoot");
             Scene.Add<SchoolManager>(school, "funds", STARTING_FUNDS);
@@ -61,7 +96,7 @@ namespace Host
             timerHotkeys.SetActive(true);
             toolHotkeys.SetActive(true);
 
-            foreach (var go in new[] { dayTimer, school, managers, LoadBank(), emergencyLoan, hud })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, LoadBank(), emergencyLoan, hud, LoadLightMap() })
             {
                 go.SetActive(true);
             }

@@ -118,12 +118,12 @@ namespace Game {
         private Color CurrentColor => Color.Lerp(currentTimeColor.Color, targetTimeColor.Color, timer.GetRatio());
 
         /// <summary>
-        /// Only pairs whose end entry is at index 1 through Count-1 are checked; an hour at or past
-        /// the second-to-last entry finds no pair and leaves the previous colours in place.
+        /// Pairs whose end entry is at index 1 through Count-1 are checked; an hour at or past the
+        /// last entry finds no pair and leaves the previous colours in place.
         /// </summary>
         private void ResolveStartAndEndTimeColors(int currentHour) {
             int size = timeColors.Count - 1;
-            for (int i = 1; i < size; i++) {
+            for (int i = 1; i <= size; i++) {
                 if (currentHour < timeColors[i].Hour) {
                     currentTimeColor = timeColors[i - 1];
                     targetTimeColor = timeColors[i];
@@ -131,7 +131,7 @@ namespace Game {
                 }
                 // On an exact boundary hour the band starting at that hour is chosen, so its start
                 // colour applies at full strength.
-                if (currentHour == timeColors[i].Hour) {
+                if (currentHour == timeColors[i].Hour && i < size) {
                     currentTimeColor = timeColors[i];
                     targetTimeColor = timeColors[i + 1];
                     return;

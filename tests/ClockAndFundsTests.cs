@@ -131,6 +131,51 @@ namespace Game.Tests
             Assert.Equal(new[] { "SchoolYearStarted", "YearChanged" }, started);
         }
 
+        private static Color Tint(LightMapHandler lightMap) => Get<Material>(lightMap, "material").GetColor("_Tint");
+
+        private static Color TimeColor(int index) => Host.GameScene.TIME_COLORS[index].color;
+
+        private static void AssertNear(Color expected, Color actual)
+        {
+            Assert.True(Mathf.Abs(expected.r - actual.r) + Mathf.Abs(expected.g - actual.g) + Mathf.Abs(expected.b - actual.b) < 0.01f, $"Expected {expected}, got {actual}");
+        }
+
+        [Fact]
+        public void LightMapTintsByHourOnceTheSchoolIsLoaded()
+        {
+            Engine.Frame();
+            var lightMap = Find<LightMapHandler>();
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            AssertNear(TimeColor(1), Tint(lightMap));
+            var texture = (Texture2D)Get<Material>(lightMap, "material").GetTexture("_TileTex");
+            Assert.Equal(Host.GameScene.LOT_COLUMNS, texture.width);
+            Assert.Equal(Host.GameScene.LOT_ROWS, Get<SpriteRenderer>(lightMap, "spriteHolder").sprite.texture.height);
+
+            RunMinutes(3 * 60);
+            AssertNear(Color.Lerp(TimeColor(1), TimeColor(2), 0.5f), Tint(lightMap));
+
+            GameSignals.PLAY_FORWARD.Dispatch();
+            RunMinutes(3 * 60 / 2);
+            AssertNear(TimeColor(2), Tint(lightMap));
+            RunMinutes(3 * 60 / 2);
+            AssertNear(Color.Lerp(TimeColor(2), TimeColor(3), 0.5f), Tint(lightMap));
+
+            GameSignals.HIDE_LIGHT_OVERLAY.Dispatch();
+            Assert.False(Get<SpriteRenderer>(lightMap, "spriteHolder").gameObject.activeSelf);
+            GameSignals.SHOW_LIGHT_OVERLAY.Dispatch();
+            Assert.True(Get<SpriteRenderer>(lightMap, "spriteHolder").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void LightMapFindsTheLastBandOnALoadAtNight()
+        {
+            Engine.Frame();
+            var lightMap = Find<LightMapHandler>();
+            RunMinutes(15 * 60);
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            AssertNear(Color.Lerp(TimeColor(3), TimeColor(4), 0.5f), Tint(lightMap));
+        }
+
         [Fact]
         public void TweensFollowWorldTime()
         {

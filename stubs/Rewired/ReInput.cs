@@ -12,6 +12,11 @@ namespace Rewired
         {
             private readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
 
+            internal PlayerHelper()
+            {
+                Engine.Cleared += players.Clear;
+            }
+
             public Player GetPlayer(int playerId)
             {
                 if (!players.TryGetValue(playerId, out Player player))
