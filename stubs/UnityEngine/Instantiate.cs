@@ -70,7 +70,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (field.IsPublic && !field.IsNotSerialized) || field.IsDefined(typeof(SerializeField), false);
+                    bool serialized = (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false)) || field.IsDefined(typeof(SerializeField), false);
                     if (serialized && !field.IsInitOnly)
                     {
                         field.SetValue(to, CopyValue(field.GetValue(from), field.GetValue(to), map));
@@ -117,7 +117,7 @@ namespace UnityEngine
                     return newList;
             }
             Type type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || !type.IsSerializable)
+            if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false))
             {
                 return value;
             }
