@@ -118,11 +118,12 @@ namespace UnityEngine
             Cleared?.Invoke();
         }
 
+        /// <summary>The first active object of the type, as the engine finds it.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (var go in gameObjects)
             {
-                if (go.destroyed)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
