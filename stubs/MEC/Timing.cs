@@ -15,8 +15,6 @@ namespace MEC
             this.id = id;
         }
 
-        public bool IsRunning => Timing.IsRunning(this);
-
         public bool Equals(CoroutineHandle other) => id == other.id;
         public override bool Equals(object obj) => obj is CoroutineHandle other && Equals(other);
         public override int GetHashCode() => id;

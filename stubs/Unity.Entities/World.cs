@@ -54,11 +54,6 @@ namespace Unity.Entities
             return system;
         }
 
-        public T GetExistingSystem<T>() where T : ComponentSystemBase
-        {
-            return systemsByType.TryGetValue(typeof(T), out ComponentSystemBase system) ? (T)system : null;
-        }
-
         /// <summary>Destroys the systems, the last created first.</summary>
         public void Dispose()
         {

@@ -342,14 +342,6 @@ namespace UnityEngine
             return run.coroutine;
         }
 
-        internal static void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutine.done = true;
-            }
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var run in coroutines)

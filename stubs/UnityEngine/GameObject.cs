@@ -69,19 +69,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var result = new List<T>();
-            foreach (var component in components)
-            {
-                if (!component.destroyed && component is T t)
-                {
-                    result.Add(t);
-                }
-            }
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             T own = GetComponent<T>();

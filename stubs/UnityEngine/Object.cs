@@ -23,14 +23,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj is not null)
-            {
-                Engine.DestroyNow(obj);
-            }
-        }
-
         public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
         public static bool operator ==(Object a, Object b)

@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors) => colors.CopyTo(pixels, 0);
 
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-
         public void Apply()
         {
         }

@@ -72,8 +72,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; }
-
         public Vector2 anchoredPosition { get; set; }
     }
 }

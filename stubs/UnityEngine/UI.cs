@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class Text : Graphic
@@ -158,8 +157,6 @@ namespace UnityEngine.UI
         private string textValue = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-
-        public OnChangeEvent onEndEdit { get; set; } = new OnChangeEvent();
 
         public string text
         {
