@@ -49,7 +49,7 @@ namespace Game
 
         private void ProcessCashflow()
         {
-            foreach (KeyValuePair<string, int> expense in new List<KeyValuePair<string, int>>(dailyExpenses))
+            foreach (KeyValuePair<string, int> expense in dailyExpenses)
             {
                 if (expense.Value != 0)
                 {
