@@ -80,6 +80,13 @@ namespace Host
             Scene.Add<TuitionHandler>(managers);
             Scene.Add(managers, "LeanTweenCustomization");
 
+            var zones = Scene.Create("ZoneRoot");
+            Scene.Add<ZoneManager>(zones);
+            var objects = Scene.Create("ObjectsRoot");
+            Scene.Add<ObjectsManager>(objects);
+            var principals = Scene.Create("PrincipalManager");
+            Scene.Add<PrincipalManager>(principals);
+
             var emergencyLoan = Scene.Create("EmergencyLoanScreen");
             Scene.Add<EmergencyLoanHandler>(emergencyLoan, "text", Scene.Child<Text>(emergencyLoan, "Message"));
 
@@ -93,10 +100,22 @@ namespace Host
                 "buildToggleGroup", Toolbar(hud, "BuildToolbar"),
                 "objectToggleGroup", Toolbar(hud, "ObjectToolbar"),
                 "layoutToggleGroup", Toolbar(hud, "LayoutToolbar"));
+            // The principal's toggle is locked until its grant completes.
+            var principalToggle = Scene.Create("PrincipalToggle", hud.transform);
+            var toggle = Scene.Add<Toggle>(principalToggle);
+            toggle.interactable = false;
+            Scene.Add<MainHudButtonHandler>(principalToggle,
+                "toggle", toggle,
+                "tooltipDispatcher", Scene.Add<TooltipDispatcher>(principalToggle),
+                "enabledTooltipLocalizedKey", "PrincipalOfficeTooltip",
+                "disabledTooltipLocalizedKey", "PrincipalOfficeUnusableTooltip",
+                "localizedNotificationMessage", "PrincipalOfficeUnlocked",
+                "notificationMessage", "PrincipalOfficeUnusable");
             timerHotkeys.SetActive(true);
             toolHotkeys.SetActive(true);
+            principalToggle.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, LoadBank(), emergencyLoan, hud, LoadLightMap() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap() })
             {
                 go.SetActive(true);
             }

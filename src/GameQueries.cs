@@ -34,6 +34,10 @@ namespace Game
         // Research
         public static readonly Query<IsResearchLocked, bool> IS_RESEARCH_LOCKED = new Query<IsResearchLocked, bool>();
 
+        // Staff
+        public static readonly Query<object, int> GET_PRINCIPAL_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_PRINCIPAL_OFFICE_ZONE_ID = new Query<object, int>();
+
         // School grades
         public static readonly Query<object, string> GET_CLEANLINESS_LETTER_GRADE = new Query<object, string>();
         public static readonly Query<object, string> GET_DELINQUENCY_LETTER_GRADE = new Query<object, string>();

@@ -87,11 +87,13 @@ namespace Game
         // HUD and panels
         public static readonly Signal CLOSE_ALL_PANELS = new Signal("CloseAllPanels");
         public static readonly Signal CHANGE_POINTER_BEHAVIOUR = new Signal("ChangePointerBehaviour");
+        public static readonly Signal GRANT_COMPLETED = new Signal("GrantCompleted");
         public static readonly TypedSignal<AchievementRequirementParams> UPDATE_ACHIEVEMENT_REQUIREMENT = new TypedSignal<AchievementRequirementParams>();
 
         // Saving and loading
         public static readonly Signal DESERIALIZATION_STARTED = new Signal("DeserializationStarted");
         public static readonly Signal DESERIALIZATION_DONE = new Signal("DeserializationDone");
+        public static readonly Signal CLEAR_ALL = new Signal("ClearAll");
 
         // Students and staff
         public static readonly TypedSignal<AddTransfereeStudents> ADD_TRANSFEREE_STUDENTS = new TypedSignal<AddTransfereeStudents>();
@@ -100,6 +102,20 @@ namespace Game
         public static readonly Signal FORCE_DROPOUT_A_STUDENT = new Signal("ForceDropOutAStudent");
         public static readonly TypedSignal<SetDelinquents> SET_DELINQUENTS = new TypedSignal<SetDelinquents>();
         public static readonly TypedSignal<FireTeacherInDepartment> FIRE_TEACHER_IN_DEPARTMENT = new TypedSignal<FireTeacherInDepartment>();
+        public static readonly Signal HIRE_PRINCIPAL = new Signal("HirePrincipal");
+        public static readonly Signal PRINCIPAL_HIRED = new Signal("PrincipalHired");
+        public static readonly Signal PRINCIPAL_FIRED = new Signal("PrincipalFired");
+
+        // Zones and objects
+        public static readonly Signal CREATE_ZONE = new Signal("CreateZone");
+        public static readonly Signal ZONE_CREATED = new Signal("ZoneCreated");
+        public static readonly TypedSignal<ZoneDetailsParameter> REMOVE_ZONE = new TypedSignal<ZoneDetailsParameter>();
+        public static readonly Signal ZONE_REMOVED = new Signal("ZoneRemoved");
+        public static readonly Signal ZONE_REQUIREMENTS_CHECKED = new Signal("ZoneRequirementsChecked");
+        public static readonly Signal ZONE_LABEL_UPDATED = new Signal("ZoneLabelUpdated");
+        public static readonly Signal ADD_OBJECT = new Signal("AddObject");
+        public static readonly Signal FORCE_ADD_OBJECT = new Signal("ForceAddObject");
+        public static readonly Signal OBJECT_ADDED = new Signal("ObjectAdded");
 
         // World
         public static readonly Signal REMOVE_NON_ROAD_OBJECTS = new Signal("RemoveNonRoadObjects");

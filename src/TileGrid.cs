@@ -5,14 +5,36 @@ namespace Game
     /// </summary>
     public class TileGrid
     {
+        private readonly Tile[,] tiles;
+
         public TileGrid(int columnCount, int rowCount)
         {
             ColumnCount = columnCount;
             RowCount = rowCount;
+            tiles = new Tile[columnCount, rowCount];
+            for (int x = 0; x < columnCount; x++)
+            {
+                for (int y = 0; y < rowCount; y++)
+                {
+                    tiles[x, y] = new Tile(x, y);
+                }
+            }
         }
 
         public int ColumnCount { get; }
 
         public int RowCount { get; }
+
+        /// <summary>
+        /// Null outside the lot.
+        /// </summary>
+        public Tile GetTile(int x, int y)
+        {
+            if (x < 0 || y < 0 || x >= ColumnCount || y >= RowCount)
+            {
+                return null;
+            }
+            return tiles[x, y];
+        }
     }
 }

@@ -8,5 +8,10 @@ namespace Game
         {
             return QuerySystem.Query<TileGrid>("GetTileGrid");
         }
+
+        public static TileItemStaticData ResolveStaticData(string itemId)
+        {
+            return TileItemStaticData.Resolve(itemId);
+        }
     }
 }

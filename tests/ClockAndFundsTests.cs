@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
+using Common.Math;
 using Common.Signal;
 using Game.Console;
 using RTC.Core;
@@ -390,6 +391,72 @@ namespace Game.Tests
             Engine.Frame();
 
             Assert.Equal(new[] { "Dismantle", "Demolish", "Erase" }, changes);
+        }
+        private static void CompleteGrant(string grantId)
+        {
+            Signal signal = GameSignals.GRANT_COMPLETED;
+            signal.ClearParameters();
+            signal.AddParameter("GrantInstance", new GrantInstance(grantId));
+            signal.Dispatch();
+        }
+
+        /// <summary>Dispatches a signal as the input processes do, with their named parameters.</summary>
+        private static void Dispatch(Signal signal, params object[] parameters)
+        {
+            signal.ClearParameters();
+            for (int i = 0; i < parameters.Length; i += 2)
+            {
+                signal.AddParameter((string)parameters[i], parameters[i + 1]);
+            }
+            signal.Dispatch();
+        }
+
+        [Fact]
+        public void PrincipalToggleUnlocksOnItsGrant()
+        {
+            Engine.Frame();
+            var handler = Find<MainHudButtonHandler>();
+            var toggle = Get<Toggle>(handler, "toggle");
+            CompleteGrant("Library");
+            Assert.False(toggle.interactable);
+
+            CompleteGrant("PrincipalsOffice");
+            Assert.True(toggle.interactable);
+            Assert.Equal("Principal's Office", Get<TooltipDispatcher>(handler, "tooltipDispatcher").Title);
+            Assert.Equal("The principal's office can now be managed.", NotificationManager.Notifications.Last().text);
+            Assert.False(ResearchUtils.IsLocked("Principal"));
+        }
+
+        [Fact]
+        public void PrincipalToggleNeedsAUsableOfficeAndAPrincipal()
+        {
+            Engine.Frame();
+            var toggle = Get<Toggle>(Find<MainHudButtonHandler>(), "toggle");
+            CompleteGrant("PrincipalsOffice");
+            int notifications = NotificationManager.Notifications.Count;
+
+            // Before a load is done, an office that cannot be used disables the toggle silently.
+            Dispatch(GameSignals.CREATE_ZONE, "ZoneType", "OfficeZone", "MinTilePosition", new IntVector2(14, 14), "MaxTilePosition", new IntVector2(10, 10));
+            Assert.False(toggle.interactable);
+            Assert.Equal(notifications, NotificationManager.Notifications.Count);
+
+            foreach (string item in new[] { "AdminTable", "Fax", "FileCabinet" })
+            {
+                Dispatch(GameSignals.FORCE_ADD_OBJECT, "TileItemStaticData", TileUtils.ResolveStaticData(item), "MinTilePosition", new IntVector2(11, 12), "Orientation", null);
+            }
+            Zone office = ZoneUtils.GetZoneWithId("OfficeZone", 1);
+            Assert.True(office.IsUsable);
+            Assert.False(toggle.interactable);
+
+            Dispatch(GameSignals.HIRE_PRINCIPAL, "Tile", TileUtils.ResolveTileGrid().GetTile(12, 12));
+            Assert.True(toggle.interactable);
+            Assert.Equal(1, GameQueries.GET_PRINCIPAL_COUNT.Execute());
+
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(office.Id, office.Type));
+            Assert.False(toggle.interactable);
+            Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", 1));
+            Assert.Equal("The principal's office is not usable.", NotificationManager.Notifications.Last().text);
         }
     }
 }

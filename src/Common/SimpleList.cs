@@ -40,6 +40,13 @@ namespace Common
             buffer[count++] = item;
         }
 
+        public void RemoveAt(int index)
+        {
+            Assertion.Assert(index >= 0 && index < count, "Index out of range");
+            Array.Copy(buffer, index + 1, buffer, index, count - index - 1);
+            buffer[--count] = default;
+        }
+
         public void Clear()
         {
             Array.Clear(buffer, 0, count);

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using Common.Math;
+
+namespace Game
+{
+    /// <summary>
+    /// A rectangle of tiles set aside for one kind of room, with the objects that stand in it. It
+    /// can be used once every object its static data requires stands in it.
+    /// </summary>
+    public class Zone
+    {
+        private readonly List<IntVector2> positions = new List<IntVector2>();
+        private readonly Dictionary<string, List<ObjectData>> objects = new Dictionary<string, List<ObjectData>>();
+
+        public Zone(int id, ZoneStaticData staticData)
+        {
+            Id = id;
+            StaticData = staticData;
+        }
+
+        public int Id { get; }
+
+        public string Type => StaticData.Id;
+
+        public ZoneStaticData StaticData { get; }
+
+        public IReadOnlyList<IntVector2> Positions => positions;
+
+        public bool RequirementsCompleted { get; private set; }
+
+        public bool IsUsable => RequirementsCompleted;
+
+        public int GetObjectCount(string objectName)
+        {
+            return objects.TryGetValue(objectName, out List<ObjectData> list) ? list.Count : 0;
+        }
+
+        public void AddPosition(IntVector2 position)
+        {
+            positions.Add(position);
+        }
+
+        public void AddObject(ObjectData objectData)
+        {
+            string name = objectData.TileData.Id;
+            if (!objects.TryGetValue(name, out List<ObjectData> list))
+            {
+                list = new List<ObjectData>();
+                objects[name] = list;
+            }
+            list.Add(objectData);
+        }
+
+        public void CheckRequirements()
+        {
+            RequirementsCompleted = true;
+            for (int i = 0; i < StaticData.RequirementsCount; i++)
+            {
+                ZoneObjectRequirement requirement = StaticData.GetRequirementAt(i);
+                if (GetObjectCount(requirement.ObjectName) < requirement.Count)
+                {
+                    RequirementsCompleted = false;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using Common;
+using Common.Math;
+using Common.Query;
+using Common.Signal;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the zones: CREATE_ZONE sets a rectangle of tiles aside for a kind of zone and
+    /// REMOVE_ZONE frees it. A zone's requirements are checked when it is made and whenever an
+    /// object is added inside it, and ZONE_REQUIREMENTS_CHECKED follows each check.
+    /// </summary>
+    public class ZoneManager : SignalHandlerAcademiaComponent
+    {
+        public const string FILE = "BaseGame/Data/Zones.xml";
+
+        private readonly Dictionary<string, ZoneStaticData> staticData = new Dictionary<string, ZoneStaticData>();
+        private readonly Dictionary<string, SimpleList<Zone>> zonesOfType = new Dictionary<string, SimpleList<Zone>>();
+        private readonly List<ObjectData> objects = new List<ObjectData>();
+        private int nextId = 1;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            LoadStaticData();
+            QuerySystem.RegisterResolver("GetZonesOfType", request => GetZonesOfType((string)request.GetParameter(ParameterId.ZONE_TYPE)));
+            QuerySystem.RegisterResolver("GetZoneStaticData", request => staticData[(string)request.GetParameter(ParameterId.ZONE_TYPE)]);
+            AddSignalListener(GameSignals.CREATE_ZONE, CreateZone);
+            GameSignals.REMOVE_ZONE.AddListener(RemoveZone);
+            AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameSignals.REMOVE_ZONE.RemoveListener(RemoveZone);
+        }
+
+        private void LoadStaticData()
+        {
+            var document = new XmlDocument();
+            document.Load(Path.Combine(Application.streamingAssetsPath, FILE));
+            foreach (XmlElement zoneElement in document.DocumentElement.GetElementsByTagName("Zone"))
+            {
+                var data = new ZoneStaticData(zoneElement.GetAttribute("id"));
+                foreach (XmlElement requirement in zoneElement.GetElementsByTagName("Requirement"))
+                {
+                    data.AddRequirement(new ZoneObjectRequirement(requirement.GetAttribute("object"), int.Parse(requirement.GetAttribute("count"))));
+                }
+                staticData[data.Id] = data;
+            }
+        }
+
+        /// <summary>
+        /// The same list is kept up to date as zones of the type come and go.
+        /// </summary>
+        private SimpleList<Zone> GetZonesOfType(string zoneType)
+        {
+            if (!zonesOfType.TryGetValue(zoneType, out SimpleList<Zone> zones))
+            {
+                zones = new SimpleList<Zone>();
+                zonesOfType[zoneType] = zones;
+            }
+            return zones;
+        }
+
+        private void CreateZone(ISignalParameters parameters)
+        {
+            string zoneType = (string)parameters.GetParameter(ParameterId.ZONE_TYPE);
+            Assertion.Assert(staticData.ContainsKey(zoneType), "Unknown zone type " + zoneType);
+            var min = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
+            var max = (IntVector2)parameters.GetParameter(ParameterId.MAX_TILE_POSITION);
+
+            var zone = new Zone(nextId++, staticData[zoneType]);
+            TileGrid grid = TileUtils.ResolveTileGrid();
+            // The drag may run either way, so the rectangle is taken from its smaller corner.
+            for (int x = Mathf.Min(min.x, max.x); x <= Mathf.Max(min.x, max.x); x++)
+            {
+                for (int y = Mathf.Min(min.y, max.y); y <= Mathf.Max(min.y, max.y); y++)
+                {
+                    Tile tile = grid.GetTile(x, y);
+                    if (tile != null && tile.Zone == null)
+                    {
+                        tile.Zone = zone;
+                        zone.AddPosition(tile.Position);
+                    }
+                }
+            }
+            foreach (ObjectData objectData in objects)
+            {
+                if (grid.GetTile(objectData.MinPos.x, objectData.MinPos.y)?.Zone == zone)
+                {
+                    zone.AddObject(objectData);
+                }
+            }
+            GetZonesOfType(zoneType).Add(zone);
+
+            Dispatch(GameSignals.ZONE_CREATED, zone);
+            CheckRequirements(zone);
+        }
+
+        private void RemoveZone(ZoneDetailsParameter parameter)
+        {
+            SimpleList<Zone> zones = GetZonesOfType(parameter.zoneType);
+            for (int i = 0; i < zones.Count; i++)
+            {
+                Zone zone = zones[i];
+                if (zone.Id != parameter.zoneId)
+                {
+                    continue;
+                }
+
+                TileGrid grid = TileUtils.ResolveTileGrid();
+                foreach (IntVector2 position in zone.Positions)
+                {
+                    grid.GetTile(position.x, position.y).Zone = null;
+                }
+                zones.RemoveAt(i);
+                Dispatch(GameSignals.ZONE_REMOVED, zone);
+                return;
+            }
+        }
+
+        private void OnObjectAdded(ISignalParameters parameters)
+        {
+            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            objects.Add(objectData);
+            Zone zone = TileUtils.ResolveTileGrid().GetTile(objectData.MinPos.x, objectData.MinPos.y)?.Zone;
+            if (zone != null)
+            {
+                zone.AddObject(objectData);
+                CheckRequirements(zone);
+            }
+        }
+
+        private static void CheckRequirements(Zone zone)
+        {
+            zone.CheckRequirements();
+            Dispatch(GameSignals.ZONE_REQUIREMENTS_CHECKED, zone);
+        }
+
+        private static void Dispatch(Signal signal, Zone zone)
+        {
+            signal.ClearParameters();
+            signal.AddParameter("Zone", zone);
+            signal.Dispatch();
+        }
+    }
+}
