@@ -11,6 +11,13 @@ namespace Common
         private float polledTime;
         private float countdownTime;
 
+        /// <summary>
+        /// Counts the engine's frame time on the "Default" timeline.
+        /// </summary>
+        public CountdownTimer(float countdownTime) : this(countdownTime, "Default")
+        {
+        }
+
         public CountdownTimer(float countdownTime, string timeReferenceName)
         {
             this.countdownTime = countdownTime;

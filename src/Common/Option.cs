@@ -28,6 +28,14 @@ namespace Common
             return new Option<T>(value);
         }
 
+        /// <summary>
+        /// NONE for a null value, otherwise Some.
+        /// </summary>
+        public static Option<T> AsOption(T value)
+        {
+            return value == null ? NONE : new Option<T>(value);
+        }
+
         public bool IsSome { get; }
 
         public bool IsNone => !IsSome;
@@ -41,6 +49,17 @@ namespace Common
             else
             {
                 matcher.OnNone();
+            }
+        }
+
+        /// <summary>
+        /// Calls onSome with the value if there is one; nothing happens for NONE.
+        /// </summary>
+        public void Match(System.Action<T> onSome)
+        {
+            if (IsSome)
+            {
+                onSome(value);
             }
         }
     }

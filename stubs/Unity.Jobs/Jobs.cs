@@ -19,6 +19,8 @@ namespace Unity.Jobs
     /// <summary>Jobs have run by the time they are scheduled, so every handle is complete.</summary>
     public struct JobHandle
     {
+        public bool IsCompleted => true;
+
         public void Complete()
         {
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's value types: vectors, colours, rectangles and Mathf.
+// Stand-in for the Unity engine's value types: vectors, colours, rectangles and Mathf; and Random.
 using System;
 
 namespace UnityEngine
@@ -177,5 +177,17 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+    }
+
+    /// <summary>The engine's shared random number generator.</summary>
+    public static class Random
+    {
+        private static readonly System.Random generator = new System.Random();
+
+        /// <summary>A number from 0 to 1.</summary>
+        public static float value => (float)generator.NextDouble();
+
+        /// <summary>An integer from min (included) to max (excluded).</summary>
+        public static int Range(int min, int max) => generator.Next(min, max);
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: video, scenes and the keyboard. The host or a test presses keys.
+// Stand-in for the Unity engine: video, scenes, the keyboard and the mouse buttons. The host or a
+// test presses keys.
 using System.Collections.Generic;
 
 namespace UnityEngine.Video
@@ -97,6 +98,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key) || PressedNow(key);
 
         public static bool GetKeyDown(KeyCode key) => PressedNow(key);
+
+        /// <summary>Button 0 is KeyCode.Mouse0, 1 is Mouse1, as the engine maps them.</summary>
+        public static bool GetMouseButtonDown(int button) => PressedNow(KeyCode.Mouse0 + button);
 
         internal static void Clear()
         {

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Object): names, destruction and the engine's null test.
+// Stand-in for the Unity engine (UnityEngine.Object): names, destruction and the engine's null test;
+// the data and text assets.
 using System;
 
 namespace UnityEngine
@@ -52,5 +53,16 @@ namespace UnityEngine
         {
             return new T { name = typeof(T).Name };
         }
+    }
+
+    /// <summary>A text file asset; the host or a test gives it its text.</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset(string text)
+        {
+            this.text = text;
+        }
+
+        public string text { get; }
     }
 }

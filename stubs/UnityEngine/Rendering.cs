@@ -104,4 +104,12 @@ namespace UnityEngine
 
         public void Stop() => startTime = float.NegativeInfinity;
     }
+
+    /// <summary>Static batching joins the meshes under an object for drawing; nothing is drawn here.</summary>
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject staticBatchRoot)
+        {
+        }
+    }
 }

@@ -1,7 +1,7 @@
 namespace Common.Math
 {
     /// <summary>
-    /// A pair of integer coordinates.
+    /// A pair of integer coordinates, equal when both coordinates are.
     /// </summary>
     public struct IntVector2
     {
@@ -14,6 +14,16 @@ namespace Common.Math
         {
             this.x = x;
             this.y = y;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is IntVector2 other && x == other.x && y == other.y;
+        }
+
+        public override int GetHashCode()
+        {
+            return System.HashCode.Combine(x, y);
         }
 
         public override string ToString()

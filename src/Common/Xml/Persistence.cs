@@ -30,6 +30,31 @@ namespace Common.Xml
 
         public List<SimpleXmlNode> Children { get; } = new List<SimpleXmlNode>();
 
+        /// <summary>
+        /// The text directly inside the element; the text of its children is not included.
+        /// </summary>
+        public string InnerText { get; internal set; } = string.Empty;
+
+        /// <summary>
+        /// The first element with the tag among the descendants, depth first; null if none.
+        /// </summary>
+        public SimpleXmlNode FindFirstNodeInChildren(string tagName)
+        {
+            foreach (SimpleXmlNode child in Children)
+            {
+                if (child.TagName == tagName)
+                {
+                    return child;
+                }
+                SimpleXmlNode found = child.FindFirstNodeInChildren(tagName);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
         public void AddAttribute(string key, string value)
         {
             attributes[key] = value;
