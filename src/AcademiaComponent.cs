@@ -8,7 +8,7 @@ namespace Game
     /// Base of the game's components. A component that is saved with the game writes itself into
     /// its element and reads itself back.
     /// </summary>
-    public abstract class AcademiaComponent : MonoBehaviour
+    public abstract class AcademiaComponent : MonoBehaviour, IAcademiaSerializable
     {
         public virtual void Serialize(XmlWriter writer)
         {

@@ -38,6 +38,21 @@ namespace Game
         public static readonly Query<object, int> GET_PRINCIPAL_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_PRINCIPAL_OFFICE_ZONE_ID = new Query<object, int>();
 
+        // Students, staff and objects
+        public static readonly Query<object, int> GET_STUDENT_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DELINQUENTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_REMOVABLE_TEACHER_COUNT = new Query<object, int>();
+        public static readonly Query<string, int> GET_DEPARTMENT_POPULATION = new Query<string, int>();
+        public static readonly Query<string, float> GET_AVERAGE_LEARNING_POINTS = new Query<string, float>();
+        public static readonly Query<YearLevelAndSubject, float> GET_AVERAGE_LEARNING_BY_YEAR_LEVEL = new Query<YearLevelAndSubject, float>();
+        public static readonly Query<object, int> GET_BROKEN_OBJECTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_ALMOST_BROKEN_OBJECTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DIRT_COUNT = new Query<object, int>();
+
+        // School ranking
+        public static readonly Query<object, int> GET_PLAYER_SCHOOL_RANK = new Query<object, int>();
+        public static readonly Query<object, int> GET_RIVAL_SCHOOL_RANK = new Query<object, int>();
+
         // School grades
         public static readonly Query<object, string> GET_CLEANLINESS_LETTER_GRADE = new Query<object, string>();
         public static readonly Query<object, string> GET_DELINQUENCY_LETTER_GRADE = new Query<object, string>();

@@ -90,7 +90,23 @@ namespace Game
         public static readonly Signal GRANT_COMPLETED = new Signal("GrantCompleted");
         public static readonly TypedSignal<AchievementRequirementParams> UPDATE_ACHIEVEMENT_REQUIREMENT = new TypedSignal<AchievementRequirementParams>();
 
+        // Game events
+        public static readonly Signal OPEN_EVENT_POPUP = new Signal("OpenEventPopup");
+        public static readonly Signal ACCEPT_EVENT = new Signal("AcceptEvent");
+        public static readonly Signal IGNORE_EVENT = new Signal("IgnoreEvent");
+        public static readonly Signal OPEN_EVENT_PANEL = new Signal("OpenEventPanel");
+        public static readonly Signal SELECT_EVENT_OPTION = new Signal("SelectEventOption");
+        public static readonly TypedSignal<int> OPEN_EVENT = new TypedSignal<int>();
+        public static readonly TypedSignal<bool> SET_ALLOW_GAME_EVENTS = new TypedSignal<bool>();
+        public static readonly TypedSignal<ShakeCamera> SHAKE_CAMERA = new TypedSignal<ShakeCamera>();
+        public static readonly Signal EARTHQUAKE = new Signal("Earthquake");
+        public static readonly Signal CREATE_RANDOM_PET = new Signal("CreateRandomPet");
+        public static readonly Signal DESTROY_ALL_PETS = new Signal("DestroyAllPets");
+
         // Saving and loading
+        public static readonly Signal OPEN_TITLE_SCREEN = new Signal("OpenTitleScreen");
+        public static readonly Signal LOAD_PROCESS_STARTED = new Signal("LoadProcessStarted");
+        public static readonly Signal LOAD_GAME_FILE_DONE_AFTER_TRANSITION = new Signal("LoadGameFileDoneAfterTransition");
         public static readonly Signal DESERIALIZATION_STARTED = new Signal("DeserializationStarted");
         public static readonly Signal DESERIALIZATION_DONE = new Signal("DeserializationDone");
         public static readonly Signal CLEAR_ALL = new Signal("ClearAll");

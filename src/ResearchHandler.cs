@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 using Common.Signal;
 
 namespace Game
@@ -10,12 +11,15 @@ namespace Game
     {
         private const string RESEARCH_CATEGORY = "ResearchCategory";
 
+        public static readonly Query<string, Research> GET_RESEARCH = new Query<string, Research>();
+
         private readonly HashSet<string> completed = new HashSet<string>();
 
         protected override void Awake()
         {
             base.Awake();
             GameQueries.IS_RESEARCH_LOCKED.RegisterProvider(request => !completed.Contains(request.researchCategory));
+            GET_RESEARCH.RegisterProvider(category => new Research(category));
             AddSignalListener(GameSignals.COMPLETE_RESEARCH, parameters => completed.Add(Category(parameters)));
             AddSignalListener(GameSignals.UNCOMPLETE_RESEARCH, parameters => completed.Remove(Category(parameters)));
             AddSignalListener(GameSignals.LOCK_RESEARCH, parameters => completed.Remove(Category(parameters)));
@@ -25,6 +29,21 @@ namespace Game
         {
             return (string)parameters.GetParameter(RESEARCH_CATEGORY);
         }
+    }
+
+    /// <summary>
+    /// A research category. Its id doubles as the term of its name.
+    /// </summary>
+    public class Research
+    {
+        private readonly string category;
+
+        public Research(string category)
+        {
+            this.category = category;
+        }
+
+        public string LocalizedName => LocalizationCenter.GetTranslation(category);
     }
 
     public readonly struct IsResearchLocked

@@ -7,6 +7,64 @@ namespace Common
         void OnNone();
     }
 
+    public interface IFuncOptionMatcher<in T, out TResult>
+    {
+        TResult OnSome(T value);
+
+        TResult OnNone();
+    }
+
+    /// <summary>
+    /// Runs its delegates for an option's value or for its absence.
+    /// </summary>
+    public class DelegateOptionMatcher<T> : IOptionMatcher<T>
+    {
+        private readonly System.Action<T> onSome;
+        private readonly System.Action onNone;
+
+        public DelegateOptionMatcher(System.Action<T> onSome, System.Action onNone = null)
+        {
+            this.onSome = onSome;
+            this.onNone = onNone;
+        }
+
+        public void OnSome(T value)
+        {
+            onSome(value);
+        }
+
+        public void OnNone()
+        {
+            onNone?.Invoke();
+        }
+    }
+
+    /// <summary>
+    /// Answers from its delegates for an option's value or for its absence; without a delegate
+    /// for the absence it answers the default.
+    /// </summary>
+    public class DelegateFuncOptionMatcher<T, TResult> : IFuncOptionMatcher<T, TResult>
+    {
+        private readonly System.Func<T, TResult> onSome;
+        private readonly System.Func<TResult> onNone;
+
+        public DelegateFuncOptionMatcher(System.Func<T, TResult> onSome, System.Func<TResult> onNone = null)
+        {
+            this.onSome = onSome;
+            this.onNone = onNone;
+        }
+
+        public TResult OnSome(T value)
+        {
+            return onSome(value);
+        }
+
+        public TResult OnNone()
+        {
+            return onNone != null ? onNone() : default;
+        }
+    }
+
     /// <summary>
     /// A value that may be absent.
     /// </summary>
@@ -61,6 +119,11 @@ namespace Common
             {
                 onSome(value);
             }
+        }
+
+        public TResult Match<TResult>(IFuncOptionMatcher<T, TResult> matcher)
+        {
+            return IsSome ? matcher.OnSome(value) : matcher.OnNone();
         }
     }
 }

@@ -18,6 +18,30 @@ namespace Common
         }
 
         /// <summary>
+        /// 5 reads "+5", -5 reads "-5" and 0 reads "0".
+        /// </summary>
+        public static string AsSignedText(this int value)
+        {
+            return value > 0 ? "+" + value.AsCommaSeparated() : value.AsCommaSeparated();
+        }
+
+        /// <summary>
+        /// 0.25 reads "+25%", -0.1 reads "-10%".
+        /// </summary>
+        public static string ToSignedPercentText(this float value)
+        {
+            return value > 0 ? "+" + ToPercentText(value) : ToPercentText(value);
+        }
+
+        /// <summary>
+        /// Compares by ordinal, character by character.
+        /// </summary>
+        public static bool EqualsFast(this string value, string other)
+        {
+            return string.Equals(value, other, System.StringComparison.Ordinal);
+        }
+
+        /// <summary>
         /// 0.035 reads "3.5%".
         /// </summary>
         public static string ToPercentText(float value)

@@ -7,16 +7,6 @@ namespace Common
     /// </summary>
     public static class UnityUtils
     {
-        public static void Activate(this GameObject gameObject)
-        {
-            gameObject.SetActive(true);
-        }
-
-        public static void Deactivate(this GameObject gameObject)
-        {
-            gameObject.SetActive(false);
-        }
-
         /// <summary>
         /// Like GetComponent, but asserts that the component is there.
         /// </summary>
@@ -25,6 +15,11 @@ namespace Common
             T component = gameObject.GetComponent<T>();
             Assertion.AssertNotNull(component, typeof(T).Name);
             return component;
+        }
+
+        public static T GetRequiredComponent<T>(this Component component) where T : Component
+        {
+            return component.gameObject.GetRequiredComponent<T>();
         }
 
         public static void SetValueExtents(this UnityEngine.UI.Slider slider, float minValue, float maxValue)
@@ -37,6 +32,8 @@ namespace Common
     public static class ColorUtils
     {
         public static readonly Color BLACK = new Color(0, 0, 0, 1);
+
+        public static readonly Color WHITE = new Color(1, 1, 1, 1);
 
         public static readonly Color BLACK_ZERO_ALPHA = new Color(0, 0, 0, 0);
     }

@@ -189,5 +189,8 @@ namespace UnityEngine
 
         /// <summary>An integer from min (included) to max (excluded).</summary>
         public static int Range(int min, int max) => generator.Next(min, max);
+
+        /// <summary>A number from min to max, both included.</summary>
+        public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
     }
 }

@@ -102,6 +102,9 @@ namespace UnityEngine
             return clip != null;
         }
 
+        /// <summary>Plays the named animation for the clip's length.</summary>
+        public bool Play(string animation) => Play();
+
         public void Stop() => startTime = float.NegativeInfinity;
     }
 

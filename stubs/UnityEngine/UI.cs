@@ -17,6 +17,13 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
+    public class RawImage : Graphic
+    {
+        public Texture texture { get; set; }
+
+        public Rect uvRect { get; set; }
+    }
+
     public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;

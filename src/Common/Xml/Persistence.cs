@@ -4,16 +4,30 @@ using System.Globalization;
 using System.Reflection;
 using System.Xml;
 
-namespace Common.Xml
+/// <summary>
+/// Marks a property that is saved as an attribute of its owner's element, with the value it loads
+/// as when the element lacks the attribute, if one is given.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property)]
+public class PersistAttribute : Attribute
 {
-    /// <summary>
-    /// Marks a property that is saved as an attribute of its owner's element.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
-    public class PersistAttribute : Attribute
+    public PersistAttribute()
     {
     }
 
+    public PersistAttribute(object defaultValue)
+    {
+        DefaultValue = defaultValue;
+        HasDefaultValue = true;
+    }
+
+    public object DefaultValue { get; }
+
+    public bool HasDefaultValue { get; }
+}
+
+namespace Common.Xml
+{
     /// <summary>
     /// An element of a loaded XML document.
     /// </summary>
@@ -71,6 +85,12 @@ namespace Common.Xml
         }
     }
 
+}
+
+namespace Common
+{
+    using Common.Xml;
+
     /// <summary>
     /// Writes the [Persist] properties of an instance as attributes of the current element.
     /// </summary>
@@ -106,7 +126,7 @@ namespace Common.Xml
 
     /// <summary>
     /// Sets the [Persist] properties of an instance from the attributes of an element; a missing
-    /// attribute leaves its property as it is.
+    /// attribute sets its property's default, or leaves it as it is when it has none.
     /// </summary>
     public class InstanceLoader
     {
@@ -121,10 +141,15 @@ namespace Common.Xml
         {
             foreach (PropertyInfo property in properties.Properties)
             {
+                var persist = property.GetCustomAttribute<PersistAttribute>(true);
                 if (node.HasAttribute(property.Name))
                 {
                     object value = Convert.ChangeType(node.GetAttribute(property.Name), property.PropertyType, CultureInfo.InvariantCulture);
                     property.SetValue(instance, value);
+                }
+                else if (persist.HasDefaultValue)
+                {
+                    property.SetValue(instance, Convert.ChangeType(persist.DefaultValue, property.PropertyType, CultureInfo.InvariantCulture));
                 }
             }
         }

@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Area C: daily events, their options' costs and effects, and the requirements they rest on.
+    /// </summary>
+    public class GameEventTests : World
+    {
+        /// <summary>
+        /// Starts the school year and runs school days minute by minute until an event is
+        /// announced; returns the popup, which is open.
+        /// </summary>
+        private static GameEventPopupHandler RunUntilAnEventIsAnnounced()
+        {
+            PassSplash();
+            var popups = Record(GameSignals.OPEN_EVENT_POPUP);
+            GameSignals.START_SCHOOL_YEAR.Dispatch();
+            Engine.RunFor(5f);
+            Time.fixedStep = 1f;
+            for (int day = 0; day < 30 && popups.Count == 0; day++)
+            {
+                GameSignals.TRANSITION_TO_NEXT_DAY.Dispatch();
+                Engine.RunFor(5f);
+                for (int minute = 0; minute < 10 * 60 && popups.Count == 0; minute++)
+                {
+                    Engine.Frame();
+                }
+            }
+            Time.fixedStep = Host.Program.STEP;
+            Assert.Single(popups);
+            return Find<GameEventPopupHandler>();
+        }
+
+        [Fact]
+        public void DailyEventIsAnnouncedAndTheChosenOptionIsPaidThenApplied()
+        {
+            var popup = RunUntilAnEventIsAnnounced();
+            var panels = Record(GameSignals.OPEN_EVENT_PANEL);
+            popup.Accept();
+            Assert.Single(panels);
+
+            var ui = Find<GameEventUiHandler>();
+            var instance = Get<GameEvent.EventInstance>(ui, "eventInstance");
+            // Only the approval events can happen at the start: the donation needs prestige.
+            Assert.Contains(instance.IntId, new[] { Host.EventsScene.STUDENT_APPROVAL, Host.EventsScene.TEACHER_APPROVAL });
+            var cards = Get<EventOptionDisplay[]>(ui, "optionDisplays");
+            int funds = GameQueries.GET_FUNDS.Execute();
+            int prestige = GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute();
+            int cost = ((FundsCost)instance.Options[0].Costs[0]).amount.Value;
+            Assert.Equal("-$" + cost.AsCommaSeparated(), Get<Text>(Get<Transform>(cards[0], "costsParent").GetChild(0).GetComponent<EventCostDisplay>(), "label").text);
+            Assert.Equal("100% chance", Get<Text>(cards[0], "chanceLabel").text);
+
+            Get<Button>(cards[0], "button").onClick.Invoke();
+            Assert.Equal(funds - cost, GameQueries.GET_FUNDS.Execute());
+            Assert.False(Get<Button>(cards[1], "button").interactable);
+            Assert.Equal(prestige, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            Engine.RunFor(3f);
+            Assert.Equal(prestige + 5, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+            Assert.True(Get<Button>(ui, "closeButton").interactable);
+        }
+    
+        [Fact]
+        public void IgnoringEventsCostsPrestigeThatDoublesUntilOneIsAccepted()
+        {
+            var popup = RunUntilAnEventIsAnnounced();
+            popup.Ignore();
+            popup.Ignore();
+            Assert.Equal(-10, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            // The popup ignores the event itself once its minute runs out.
+            popup.Open();
+            Engine.RunFor(59f);
+            Assert.Equal(-10, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+            Engine.RunFor(2f);
+            Assert.Equal(-30, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            GameSignals.COMPLETE_RESEARCH.ClearParameters();
+            GameSignals.COMPLETE_RESEARCH.AddParameter("ResearchCategory", "ReducePrestigeLoss");
+            GameSignals.COMPLETE_RESEARCH.Dispatch();
+            GameSignals.IGNORE_EVENT.Dispatch();
+            Assert.Equal(-31, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            GameSignals.ACCEPT_EVENT.Dispatch();
+            Assert.Equal(10, GameEventsHandler.GET_IGNORE_DAMAGE.Execute());
+        }
+    
+        [Fact]
+        public void BrowserListsEveryEventSortedFiltersThemAndOpensOne()
+        {
+            PassSplash();
+            Transform events = Find<GameEventsHandler>().transform;
+            var browser = Enumerable.Range(0, events.childCount).Select(i => events.GetChild(i).GetComponent<GameEventsBrowserHandler>()).Single(b => b != null);
+            browser.gameObject.SetActive(true);
+            Engine.RunFor(1f);
+            var rows = Get<List<EventToTestRow>>(browser, "rows");
+            Assert.Equal(new[] { "AlumniDonation - Alumni Donation", "StudentApproval - Student Council", "TeacherApproval - Faculty Meeting" }, rows.Select(r => r.Header));
+
+            browser.SearchText = " TEACHERS ask ";
+            Assert.Equal(new[] { false, false, true }, rows.Select(r => r.gameObject.activeSelf));
+            browser.SearchText = "";
+            Assert.All(rows, r => Assert.True(r.gameObject.activeSelf));
+
+            var panels = Record(GameSignals.OPEN_EVENT_PANEL);
+            Get<Button>(rows[0], "openButton").onClick.Invoke();
+            Assert.Single(panels);
+            Assert.Equal("Alumni Donation", Get<Text>(Find<GameEventUiHandler>(), "headerLabel").text);
+        }
+
+        private static T Data<T>(params object[] properties) where T : new()
+        {
+            var data = new T();
+            for (int i = 0; i < properties.Length; i += 2)
+            {
+                typeof(T).GetProperty((string)properties[i]).SetValue(data, properties[i + 1]);
+            }
+            return data;
+        }
+
+        [Fact]
+        public void RequirementsAreMetOnTheSchoolStateTheyName()
+        {
+            PassSplash();
+            var atLeast = Data<HasFundsGreaterThanOrEqual>("valueToCompare", new NamedInt(50000));
+            var atMost = Data<HasFundsLesserThanOrEqual>("valueToCompare", new NamedInt(49999));
+            Assert.True(atLeast.IsMet());
+            Assert.False(atMost.IsMet());
+            GameSignals.USE_FUNDS.Dispatch(new FundParameters(1, "Test"));
+            Assert.False(atLeast.IsMet());
+            Assert.True(atMost.IsMet());
+
+            var prestige = Data<HasPrestigeGreaterThanOrEqual>("valueToCompare", new NamedInt(10));
+            Assert.False(prestige.IsMet());
+            Assert.Equal("Needs at least 10 prestige.", prestige.UnmetText);
+            GameSignals.ADD_PRESTIGE.Dispatch(new DeltaPrestige(10));
+            Assert.True(prestige.IsMet());
+            Assert.True(Data<HasPrestigeEqualTo>("valueToCompare", new NamedInt(10)).IsMet());
+
+            Assert.True(Data<IsDayEqualTo>("valueToCompare", new NamedInt(1)).IsMet());
+            Assert.False(Data<IsDayGreaterThanOrEqual>("valueToCompare", new NamedInt(2)).IsMet());
+            Assert.True(Data<IsHourLesserThanOrEqual>("valueToCompare", new NamedInt(6)).IsMet());
+            Assert.False(Data<IsHourGreaterThanOrEqual>("valueToCompare", new NamedInt(7)).IsMet());
+            Assert.True(Data<IsSchoolYearEqualTo>("valueToCompare", new NamedInt(1)).IsMet());
+
+            var locked = Data<ResearchLocked>("researchCategory", new NamedString("Library"));
+            var unlocked = Data<ResearchUnlocked>("researchCategory", new NamedString("Library"));
+            Assert.True(locked.IsMet());
+            Assert.False(unlocked.IsMet());
+            GameSignals.COMPLETE_RESEARCH.ClearParameters();
+            GameSignals.COMPLETE_RESEARCH.AddParameter("ResearchCategory", "Library");
+            GameSignals.COMPLETE_RESEARCH.Dispatch();
+            Assert.False(locked.IsMet());
+            Assert.True(unlocked.IsMet());
+
+            var offices = Data<HasZonesGreaterThanOrEqual>("zoneType", new NamedString("OfficeZone"), "valueToCompare", new NamedInt(1));
+            Assert.False(offices.IsMet());
+            GameSignals.CREATE_ZONE.ClearParameters();
+            GameSignals.CREATE_ZONE.AddParameter("ZoneType", "OfficeZone");
+            GameSignals.CREATE_ZONE.AddParameter("MinTilePosition", new Common.Math.IntVector2(1, 1));
+            GameSignals.CREATE_ZONE.AddParameter("MaxTilePosition", new Common.Math.IntVector2(3, 3));
+            GameSignals.CREATE_ZONE.Dispatch();
+            Assert.True(offices.IsMet());
+            Assert.False(new CantBeMet().IsMet());
+        }
+
+        [Fact]
+        public void CostsTellWhetherTheSchoolCanAffordThemAndEffectsChangeTheSchool()
+        {
+            PassSplash();
+            var funds = Data<FundsCost>("amount", new NamedInt(50001));
+            Assert.False(funds.CanAfford);
+            Assert.Equal("-$50,001", funds.Text);
+            var prestige = Data<PrestigeCost>("amount", new NamedInt(5));
+            Assert.False(prestige.CanAfford);
+            Assert.Equal("-5", prestige.Text);
+
+            Data<FundsGainCost>("amount", new NamedInt(1)).Pay();
+            Assert.True(funds.CanAfford);
+            funds.Pay();
+            Data<PrestigeGainCost>("amount", new NamedInt(5)).Pay();
+            Assert.True(prestige.CanAfford);
+            prestige.Pay();
+            Assert.Equal(0, GameQueries.GET_FUNDS.Execute());
+            Assert.Equal(0, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            var multipliers = Record(GameSignals.SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER);
+            var goons = Data<ReduceGoonsVisitChanceCost>("amount", new NamedFloat(0.25f));
+            Assert.Equal("-25%", goons.Text);
+            goons.Pay();
+            Assert.Equal(new[] { 0.75f }, multipliers);
+
+            var add = Data<AddFunds>("amount", new NamedInt(1200));
+            Assert.Equal("+$1,200", add.Text);
+            add.Apply();
+            Data<DeductFunds>("amount", new NamedInt(200)).Apply();
+            Data<AddPrestige>("amount", new NamedInt(3)).Apply();
+            Data<DeductPrestige>("amount", new NamedInt(1)).Apply();
+            Assert.Equal(1000, GameQueries.GET_FUNDS.Execute());
+            Assert.Equal(2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+        }
+    }
+}
