@@ -73,14 +73,14 @@ namespace Host
             var events = new List<GameEvent.EventData>
             {
                 Event(STUDENT_APPROVAL, "StudentApproval", true, new List<GameEvent.Requirement>(),
-                    Option("HostStudentParty", 100, Costs(new FundsCost { amount = new NamedInt(2000) }), Effects(new AddPrestige { amount = new NamedInt(5) })),
-                    Option("DeclineStudentParty", 100, Costs(), Effects(new DeductPrestige { amount = new NamedInt(2) }))),
+                    Option("HostStudentParty", 100, Costs(new FundsCost { amount = new NamedInt("amount", 2000) }), Effects(new AddPrestige { amount = new NamedInt("amount", 5) })),
+                    Option("DeclineStudentParty", 100, Costs(), Effects(new DeductPrestige { amount = new NamedInt("amount", 2) }))),
                 Event(TEACHER_APPROVAL, "TeacherApproval", true, new List<GameEvent.Requirement>(),
-                    Option("RaiseTeacherBonus", 100, Costs(new FundsCost { amount = new NamedInt(3000) }), Effects(new AddPrestige { amount = new NamedInt(5) })),
-                    Option("KeepTeacherPay", 100, Costs(), Effects(new DeductPrestige { amount = new NamedInt(3) }))),
-                Event(ALUMNI_DONATION, "AlumniDonation", false, new List<GameEvent.Requirement> { new HasPrestigeGreaterThanOrEqual { valueToCompare = new NamedInt(10) } },
-                    Option("ThankTheAlumni", 80, Costs(new PrestigeCost { amount = new NamedInt(2) }), Effects(new AddFunds { amount = new NamedInt(5000) })),
-                    Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt(1) }))),
+                    Option("RaiseTeacherBonus", 100, Costs(new FundsCost { amount = new NamedInt("amount", 3000) }), Effects(new AddPrestige { amount = new NamedInt("amount", 5) })),
+                    Option("KeepTeacherPay", 100, Costs(), Effects(new DeductPrestige { amount = new NamedInt("amount", 3) }))),
+                Event(ALUMNI_DONATION, "AlumniDonation", false, new List<GameEvent.Requirement> { new HasPrestigeGreaterThanOrEqual { valueToCompare = new NamedInt("valueToCompare", 10) } },
+                    Option("ThankTheAlumni", 80, Costs(new PrestigeCost { amount = new NamedInt("amount", 2) }), Effects(new AddFunds { amount = new NamedInt("amount", 5000) })),
+                    Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt("amount", 1) }))),
             };
             Engine.SetField(pool, "events", events);
             return pool;

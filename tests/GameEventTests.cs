@@ -113,43 +113,39 @@ namespace Game.Tests
             Assert.Equal("Alumni Donation", Get<Text>(Find<GameEventUiHandler>(), "headerLabel").text);
         }
 
-        private static T Data<T>(params object[] properties) where T : new()
+        /// <summary>An authored requirement, cost or effect with its named values.</summary>
+        private static T Data<T>(params NamedVariable[] variables) where T : class
         {
-            var data = new T();
-            for (int i = 0; i < properties.Length; i += 2)
-            {
-                typeof(T).GetProperty((string)properties[i]).SetValue(data, properties[i + 1]);
-            }
-            return data;
+            return TypeUtils.Instantiate<T>(new ClassData(typeof(T).FullName, variables));
         }
 
         [Fact]
         public void RequirementsAreMetOnTheSchoolStateTheyName()
         {
             PassSplash();
-            var atLeast = Data<HasFundsGreaterThanOrEqual>("valueToCompare", new NamedInt(50000));
-            var atMost = Data<HasFundsLesserThanOrEqual>("valueToCompare", new NamedInt(49999));
+            var atLeast = Data<HasFundsGreaterThanOrEqual>(new NamedInt("valueToCompare", 50000));
+            var atMost = Data<HasFundsLesserThanOrEqual>(new NamedInt("valueToCompare", 49999));
             Assert.True(atLeast.IsMet());
             Assert.False(atMost.IsMet());
             GameSignals.USE_FUNDS.Dispatch(new FundParameters(1, "Test"));
             Assert.False(atLeast.IsMet());
             Assert.True(atMost.IsMet());
 
-            var prestige = Data<HasPrestigeGreaterThanOrEqual>("valueToCompare", new NamedInt(10));
+            var prestige = Data<HasPrestigeGreaterThanOrEqual>(new NamedInt("valueToCompare", 10));
             Assert.False(prestige.IsMet());
             Assert.Equal("Needs at least 10 prestige.", prestige.UnmetText);
             GameSignals.ADD_PRESTIGE.Dispatch(new DeltaPrestige(10));
             Assert.True(prestige.IsMet());
-            Assert.True(Data<HasPrestigeEqualTo>("valueToCompare", new NamedInt(10)).IsMet());
+            Assert.True(Data<HasPrestigeEqualTo>(new NamedInt("valueToCompare", 10)).IsMet());
 
-            Assert.True(Data<IsDayEqualTo>("valueToCompare", new NamedInt(1)).IsMet());
-            Assert.False(Data<IsDayGreaterThanOrEqual>("valueToCompare", new NamedInt(2)).IsMet());
-            Assert.True(Data<IsHourLesserThanOrEqual>("valueToCompare", new NamedInt(6)).IsMet());
-            Assert.False(Data<IsHourGreaterThanOrEqual>("valueToCompare", new NamedInt(7)).IsMet());
-            Assert.True(Data<IsSchoolYearEqualTo>("valueToCompare", new NamedInt(1)).IsMet());
+            Assert.True(Data<IsDayEqualTo>(new NamedInt("valueToCompare", 1)).IsMet());
+            Assert.False(Data<IsDayGreaterThanOrEqual>(new NamedInt("valueToCompare", 2)).IsMet());
+            Assert.True(Data<IsHourLesserThanOrEqual>(new NamedInt("valueToCompare", 6)).IsMet());
+            Assert.False(Data<IsHourGreaterThanOrEqual>(new NamedInt("valueToCompare", 7)).IsMet());
+            Assert.True(Data<IsSchoolYearEqualTo>(new NamedInt("valueToCompare", 1)).IsMet());
 
-            var locked = Data<ResearchLocked>("researchCategory", new NamedString("Library"));
-            var unlocked = Data<ResearchUnlocked>("researchCategory", new NamedString("Library"));
+            var locked = Data<ResearchLocked>(new NamedString("researchCategory", "Library"));
+            var unlocked = Data<ResearchUnlocked>(new NamedString("researchCategory", "Library"));
             Assert.True(locked.IsMet());
             Assert.False(unlocked.IsMet());
             GameSignals.COMPLETE_RESEARCH.ClearParameters();
@@ -158,7 +154,7 @@ namespace Game.Tests
             Assert.False(locked.IsMet());
             Assert.True(unlocked.IsMet());
 
-            var offices = Data<HasZonesGreaterThanOrEqual>("zoneType", new NamedString("OfficeZone"), "valueToCompare", new NamedInt(1));
+            var offices = Data<HasZonesGreaterThanOrEqual>(new NamedString("zoneType", "OfficeZone"), new NamedInt("valueToCompare", 1));
             Assert.False(offices.IsMet());
             GameSignals.CREATE_ZONE.ClearParameters();
             GameSignals.CREATE_ZONE.AddParameter("ZoneType", "OfficeZone");
@@ -173,34 +169,34 @@ namespace Game.Tests
         public void CostsTellWhetherTheSchoolCanAffordThemAndEffectsChangeTheSchool()
         {
             PassSplash();
-            var funds = Data<FundsCost>("amount", new NamedInt(50001));
+            var funds = Data<FundsCost>(new NamedInt("amount", 50001));
             Assert.False(funds.CanAfford);
             Assert.Equal("-$50,001", funds.Text);
-            var prestige = Data<PrestigeCost>("amount", new NamedInt(5));
+            var prestige = Data<PrestigeCost>(new NamedInt("amount", 5));
             Assert.False(prestige.CanAfford);
             Assert.Equal("-5", prestige.Text);
 
-            Data<FundsGainCost>("amount", new NamedInt(1)).Pay();
+            Data<FundsGainCost>(new NamedInt("amount", 1)).Pay();
             Assert.True(funds.CanAfford);
             funds.Pay();
-            Data<PrestigeGainCost>("amount", new NamedInt(5)).Pay();
+            Data<PrestigeGainCost>(new NamedInt("amount", 5)).Pay();
             Assert.True(prestige.CanAfford);
             prestige.Pay();
             Assert.Equal(0, GameQueries.GET_FUNDS.Execute());
             Assert.Equal(0, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
 
             var multipliers = Record(GameSignals.SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER);
-            var goons = Data<ReduceGoonsVisitChanceCost>("amount", new NamedFloat(0.25f));
+            var goons = Data<ReduceGoonsVisitChanceCost>(new NamedFloat("amount", 0.25f));
             Assert.Equal("-25%", goons.Text);
             goons.Pay();
             Assert.Equal(new[] { 0.75f }, multipliers);
 
-            var add = Data<AddFunds>("amount", new NamedInt(1200));
+            var add = Data<AddFunds>(new NamedInt("amount", 1200));
             Assert.Equal("+$1,200", add.Text);
             add.Apply();
-            Data<DeductFunds>("amount", new NamedInt(200)).Apply();
-            Data<AddPrestige>("amount", new NamedInt(3)).Apply();
-            Data<DeductPrestige>("amount", new NamedInt(1)).Apply();
+            Data<DeductFunds>(new NamedInt("amount", 200)).Apply();
+            Data<AddPrestige>(new NamedInt("amount", 3)).Apply();
+            Data<DeductPrestige>(new NamedInt("amount", 1)).Apply();
             Assert.Equal(1000, GameQueries.GET_FUNDS.Execute());
             Assert.Equal(2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
         }

@@ -1,11 +1,21 @@
 namespace Common
 {
     /// <summary>
-    /// An int that authored data sets on a data class's property.
+    /// A value that authored data sets on the property of the same name.
     /// </summary>
-    public class NamedInt
+    public abstract class NamedVariable
     {
-        public NamedInt(int value)
+        protected NamedVariable(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
+    public class NamedInt : NamedVariable
+    {
+        public NamedInt(string name, int value) : base(name)
         {
             Value = value;
         }
@@ -13,12 +23,9 @@ namespace Common
         public int Value { get; }
     }
 
-    /// <summary>
-    /// A float that authored data sets on a data class's property.
-    /// </summary>
-    public class NamedFloat
+    public class NamedFloat : NamedVariable
     {
-        public NamedFloat(float value)
+        public NamedFloat(string name, float value) : base(name)
         {
             Value = value;
         }
@@ -26,12 +33,9 @@ namespace Common
         public float Value { get; }
     }
 
-    /// <summary>
-    /// A bool that authored data sets on a data class's property.
-    /// </summary>
-    public class NamedBool
+    public class NamedBool : NamedVariable
     {
-        public NamedBool(bool value)
+        public NamedBool(string name, bool value) : base(name)
         {
             Value = value;
         }
@@ -39,12 +43,9 @@ namespace Common
         public bool Value { get; }
     }
 
-    /// <summary>
-    /// A string that authored data sets on a data class's property.
-    /// </summary>
-    public class NamedString
+    public class NamedString : NamedVariable
     {
-        public NamedString(string value)
+        public NamedString(string name, string value) : base(name)
         {
             Value = value;
         }
