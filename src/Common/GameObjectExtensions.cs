@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Common
 {
     /// <summary>
-    /// Shorthands for showing and hiding objects.
+    /// Shorthands over game objects: showing, hiding and required components.
     /// </summary>
     public static class GameObjectExtensions
     {
@@ -15,6 +15,27 @@ namespace Common
         public static void Deactivate(this GameObject gameObject)
         {
             gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// Like GetComponent, but asserts that the component is there.
+        /// </summary>
+        public static T GetRequiredComponent<T>(this GameObject gameObject) where T : Component
+        {
+            T component = gameObject.GetComponent<T>();
+            Assertion.AssertNotNull(component, typeof(T).Name);
+            return component;
+        }
+    }
+
+    public static class ComponentExtensions
+    {
+        /// <summary>
+        /// Like GetComponent, but asserts that the component is there.
+        /// </summary>
+        public static T GetRequiredComponent<T>(this Component component) where T : Component
+        {
+            return component.gameObject.GetRequiredComponent<T>();
         }
     }
 }

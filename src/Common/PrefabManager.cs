@@ -1,57 +1,55 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Common;
 
-namespace Common
+/// <summary>
+/// Makes instances of its prefabs by name. A requested instance is active; an instance that
+/// its SwarmItem recycles is kept and handed out again by the next request for its prefab.
+/// </summary>
+public class PrefabManager : MonoBehaviour
 {
-    /// <summary>
-    /// Makes instances of its prefabs by name. A requested instance is active; an instance that
-    /// its SwarmItem recycles is kept and handed out again by the next request for its prefab.
-    /// </summary>
-    public class PrefabManager : MonoBehaviour
+    [SerializeField]
+    private GameObject[] prefabs;
+
+    private readonly Dictionary<string, Stack<GameObject>> recycled = new Dictionary<string, Stack<GameObject>>();
+
+    public GameObject Request(string prefabName)
     {
-        [SerializeField]
-        private GameObject[] prefabs;
-
-        private readonly Dictionary<string, Stack<GameObject>> recycled = new Dictionary<string, Stack<GameObject>>();
-
-        public GameObject Request(string prefabName)
+        if (recycled.TryGetValue(prefabName, out Stack<GameObject> stack) && stack.Count > 0)
         {
-            if (recycled.TryGetValue(prefabName, out Stack<GameObject> stack) && stack.Count > 0)
-            {
-                GameObject reused = stack.Pop();
-                reused.SetActive(true);
-                return reused;
-            }
+            GameObject reused = stack.Pop();
+            reused.SetActive(true);
+            return reused;
+        }
 
-            foreach (GameObject prefab in prefabs)
+        foreach (GameObject prefab in prefabs)
+        {
+            if (prefab.name == prefabName)
             {
-                if (prefab.name == prefabName)
+                GameObject instance = Instantiate(prefab, transform);
+                instance.name = prefabName;
+                SwarmItem item = instance.GetComponent<SwarmItem>();
+                if (item != null)
                 {
-                    GameObject instance = Instantiate(prefab, transform);
-                    instance.name = prefabName;
-                    SwarmItem item = instance.GetComponent<SwarmItem>();
-                    if (item != null)
-                    {
-                        item.Owner = this;
-                    }
-                    instance.SetActive(true);
-                    return instance;
+                    item.Owner = this;
                 }
+                instance.SetActive(true);
+                return instance;
             }
-            Assertion.Assert(false, "No prefab named " + prefabName);
-            return null;
         }
+        Assertion.Assert(false, "No prefab named " + prefabName);
+        return null;
+    }
 
-        internal void Recycle(GameObject instance)
+    internal void Recycle(GameObject instance)
+    {
+        instance.SetActive(false);
+        instance.transform.SetParent(transform);
+        if (!recycled.TryGetValue(instance.name, out Stack<GameObject> stack))
         {
-            instance.SetActive(false);
-            instance.transform.SetParent(transform);
-            if (!recycled.TryGetValue(instance.name, out Stack<GameObject> stack))
-            {
-                stack = new Stack<GameObject>();
-                recycled[instance.name] = stack;
-            }
-            stack.Push(instance);
+            stack = new Stack<GameObject>();
+            recycled[instance.name] = stack;
         }
+        stack.Push(instance);
     }
 }

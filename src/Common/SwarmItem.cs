@@ -1,18 +1,16 @@
 using UnityEngine;
+using Common;
 
-namespace Common
+/// <summary>
+/// Marks an instance that goes back to the PrefabManager that made it, to be handed out again.
+/// </summary>
+public class SwarmItem : MonoBehaviour
 {
-    /// <summary>
-    /// Marks an instance that goes back to the PrefabManager that made it, to be handed out again.
-    /// </summary>
-    public class SwarmItem : MonoBehaviour
-    {
-        internal PrefabManager Owner { get; set; }
+    internal PrefabManager Owner { get; set; }
 
-        public void Recycle()
-        {
-            Assertion.AssertNotNull(Owner, "SwarmItem without a PrefabManager");
-            Owner.Recycle(gameObject);
-        }
+    public void Recycle()
+    {
+        Assertion.AssertNotNull(Owner, "SwarmItem without a PrefabManager");
+        Owner.Recycle(gameObject);
     }
 }

@@ -7,21 +7,6 @@ namespace Common
     /// </summary>
     public static class UnityUtils
     {
-        /// <summary>
-        /// Like GetComponent, but asserts that the component is there.
-        /// </summary>
-        public static T GetRequiredComponent<T>(this GameObject gameObject) where T : Component
-        {
-            T component = gameObject.GetComponent<T>();
-            Assertion.AssertNotNull(component, typeof(T).Name);
-            return component;
-        }
-
-        public static T GetRequiredComponent<T>(this Component component) where T : Component
-        {
-            return component.gameObject.GetRequiredComponent<T>();
-        }
-
         public static void SetValueExtents(this UnityEngine.UI.Slider slider, float minValue, float maxValue)
         {
             slider.minValue = minValue;
