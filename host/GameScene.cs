@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Common;
 using Game;
 using Game.Console;
+using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -37,6 +38,37 @@ namespace Host
             (12, new Color(1f, 1f, 1f)),
             (18, new Color(0.9f, 0.6f, 0.45f)),
             (24, new Color(0.25f, 0.3f, 0.55f)),
+        };
+
+        /// <summary>The hotkey categories; an action names its category by its place here.</summary>
+        public static readonly string[] ACTION_CATEGORIES = { "Time", "Camera", "Building" };
+
+        /// <summary>The rebindable actions: name, category and default key.</summary>
+        public static readonly (string action, int category, KeyCode key)[] ACTIONS =
+        {
+            ("NormalSpeed", 0, KeyCode.Alpha1),
+            ("FastSpeed", 0, KeyCode.Alpha2),
+            ("FasterSpeed", 0, KeyCode.Alpha3),
+            ("ZoomIn", 1, KeyCode.Z),
+            ("ZoomOut", 1, KeyCode.X),
+            ("RotateObject", 2, KeyCode.R),
+        };
+
+        /// <summary>The help panel's rows: the key and the function it has.</summary>
+        public static readonly (string key, string function)[] HELP_HOTKEYS =
+        {
+            ("1", "NormalSpeed"),
+            ("2", "FastSpeed"),
+            ("3", "FasterSpeed"),
+            ("Q", "Remove"),
+        };
+
+        /// <summary>The credits: each section's heading term and its lines.</summary>
+        public static readonly (string labelTermId, string[] items)[] CREDITS =
+        {
+            ("Development", new[] { "Developer One", "Developer Two" }),
+            ("ArtAndDesign", new[] { "Artist One" }),
+            ("SpecialThanks", new[] { "Our testers" }),
         };
 
         public static void Load()
@@ -111,9 +143,12 @@ namespace Host
                 "disabledTooltipLocalizedKey", "PrincipalOfficeUnusableTooltip",
                 "localizedNotificationMessage", "PrincipalOfficeUnlocked",
                 "notificationMessage", "PrincipalOfficeUnusable");
+            var feedback = Scene.Create("FeedbackPopup", hud.transform);
+            Scene.Add<HudUserReportHandler>(feedback);
             timerHotkeys.SetActive(true);
             toolHotkeys.SetActive(true);
             principalToggle.SetActive(true);
+            feedback.SetActive(true);
 
             foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap() })
             {
@@ -185,6 +220,8 @@ namespace Host
 
         private static void LoadTitle()
         {
+            LoadInput();
+
             var splash = Scene.Create("DevSplash");
             Scene.Add(splash, "DevSplash", "inputLayerName", "DevSplash", "duration", SPLASH_DURATION);
 
@@ -218,10 +255,124 @@ namespace Host
             Scene.Add<GameLoadTimer>(managers);
             Scene.Add<ConsoleCommandsInstaller>(managers);
 
-            foreach (var go in new[] { splash, loading, title, calendar, fade, managers })
+            foreach (var go in new[] { splash, loading, title, calendar, fade, managers, LoadHelp(), LoadCredits(), LoadUserReport() })
             {
                 go.SetActive(true);
             }
+        }
+
+        /// <summary>Rewired's input manager: the actions, their default keys, and rotation on the right mouse button too.</summary>
+        private static void LoadInput()
+        {
+            var categories = new InputCategory[ACTION_CATEGORIES.Length];
+            for (int i = 0; i < categories.Length; i++)
+            {
+                categories[i] = new InputCategory { descriptiveName = ACTION_CATEGORIES[i] };
+            }
+            var actions = new InputAction[ACTIONS.Length];
+            var keys = new ActionBinding[ACTIONS.Length];
+            for (int i = 0; i < actions.Length; i++)
+            {
+                var (name, category, key) = ACTIONS[i];
+                actions[i] = new InputAction { id = i, name = name, descriptiveName = name, type = InputActionType.Button, categoryId = category };
+                keys[i] = new ActionBinding(name, key);
+            }
+            var input = Scene.Create("Rewired Input Manager");
+            Scene.Add<InputManager>(input,
+                "actionCategories", categories,
+                "actions", actions,
+                "keyboardMap", keys,
+                "mouseMap", new[] { new ActionBinding("RotateObject", KeyCode.Mouse1) });
+            input.SetActive(true);
+        }
+
+        /// <summary>The help panel: the hotkey list, and under it the rebindable keys.</summary>
+        private static GameObject LoadHelp()
+        {
+            var prefabs = Scene.Create("Prefabs");
+            var row = Scene.Create("HotkeyRow", prefabs.transform);
+            var function = Scene.Child<Text>(row, "Function");
+            Scene.Add<HotkeyRowDisplay>(row,
+                "keyLabel", Scene.Child<Text>(row, "Key"),
+                "functionLabel", function,
+                "localize", function.gameObject.AddComponent<LocalizerUguiText>());
+            row.SetActive(true);
+
+            var entries = new HelpHotkeyEntry[HELP_HOTKEYS.Length];
+            for (int i = 0; i < entries.Length; i++)
+            {
+                entries[i] = new HelpHotkeyEntry { Key = HELP_HOTKEYS[i].key, Function = HELP_HOTKEYS[i].function };
+            }
+            var help = Scene.Create("HelpPanel");
+            Scene.Add<HelpPanelHandler>(help, "contentParent", Content(help), "rowPrefab", row, "entries", entries);
+
+            var category = Scene.Create("RewiredCategorySubHeader");
+            Scene.Child<Text>(category, "Label");
+            var item = Scene.Create("RewiredActionKeyItem");
+            var primary = Scene.Child<Button>(item, "PrimaryKey");
+            var secondary = Scene.Child<Button>(item, "SecondaryKey");
+            Scene.Add<RewiredActionKeyItem>(item,
+                "actionLabel", Scene.Child<Text>(item, "Action"),
+                "primaryKey", primary,
+                "primaryKeyText", Scene.Child<Text>(primary.gameObject, "Label"),
+                "secondaryKey", secondary,
+                "secondaryKeyText", Scene.Child<Text>(secondary.gameObject, "Label"));
+            var hotkeys = Scene.Create("Hotkeys", help.transform);
+            Scene.Add<RewiredHotkeyHandler>(hotkeys,
+                "pool", Scene.Add<PrefabManager>(hotkeys, "prefabs", new[] { category, item }),
+                "contentParent", Content(hotkeys));
+            hotkeys.SetActive(true);
+            return help;
+        }
+
+        private static GameObject LoadCredits()
+        {
+            var icon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            var sections = new CreditsSection[CREDITS.Length];
+            for (int i = 0; i < sections.Length; i++)
+            {
+                sections[i] = new CreditsSection();
+                Engine.SetField(sections[i], "labelTermId", CREDITS[i].labelTermId);
+                Engine.SetField(sections[i], "icon", icon);
+                Engine.SetField(sections[i], "items", CREDITS[i].items);
+            }
+            var creditsData = ScriptableObject.CreateInstance<CreditsData>();
+            Engine.SetField(creditsData, "sections", sections);
+
+            var sectionRow = Scene.Create("CreditsSectionRow");
+            Scene.Add<CreditsSectionRow>(sectionRow, "icon", Scene.Child<Image>(sectionRow, "Icon"), "label", Scene.Child<Text>(sectionRow, "Label"));
+            var itemRow = Scene.Create("CreditsItemRow");
+            Scene.Add<CreditsItemRow>(itemRow, "label", Scene.Child<Text>(itemRow, "Label"));
+            var credits = Scene.Create("CreditsPanel");
+            Scene.Add<CreditsHandler>(credits,
+                "creditsData", creditsData,
+                "pool", Scene.Add<PrefabManager>(credits, "prefabs", new[] { sectionRow, itemRow }),
+                "contentRoot", Content(credits));
+            return credits;
+        }
+
+        /// <summary>The bug report panel with the reporting SDK's script, and the data privacy button.</summary>
+        private static GameObject LoadUserReport()
+        {
+            var report = Scene.Create("UserReportPanel");
+            Scene.Add<UserReportHandler>(report,
+                "userReportingScript", Scene.Add<UserReportingScript>(report),
+                "attachmentLabel", Scene.Child<Text>(report, "Attachments"),
+                "email", Scene.Child<Text>(report, "Email"),
+                "name", Scene.Child<Text>(report, "Name"),
+                "subscribeToggle", Scene.Child<Toggle>(report, "Subscribe"));
+            var privacy = Scene.Create("DataPrivacyButton", report.transform);
+            Scene.Add<DataPrivacyHandler>(privacy);
+            privacy.SetActive(true);
+            return report;
+        }
+
+        /// <summary>A panel's content: the parent of the rows it makes.</summary>
+        private static RectTransform Content(GameObject panel)
+        {
+            var content = Scene.Create("Content", panel.transform);
+            content.SetActive(true);
+            return (RectTransform)content.transform;
         }
     }
 }

@@ -122,5 +122,17 @@ namespace Game
         public static readonly TypedSignal<int> STOP_TRASH_COLLECTION_BY_DAYS = new TypedSignal<int>();
         public static readonly TypedSignal<float> SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER = new TypedSignal<float>();
         public static readonly TypedSignal<bool> SET_FLAGS_VISIBILITY = new TypedSignal<bool>();
+
+        // Help, credits and feedback
+        public static readonly Signal OPEN_TITLE_SCREEN = new Signal("OpenTitleScreen");
+        public static readonly Signal LANGUAGE_CHANGED = new Signal("LanguageChanged");
+        public static readonly Signal CLEAR_BLOCKING_UI = new Signal("ClearBlockingUi");
+        public static readonly Signal CLOSE_HELP_PANEL = new Signal("CloseHelpPanel");
+        public static readonly Signal OPEN_BIND_KEY_POPUP = new Signal("OpenBindKeyPopup");
+        public static readonly Signal CLOSE_BIND_KEY_POPUP = new Signal("CloseBindKeyPopup");
+        public static readonly Signal SHOW_MODAL_MESSAGE = new Signal("ShowModalMessage");
+        public static readonly Signal CLOSE_FEEDBACK_POPUP = new Signal("CloseFeedbackPopup");
+        public static readonly Signal OPEN_USER_REPORT_PANEL = new Signal("OpenUserReportPanel");
+        public static readonly Signal AUTO_SAVE = new Signal("AutoSave");
     }
 }

@@ -97,9 +97,8 @@ namespace Game
             {
                 foreach (string attachment in attachments)
                 {
-                    // Filename is taken after the last backslash, so forward-slash paths keep
-                    // their folders.
-                    string attachmentFilename = attachment.Split('\\').Last();
+                    // Filename is taken after the last backslash or slash.
+                    string attachmentFilename = attachment.Split('\\', '/').Last();
                     string extension = attachmentFilename.Split('.').Last();
                     // Everything not xml or txt counts as an image, matching the picker's filters.
                     string mimeType = "image/*";
