@@ -56,11 +56,21 @@ namespace Game
         /// <summary>
         /// The term's translation is formatted with the parameters ({0}, {1}, ...).
         /// </summary>
-        public static void AddNotification(string termId, object[] parameters, bool isPositive, INotificationFocusResolver focusResolver)
+        public static void AddNotification(string termId, object[] parameters = null, bool isPositive = false, INotificationFocusResolver focusResolver = null)
         {
             string text = string.Format(LocalizationCenter.GetTranslation(termId), parameters ?? new object[0]);
             NOTIFICATIONS.Add(new Notification(text, isPositive, focusResolver));
             Debug.Log("Notification: " + text);
+        }
+
+        public static void AddNotification(string termId, bool isPositive)
+        {
+            AddNotification(termId, null, isPositive, null);
+        }
+
+        public static void AddNotification(string termId, object[] parameters, INotificationFocusResolver focusResolver)
+        {
+            AddNotification(termId, parameters, false, focusResolver);
         }
     }
 }

@@ -200,5 +200,26 @@ namespace Game.Tests
             Assert.Equal(1000, GameQueries.GET_FUNDS.Execute());
             Assert.Equal(2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
         }
+    
+        [Fact]
+        public void EffectsOnStudentsHandTheirOwnersTheCountAndTheGender()
+        {
+            PassSplash();
+            var leaving = Record(GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE);
+            var delinquents = Record(GameSignals.SET_DELINQUENTS);
+            var expelled = Record(GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS);
+            Data<StudentsWithGenderWillLeave>(new NamedInt("studentCount", 3), new NamedString("gender", "Female")).Apply();
+            Data<StudentsWithGenderBecomeTruants>(new NamedInt("studentCount", 2), new NamedString("gender", "Male")).Apply();
+            Data<ExpelRandomStudents>(new NamedInt("studentCount", 4), new NamedString("gender", "")).Apply();
+
+            Assert.Equal(3, leaving[0].count);
+            Assert.True(leaving[0].genderIndex.IsSome);
+            Assert.Equal(1, leaving[0].genderIndex.Match(new DelegateFuncOptionMatcher<int, int>(index => index)));
+            Assert.Equal(0, delinquents[0].genderIndex.Match(new DelegateFuncOptionMatcher<int, int>(index => index)));
+            Assert.Equal(DelinquencyType.TRUANT.Id, delinquents[0].delinquencyType);
+            Assert.Equal(4, expelled[0].count);
+            Assert.True(expelled[0].genderIndex.IsNone);
+            Assert.Equal("XStudentsExpelled", NotificationManager.Notifications.Last().text);
+        }
     }
 }

@@ -253,7 +253,8 @@ namespace Game.Tests
         {
             signal.AddListener(value => dispatched.Add(name + " " + (typeof(T).IsPrimitive
                 ? Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture)
-                : string.Join(" ", typeof(T).GetFields().Select(f => f.Name + "=" + f.GetValue(value))))));
+                // A filter the console leaves unset (an Option that is none) is not shown.
+                : string.Join(" ", typeof(T).GetFields().Where(f => !(f.GetValue(value) is Common.Option<int> option && option.IsNone)).Select(f => f.Name + "=" + f.GetValue(value))))));
         }
 
         private static string Describe(Signal signal)
