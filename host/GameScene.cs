@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Common;
 using Game;
 using Game.Console;
+using TorsaNex.Steam.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -42,7 +43,9 @@ namespace Host
         public static void Load()
         {
             LoadTitle();
+            LoadModsAndLanguages();
             LoadGame();
+            LoadAchievements();
         }
 
         private static GameObject LoadLightMap()
@@ -181,6 +184,158 @@ namespace Host
             toggle.onValueChanged.AddPersistentListener(selectable, "ToggleValue");
             toggle.onValueChanged.AddPersistentListener(colorSetter, "ToggleValue");
             return prefab;
+        }
+
+        /// <summary>
+        /// The title's language selection, workshop browsers, subscribed mods, mod development,
+        /// uploads and the mods installer.
+        /// </summary>
+        private static void LoadModsAndLanguages()
+        {
+            var localization = Scene.Create("Localization");
+            Scene.Add<TranslationLoader>(localization);
+            var languages = Scene.Create("LanguageSelection");
+            Scene.Add<LanguageSelectionHandler>(languages,
+                "dropdown", Scene.Child<Dropdown>(languages, "Dropdown"),
+                "languagesStreamingAssetsFolder", "BaseGame/Data/Languages");
+
+            var browser = Scene.Create("ModsBrowser");
+            Scene.Add<ModsBrowserPanel>(browser, "steamWorkshopBrowse", browser.AddComponent<SteamWorkshopUIBrowse>());
+            var languageBrowser = Scene.Create("LanguageModsBrowser");
+            Scene.Add<LanguageModsBrowserPanel>(languageBrowser,
+                "steamWorkshopBrowse", languageBrowser.AddComponent<SteamWorkshopUIBrowse>(),
+                "localizationPromptPanel", Scene.Create("LocalizationPrompt", languageBrowser.transform));
+            var schoolsBrowser = Scene.Create("SchoolsBrowser");
+            Scene.Add<CustomTagModsBrowserPanel>(schoolsBrowser,
+                "steamWorkshopBrowse", schoolsBrowser.AddComponent<SteamWorkshopUIBrowse>(),
+                "signalName", GameSignals.OPEN_SCHOOLS_BROWSER.Name,
+                "headerText", Scene.Child<Text>(schoolsBrowser, "Header"),
+                "header", "WorkshopSchools",
+                "tagList", new List<string> { "School" });
+
+            var mods = Scene.Create("SubscribedMods");
+            var modsManager = Scene.Add<SubscribedModsManager>(mods);
+            var languageMods = Scene.Create("LanguageMods", mods.transform);
+            // The language list is internal to the game: it is added by name, as the scene does.
+            var languageItems = Scene.Add(languageMods, "SubscribedLanguagesPanelHandler",
+                "pool", Scene.Add<PrefabManager>(languageMods, "prefabs", new[] { ModEntryPrefab("LanguageModEntry") }),
+                "selectionToggleGroup", SwitchOffGroup(languageMods),
+                "loadToggleGroup", SwitchOffGroup(ActiveChild(languageMods, "LoadGroup")),
+                "entriesRoot", ActiveChild(languageMods, "Entries").transform);
+            var details = Scene.Create("ModDetails", mods.transform);
+            var updateButton = Scene.Child<Button>(details, "Update");
+            var modsPanel = Scene.Add<SubscribedModsPanelHandler>(mods,
+                "modsManager", modsManager,
+                "languageItemsHandler", languageItems,
+                "pool", Scene.Add<PrefabManager>(mods, "prefabs", new[] { ModEntryPrefab("ModEntry") }),
+                "toggleGroup", SwitchOffGroup(mods),
+                "entriesRoot", ActiveChild(mods, "Entries").transform,
+                "modDetailsRoot", details,
+                "modImage", Scene.Child<RawImage>(details, "Image"),
+                "modName", Scene.Child<Text>(details, "Name"),
+                "modAuthor", Scene.Child<Text>(details, "Author"),
+                "modDescription", Scene.Child<Text>(details, "Description"),
+                "downloadingLabel", Scene.Child<Text>(details, "Downloading"),
+                "updateButton", updateButton,
+                "maxImageWidth", 320,
+                "maxImageHeight", 180);
+            updateButton.onClick.AddPersistentListener(modsPanel, "UpdateMod");
+            languageMods.SetActive(true);
+
+            var installer = Scene.Create("ModsInstaller");
+            var installerUi = Scene.Create("InstallLog", installer.transform);
+            var continueButton = Scene.Child<Button>(installerUi, "Continue");
+            var modsInstaller = Scene.Add<ModsInstaller>(installer,
+                "modsManager", modsManager,
+                "uiRoot", installerUi,
+                "logManager", Scene.Add<LogManager>(installerUi, "logText", Scene.Child<Text>(installerUi, "Log")),
+                "continueButton", continueButton);
+            continueButton.onClick.AddPersistentListener(modsInstaller, "DoContinue");
+
+            foreach (var go in new[] { localization, languages, browser, languageBrowser, schoolsBrowser, mods, installer, LoadModDevelopment() })
+            {
+                go.SetActive(true);
+            }
+        }
+
+        /// <summary>The mod development panel, with its upload handler.</summary>
+        private static GameObject LoadModDevelopment()
+        {
+            var development = Scene.Create("ModDevelopment");
+            Scene.Add<ModUploadHandler>(development);
+            var entryPrefab = Scene.Create("ModDevelopmentEntryView");
+            entryPrefab.AddComponent<SwarmItem>();
+            var entryToggle = Scene.Child<Toggle>(entryPrefab, "Select");
+            var entry = Scene.Add<ModDevelopmentEntryView>(entryPrefab,
+                "selectionToggle", entryToggle,
+                "nameLabel", Scene.Child<Text>(entryPrefab, "Name"));
+            entryToggle.onValueChanged.AddPersistentListener(entry, "SelectToggleValue");
+
+            var details = Scene.Create("Details", development.transform);
+            var fields = new[] { Scene.Child<InputField>(details, "Name"), Scene.Child<InputField>(details, "Description"), Scene.Child<InputField>(details, "Tags") };
+            var buttons = new[] { Scene.Child<Button>(details, "Subscribe"), Scene.Child<Button>(details, "Upload"), Scene.Child<Button>(details, "Update") };
+            var handler = Scene.Add<ModDevelopmentHandler>(development,
+                "pool", Scene.Add<PrefabManager>(development, "prefabs", new[] { entryPrefab }),
+                "modsDevFolderField", Scene.Child<InputField>(development, "Folder"),
+                "modListRoot", ActiveChild(development, "ModList").transform,
+                "toggleGroup", development.AddComponent<ToggleGroup>(),
+                "detailsRoot", details,
+                "previewImage", Scene.Child<RawImage>(details, "Preview"),
+                "nameField", fields[0],
+                "descriptionField", fields[1],
+                "tagsField", fields[2],
+                "subscribeButton", buttons[0],
+                "uploadButton", buttons[1],
+                "updateButton", buttons[2]);
+            fields[0].onValueChanged.AddPersistentListener(handler, "ModName");
+            fields[1].onValueChanged.AddPersistentListener(handler, "ModDescription");
+            fields[2].onValueChanged.AddPersistentListener(handler, "Tags");
+            buttons[0].onClick.AddPersistentListener(handler, "Subscribe");
+            buttons[1].onClick.AddPersistentListener(handler, "Upload");
+            buttons[2].onClick.AddPersistentListener(handler, "Upload");
+            return development;
+        }
+
+        /// <summary>A subscribed mod's row: its toggles select it and mark it for loading.</summary>
+        private static GameObject ModEntryPrefab(string name)
+        {
+            var prefab = Scene.Create(name);
+            prefab.AddComponent<SwarmItem>();
+            var selector = Scene.Child<Toggle>(prefab, "Select");
+            var load = Scene.Child<Toggle>(prefab, "Load");
+            var entry = Scene.Add<ModEntry>(prefab,
+                "nameLabel", Scene.Child<Text>(prefab, "Name"),
+                "selectorToggle", selector,
+                "loadToggle", load);
+            selector.onValueChanged.AddPersistentListener(entry, "SelectToggleValue");
+            load.onValueChanged.AddPersistentListener(entry, "LoadToggleValue");
+            Scene.Child<Button>(prefab, "MoveUp").onClick.AddPersistentListener(entry, "MoveUp");
+            Scene.Child<Button>(prefab, "MoveDown").onClick.AddPersistentListener(entry, "MoveDown");
+            return prefab;
+        }
+
+        /// <summary>A toggle group whose toggles may all be off.</summary>
+        private static ToggleGroup SwitchOffGroup(GameObject go)
+        {
+            var group = go.AddComponent<ToggleGroup>();
+            group.allowSwitchOff = true;
+            return group;
+        }
+
+        private static GameObject ActiveChild(GameObject parent, string name)
+        {
+            var child = Scene.Create(name, parent.transform);
+            child.SetActive(true);
+            return child;
+        }
+
+        /// <summary>The game's achievements and their Steam side.</summary>
+        private static void LoadAchievements()
+        {
+            var achievements = Scene.Create("AchievementsHandler");
+            Scene.Add<SteamAchievementsHandler>(achievements,
+                "achievementsHandler", Scene.Add<AchievementsHandler>(achievements, "achievementsEnabled", true));
+            achievements.SetActive(true);
         }
 
         private static void LoadTitle()

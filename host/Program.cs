@@ -55,6 +55,8 @@ namespace Host
             Application.streamingAssetsPath = Path.Combine(baseDirectory, "StreamingAssets");
             Application.persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
+            // The local Steam client: its workshop items, installed content and achievements.
+            Steamworks.LocalSteam.folder = Path.Combine(persistentDataPath, "Steam");
         }
 
         public static void Execute(string line)

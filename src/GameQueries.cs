@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common;
 using Unity.Entities;
 
@@ -46,5 +47,12 @@ namespace Game
 
         // Tile grid
         public static readonly Query<object, Maybe<Entity>> GET_GRID_ENTITY = new Query<object, Maybe<Entity>>();
+
+        // Mods, languages and achievements
+        public static readonly Query<object, IReadOnlyList<string>> GET_TERMS_WITH_ERRORS_FROM_TRANSLATION_FILE = new Query<object, IReadOnlyList<string>>();
+        public static readonly Query<object, bool> IS_TRANSLATION_LOADING_SUCCESSFUL = new Query<object, bool>();
+        public static readonly Query<HasSubscribedMod, bool> HAS_SUBSCRIBED_MOD = new Query<HasSubscribedMod, bool>();
+        public static readonly Query<object, string> GET_SUBSCRIBED_MODS_PATH = new Query<object, string>();
+        public static readonly Query<string, bool> IS_ACHIEVEMENT_UNLOCKED_ON_STEAM = new Query<string, bool>();
     }
 }

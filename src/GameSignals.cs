@@ -1,3 +1,5 @@
+using System.Reflection;
+using Common;
 using Common.Signal;
 
 namespace Game
@@ -122,5 +124,50 @@ namespace Game
         public static readonly TypedSignal<int> STOP_TRASH_COLLECTION_BY_DAYS = new TypedSignal<int>();
         public static readonly TypedSignal<float> SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER = new TypedSignal<float>();
         public static readonly TypedSignal<bool> SET_FLAGS_VISIBILITY = new TypedSignal<bool>();
+
+        // Mods, languages and achievements
+        public static readonly Signal CLOSE_LANGUAGE_SELECTION = new Signal("CloseLanguageSelection");
+        public static readonly Signal FIX_FONT_STYLES = new Signal("FixFontStyles");
+        public static readonly Signal SHOW_MODAL_MESSAGE = new Signal("ShowModalMessage");
+        public static readonly Signal OPEN_CONFIRMATION_MODAL = new Signal("OpenConfirmationModal");
+        public static readonly Signal OPEN_MODS_BROWSER = new Signal("OpenModsBrowser");
+        public static readonly Signal OPEN_LANGUAGE_MODS_BROWSER = new Signal("OpenLanguageModsBrowser");
+        public static readonly Signal OPEN_SCHOOLS_BROWSER = new Signal("OpenSchoolsBrowser");
+        public static readonly Signal CLOSE_LOCALIZATION_PROMPT = new Signal("CloseLocalizationPrompt");
+        public static readonly Signal SUBSCRIBED_MODS_CHANGED = new Signal("SubscribedModsChanged");
+        public static readonly Signal SUBSCRIBED_MODS_ORDER_CHANGED = new Signal("SubscribedModsOrderChanged");
+        public static readonly Signal MARK_SUBSCRIBED_MODS_AS_DIRTY = new Signal("MarkSubscribedModsAsDirty");
+        public static readonly Signal SELECT_SUBSCRIBED_MOD = new Signal("SelectSubscribedMod");
+        public static readonly Signal MOVE_UP_MOD = new Signal("MoveUpMod");
+        public static readonly Signal MOVE_DOWN_MOD = new Signal("MoveDownMod");
+        public static readonly Signal UNSUBSCRIBE_MOD = new Signal("UnsubscribeMod");
+        public static readonly Signal UPDATE_MOD = new Signal("UpdateMod");
+        public static readonly Signal SELECT_MOD_DEV_ENTRY = new Signal("SelectModDevEntry");
+        public static readonly Signal SUBSCRIBE_MOD_IN_DEVELOPMENT = new Signal("SubscribeModInDevelopment");
+        public static readonly Signal UPLOAD_WORKSHOP_ITEM = new Signal("UploadWorkshopItem");
+        public static readonly Signal WORKSHOP_ITEM_UPLOADED = new Signal("WorkshopItemUploaded");
+        public static readonly Signal INSTALL_MODS = new Signal("InstallMods");
+        public static readonly Signal INSTALL_LANGUAGE_MODS = new Signal("InstallLanguageMods");
+        public static readonly Signal MODS_INSTALLED = new Signal("ModsInstalled");
+        public static readonly Signal PARSE_TILE_SPRITE_MAPPING = new Signal("ParseTileSpriteMapping");
+        public static readonly Signal INSTALL_SCHOOL = new Signal("InstallSchool");
+        public static readonly TypedSignal<ReadOnlySimpleList<string>> ENABLE_BUILD_SELECTORS = new TypedSignal<ReadOnlySimpleList<string>>();
+
+        /// <summary>
+        /// The signal with that name (its Name, such as "OpenModsBrowser"), for a signal that a
+        /// scene names by text.
+        /// </summary>
+        public static Signal GetSignal(string name)
+        {
+            foreach (FieldInfo field in typeof(GameSignals).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null) is Signal signal && signal.Name == name)
+                {
+                    return signal;
+                }
+            }
+            Assertion.Assert(false, "No signal named " + name);
+            return null;
+        }
     }
 }

@@ -187,7 +187,10 @@ namespace Game
 
 			for (int i = 0; i < termsWithErrors.Count; i++)
 			{
-				// Terms are appended without any separator between them.
+				if (i > 0)
+				{
+					stringBuilder.Append(", ");
+				}
 				stringBuilder.Append(termsWithErrors[i]);
 			}
 

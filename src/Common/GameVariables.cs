@@ -76,4 +76,16 @@ namespace Common
 
         public bool Value => bool.Parse(GameVariables.Get(id));
     }
+
+    public class StringGameVariable
+    {
+        private readonly string id;
+
+        public StringGameVariable(string id)
+        {
+            this.id = id;
+        }
+
+        public string Value => GameVariables.Get(id);
+    }
 }

@@ -53,4 +53,17 @@ namespace Common
             count = 0;
         }
     }
+
+    /// <summary>
+    /// A read-only view of a SimpleList, for handing its items out.
+    /// </summary>
+    public readonly struct ReadOnlySimpleList<T>
+    {
+        private readonly SimpleList<T> list;
+
+        public ReadOnlySimpleList(SimpleList<T> list)
+        {
+            this.list = list;
+        }
+    }
 }

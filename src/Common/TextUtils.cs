@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace Common
@@ -23,6 +24,19 @@ namespace Common
         public static string ToPercentText(float value)
         {
             return value.ToString("0.##%", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Ordinal equality: the characters compared one by one.
+        /// </summary>
+        public static bool EqualsFast(this string text, string other)
+        {
+            return string.Equals(text, other, StringComparison.Ordinal);
+        }
+
+        public static string FormatWith(this string format, params object[] arguments)
+        {
+            return string.Format(format, arguments);
         }
     }
 

@@ -1,17 +1,40 @@
 // Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites and
 // materials keep their values so that the game's code can set and read them.
+using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum TextureFormat
+    {
+        ARGB32 = 5,
+    }
+
+    public enum TextureWrapMode
+    {
+        Clamp = 1,
+    }
+
+    public enum FilterMode
+    {
+        Bilinear = 1,
+    }
+
     public class Texture : Object
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
+        public TextureWrapMode wrapMode { get; set; }
+        public FilterMode filterMode { get; set; }
+        public int anisoLevel { get; set; }
+        public float mipMapBias { get; set; }
     }
 
     public class Texture2D : Texture
     {
+        private static readonly byte[] PNG_SIGNATURE = { 137, 80, 78, 71, 13, 10, 26, 10 };
+
         private Color32[] pixels;
 
         public Texture2D(int width, int height)
@@ -19,6 +42,26 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color32[width * height];
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
+        {
+        }
+
+        /// <summary>
+        /// Takes the size of a PNG image (from its header; the pixels are not decoded, since
+        /// nothing is drawn). False, with the texture unchanged, for anything else.
+        /// </summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data.Length < 24 || !new ReadOnlySpan<byte>(data, 0, 8).SequenceEqual(PNG_SIGNATURE))
+            {
+                return false;
+            }
+            width = BinaryPrimitives.ReadInt32BigEndian(new ReadOnlySpan<byte>(data, 16, 4));
+            height = BinaryPrimitives.ReadInt32BigEndian(new ReadOnlySpan<byte>(data, 20, 4));
+            pixels = new Color32[width * height];
+            return true;
         }
 
         public void SetPixels32(Color32[] colors) => colors.CopyTo(pixels, 0);
@@ -80,6 +123,14 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
+    }
+
+    /// <summary>Nothing is drawn, so there is no layout to bring up to date.</summary>
+    public class Canvas : Behaviour
+    {
+        public static void ForceUpdateCanvases()
+        {
+        }
     }
 
     public class AnimationClip : Object

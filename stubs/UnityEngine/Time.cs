@@ -56,6 +56,19 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
-        public static void OpenURL(string url) => Console.Out.WriteLine("OpenURL: " + url);
+        /// <summary>
+        /// Not part of Unity: the web server on this machine that opened pages go to. A page's own
+        /// server is replaced by it, so no address that the code names is reached.
+        /// </summary>
+        public static string webServer { get; set; } = "http://localhost";
+
+        public static void OpenURL(string url)
+        {
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+            {
+                url = webServer.TrimEnd('/') + uri.PathAndQuery;
+            }
+            Console.Out.WriteLine("OpenURL: " + url);
+        }
     }
 }

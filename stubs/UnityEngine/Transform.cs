@@ -72,6 +72,17 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
+        public enum Axis
+        {
+            Horizontal,
+            Vertical,
+        }
+
         public Vector2 anchoredPosition { get; set; }
+
+        /// <summary>Nothing is laid out, so the size has nothing to change.</summary>
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+        }
     }
 }

@@ -17,6 +17,11 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
     }
 
+    public class RawImage : Graphic
+    {
+        public Texture texture { get; set; }
+    }
+
     public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;
@@ -50,6 +55,7 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
+        /// <summary>A toggle counts in its group while it is active, as in the engine.</summary>
         public ToggleGroup group
         {
             get => m_Group;
@@ -57,13 +63,25 @@ namespace UnityEngine.UI
             {
                 m_Group?.toggles.Remove(this);
                 m_Group = value;
-                m_Group?.toggles.Add(this);
+                JoinGroup();
+            }
+        }
+
+        private void JoinGroup()
+        {
+            if (m_Group != null && isActiveAndEnabled)
+            {
+                m_Group.toggles.Add(this);
                 if (m_IsOn)
                 {
-                    m_Group?.NotifyToggleOn(this);
+                    m_Group.NotifyToggleOn(this);
                 }
             }
         }
+
+        private void OnEnable() => JoinGroup();
+
+        private void OnDisable() => m_Group?.toggles.Remove(this);
 
         public bool isOn
         {
@@ -170,6 +188,30 @@ namespace UnityEngine.UI
                 textValue = value ?? string.Empty;
                 onValueChanged.Invoke(textValue);
             }
+        }
+    }
+
+    /// <summary>A list of options of which one is chosen; the value stays within the options, as the engine keeps it.</summary>
+    public class Dropdown : Selectable
+    {
+        public class OptionData
+        {
+            public OptionData(string text)
+            {
+                this.text = text;
+            }
+
+            public string text { get; set; }
+        }
+
+        private int valueIndex;
+
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+
+        public int value
+        {
+            get => valueIndex;
+            set => valueIndex = Mathf.Clamp(value, 0, options.Count - 1);
         }
     }
 }

@@ -1,0 +1,23 @@
+namespace Common
+{
+    /// <summary>
+    /// A translated text with numbered parameters ({0}, {1}, ...).
+    /// </summary>
+    public class LocalizedFormattedText : FormattedText
+    {
+        public LocalizedFormattedText(string termId, int parameterCount) : base(termId, parameterCount)
+        {
+        }
+
+        protected override string Format => Game.LocalizationCenter.GetTranslation(base.Format);
+
+        public string ToString(params string[] values)
+        {
+            for (int i = 0; i < values.Length; i++)
+            {
+                SetParameter(i, values[i]);
+            }
+            return base.ToString();
+        }
+    }
+}
