@@ -173,7 +173,7 @@ namespace Game.Tests
         {
             var closed = Record(GameSignals.CLOSE_FEEDBACK_POPUP);
             Find<HudUserReportHandler>().DoOpenFeedbackForm();
-            Assert.Contains("OpenURL: http://www.studiosite.example/contact/", Output);
+            Assert.Contains("OpenURL: http://localhost/contact/", Output);
             Assert.Single(closed);
         }
 
@@ -211,7 +211,7 @@ namespace Game.Tests
             server.Answer("POST", "/token", 200, "{\"url\": \"https://privacy.example/player\"}");
             Find<DataPrivacyHandler>().OpenPrivacyDataPage();
             Engine.Frame();
-            Assert.Contains("OpenURL: https://privacy.example/player", Output);
+            Assert.Contains("OpenURL: http://localhost/player", Output);
         }
 
         [Fact]

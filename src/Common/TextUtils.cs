@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace Common
@@ -47,6 +48,11 @@ namespace Common
         public static string ToPercentText(float value)
         {
             return value.ToString("0.##%", CultureInfo.InvariantCulture);
+        }
+
+        public static string FormatWith(this string format, params object[] arguments)
+        {
+            return string.Format(format, arguments);
         }
     }
 

@@ -92,14 +92,17 @@ namespace Common
     using Common.Xml;
 
     /// <summary>
-    /// Writes the [Persist] properties of an instance as attributes of the current element.
+    /// Writes the [Persist] properties of an instance as attributes of the current element, or of
+    /// an element of its own named after the type.
     /// </summary>
     public class InstanceWriter
     {
+        private readonly string elementName;
         private readonly List<PropertyInfo> properties = new List<PropertyInfo>();
 
         public InstanceWriter(Type type)
         {
+            elementName = type.Name;
             foreach (PropertyInfo property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
                 if (property.IsDefined(typeof(PersistAttribute), true))
@@ -110,6 +113,13 @@ namespace Common
         }
 
         internal IReadOnlyList<PropertyInfo> Properties => properties;
+
+        public void Write(XmlWriter writer, object instance)
+        {
+            writer.WriteStartElement(elementName);
+            WriteProperties(writer, instance);
+            writer.WriteEndElement();
+        }
 
         public void WriteProperties(XmlWriter writer, object instance)
         {
