@@ -115,7 +115,7 @@ namespace Host
             toolHotkeys.SetActive(true);
             principalToggle.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load() })
             {
                 go.SetActive(true);
             }
@@ -218,7 +218,7 @@ namespace Host
             Scene.Add<GameLoadTimer>(managers);
             Scene.Add<ConsoleCommandsInstaller>(managers);
 
-            foreach (var go in new[] { splash, loading, title, calendar, fade, managers })
+            foreach (var go in new[] { splash, loading, title, calendar, fade, managers, TutorialScene.LoadMenu() })
             {
                 go.SetActive(true);
             }

@@ -4,6 +4,7 @@ using Common.Signal;
 using Game;
 using RTC.Core;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Host
 {
@@ -14,6 +15,7 @@ namespace Host
     ///   wait SECONDS               runs the player loop for that much game time
     ///   click COMPONENT.METHOD     a click on a button bound to that method
     ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
+    ///   pointer enter|exit|click OBJECT   the pointer entering, leaving or clicking the active object of that name
     ///   signal NAME                a HUD click that dispatches that parameterless signal
     ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
     /// After each line the loop runs for a short while so that its effects play out.
@@ -72,6 +74,9 @@ namespace Host
                 case "press":
                     Press(argument);
                     break;
+                case "pointer":
+                    Pointer(argument);
+                    break;
                 case "signal":
                     var field = typeof(GameSignals).GetField(argument);
                     if (field?.GetValue(null) is Signal signal)
@@ -114,6 +119,24 @@ namespace Host
         {
             var method = typeof(Engine).GetMethod(nameof(Engine.FindObjectOfType)).MakeGenericMethod(type);
             return (Component)method.Invoke(null, null);
+        }
+
+        private static void Pointer(string argument)
+        {
+            string[] words = argument.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            GameObject target = words.Length == 2 ? GameObject.Find(words[1]) : null;
+            var data = new PointerEventData();
+            bool handled = target != null && words[0] switch
+            {
+                "enter" => ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler),
+                "exit" => ExecuteEvents.Execute(target, data, ExecuteEvents.pointerExitHandler),
+                "click" => ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler),
+                _ => false,
+            };
+            if (!handled)
+            {
+                Debug.Log("Nothing to point at: " + argument);
+            }
         }
 
         private static void Press(string key)

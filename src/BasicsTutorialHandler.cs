@@ -387,11 +387,11 @@ namespace Game
 		private static void OnDepartmentSubjectSelected(ISignalParameters parameters)
 		{
 			var option = parameters.GetParameterAsOption<string>("Subject");
-			if (option.Equals("Math"))
+			if (option.Equals(Option<string>.Some("Math")))
 			{
 				GameSignals.MATH_DEPARTMENT_SELECTED.Dispatch();
 			}
-			else if (option.Equals("Science"))
+			else if (option.Equals(Option<string>.Some("Science")))
 			{
 				GameSignals.SCIENCE_DEPARTMENT_SELECTED.Dispatch();
 			}

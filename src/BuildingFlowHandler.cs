@@ -29,7 +29,7 @@ namespace Game
 			canvas.sortingOrder = 1;
 		}
 		/// <summary>
-		/// First run stores 1. The panel is dispatched only when the stored value is not 1.
+		/// First run stores 1. The panel is dispatched only when the stored value is 1.
 		/// </summary>
 		private void OnNewGameLoaded(ISignalParameters parameters)
 		{
@@ -39,7 +39,7 @@ namespace Game
 			}
 			int showAgainValue = PlayerPrefs.GetInt(SHOW_BUILDING_FLOW);
 			showAgainToggle.isOn = Convert.ToBoolean(showAgainValue);
-			if (showAgainValue != 1)
+			if (showAgainValue == 1)
 			{
 				GameSignals.OPEN_BUILDING_FLOW_PANEL.Dispatch();
 			}

@@ -61,5 +61,8 @@ namespace Game
 
         // Tile grid
         public static readonly Query<object, Maybe<Entity>> GET_GRID_ENTITY = new Query<object, Maybe<Entity>>();
+
+        // Tutorials
+        public static readonly Query<object, string> GET_SAVES_FOLDER = new Query<object, string>();
     }
 }

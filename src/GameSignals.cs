@@ -1,3 +1,4 @@
+using System.Reflection;
 using Common.Signal;
 
 namespace Game
@@ -138,5 +139,84 @@ namespace Game
         public static readonly TypedSignal<int> STOP_TRASH_COLLECTION_BY_DAYS = new TypedSignal<int>();
         public static readonly TypedSignal<float> SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER = new TypedSignal<float>();
         public static readonly TypedSignal<bool> SET_FLAGS_VISIBILITY = new TypedSignal<bool>();
+
+        // Tutorials
+        public static readonly Signal ADMIN_SELECTED = new Signal("AdminSelected");
+        public static readonly Signal APPLY_GRANT = new Signal("ApplyGrant");
+        public static readonly Signal CLEAR_BLOCKING_UI = new Signal("ClearBlockingUi");
+        public static readonly Signal CLOSE_BUILDING_FLOW_PANEL = new Signal("CloseBuildingFlowPanel");
+        public static readonly Signal CLOSE_TUTORIAL_COMPLETE_MESSAGE = new Signal("CloseTutorialCompleteMessage");
+        public static readonly Signal CLOSE_TUTORIAL_MENU = new Signal("CloseTutorialMenu");
+        public static readonly Signal CLOSE_TUTORIAL_OPT = new Signal("CloseTutorialOpt");
+        public static readonly Signal DEPARTMENT_SUBJECT_SELECTED = new Signal("DepartmentSubjectSelected");
+        public static readonly Signal DOORS_TAB_SELECTED = new Signal("DoorsTabSelected");
+        public static readonly Signal FLOORS_TAB_SELECTED = new Signal("FloorsTabSelected");
+        public static readonly Signal HIDE_ALL_VISIBILITY_ITEMS = new Signal("HideAllVisibilityItems");
+        public static readonly Signal LANGUAGE_CHANGED = new Signal("LanguageChanged");
+        public static readonly Signal LOCK_ALL_ITEMS = new Signal("LockAllItems");
+        public static readonly Signal MATH_DEPARTMENT_SELECTED = new Signal("MathDepartmentSelected");
+        public static readonly Signal NEW_GAME_LOADED = new Signal("NewGameLoaded");
+        public static readonly Signal OBJECTS_OFFICE_TAB_SELECTED = new Signal("ObjectsOfficeTabSelected");
+        public static readonly Signal OFFICE_OBJECTS_COMPLETED = new Signal("OfficeObjectsCompleted");
+        public static readonly Signal OFFICE_ZONE_CREATED = new Signal("OfficeZoneCreated");
+        public static readonly Signal OPEN_BUILDING_FLOW_PANEL = new Signal("OpenBuildingFlowPanel");
+        public static readonly Signal OPEN_TODO_PANEL = new Signal("OpenTodoPanel");
+        public static readonly Signal OPEN_TUTORIAL_MENU = new Signal("OpenTutorialMenu");
+        public static readonly Signal OPEN_TUTORIAL_OPT = new Signal("OpenTutorialOpt");
+        public static readonly Signal PROCESS_LOAD = new Signal("ProcessLoad");
+        public static readonly Signal PROCESS_SAVE = new Signal("ProcessSave");
+        public static readonly Signal REFRESH_BUILD_PANEL = new Signal("RefreshBuildPanel");
+        public static readonly Signal REFRESH_OBJECTS_PANEL = new Signal("RefreshObjectsPanel");
+        public static readonly Signal REFRESH_ZONES_PANEL = new Signal("RefreshZonesPanel");
+        public static readonly Signal REMOVE_OBJECT = new Signal("RemoveObject");
+        public static readonly Signal SCIENCE_DEPARTMENT_SELECTED = new Signal("ScienceDepartmentSelected");
+        public static readonly Signal SELECT_TUTORIAL = new Signal("SelectTutorial");
+        public static readonly Signal SHOW_MODAL_MESSAGE = new Signal("ShowModalMessage");
+        public static readonly Signal START_CAMERA_TUTORIAL = new Signal("StartCameraTutorial");
+        public static readonly Signal START_TUTORIAL = new Signal("StartTutorial");
+        public static readonly Signal TOGGLE_GRANTS_ON = new Signal("ToggleGrantsOn");
+        public static readonly Signal TURN_OFF_ALL_HIGHLIGHT_ITEMS = new Signal("TurnOffAllHighlightItems");
+        public static readonly Signal TUTORIAL_DOOR_BUILT = new Signal("TutorialDoorBuilt");
+        public static readonly Signal TUTORIAL_FLOORS_BUILT = new Signal("TutorialFloorsBuilt");
+        public static readonly Signal TUTORIAL_MESSAGE_DISMISSED = new Signal("TutorialMessageDismissed");
+        public static readonly Signal TUTORIAL_WALLS_BUILT = new Signal("TutorialWallsBuilt");
+        public static readonly Signal UNLOCK_ALL_ITEMS = new Signal("UnlockAllItems");
+        public static readonly Signal UNLOCK_CAFETERIA_TO_CLASSROOM_LINK_SUBJECT_SELECTOR = new Signal("UnlockCafeteriaToClassroomLinkSubjectSelector");
+        public static readonly Signal UNLOCK_SELECTED_ZONE = new Signal("UnlockSelectedZone");
+        public static readonly Signal UPDATE_SEAL = new Signal("UpdateSeal");
+        public static readonly Signal WALLS_TAB_SELECTED = new Signal("WallsTabSelected");
+        public static readonly Signal ZONE_MERGED = new Signal("ZoneMerged");
+        public static readonly Signal ZONE_OFFICE_SELECTED = new Signal("ZoneOfficeSelected");
+        public static readonly TypedSignal<LoadingParameter> LOAD_GAME_FILE = new TypedSignal<LoadingParameter>();
+        public static readonly TypedSignal<UiLockingParameter> LOCK_UI_ITEM = new TypedSignal<UiLockingParameter>();
+        public static readonly TypedSignal<UiLockingParameter> UNLOCK_UI_ITEM = new TypedSignal<UiLockingParameter>();
+        public static readonly TypedSignal<UiHighlightParameter> TURN_ON_UI_HIGHLIGHT = new TypedSignal<UiHighlightParameter>();
+        public static readonly TypedSignal<UiHighlightParameter> TURN_OFF_UI_HIGHLIGHT = new TypedSignal<UiHighlightParameter>();
+        public static readonly TypedSignal<SetUiVisibility> SET_UI_VISIBILITY = new TypedSignal<SetUiVisibility>();
+        public static readonly TypedSignal<RegisterUiVisibility> REGISTER_UI_VISIBILITY = new TypedSignal<RegisterUiVisibility>();
+        public static readonly TypedSignal<RegisterUiVisibility> REMOVE_UI_VISIBILITY = new TypedSignal<RegisterUiVisibility>();
+        public static readonly TypedSignal<bool> SET_ALLOW_ACHIEVEMENTS = new TypedSignal<bool>();
+        public static readonly TypedSignal<bool> SET_ALLOW_CAMERA_PAN_AND_ZOOM = new TypedSignal<bool>();
+        public static readonly TypedSignal<bool> SET_ALLOW_CHARACTER_SELECTION = new TypedSignal<bool>();
+        public static readonly TypedSignal<bool> SET_ALLOW_NOTIFICATION_ACTIONS = new TypedSignal<bool>();
+        public static readonly TypedSignal<bool> SET_CAFETERIA_TO_CLASSROOM_UNLINK_ENABLED = new TypedSignal<bool>();
+        public static readonly TypedSignal<SetCameraFocus> SET_CAMERA_FOCUS = new TypedSignal<SetCameraFocus>();
+        public static readonly TypedSignal<bool> SET_CAMERA_WASD_ENABLED = new TypedSignal<bool>();
+
+        /// <summary>
+        /// The signal of this class whose name is given, as authored data names it ("StartTutorial");
+        /// null when none has it.
+        /// </summary>
+        public static Signal GetSignal(string name)
+        {
+            foreach (FieldInfo field in typeof(GameSignals).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null) is Signal signal && signal.Name == name)
+                {
+                    return signal;
+                }
+            }
+            return null;
+        }
     }
 }

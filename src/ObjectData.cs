@@ -3,7 +3,7 @@ using Common.Math;
 namespace Game
 {
     /// <summary>
-    /// An object standing on the lot: what it is and the tile at its lower corner.
+    /// An object standing on the lot: what it is and the tiles at its lower and upper corners.
     /// </summary>
     public class ObjectData
     {
@@ -11,10 +11,13 @@ namespace Game
         {
             TileData = tileData;
             MinPos = minPos;
+            MaxPos = new IntVector2(minPos.x + tileData.Width - 1, minPos.y + tileData.Height - 1);
         }
 
         public TileItemStaticData TileData { get; }
 
         public IntVector2 MinPos { get; }
+
+        public IntVector2 MaxPos { get; }
     }
 }

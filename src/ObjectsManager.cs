@@ -4,8 +4,8 @@ using Common.Signal;
 namespace Game
 {
     /// <summary>
-    /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one at its tile and
-    /// OBJECT_ADDED tells the others.
+    /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one on the tiles it
+    /// covers and OBJECT_ADDED tells the others; REMOVE_OBJECT takes one off its tiles.
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
@@ -14,18 +14,42 @@ namespace Game
             base.Awake();
             AddSignalListener(GameSignals.ADD_OBJECT, Add);
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
+            AddSignalListener(GameSignals.REMOVE_OBJECT, Remove);
         }
 
         private void Add(ISignalParameters parameters)
         {
             var tileData = (TileItemStaticData)parameters.GetParameter("TileItemStaticData");
             var minPos = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
-            var objectData = new ObjectData(tileData, minPos);
+            // Callers reuse one position for many objects, so the object keeps its own copy.
+            var objectData = new ObjectData(tileData, new IntVector2(minPos.x, minPos.y));
+            var item = new TileItem(objectData);
+            TileGrid grid = TileUtils.Grid;
+            for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
+            {
+                for (int y = objectData.MinPos.y; y <= objectData.MaxPos.y; y++)
+                {
+                    grid.GetTile(x, y)?.SetItem(item);
+                }
+            }
 
             Signal signal = GameSignals.OBJECT_ADDED;
             signal.ClearParameters();
             signal.AddParameter("ObjectData", objectData);
             signal.Dispatch();
+        }
+
+        private void Remove(ISignalParameters parameters)
+        {
+            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            TileGrid grid = TileUtils.Grid;
+            for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
+            {
+                for (int y = objectData.MinPos.y; y <= objectData.MaxPos.y; y++)
+                {
+                    grid.GetTile(x, y)?.RemoveItem(objectData);
+                }
+            }
         }
     }
 }

@@ -9,21 +9,21 @@ namespace Game
     /// </summary>
     public abstract class SignalHandlerAcademiaComponent : AcademiaComponent
     {
-        private readonly List<KeyValuePair<Signal, SignalListener>> listeners = new List<KeyValuePair<Signal, SignalListener>>();
+        private readonly List<KeyValuePair<Signal, Signal.SignalListener>> listeners = new List<KeyValuePair<Signal, Signal.SignalListener>>();
 
         protected virtual void Awake()
         {
         }
 
-        protected void AddSignalListener(Signal signal, SignalListener listener)
+        protected void AddSignalListener(Signal signal, Signal.SignalListener listener)
         {
             signal.AddListener(listener);
-            listeners.Add(new KeyValuePair<Signal, SignalListener>(signal, listener));
+            listeners.Add(new KeyValuePair<Signal, Signal.SignalListener>(signal, listener));
         }
 
         protected virtual void OnDestroy()
         {
-            foreach (KeyValuePair<Signal, SignalListener> pair in listeners)
+            foreach (KeyValuePair<Signal, Signal.SignalListener> pair in listeners)
             {
                 pair.Key.RemoveListener(pair.Value);
             }

@@ -6,7 +6,9 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// What a kind of object is, read from BaseGame/Data/Objects.xml.
+    /// What a kind of object is, read from BaseGame/Data/Objects.xml: the tile layer it stands on,
+    /// whether it is a task (an object waiting to be built) and its size in tiles (1 by 1 unless
+    /// the data says otherwise).
     /// </summary>
     public class TileItemStaticData
     {
@@ -15,12 +17,24 @@ namespace Game
         private static readonly Dictionary<string, TileItemStaticData> ALL = new Dictionary<string, TileItemStaticData>();
         private static string loadedFrom;
 
-        private TileItemStaticData(string id)
+        private TileItemStaticData(XmlElement element)
         {
-            Id = id;
+            Id = element.GetAttribute("id");
+            Layer = element.GetAttribute("layer");
+            IsTask = element.GetAttribute("task") == "true";
+            Width = element.HasAttribute("width") ? int.Parse(element.GetAttribute("width")) : 1;
+            Height = element.HasAttribute("height") ? int.Parse(element.GetAttribute("height")) : 1;
         }
 
         public string Id { get; }
+
+        public string Layer { get; }
+
+        public bool IsTask { get; }
+
+        public int Width { get; }
+
+        public int Height { get; }
 
         /// <summary>
         /// Null for an id that the data does not name.
@@ -35,8 +49,8 @@ namespace Game
                 document.Load(path);
                 foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Item"))
                 {
-                    string itemId = element.GetAttribute("id");
-                    ALL[itemId] = new TileItemStaticData(itemId);
+                    var itemData = new TileItemStaticData(element);
+                    ALL[itemData.Id] = itemData;
                 }
                 loadedFrom = path;
             }

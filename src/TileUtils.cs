@@ -1,3 +1,5 @@
+using Common;
+using Common.Math;
 using Common.Query;
 
 namespace Game
@@ -9,9 +11,22 @@ namespace Game
             return QuerySystem.Query<TileGrid>("GetTileGrid");
         }
 
+        /// <summary>
+        /// The lot's grid, as ResolveTileGrid answers it.
+        /// </summary>
+        public static TileGrid Grid => ResolveTileGrid();
+
         public static TileItemStaticData ResolveStaticData(string itemId)
         {
             return TileItemStaticData.Resolve(itemId);
+        }
+
+        /// <summary>
+        /// NONE outside the lot.
+        /// </summary>
+        public static Option<Tile> ResolveTileAsOption(IntVector2 position)
+        {
+            return Option<Tile>.AsOption(Grid.GetTile(position.x, position.y));
         }
     }
 }

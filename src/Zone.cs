@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 using Common.Math;
 
 namespace Game
@@ -26,6 +27,11 @@ namespace Game
 
         public IReadOnlyList<IntVector2> Positions => positions;
 
+        /// <summary>
+        /// The smallest box that holds every tile of the zone.
+        /// </summary>
+        public IntAabb2 BoundingBox { get; } = new IntAabb2();
+
         public bool RequirementsCompleted { get; private set; }
 
         public bool IsUsable => RequirementsCompleted;
@@ -38,6 +44,12 @@ namespace Game
         public void AddPosition(IntVector2 position)
         {
             positions.Add(position);
+            BoundingBox.AddToContain(position);
+        }
+
+        public bool Contains(IntVector2 position)
+        {
+            return positions.Contains(position);
         }
 
         public void AddObject(ObjectData objectData)

@@ -18,6 +18,8 @@ namespace Game
     {
         public const string FILE = "BaseGame/Data/Zones.xml";
 
+        public static readonly TypedSignal<SetZoneColor> SET_ZONE_COLOR = new TypedSignal<SetZoneColor>();
+
         private readonly Dictionary<string, ZoneStaticData> staticData = new Dictionary<string, ZoneStaticData>();
         private readonly Dictionary<string, SimpleList<Zone>> zonesOfType = new Dictionary<string, SimpleList<Zone>>();
         private readonly List<ObjectData> objects = new List<ObjectData>();
@@ -46,7 +48,8 @@ namespace Game
             document.Load(Path.Combine(Application.streamingAssetsPath, FILE));
             foreach (XmlElement zoneElement in document.DocumentElement.GetElementsByTagName("Zone"))
             {
-                var data = new ZoneStaticData(zoneElement.GetAttribute("id"));
+                ColorUtility.TryParseHtmlString("#" + zoneElement.GetAttribute("color"), out Color color);
+                var data = new ZoneStaticData(zoneElement.GetAttribute("id"), color);
                 foreach (XmlElement requirement in zoneElement.GetElementsByTagName("Requirement"))
                 {
                     data.AddRequirement(new ZoneObjectRequirement(requirement.GetAttribute("object"), int.Parse(requirement.GetAttribute("count"))));

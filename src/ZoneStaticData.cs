@@ -1,21 +1,25 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Game
 {
     /// <summary>
     /// What a kind of zone needs, read from BaseGame/Data/Zones.xml: the objects that must stand in
-    /// it before it can be used.
+    /// it before it can be used, and the colour it is drawn in.
     /// </summary>
     public class ZoneStaticData
     {
         private readonly List<ZoneObjectRequirement> requirements = new List<ZoneObjectRequirement>();
 
-        public ZoneStaticData(string id)
+        public ZoneStaticData(string id, Color color)
         {
             Id = id;
+            Color = color;
         }
 
         public string Id { get; }
+
+        public Color Color { get; }
 
         public int RequirementsCount => requirements.Count;
 

@@ -52,4 +52,30 @@ namespace Common
 
         public string Value { get; }
     }
+
+    /// <summary>
+    /// A named world position.
+    /// </summary>
+    public class NamedVector3 : NamedVariable
+    {
+        public NamedVector3(string name, UnityEngine.Vector3 value) : base(name)
+        {
+            Value = value;
+        }
+
+        public UnityEngine.Vector3 Value { get; }
+    }
+
+    /// <summary>
+    /// A named tile position.
+    /// </summary>
+    public class NamedIntVector2 : NamedVariable
+    {
+        public NamedIntVector2(string name, Math.IntVector2 value) : base(name)
+        {
+            Value = value;
+        }
+
+        public Math.IntVector2 Value { get; }
+    }
 }

@@ -142,6 +142,30 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Every active object of the type.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (var go in gameObjects)
+            {
+                if (!go.activeInHierarchy)
+                {
+                    continue;
+                }
+                foreach (var component in go.components)
+                {
+                    if (component is T c && !component.destroyed)
+                    {
+                        found.Add(c);
+                    }
+                }
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>The first active object with the name.</summary>
+        internal static GameObject Find(string name) => gameObjects.Find(go => go.activeInHierarchy && go.name == name);
+
         internal static void Register(GameObject go) => gameObjects.Add(go);
 
         internal static void OnComponentAdded(Component component)

@@ -44,6 +44,8 @@ namespace UnityEngine
             }
         }
 
+        public static GameObject Find(string name) => Engine.Find(name);
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's value types: vectors, colours, rectangles and Mathf; and Random.
+// Stand-in for the Unity engine's value types: vectors, colours (and their HTML notation),
+// rectangles and Mathf; and Random.
 using System;
 
 namespace UnityEngine
@@ -108,6 +109,18 @@ namespace UnityEngine
         }
     }
 
+    public struct Vector2Int
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+    }
+
     public struct Color : IEquatable<Color>
     {
         public float r;
@@ -157,6 +170,42 @@ namespace UnityEngine
             this.g = g;
             this.b = b;
             this.a = a;
+        }
+    }
+
+    public static class ColorUtility
+    {
+        /// <summary>
+        /// Reads "#RGB", "#RGBA", "#RRGGBB" or "#RRGGBBAA"; false, with a clear black, for anything
+        /// else.
+        /// </summary>
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = new Color(0, 0, 0, 0);
+            if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#')
+            {
+                return false;
+            }
+            string hex = htmlString.Substring(1);
+            if (hex.Length == 3 || hex.Length == 4)
+            {
+                var doubled = new System.Text.StringBuilder();
+                foreach (char c in hex)
+                {
+                    doubled.Append(c).Append(c);
+                }
+                hex = doubled.ToString();
+            }
+            if (hex.Length == 6)
+            {
+                hex += "FF";
+            }
+            if (hex.Length != 8 || !uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out uint value))
+            {
+                return false;
+            }
+            color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
+            return true;
         }
     }
 

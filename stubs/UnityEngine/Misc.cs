@@ -31,12 +31,24 @@ namespace UnityEngine.SceneManagement
         public bool isDone => true;
     }
 
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive,
+    }
+
     public static class SceneManager
     {
         private static readonly List<string> unloaded = new List<string>();
 
         /// <summary>Scenes unloaded so far, in order.</summary>
         public static IReadOnlyList<string> Unloaded => unloaded;
+
+        /// <summary>The scene's objects are the host's to make; this tells that it was asked for.</summary>
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            Debug.Log("Scene loaded (" + mode + "): " + sceneName);
+        }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {

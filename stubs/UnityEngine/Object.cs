@@ -24,6 +24,8 @@ namespace UnityEngine
             }
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjectsOfType<T>();
+
         public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
         public static bool operator ==(Object a, Object b)

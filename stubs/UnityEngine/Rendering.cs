@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites and
-// materials keep their values so that the game's code can set and read them.
+// Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites,
+// materials and canvases keep their values so that the game's code can set and read them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -68,6 +68,12 @@ namespace UnityEngine
         public void SetTexture(int id, Texture texture) => textures[id] = texture;
         public void SetTexture(string name, Texture texture) => SetTexture(Shader.PropertyToID(name), texture);
         public Texture GetTexture(string name) => textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
+    }
+
+    /// <summary>The root of a drawn interface; its sorting order puts it above or below the others.</summary>
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
     }
 
     public class Renderer : Component

@@ -1,7 +1,9 @@
 // Stand-in for Unity's UI package (UnityEngine.UI): the widgets keep their state and raise their
-// events; nothing is drawn. A click is the host calling the button's onClick.
+// events; nothing is drawn. A click is the host calling the button's onClick, or a pointer click
+// that the host sends to it.
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -34,13 +36,22 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent
         {
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        /// <summary>A click reaches onClick only while the button can be pressed.</summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && isActiveAndEnabled)
+            {
+                onClick.Invoke();
+            }
+        }
     }
 
     public class Toggle : Selectable

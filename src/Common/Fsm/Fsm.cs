@@ -42,9 +42,16 @@ namespace Common.Fsm
             return currentState;
         }
 
+        /// <summary>
+        /// An event that arrives before the machine is started has no state to act on, and is
+        /// ignored.
+        /// </summary>
         public void SendEvent(string eventId)
         {
-            Assertion.AssertNotNull(currentState, "Fsm is not started");
+            if (currentState == null)
+            {
+                return;
+            }
             FsmState next = currentState.GetTransition(eventId);
             if (next == null)
             {

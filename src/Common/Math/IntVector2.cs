@@ -1,16 +1,27 @@
 namespace Common.Math
 {
     /// <summary>
-    /// A pair of integer coordinates, equal when both coordinates are.
+    /// A pair of integer coordinates, equal when both coordinates are. It is mutable, so that a
+    /// caller can keep one instance and set it again for each tile it visits.
     /// </summary>
-    public struct IntVector2
+    public class IntVector2
     {
         public static readonly IntVector2 ZERO = new IntVector2(0, 0);
 
         public int x;
         public int y;
 
+        public IntVector2()
+        {
+        }
+
         public IntVector2(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public void Set(int x, int y)
         {
             this.x = x;
             this.y = y;

@@ -9,14 +9,14 @@ namespace Common.Signal
         bool HasParameter(string key);
     }
 
-    public delegate void SignalListener(ISignalParameters parameters);
-
     /// <summary>
     /// A named event. Parameters are set on the signal itself before Dispatch, and the signal is
     /// handed to every listener as its parameters.
     /// </summary>
     public class Signal : ISignalParameters
     {
+        public delegate void SignalListener(ISignalParameters parameters);
+
         private readonly List<SignalListener> listeners = new List<SignalListener>();
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
