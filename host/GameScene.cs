@@ -153,7 +153,7 @@ namespace Host
             principalToggle.SetActive(true);
             feedback.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load() })
             {
                 go.SetActive(true);
             }
@@ -410,7 +410,7 @@ namespace Host
             Scene.Add<GameLoadTimer>(managers);
             Scene.Add<ConsoleCommandsInstaller>(managers);
 
-            foreach (var go in new[] { splash, loading, title, calendar, fade, managers, LoadHelp(), LoadCredits(), LoadUserReport() })
+            foreach (var go in new[] { splash, loading, title, calendar, fade, managers, LoadHelp(), LoadCredits(), LoadUserReport(), TutorialScene.LoadMenu() })
             {
                 go.SetActive(true);
             }

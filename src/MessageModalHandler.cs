@@ -1,9 +1,10 @@
+using Common;
 using Common.Signal;
 
 namespace Game
 {
     /// <summary>
-    /// Opens the message modal with a header and a body.
+    /// Opens the message modal: SHOW_MODAL_MESSAGE carries its header and body texts.
     /// </summary>
     public static class MessageModalHandler
     {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites and
-// materials keep their values so that the game's code can set and read them.
+// Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites,
+// materials and canvases keep their values so that the game's code can set and read them.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -113,6 +113,17 @@ namespace UnityEngine
         public Texture GetTexture(string name) => textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
     }
 
+    /// <summary>The root of a drawn interface; its sorting order puts it above or below the others.</summary>
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+
+        /// <summary>Canvases lay out their elements for drawing; nothing is laid out here.</summary>
+        public static void ForceUpdateCanvases()
+        {
+        }
+    }
+
     public class Renderer : Component
     {
         public Material material { get; set; }
@@ -126,13 +137,6 @@ namespace UnityEngine
     }
 
     /// <summary>Nothing is drawn, so there is no layout to bring up to date.</summary>
-    public class Canvas : Behaviour
-    {
-        public static void ForceUpdateCanvases()
-        {
-        }
-    }
-
     public class AnimationClip : Object
     {
         public float length { get; set; }
