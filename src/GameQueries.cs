@@ -49,6 +49,7 @@ namespace Game
         public static readonly Query<object, int> GET_BROKEN_OBJECTS_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_ALMOST_BROKEN_OBJECTS_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DIRT_COUNT = new Query<object, int>();
+        public static readonly Query<ObjectName, int> GET_OBJECT_COUNT = new Query<ObjectName, int>();
 
         // School ranking
         public static readonly Query<object, int> GET_PLAYER_SCHOOL_RANK = new Query<object, int>();

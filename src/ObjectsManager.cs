@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.Math;
 using Common.Signal;
 
@@ -6,12 +7,16 @@ namespace Game
     /// <summary>
     /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one on the tiles it
     /// covers and OBJECT_ADDED tells the others; REMOVE_OBJECT takes one off its tiles.
+    /// GET_OBJECT_COUNT answers how many objects of a kind stand on the lot.
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
+        private readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+
         protected override void Awake()
         {
             base.Awake();
+            GameQueries.GET_OBJECT_COUNT.RegisterProvider(request => counts.TryGetValue(request.name, out int count) ? count : 0);
             AddSignalListener(GameSignals.ADD_OBJECT, Add);
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
             AddSignalListener(GameSignals.REMOVE_OBJECT, Remove);
@@ -23,6 +28,7 @@ namespace Game
             var minPos = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
             // Callers reuse one position for many objects, so the object keeps its own copy.
             var objectData = new ObjectData(tileData, new IntVector2(minPos.x, minPos.y));
+            counts[tileData.Id] = (counts.TryGetValue(tileData.Id, out int count) ? count : 0) + 1;
             var item = new TileItem(objectData);
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
@@ -42,6 +48,7 @@ namespace Game
         private void Remove(ISignalParameters parameters)
         {
             var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            counts[objectData.TileData.Id]--;
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
             {

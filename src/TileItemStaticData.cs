@@ -28,6 +28,9 @@ namespace Game
 
         public string Id { get; }
 
+        /// <summary>The id doubles as the term of the object's name.</summary>
+        public string LocalizedName => LocalizationCenter.GetTranslation(Id);
+
         public string Layer { get; }
 
         public bool IsTask { get; }

@@ -221,5 +221,22 @@ namespace Game.Tests
             Assert.True(expelled[0].genderIndex.IsNone);
             Assert.Equal("XStudentsExpelled", NotificationManager.Notifications.Last().text);
         }
+    
+        [Fact]
+        public void ObjectCostsAndRequirementsCountTheObjectsOnTheLot()
+        {
+            PassSplash();
+            var hasFax = Data<HasObjectEventRequirement>(new NamedString("objectId", "Fax"));
+            var perFax = Data<FundsPerObjectCost>(new NamedString("objectName", "Fax"), new NamedInt("fundsAmount", 100));
+            Assert.False(hasFax.IsMet());
+            Assert.Equal("Events/Requirement.HasObjectEventRequirement.Unmet", hasFax.UnmetText);
+
+            var addFax = Data<AddObjectCost>(new NamedString("objectId", "Fax"), new NamedInt("xPosition", 4), new NamedInt("yPosition", 5));
+            addFax.Pay();
+            addFax.Pay();
+            Assert.True(hasFax.IsMet());
+            Assert.Equal("-$200", perFax.Text);
+            Assert.Equal("Fax", TileUtils.ResolveTileGrid().GetTile(4, 5).GetItem("Objects").Data.Id);
+        }
     }
 }
