@@ -55,6 +55,8 @@ namespace Host
             Application.streamingAssetsPath = Path.Combine(baseDirectory, "StreamingAssets");
             Application.persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
+            // The engine makes the default ECS world before the first scene loads.
+            Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
         }
 
         public static void Execute(string line)

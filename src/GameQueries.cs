@@ -1,5 +1,6 @@
 using Common;
 using Unity.Entities;
+using UnityEngine;
 
 namespace Game
 {
@@ -61,5 +62,10 @@ namespace Game
 
         // Tile grid
         public static readonly Query<object, Maybe<Entity>> GET_GRID_ENTITY = new Query<object, Maybe<Entity>>();
+
+        // World simulation
+        public static readonly Query<object, int> GET_UNPAVED_GROUND_COUNT = new Query<object, int>();
+        public static readonly Query<string, Color> GET_GAME_COLOR = new Query<string, Color>();
+        public static readonly Query<string, Sprite> GET_GAME_ICON = new Query<string, Sprite>();
     }
 }

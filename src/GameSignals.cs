@@ -1,4 +1,7 @@
+using System;
+using System.Reflection;
 using Common.Signal;
+using Unity.Mathematics;
 
 namespace Game
 {
@@ -149,5 +152,27 @@ namespace Game
         public static readonly Signal CLOSE_FEEDBACK_POPUP = new Signal("CloseFeedbackPopup");
         public static readonly Signal OPEN_USER_REPORT_PANEL = new Signal("OpenUserReportPanel");
         public static readonly Signal AUTO_SAVE = new Signal("AutoSave");
+
+        // World simulation
+        public static readonly TypedSignal<int2> ADD_FOOTPRINTS = new TypedSignal<int2>();
+        public static readonly Signal DELAYED_REMOVE_OBJECT = new Signal("DelayedRemoveObject");
+        public static readonly Signal TILE_GRID_INITIALIZATION_DONE = new Signal("TileGridInitializationDone");
+        public static readonly TypedSignal<VideoSettingsParameter> APPLY_CLOUDS_SETTINGS_TOGGLE = new TypedSignal<VideoSettingsParameter>();
+
+        /// <summary>
+        /// The signal of the name (its Name, such as "DayChanged"), for components that name their
+        /// signal in the scene.
+        /// </summary>
+        public static Signal GetSignal(string name)
+        {
+            foreach (FieldInfo field in typeof(GameSignals).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null) is Signal signal && signal.Name == name)
+                {
+                    return signal;
+                }
+            }
+            throw new ArgumentException("No signal is named " + name);
+        }
     }
 }

@@ -1,3 +1,5 @@
+using Common;
+
 namespace Game
 {
     /// <summary>
@@ -24,6 +26,14 @@ namespace Game
         public int ColumnCount { get; }
 
         public int RowCount { get; }
+
+        /// <summary>
+        /// NONE outside the lot.
+        /// </summary>
+        public Option<Tile> GetTileAsOption(int x, int y)
+        {
+            return Option<Tile>.AsOption(GetTile(x, y));
+        }
 
         /// <summary>
         /// Null outside the lot.

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// Makes the lot's tile grid at its serialized size and answers "GetTileGrid".
+    /// Makes the lot's tile grid at its serialized size and answers "GetTileGrid". Once every
+    /// object of the scene has woken, TILE_GRID_INITIALIZATION_DONE tells them the grid is ready.
     /// </summary>
     public class TileGridHandler : MonoBehaviour
     {
@@ -20,6 +21,11 @@ namespace Game
         {
             grid = new TileGrid(columnCount, rowCount);
             QuerySystem.RegisterResolver("GetTileGrid", request => grid);
+        }
+
+        private void Start()
+        {
+            GameSignals.TILE_GRID_INITIALIZATION_DONE.Dispatch();
         }
     }
 }

@@ -15,12 +15,18 @@ namespace Game
         private static readonly Dictionary<string, TileItemStaticData> ALL = new Dictionary<string, TileItemStaticData>();
         private static string loadedFrom;
 
-        private TileItemStaticData(string id)
+        private TileItemStaticData(string id, string tileLayer)
         {
             Id = id;
+            TileLayer = tileLayer;
         }
 
         public string Id { get; }
+
+        /// <summary>
+        /// The layer of a tile that the item stands on, such as "Objects" or "Floor".
+        /// </summary>
+        public string TileLayer { get; }
 
         /// <summary>
         /// Null for an id that the data does not name.
@@ -36,7 +42,7 @@ namespace Game
                 foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Item"))
                 {
                     string itemId = element.GetAttribute("id");
-                    ALL[itemId] = new TileItemStaticData(itemId);
+                    ALL[itemId] = new TileItemStaticData(itemId, element.GetAttribute("layer"));
                 }
                 loadedFrom = path;
             }

@@ -1,4 +1,6 @@
+using Common;
 using Common.Query;
+using Unity.Mathematics;
 
 namespace Game
 {
@@ -7,6 +9,19 @@ namespace Game
         public static TileGrid ResolveTileGrid()
         {
             return QuerySystem.Query<TileGrid>("GetTileGrid");
+        }
+
+        /// <summary>
+        /// The lot's grid, as ResolveTileGrid answers it.
+        /// </summary>
+        public static TileGrid Grid => ResolveTileGrid();
+
+        /// <summary>
+        /// NONE for a position outside the lot.
+        /// </summary>
+        public static Option<Tile> ResolveTileAsOption(int2 position)
+        {
+            return Grid.GetTileAsOption(position.x, position.y);
         }
 
         public static TileItemStaticData ResolveStaticData(string itemId)

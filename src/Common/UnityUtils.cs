@@ -12,6 +12,16 @@ namespace Common
             slider.minValue = minValue;
             slider.maxValue = maxValue;
         }
+
+        /// <summary>
+        /// The component of the active object of the name; asserts that both are there.
+        /// </summary>
+        public static T GetRequiredComponent<T>(string gameObjectName) where T : Component
+        {
+            GameObject gameObject = GameObject.Find(gameObjectName);
+            Assertion.AssertNotNull(gameObject, gameObjectName);
+            return gameObject.GetRequiredComponent<T>();
+        }
     }
 
     public static class ColorUtils

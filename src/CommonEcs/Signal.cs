@@ -4,8 +4,9 @@ namespace CommonEcs
 {
     /// <summary>
     /// Marks a signal entity: one that carries a signal component for the systems that handle it
-    /// (see SignalHandlerSystem). A signal lives one frame: DestroySignalsSystem destroys it at the
-    /// end of the PresentationSystemGroup that follows its creation.
+    /// (see SignalHandlerSystem). A signal lives until each of the three root system groups has
+    /// updated once with it in place (see DestroySignalsSystem), so every system sees it once,
+    /// wherever in the frame it was made.
     /// </summary>
     public struct Signal : IComponentData
     {
@@ -19,6 +20,14 @@ namespace CommonEcs
             Entity entity = buffer.CreateEntity();
             buffer.AddComponent(entity, new Signal());
             buffer.AddComponent(entity, parameter);
+        }
+
+        /// <summary>Makes the signal entity at once; for code outside the systems' updates.</summary>
+        public static void Dispatch<T>(EntityManager entityManager, T parameter) where T : struct, IComponentData
+        {
+            Entity entity = entityManager.CreateEntity();
+            entityManager.AddComponentData(entity, new Signal());
+            entityManager.AddComponentData(entity, parameter);
         }
     }
 }

@@ -102,6 +102,8 @@ namespace Unity.Entities
         public abstract void AddFrom(ComponentColumn source, int row);
 
         public abstract void RemoveAtSwapBack(int row);
+
+        public abstract void SetBoxed(int row, object value);
     }
 
     internal class ComponentColumn<T> : ComponentColumn
@@ -128,6 +130,8 @@ namespace Unity.Entities
             items[row] = items[count];
             items[count] = default;
         }
+
+        public override void SetBoxed(int row, object value) => items[row] = (T)value;
     }
 
     /// <summary>A column of buffers: each entity's row holds its own buffer.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for the Unity Entities package: systems, which a world creates, updates and destroys.
 using System.Collections.Generic;
+using Unity.Collections;
 using Unity.Jobs;
 
 namespace Unity.Entities
@@ -62,6 +63,11 @@ namespace Unity.Entities
             return query;
         }
 
+        public EntityTypeHandle GetEntityTypeHandle()
+        {
+            return default;
+        }
+
         public ComponentTypeHandle<T> GetComponentTypeHandle<T>(bool isReadOnly = false) where T : struct, IComponentData
         {
             return default;
@@ -78,13 +84,32 @@ namespace Unity.Entities
         }
     }
 
+    /// <summary>
+    /// Runs on the main thread. PostUpdateCommands records the structural changes that OnUpdate
+    /// may not make while it walks entities, and is played back once OnUpdate returns.
+    /// </summary>
     public abstract class ComponentSystem : ComponentSystemBase
     {
+        public EntityCommandBuffer PostUpdateCommands { get; private set; }
+
+        /// <summary>Walks the entities of a query (see EntityQueryBuilder).</summary>
+        public EntityQueryBuilder Entities => new EntityQueryBuilder(EntityManager);
+
         public sealed override void Update()
         {
             if (Enabled && ShouldRunSystem())
             {
-                OnUpdate();
+                EntityCommandBuffer commands = new EntityCommandBuffer(Allocator.TempJob);
+                PostUpdateCommands = commands;
+                try
+                {
+                    OnUpdate();
+                }
+                finally
+                {
+                    commands.Playback(EntityManager);
+                    commands.Dispose();
+                }
             }
         }
 

@@ -8,7 +8,8 @@ using UnityEngine;
 namespace Unity.Entities
 {
     /// <summary>
-    /// Creates the default world as the engine does at start: every system type of the loaded
+    /// Creates the default world as the engine does before the first scene loads (the host calls
+    /// Initialize; the first frame does, if nothing has): every system type of the loaded
     /// assemblies, except abstract, generic and [DisableAutoCreation] ones, in its group. The
     /// root groups update at the engine's phases of the same names, and Engine.Reset disposes the
     /// world so that the next frame creates a fresh one.

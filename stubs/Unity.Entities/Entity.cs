@@ -31,13 +31,22 @@ namespace Unity.Entities
     {
     }
 
+    /// <summary>
+    /// A component that keeps its entity after DestroyEntity: the entity loses its other
+    /// components and is freed once its last system-state component is removed.
+    /// </summary>
+    public interface ISystemStateComponentData : IComponentData
+    {
+    }
+
     /// <summary>A component type in a query, with the access that the query asks for.</summary>
     public struct ComponentType
     {
         public enum AccessMode
         {
             ReadWrite,
-            ReadOnly
+            ReadOnly,
+            Exclude
         }
 
         public AccessMode AccessModeType;
@@ -45,5 +54,12 @@ namespace Unity.Entities
         internal Type type;
 
         public static ComponentType ReadOnly<T>() => new ComponentType { type = typeof(T), AccessModeType = AccessMode.ReadOnly };
+
+        public static ComponentType ReadWrite<T>() => new ComponentType { type = typeof(T), AccessModeType = AccessMode.ReadWrite };
+
+        /// <summary>In a query, matches only the entities that lack the component.</summary>
+        public static ComponentType Exclude<T>() => new ComponentType { type = typeof(T), AccessModeType = AccessMode.Exclude };
+
+        public static implicit operator ComponentType(Type type) => new ComponentType { type = type, AccessModeType = AccessMode.ReadWrite };
     }
 }

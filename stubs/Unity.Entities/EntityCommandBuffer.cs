@@ -1,20 +1,23 @@
 // Stand-in for the Unity Entities package: command buffers, which record changes to play back later.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Unity.Collections;
+using Unity.Jobs;
 
 namespace Unity.Entities
 {
     /// <summary>
     /// Copies share one recording, so disposing one disposes all. An entity that the buffer
     /// creates is a placeholder (negative index) until playback, and the buffer's later commands
-    /// on it reach the created entity.
+    /// on it reach the created entity. Playback runs the commands ordered by their sort key (0 for
+    /// those recorded on the buffer itself), in recording order within one key.
     /// </summary>
     public struct EntityCommandBuffer : IDisposable
     {
         private sealed class Recording
         {
-            public readonly List<Action<EntityManager, Entity[]>> commands = new List<Action<EntityManager, Entity[]>>();
+            public readonly List<(int sortKey, Action<EntityManager, Entity[]> command)> commands = new List<(int, Action<EntityManager, Entity[]>)>();
             public int createdCount;
             public bool disposed;
         }
@@ -28,22 +31,33 @@ namespace Unity.Entities
 
         public bool IsCreated => recording != null && !recording.disposed;
 
-        public Entity CreateEntity()
-        {
-            int index = Commands().createdCount++;
-            recording.commands.Add((entityManager, created) => created[index] = entityManager.CreateEntity());
-            return new Entity { Index = -index - 1 };
-        }
+        public Entity CreateEntity() => CreateEntity(0);
 
         public void AddComponent<T>(Entity e, T component) where T : struct, IComponentData
         {
-            Commands().commands.Add((entityManager, created) => entityManager.AddComponentData(Resolve(e, created), component));
+            Record(0, (entityManager, entity) => entityManager.AddComponentData(entity, component), e);
         }
+
+        /// <summary>Adds the component with its default value.</summary>
+        public void AddComponent<T>(Entity e) where T : struct, IComponentData => AddComponent(0, e, typeof(T));
+
+        /// <summary>Playback fails when the entity lacks the component, as SetComponentData does.</summary>
+        public void SetComponent<T>(Entity e, T component) where T : struct, IComponentData
+        {
+            Record(0, (entityManager, entity) => entityManager.SetComponentData(entity, component), e);
+        }
+
+        public void RemoveComponent<T>(Entity e) where T : struct, IComponentData
+        {
+            Record(0, (entityManager, entity) => entityManager.RemoveComponent<T>(entity), e);
+        }
+
+        public ParallelWriter AsParallelWriter() => new ParallelWriter(this);
 
         public void Playback(EntityManager entityManager)
         {
             var created = new Entity[Commands().createdCount];
-            foreach (Action<EntityManager, Entity[]> command in recording.commands)
+            foreach (var (_, command) in recording.commands.OrderBy(entry => entry.sortKey).ToArray())
             {
                 command(entityManager, created);
             }
@@ -52,6 +66,28 @@ namespace Unity.Entities
         public void Dispose()
         {
             Commands().disposed = true;
+        }
+
+        private Entity CreateEntity(int sortKey)
+        {
+            int index = Commands().createdCount++;
+            recording.commands.Add((sortKey, (entityManager, created) => created[index] = entityManager.CreateEntity()));
+            return new Entity { Index = -index - 1 };
+        }
+
+        private void AddComponent(int sortKey, Entity e, Type type)
+        {
+            Record(sortKey, (entityManager, entity) => entityManager.AddComponent(entity, type), e);
+        }
+
+        private void DestroyEntity(int sortKey, Entity e)
+        {
+            Record(sortKey, (entityManager, entity) => entityManager.DestroyEntity(entity), e);
+        }
+
+        private void Record(int sortKey, Action<EntityManager, Entity> command, Entity e)
+        {
+            Commands().commands.Add((sortKey, (entityManager, created) => command(entityManager, Resolve(e, created))));
         }
 
         private Recording Commands()
@@ -67,6 +103,23 @@ namespace Unity.Entities
         {
             return entity.Index < 0 ? created[-entity.Index - 1] : entity;
         }
+
+        /// <summary>Records into its buffer from a job; each command carries the sort key that orders its playback.</summary>
+        public struct ParallelWriter
+        {
+            private readonly EntityCommandBuffer buffer;
+
+            internal ParallelWriter(EntityCommandBuffer buffer)
+            {
+                this.buffer = buffer;
+            }
+
+            public Entity CreateEntity(int sortKey) => buffer.CreateEntity(sortKey);
+
+            public void AddComponent<T>(int sortKey, Entity e) where T : struct, IComponentData => buffer.AddComponent(sortKey, e, typeof(T));
+
+            public void DestroyEntity(int sortKey, Entity e) => buffer.DestroyEntity(sortKey, e);
+        }
     }
 
     /// <summary>Plays back, in creation order, the command buffers created since it last updated.</summary>
@@ -79,6 +132,12 @@ namespace Unity.Entities
             var buffer = new EntityCommandBuffer(Allocator.TempJob);
             pendingBuffers.Add(buffer);
             return buffer;
+        }
+
+        /// <summary>The playback waits for the job that writes into a buffer; jobs here are done once scheduled.</summary>
+        public void AddJobHandleForProducer(JobHandle producerJob)
+        {
+            producerJob.Complete();
         }
 
         protected override void OnUpdate()
@@ -104,6 +163,11 @@ namespace Unity.Entities
 
     [UpdateInGroup(typeof(InitializationSystemGroup), OrderLast = true)]
     public class EndInitializationEntityCommandBufferSystem : EntityCommandBufferSystem
+    {
+    }
+
+    [UpdateInGroup(typeof(SimulationSystemGroup), OrderLast = true)]
+    public class EndSimulationEntityCommandBufferSystem : EntityCommandBufferSystem
     {
     }
 }

@@ -13,6 +13,9 @@ namespace Unity.Entities
             public Archetype archetype;
             public int row;
             public int version;
+
+            /// <summary>Destroyed, but kept by its system-state components.</summary>
+            public bool destroyed;
         }
 
         private readonly List<Location> locations = new List<Location>();
@@ -45,12 +48,20 @@ namespace Unity.Entities
             return entity;
         }
 
+        /// <summary>
+        /// An entity with system-state components keeps those, and only those, and is freed when
+        /// the last of them is removed; Exists stays true until then.
+        /// </summary>
         public void DestroyEntity(Entity entity)
         {
             Location location = Locate(entity);
-            RemoveRow(location);
-            locations[entity.Index] = new Location { version = location.version + 1 };
-            freeIndices.Push(entity.Index);
+            Type[] systemStates = location.archetype.types.Where(IsSystemState).ToArray();
+            if (systemStates.Length > 0)
+            {
+                MoveTo(entity, location, GetArchetype(systemStates), true);
+                return;
+            }
+            Free(entity, location);
         }
 
         public void DestroyEntity(EntityQuery query)
@@ -112,18 +123,61 @@ namespace Unity.Entities
             return new EntityQuery(this, requiredComponents);
         }
 
-        private void AddComponent(Entity entity, Type type)
+        /// <summary>Frees a destroyed entity once its last system-state component is removed.</summary>
+        public void RemoveComponent<T>(Entity entity)
+        {
+            Location location = Locate(entity);
+            if (location.archetype.IndexOf(typeof(T)) < 0)
+            {
+                return;
+            }
+            Type[] remaining = location.archetype.types.Where(type => type != typeof(T)).ToArray();
+            if (location.destroyed && !remaining.Any(IsSystemState))
+            {
+                Free(entity, location);
+                return;
+            }
+            MoveTo(entity, location, GetArchetype(remaining), location.destroyed);
+        }
+
+        /// <summary>Adds a managed component, such as a GameObject's Transform (see GameObjectEntity).</summary>
+        internal void AddComponentObject(Entity entity, Type type, object componentObject)
+        {
+            AddComponent(entity, type);
+            Location location = locations[entity.Index];
+            location.archetype.columns[location.archetype.IndexOf(type)].SetBoxed(location.row, componentObject);
+        }
+
+        internal void AddComponent(Entity entity, Type type)
         {
             Location location = Locate(entity);
             if (location.archetype.IndexOf(type) >= 0)
             {
                 return;
             }
-            Archetype target = GetArchetype(location.archetype.types.Append(type));
-            target.AddFrom(entity, location.archetype, location.row);
-            RemoveRow(location);
-            locations[entity.Index] = new Location { archetype = target, row = target.Count - 1, version = location.version };
+            MoveTo(entity, location, GetArchetype(location.archetype.types.Append(type)), location.destroyed);
         }
+
+        private void MoveTo(Entity entity, Location location, Archetype target, bool destroyed)
+        {
+            if (target != location.archetype)
+            {
+                target.AddFrom(entity, location.archetype, location.row);
+                RemoveRow(location);
+                location = new Location { archetype = target, row = target.Count - 1, version = location.version };
+            }
+            location.destroyed = destroyed;
+            locations[entity.Index] = location;
+        }
+
+        private void Free(Entity entity, Location location)
+        {
+            RemoveRow(location);
+            locations[entity.Index] = new Location { version = location.version + 1 };
+            freeIndices.Push(entity.Index);
+        }
+
+        private static bool IsSystemState(Type type) => typeof(ISystemStateComponentData).IsAssignableFrom(type);
 
         private void RemoveRow(Location location)
         {

@@ -3,19 +3,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Unity.Collections;
+using Unity.Jobs;
 
 namespace Unity.Entities
 {
-    /// <summary>Matches the entities that have every one of its component types.</summary>
+    /// <summary>Matches the entities that have every one of its component types but none of its excluded ones.</summary>
     public sealed class EntityQuery
     {
         private readonly EntityManager entityManager;
         private readonly Type[] required;
+        private readonly Type[] excluded;
 
         internal EntityQuery(EntityManager entityManager, ComponentType[] componentTypes)
         {
             this.entityManager = entityManager;
-            required = componentTypes.Select(componentType => componentType.type).Distinct().ToArray();
+            required = componentTypes.Where(componentType => componentType.AccessModeType != ComponentType.AccessMode.Exclude)
+                .Select(componentType => componentType.type).Distinct().ToArray();
+            excluded = componentTypes.Where(componentType => componentType.AccessModeType == ComponentType.AccessMode.Exclude)
+                .Select(componentType => componentType.type).Distinct().ToArray();
         }
 
         public bool IsEmptyIgnoreFilter => !Chunks().Any();
@@ -42,6 +47,13 @@ namespace Unity.Entities
             return Gather(allocator, archetype => archetype.Column<T>());
         }
 
+        /// <summary>The copy is made at once, so the job handle is already complete.</summary>
+        public NativeArray<T> ToComponentDataArrayAsync<T>(Allocator allocator, out JobHandle jobHandle) where T : struct, IComponentData
+        {
+            jobHandle = default;
+            return ToComponentDataArray<T>(allocator);
+        }
+
         public Entity GetSingletonEntity()
         {
             List<Archetype> chunks = Chunks().ToList();
@@ -55,13 +67,25 @@ namespace Unity.Entities
 
         private IEnumerable<Archetype> Chunks()
         {
-            return entityManager.archetypes.Where(archetype => archetype.Count > 0 && archetype.HasAll(required));
+            return entityManager.archetypes.Where(archetype => archetype.Count > 0 && archetype.HasAll(required) && !excluded.Any(type => archetype.IndexOf(type) >= 0));
         }
 
         private NativeArray<T> Gather<T>(Allocator allocator, Func<Archetype, ComponentColumn<T>> column) where T : struct
         {
+            T[] values = Collect(column);
+            var result = new NativeArray<T>(values.Length, allocator);
+            for (int i = 0; i < values.Length; i++)
+            {
+                result[i] = values[i];
+            }
+            return result;
+        }
+
+        /// <summary>The values of one column of every matching entity, chunk by chunk.</summary>
+        internal T[] Collect<T>(Func<Archetype, ComponentColumn<T>> column)
+        {
             List<Archetype> chunks = Chunks().ToList();
-            var result = new NativeArray<T>(chunks.Sum(archetype => archetype.Count), allocator);
+            var result = new T[chunks.Sum(archetype => archetype.Count)];
             int index = 0;
             foreach (Archetype archetype in chunks)
             {
@@ -83,6 +107,14 @@ namespace Unity.Entities
         internal ArchetypeChunk(Archetype archetype)
         {
             this.archetype = archetype;
+        }
+
+        public int Count => archetype.Count;
+
+        /// <summary>A view of the chunk's entities, valid until the next structural change.</summary>
+        public NativeArray<Entity> GetNativeArray(EntityTypeHandle entityTypeHandle)
+        {
+            return new NativeArray<Entity>(archetype.entities.items, archetype.Count);
         }
 
         /// <summary>A view of the chunk's values, valid until the next structural change; empty when the chunk lacks the type.</summary>
@@ -124,6 +156,11 @@ namespace Unity.Entities
                 return new DynamicBuffer<T>(buffers[index]);
             }
         }
+    }
+
+    /// <summary>Names the entities of a chunk for chunk access.</summary>
+    public struct EntityTypeHandle
+    {
     }
 
     /// <summary>Names a component type for chunk access.</summary>

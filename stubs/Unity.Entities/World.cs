@@ -16,7 +16,7 @@ namespace Unity.Entities
             EntityManager = new EntityManager();
         }
 
-        /// <summary>Created before the first frame (see DefaultWorldInitialization), disposed by Engine.Reset.</summary>
+        /// <summary>Created before the scene loads, or at the latest before the first frame (see DefaultWorldInitialization); disposed by Engine.Reset.</summary>
         public static World DefaultGameObjectInjectionWorld { get; set; }
 
         public string Name { get; }

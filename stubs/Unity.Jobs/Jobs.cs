@@ -24,6 +24,11 @@ namespace Unity.Jobs
         public void Complete()
         {
         }
+
+        public static JobHandle CombineDependencies(JobHandle job0, JobHandle job1, JobHandle job2)
+        {
+            return default;
+        }
     }
 
     public static class IJobExtensions

@@ -144,6 +144,9 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => gameObjects.Add(go);
 
+        /// <summary>The first active object of the name.</summary>
+        internal static GameObject Find(string name) => gameObjects.Find(go => go.activeInHierarchy && go.name == name);
+
         internal static void OnComponentAdded(Component component)
         {
             if (component is MonoBehaviour behaviour)

@@ -24,6 +24,9 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
+        /// <summary>The first active object of the name, or null.</summary>
+        public static GameObject Find(string name) => Engine.Find(name);
+
         public GameObject gameObject => this;
 
         public bool activeSelf => selfActive;

@@ -18,7 +18,11 @@ namespace UnityEngine
 
         public float magnitude => Mathf.Sqrt(x * x + y * y);
 
+        /// <summary>Of length 1, or zero when the vector is too short to have a direction.</summary>
+        public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
@@ -177,6 +181,9 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+
+        /// <summary>Where value lies between a and b, from 0 to 1; 0 when a and b are equal.</summary>
+        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
     }
 
     /// <summary>The engine's shared random number generator.</summary>

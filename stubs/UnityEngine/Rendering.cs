@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites and
 // materials keep their values so that the game's code can set and read them.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +13,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        private static readonly byte[] PNG_SIGNATURE = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
+
         private Color32[] pixels;
 
         public Texture2D(int width, int height)
@@ -19,6 +22,23 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             pixels = new Color32[width * height];
+        }
+
+        /// <summary>
+        /// Takes the size of the PNG image in the data; its pixels are not decoded, as nothing is
+        /// drawn. Data that is not a PNG image leaves the texture as it was and answers false.
+        /// </summary>
+        public bool LoadImage(byte[] data)
+        {
+            // The signature, then the IHDR chunk: length, type, and the big-endian width and height.
+            if (data.Length < 24 || !data.AsSpan(0, 8).SequenceEqual(PNG_SIGNATURE) || System.Text.Encoding.ASCII.GetString(data, 12, 4) != "IHDR")
+            {
+                return false;
+            }
+            width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16, 4));
+            height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20, 4));
+            pixels = new Color32[width * height];
+            return true;
         }
 
         public void SetPixels32(Color32[] colors) => colors.CopyTo(pixels, 0);
@@ -60,7 +80,10 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
         private readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
+        private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
+        public void SetFloat(int id, float value) => floats[id] = value;
+        public float GetFloat(string name) => floats.TryGetValue(Shader.PropertyToID(name), out float value) ? value : 0f;
         public void SetColor(int id, Color color) => colors[id] = color;
         public void SetColor(string name, Color color) => SetColor(Shader.PropertyToID(name), color);
         public Color GetColor(int id) => colors.TryGetValue(id, out Color c) ? c : Color.clear;
@@ -74,6 +97,18 @@ namespace UnityEngine
     {
         public Material material { get; set; }
         public bool enabled { get; set; } = true;
+    }
+
+    /// <summary>Draws a mesh; its sorting layer orders it among the sprites.</summary>
+    public class MeshRenderer : Renderer
+    {
+        public string sortingLayerName { get; set; } = "Default";
+    }
+
+    /// <summary>An orthographic camera: its size is half the height of the view in world units.</summary>
+    public class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = 5f;
     }
 
     public class SpriteRenderer : Renderer

@@ -3,6 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    /// <summary>The space a position is given in: the world's, or the parent's (Self).</summary>
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
     public class Transform : Component
     {
         private readonly List<Transform> children = new List<Transform>();

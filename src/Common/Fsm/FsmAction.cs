@@ -2,25 +2,15 @@ using System;
 
 namespace Common.Fsm
 {
-    public interface FsmAction
-    {
-        FsmState GetOwner();
-
-        void OnEnter();
-
-        void OnUpdate();
-
-        void OnExit();
-    }
-
     /// <summary>
-    /// An action that does nothing by itself; subclasses override what they need.
+    /// What a state does when it is entered, each update and when it is left. The base does
+    /// nothing; subclasses override what they need.
     /// </summary>
-    public abstract class FsmActionAdapter : FsmAction
+    public abstract class FsmAction
     {
         private readonly FsmState owner;
 
-        protected FsmActionAdapter(FsmState owner)
+        protected FsmAction(FsmState owner)
         {
             this.owner = owner;
         }
@@ -48,7 +38,7 @@ namespace Common.Fsm
     /// <summary>
     /// An action made of delegates for entering, updating and leaving its state.
     /// </summary>
-    public class FsmDelegateAction : FsmActionAdapter
+    public class FsmDelegateAction : FsmAction
     {
         private readonly FsmActionRoutine onEnterRoutine;
         private readonly FsmActionRoutine onUpdateRoutine;
@@ -81,7 +71,7 @@ namespace Common.Fsm
     /// Blends a graphic's colour from one value to another over a duration on a named timeline,
     /// then runs its callback and sends its finish event.
     /// </summary>
-    public class InterpolateGraphicColor : FsmActionAdapter
+    public class InterpolateGraphicColor : FsmAction
     {
         private readonly UnityEngine.UI.Graphic graphic;
         private readonly CountdownTimer timer;
