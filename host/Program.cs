@@ -59,6 +59,8 @@ namespace Host
             Directory.CreateDirectory(persistentDataPath);
             // The local Steam client: its workshop items, installed content and achievements.
             Steamworks.LocalSteam.folder = Path.Combine(persistentDataPath, "Steam");
+            // The engine makes the default ECS world before the first scene loads.
+            Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
         }
 
         public static void Execute(string line)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common;
 using Unity.Entities;
+using UnityEngine;
 
 namespace Game
 {
@@ -73,5 +74,10 @@ namespace Game
 
         // Tutorials
         public static readonly Query<object, string> GET_SAVES_FOLDER = new Query<object, string>();
+
+        // World simulation
+        public static readonly Query<object, int> GET_UNPAVED_GROUND_COUNT = new Query<object, int>();
+        public static readonly Query<string, Color> GET_GAME_COLOR = new Query<string, Color>();
+        public static readonly Query<string, Sprite> GET_GAME_ICON = new Query<string, Sprite>();
     }
 }

@@ -1,6 +1,8 @@
-using System.Reflection;
 using Common;
+using System.Reflection;
+using System;
 using Common.Signal;
+using Unity.Mathematics;
 
 namespace Game
 {
@@ -246,6 +248,16 @@ namespace Game
         /// <summary>
         /// The signal of this class whose name is given, as authored data names it ("StartTutorial");
         /// null when none has it.
+
+        // World simulation
+        public static readonly TypedSignal<int2> ADD_FOOTPRINTS = new TypedSignal<int2>();
+        public static readonly Signal DELAYED_REMOVE_OBJECT = new Signal("DelayedRemoveObject");
+        public static readonly Signal TILE_GRID_INITIALIZATION_DONE = new Signal("TileGridInitializationDone");
+        public static readonly TypedSignal<VideoSettingsParameter> APPLY_CLOUDS_SETTINGS_TOGGLE = new TypedSignal<VideoSettingsParameter>();
+
+        /// <summary>
+        /// The signal of the name (its Name, such as "DayChanged"), for components that name their
+        /// signal in the scene.
         /// </summary>
         public static Signal GetSignal(string name)
         {
@@ -259,6 +271,8 @@ namespace Game
             Assertion.Assert(false, "No signal named " + name);
 
             return null;
+
+            throw new ArgumentException("No signal is named " + name);
         }
     }
 }

@@ -6,12 +6,15 @@ namespace Game
 {
     /// <summary>
     /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one on the tiles it
-    /// covers and OBJECT_ADDED tells the others; REMOVE_OBJECT takes one off its tiles.
+    /// covers and OBJECT_ADDED tells the others; REMOVE_OBJECT takes one off its tiles at once and
+    /// DELAYED_REMOVE_OBJECT at the manager's next update.
     /// GET_OBJECT_COUNT answers how many objects of a kind stand on the lot.
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
+        private readonly HashSet<ObjectData> objects = new HashSet<ObjectData>();
         private readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+        private readonly List<ObjectData> delayedRemovals = new List<ObjectData>();
 
         protected override void Awake()
         {
@@ -19,7 +22,8 @@ namespace Game
             GameQueries.GET_OBJECT_COUNT.RegisterProvider(request => counts.TryGetValue(request.name, out int count) ? count : 0);
             AddSignalListener(GameSignals.ADD_OBJECT, Add);
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
-            AddSignalListener(GameSignals.REMOVE_OBJECT, Remove);
+            AddSignalListener(GameSignals.REMOVE_OBJECT, parameters => Remove((ObjectData)parameters.GetParameter("ObjectData")));
+            AddSignalListener(GameSignals.DELAYED_REMOVE_OBJECT, parameters => delayedRemovals.Add((ObjectData)parameters.GetParameter("ObjectData")));
         }
 
         private void Add(ISignalParameters parameters)
@@ -28,6 +32,7 @@ namespace Game
             var minPos = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
             // Callers reuse one position for many objects, so the object keeps its own copy.
             var objectData = new ObjectData(tileData, new IntVector2(minPos.x, minPos.y));
+            objects.Add(objectData);
             counts[tileData.Id] = (counts.TryGetValue(tileData.Id, out int count) ? count : 0) + 1;
             var item = new TileItem(objectData);
             TileGrid grid = TileUtils.Grid;
@@ -45,9 +50,25 @@ namespace Game
             signal.Dispatch();
         }
 
-        private void Remove(ISignalParameters parameters)
+        /// <summary>
+        /// DELAYED_REMOVE_OBJECT takes its objects off at the manager's next update.
+        /// </summary>
+        private void Update()
         {
-            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            foreach (ObjectData objectData in delayedRemovals)
+            {
+                Remove(objectData);
+            }
+            delayedRemovals.Clear();
+        }
+
+        private void Remove(ObjectData objectData)
+        {
+            // An object is taken off once; a second request for it finds nothing to do.
+            if (!objects.Remove(objectData))
+            {
+                return;
+            }
             counts[objectData.TileData.Id]--;
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)

@@ -11,6 +11,11 @@ namespace Game
     /// </summary>
     public class Tile
     {
+        /// <summary>
+        /// Items on this layer cover the ground, so nothing wears it.
+        /// </summary>
+        private const string GROUND_COVER_LAYER = "Floor";
+
         private readonly Dictionary<string, TileItem> items = new Dictionary<string, TileItem>();
         private readonly Dictionary<string, TileItem> taskItems = new Dictionary<string, TileItem>();
 
@@ -22,6 +27,16 @@ namespace Game
         public IntVector2 Position { get; }
 
         public Zone Zone { get; set; }
+
+        public bool HasGroundCover => Contains(GROUND_COVER_LAYER);
+
+        /// <summary>
+        /// True when a built object stands on the layer.
+        /// </summary>
+        public bool Contains(string layer)
+        {
+            return items.ContainsKey(layer);
+        }
 
         /// <summary>
         /// Null when the layer has no built object.
@@ -49,7 +64,7 @@ namespace Game
         /// </summary>
         public void SetItem(TileItem item)
         {
-            LayerOf(item.Data)[item.Data.Layer] = item;
+            LayerOf(item.Data)[item.Data.TileLayer] = item;
         }
 
         /// <summary>
@@ -58,9 +73,9 @@ namespace Game
         public void RemoveItem(ObjectData objectData)
         {
             Dictionary<string, TileItem> layer = LayerOf(objectData.TileData);
-            if (layer.TryGetValue(objectData.TileData.Layer, out TileItem current) && current.ObjectData == objectData)
+            if (layer.TryGetValue(objectData.TileData.TileLayer, out TileItem current) && current.ObjectData == objectData)
             {
-                layer.Remove(objectData.TileData.Layer);
+                layer.Remove(objectData.TileData.TileLayer);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Game
         private TileItemStaticData(XmlElement element)
         {
             Id = element.GetAttribute("id");
-            Layer = element.GetAttribute("layer");
+            TileLayer = element.GetAttribute("layer");
             IsTask = element.GetAttribute("task") == "true";
             Width = element.HasAttribute("width") ? int.Parse(element.GetAttribute("width")) : 1;
             Height = element.HasAttribute("height") ? int.Parse(element.GetAttribute("height")) : 1;
@@ -31,7 +31,10 @@ namespace Game
         /// <summary>The id doubles as the term of the object's name.</summary>
         public string LocalizedName => LocalizationCenter.GetTranslation(Id);
 
-        public string Layer { get; }
+        /// <summary>
+        /// The layer of a tile that the item stands on, such as "Objects" or "Floor".
+        /// </summary>
+        public string TileLayer { get; }
 
         public bool IsTask { get; }
 

@@ -1,6 +1,7 @@
 using Common;
 using Common.Math;
 using Common.Query;
+using Unity.Mathematics;
 
 namespace Game
 {
@@ -26,7 +27,15 @@ namespace Game
         /// </summary>
         public static Option<Tile> ResolveTileAsOption(IntVector2 position)
         {
-            return Option<Tile>.AsOption(Grid.GetTile(position.x, position.y));
+            return Grid.GetTileAsOption(position.x, position.y);
+        }
+
+        /// <summary>
+        /// NONE outside the lot.
+        /// </summary>
+        public static Option<Tile> ResolveTileAsOption(int2 position)
+        {
+            return Grid.GetTileAsOption(position.x, position.y);
         }
     }
 }

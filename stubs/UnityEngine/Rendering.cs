@@ -103,7 +103,10 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
         private readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
+        private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
+        public void SetFloat(int id, float value) => floats[id] = value;
+        public float GetFloat(string name) => floats.TryGetValue(Shader.PropertyToID(name), out float value) ? value : 0f;
         public void SetColor(int id, Color color) => colors[id] = color;
         public void SetColor(string name, Color color) => SetColor(Shader.PropertyToID(name), color);
         public Color GetColor(int id) => colors.TryGetValue(id, out Color c) ? c : Color.clear;
@@ -128,6 +131,18 @@ namespace UnityEngine
     {
         public Material material { get; set; }
         public bool enabled { get; set; } = true;
+    }
+
+    /// <summary>Draws a mesh; its sorting layer orders it among the sprites.</summary>
+    public class MeshRenderer : Renderer
+    {
+        public string sortingLayerName { get; set; } = "Default";
+    }
+
+    /// <summary>An orthographic camera: its size is half the height of the view in world units.</summary>
+    public class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = 5f;
     }
 
     public class SpriteRenderer : Renderer
