@@ -69,5 +69,8 @@ namespace Game
         public static readonly Query<HasSubscribedMod, bool> HAS_SUBSCRIBED_MOD = new Query<HasSubscribedMod, bool>();
         public static readonly Query<object, string> GET_SUBSCRIBED_MODS_PATH = new Query<object, string>();
         public static readonly Query<string, bool> IS_ACHIEVEMENT_UNLOCKED_ON_STEAM = new Query<string, bool>();
+
+        // Reports and graphs
+        public static readonly Query<object, int> GET_TOTAL_STUDENT_COUNT = new Query<object, int>();
     }
 }

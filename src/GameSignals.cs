@@ -179,6 +179,13 @@ namespace Game
         public static readonly Signal INSTALL_SCHOOL = new Signal("InstallSchool");
         public static readonly TypedSignal<ReadOnlySimpleList<string>> ENABLE_BUILD_SELECTORS = new TypedSignal<ReadOnlySimpleList<string>>();
 
+        // Reports and graphs
+        public static readonly TypedSignal<AnnualFinanceParameters> ANNUAL_FINANCE_COMPUTED = new TypedSignal<AnnualFinanceParameters>();
+        public static readonly TypedSignal<AnnualPopulationParameters> ANNUAL_POPULATION_COMPUTED = new TypedSignal<AnnualPopulationParameters>();
+        public static readonly TypedSignal<SchoolAndRivalRanksParameter> SCHOOL_AND_RIVAL_RANKS_COMPUTED = new TypedSignal<SchoolAndRivalRanksParameter>();
+        public static readonly TypedSignal<ExamResultsParameters> EXAM_RESULTS_COUNTS_PROCESSING_DONE = new TypedSignal<ExamResultsParameters>();
+        public static readonly TypedSignal<AggregateExamResults> AGGREGATE_EXAM_RESULTS_COMPUTED = new TypedSignal<AggregateExamResults>();
+
         /// <summary>
         /// The signal with that name (its Name, such as "OpenModsBrowser"), for a signal that a
         /// scene names by text.

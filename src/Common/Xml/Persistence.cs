@@ -83,6 +83,23 @@ namespace Common.Xml
         {
             return attributes.TryGetValue(key, out string value) ? value : null;
         }
+
+        /// <summary>
+        /// The attribute read as an integer, whatever the culture; the element must have it.
+        /// </summary>
+        public int GetAttributeAsInt(string key)
+        {
+            return int.Parse(GetAttribute(key), NumberStyles.Integer, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The attribute read as a number with a decimal point, whatever the culture; the element
+        /// must have it.
+        /// </summary>
+        public float GetAttributeAsFloat(string key)
+        {
+            return float.Parse(GetAttribute(key), NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
     }
 
 }

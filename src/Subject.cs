@@ -1,0 +1,22 @@
+namespace Game
+{
+    /// <summary>
+    /// A subject taught at the school, named by its text id (also its translation term).
+    /// </summary>
+    public class Subject
+    {
+        public static readonly Subject LANGUAGE = new Subject("Language");
+        public static readonly Subject MATH = new Subject("Math");
+        public static readonly Subject SCIENCE = new Subject("Science");
+        public static readonly Subject ART = new Subject("Art");
+        public static readonly Subject HISTORY = new Subject("History");
+        public static readonly Subject PE = new Subject("PE");
+
+        public readonly string textId;
+
+        private Subject(string textId)
+        {
+            this.textId = textId;
+        }
+    }
+}
