@@ -79,5 +79,8 @@ namespace Game
         public static readonly Query<object, int> GET_UNPAVED_GROUND_COUNT = new Query<object, int>();
         public static readonly Query<string, Color> GET_GAME_COLOR = new Query<string, Color>();
         public static readonly Query<string, Sprite> GET_GAME_ICON = new Query<string, Sprite>();
+
+        // Reports and graphs
+        public static readonly Query<object, int> GET_TOTAL_STUDENT_COUNT = new Query<object, int>();
     }
 }
