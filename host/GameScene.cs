@@ -115,7 +115,7 @@ namespace Host
             toolHotkeys.SetActive(true);
             principalToggle.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), ZoneDetailsScene.Load() })
             {
                 go.SetActive(true);
             }

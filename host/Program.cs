@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using Common.Math;
 using Common.Signal;
 using Game;
 using RTC.Core;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -15,7 +17,12 @@ namespace Host
     ///   click COMPONENT.METHOD     a click on a button bound to that method
     ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
     ///   signal NAME                a HUD click that dispatches that parameterless signal
+    ///   signal NAME X Y            a click of the zone edit tool on tile (X, Y): NAME with the zone there
     ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
+    ///   zone TYPE X1 Y1 X2 Y2      a drag of the zone tool: creates a zone of that type over the tiles
+    ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
+    ///   type COMPONENT TEXT        types the text into the input field of that component's panel
+    ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -73,16 +80,59 @@ namespace Host
                     Press(argument);
                     break;
                 case "signal":
-                    var field = typeof(GameSignals).GetField(argument);
+                    string[] signalWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var field = signalWords.Length > 0 ? typeof(GameSignals).GetField(signalWords[0]) : null;
                     if (field?.GetValue(null) is Signal signal)
                     {
                         signal.ClearParameters();
+                        if (signalWords.Length == 3)
+                        {
+                            Zone zone = TileUtils.ResolveTileGrid().GetTile(int.Parse(signalWords[1]), int.Parse(signalWords[2]))?.Zone;
+                            if (zone == null)
+                            {
+                                Debug.Log("No zone there");
+                                break;
+                            }
+                            signal.AddParameter("Zone", zone);
+                        }
                         signal.Dispatch();
                     }
                     else
                     {
                         Debug.Log("No such signal: " + argument);
                     }
+                    break;
+                case "zone":
+                    string[] zoneWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Dispatch(GameSignals.CREATE_ZONE,
+                        "ZoneType", zoneWords[0],
+                        "MinTilePosition", new IntVector2(int.Parse(zoneWords[1]), int.Parse(zoneWords[2])),
+                        "MaxTilePosition", new IntVector2(int.Parse(zoneWords[3]), int.Parse(zoneWords[4])));
+                    break;
+                case "object":
+                    string[] objectWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    TileItemStaticData item = TileUtils.ResolveStaticData(objectWords[0]);
+                    if (item == null)
+                    {
+                        Debug.Log("No such object: " + objectWords[0]);
+                        break;
+                    }
+                    Dispatch(GameSignals.ADD_OBJECT,
+                        "TileItemStaticData", item,
+                        "MinTilePosition", new IntVector2(int.Parse(objectWords[1]), int.Parse(objectWords[2])));
+                    break;
+                case "type":
+                    string[] typeWords = argument.Split(' ', 2);
+                    InputField input = FindComponent(Scene.ResolveType(typeWords[0]))?.GetComponentInChildren<InputField>();
+                    if (input == null)
+                    {
+                        Debug.Log("No input field in " + typeWords[0]);
+                        break;
+                    }
+                    input.text = typeWords.Length > 1 ? typeWords[1] : string.Empty;
+                    break;
+                case "show":
+                    Show(argument);
                     break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
@@ -94,6 +144,49 @@ namespace Host
                 default:
                     RTConsole.Instance.Execute(line);
                     break;
+            }
+        }
+
+        /// <summary>Dispatches a signal as the game's tools do, with their named parameters.</summary>
+        private static void Dispatch(Signal signal, params object[] parameters)
+        {
+            signal.ClearParameters();
+            for (int i = 0; i < parameters.Length; i += 2)
+            {
+                signal.AddParameter((string)parameters[i], parameters[i + 1]);
+            }
+            signal.Dispatch();
+        }
+
+        /// <summary>Prints each label and input field under the component's object, by object name.</summary>
+        private static void Show(string target)
+        {
+            Component component = FindComponent(Scene.ResolveType(target));
+            if (component == null)
+            {
+                Debug.Log("Nothing to show: " + target);
+                return;
+            }
+            Show(component.transform);
+        }
+
+        private static void Show(Transform transform)
+        {
+            if (!transform.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            if (transform.GetComponent<Text>() is Text text)
+            {
+                Debug.Log(transform.gameObject.name + ": " + text.text);
+            }
+            else if (transform.GetComponent<InputField>() is InputField input)
+            {
+                Debug.Log(transform.gameObject.name + ": " + input.text);
+            }
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                Show(transform.GetChild(i));
             }
         }
 

@@ -2,6 +2,7 @@ namespace Game
 {
 	using UnityEngine;
 	using Common;
+	using Common.Signal;
 	using UnityEngine.UI;
 
 	public class AccountantOfficeDetailsPanel : SignalHandlerAcademiaComponent

@@ -1,5 +1,6 @@
 using Common;
 using Unity.Entities;
+using UnityEngine;
 
 namespace Game
 {
@@ -61,5 +62,13 @@ namespace Game
 
         // Tile grid
         public static readonly Query<object, Maybe<Entity>> GET_GRID_ENTITY = new Query<object, Maybe<Entity>>();
+
+        // Zone details
+        public static readonly Query<object, GameObject> REQUEST_REQUIRED_OBJECT_DISPLAY = new Query<object, GameObject>();
+        public static readonly Query<object, float> GET_SCENARIO_ELECTRICITY_COST_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, float> GET_SCENARIO_WATER_COST_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, int> GET_LOT_MAX_POS_X = new Query<object, int>();
+        public static readonly Query<IsRoomLabelingSync, bool> IS_ROOM_LABELING_SYNC = new Query<IsRoomLabelingSync, bool>();
+        public static readonly Query<IsIndoor, bool> IS_INDOOR = new Query<IsIndoor, bool>();
     }
 }

@@ -1,3 +1,5 @@
+using System.Reflection;
+using Common;
 using Common.Signal;
 
 namespace Game
@@ -138,5 +140,46 @@ namespace Game
         public static readonly TypedSignal<int> STOP_TRASH_COLLECTION_BY_DAYS = new TypedSignal<int>();
         public static readonly TypedSignal<float> SET_GANG_MEMBER_VISIT_CHANCE_MULTIPLIER = new TypedSignal<float>();
         public static readonly TypedSignal<bool> SET_FLAGS_VISIBILITY = new TypedSignal<bool>();
+
+        // Zone details
+        public static readonly Signal OPEN_ACCOUNTANT_OFFICE_DETAILS = new Signal("OpenAccountantOfficeDetails");
+        public static readonly Signal OPEN_ART_ROOM_DETAILS = new Signal("OpenArtRoomDetails");
+        public static readonly Signal OPEN_AV_ROOM_DETAILS = new Signal("OpenAVRoomDetails");
+        public static readonly Signal OPEN_COMMON_AREA_DETAILS = new Signal("OpenCommonAreaDetails");
+        public static readonly Signal OPEN_COMPUTER_LAB_DETAILS = new Signal("OpenComputerLabDetails");
+        public static readonly Signal OPEN_COURT_DETAILS = new Signal("OpenCourtDetails");
+        public static readonly Signal CLOSE_COURT_DETAILS = new Signal("CloseCourtDetails");
+        public static readonly Signal OPEN_FIELD_DETAILS = new Signal("OpenFieldDetails");
+        public static readonly Signal OPEN_GARBAGE_ZONE_DETAILS = new Signal("OpenGarbageZoneDetails");
+        public static readonly Signal OPEN_LAWYER_OFFICE_DETAILS = new Signal("OpenLawyerOfficeDetails");
+        public static readonly Signal OPEN_LIBRARY_DETAILS = new Signal("OpenLibraryDetails");
+        public static readonly Signal OPEN_MUSIC_ROOM_DETAILS = new Signal("OpenMusicRoomDetails");
+        public static readonly Signal OPEN_POOL_DETAILS = new Signal("OpenPoolDetails");
+        public static readonly Signal CLOSE_POOL_DETAILS = new Signal("ClosePoolDetails");
+        public static readonly Signal OPEN_SCHOOL_PARK_ZONE_DETAILS = new Signal("OpenSchoolParkZoneDetails");
+        public static readonly Signal OPEN_SCIENCE_LAB_DETAILS = new Signal("OpenScienceLabDetails");
+        public static readonly Signal CLOSE_SCIENCE_LAB_DETAILS = new Signal("CloseScienceLabDetails");
+        public static readonly Signal OPEN_TRACK_DETAILS = new Signal("OpenTrackDetails");
+        public static readonly Signal CLOSE_TRACK_DETAILS = new Signal("CloseTrackDetails");
+        public static readonly Signal BOUGHT_LAND = new Signal("BoughtLand");
+        public static readonly Signal RESOLVE_ENTRY_POSITIONS = new Signal("ResolveEntryPositions");
+        public static readonly Signal OUTDOOR_LABELS_CHANGED = new Signal("OutdoorLabelsChanged");
+
+        /// <summary>
+        /// The signal of that name (as its constructor names it), for components whose signal is
+        /// named in the scene.
+        /// </summary>
+        public static Signal GetSignal(string name)
+        {
+            foreach (FieldInfo field in typeof(GameSignals).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null) is Signal signal && signal.Name == name)
+                {
+                    return signal;
+                }
+            }
+            Assertion.Assert(false, "No signal named " + name);
+            return null;
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Game
         /// <summary>
         /// Stays None until a Zone arrives, so an early ZoneName write does nothing.
         /// </summary>
-        Option<Zone> selectedZone = Option<Zone>.None();
+        Option<Zone> selectedZone = Option<Zone>.NONE;
 
         protected override void Awake()
         {

@@ -16,5 +16,7 @@ namespace Game
         public TileItemStaticData TileData { get; }
 
         public IntVector2 MinPos { get; }
+
+        public string Layer => TileData.Layer;
     }
 }

@@ -4,8 +4,8 @@ using Common.Signal;
 namespace Game
 {
     /// <summary>
-    /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one at its tile and
-    /// OBJECT_ADDED tells the others.
+    /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one in its layer of its
+    /// tile and OBJECT_ADDED tells the others.
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
@@ -21,6 +21,7 @@ namespace Game
             var tileData = (TileItemStaticData)parameters.GetParameter("TileItemStaticData");
             var minPos = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
             var objectData = new ObjectData(tileData, minPos);
+            TileUtils.ResolveTileGrid().GetTile(minPos.x, minPos.y)?.AddItem(new TileItem(tileData));
 
             Signal signal = GameSignals.OBJECT_ADDED;
             signal.ClearParameters();

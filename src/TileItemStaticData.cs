@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using UnityEngine;
@@ -23,6 +24,23 @@ namespace Game
         public string Id { get; }
 
         /// <summary>
+        /// The tile layer that the object stands in, such as "Structures" for walls.
+        /// </summary>
+        public string Layer { get; private set; }
+
+        /// <summary>
+        /// What one such object costs per day in electricity and in water, before modifiers.
+        /// </summary>
+        public int BaseElectricityCost { get; private set; }
+
+        public int BaseWaterCost { get; private set; }
+
+        /// <summary>
+        /// Whether the object closes a room off from the outside, as walls do.
+        /// </summary>
+        public bool CanSatisfyIndoor { get; private set; }
+
+        /// <summary>
         /// Null for an id that the data does not name.
         /// </summary>
         public static TileItemStaticData Resolve(string id)
@@ -36,11 +54,26 @@ namespace Game
                 foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Item"))
                 {
                     string itemId = element.GetAttribute("id");
-                    ALL[itemId] = new TileItemStaticData(itemId);
+                    ALL[itemId] = new TileItemStaticData(itemId)
+                    {
+                        Layer = element.GetAttribute("layer"),
+                        BaseElectricityCost = ReadInt(element, "electricityCost"),
+                        BaseWaterCost = ReadInt(element, "waterCost"),
+                        CanSatisfyIndoor = element.GetAttribute("canSatisfyIndoor") == "true",
+                    };
                 }
                 loadedFrom = path;
             }
             return ALL.TryGetValue(id, out TileItemStaticData data) ? data : null;
+        }
+
+        /// <summary>
+        /// Zero when the attribute is missing.
+        /// </summary>
+        private static int ReadInt(XmlElement element, string attribute)
+        {
+            string value = element.GetAttribute(attribute);
+            return value.Length == 0 ? 0 : int.Parse(value, CultureInfo.InvariantCulture);
         }
     }
 }

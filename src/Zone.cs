@@ -30,9 +30,22 @@ namespace Game
 
         public bool IsUsable => RequirementsCompleted;
 
+        /// <summary>
+        /// The name the player gives the zone in its details panel; none until then.
+        /// </summary>
+        public string Name { get; set; }
+
         public int GetObjectCount(string objectName)
         {
             return objects.TryGetValue(objectName, out List<ObjectData> list) ? list.Count : 0;
+        }
+
+        /// <summary>
+        /// The zone's objects of that kind; null when it has none.
+        /// </summary>
+        public IReadOnlyList<ObjectData> GetObjects(string objectName)
+        {
+            return objects.TryGetValue(objectName, out List<ObjectData> list) ? list : null;
         }
 
         public void AddPosition(IntVector2 position)

@@ -6,6 +6,7 @@ namespace Game
     public class ZoneType
     {
         public static readonly ZoneType OFFICE = new ZoneType("OfficeZone");
+        public static readonly ZoneType ENTER_EXIT = new ZoneType("EnterExitZone");
 
         private ZoneType(string id)
         {

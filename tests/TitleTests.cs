@@ -163,7 +163,7 @@ namespace Game.Tests
             ("PrintFinishedAchievementsCount", "ACHIEVEMENT_CONSOLE_COMMAND Command=PrintFinishedAchievementsCount AchievementIdToChange= NewProgressValue=0"),
             ("ResetSingleAchievement \"A1\"", "ACHIEVEMENT_CONSOLE_COMMAND Command=ResetSingleAchievement AchievementIdToChange=A1 NewProgressValue=0"),
             ("CompleteAllAchievements", "ACHIEVEMENT_CONSOLE_COMMAND Command=CompleteAllAchievements AchievementIdToChange= NewProgressValue=0"),
-            ("AddStudents 1 5", "ADD_TRANSFEREE_STUDENTS yearLevel=1 studentCount=5 isDelinquent=False delinquencyType=0 useSpawnPosition=False spawnPosition=(0, 0)"),
+            ("AddStudents 1 5", "ADD_TRANSFEREE_STUDENTS yearLevel=1 studentCount=5 isDelinquent=False delinquencyType=0 useSpawnPosition=False spawnPosition="),
             ("AddDelinquentStudents 2 3 1", "ADD_TRANSFEREE_STUDENTS yearLevel=2 studentCount=3 isDelinquent=True delinquencyType=1 useSpawnPosition=True spawnPosition=(0, 0)"),
             ("RemoveNonRoadObjects", "RemoveNonRoadObjects"),
             ("ExpelNumberOfStudents 3 \"true\"", "EXPEL_RANDOM_NUMBER_OF_STUDENTS count=3 shouldDispatchNotification=True"),

@@ -17,6 +17,11 @@ namespace Common
 
         public int Count => count;
 
+        public bool IsEmpty()
+        {
+            return count == 0;
+        }
+
         public T this[int index]
         {
             get

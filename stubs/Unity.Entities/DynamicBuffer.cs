@@ -32,6 +32,11 @@ namespace Unity.Entities
             }
         }
 
+        internal void Clear()
+        {
+            data.length = 0;
+        }
+
         /// <summary>Appends the element and returns its index.</summary>
         public int Add(T element)
         {

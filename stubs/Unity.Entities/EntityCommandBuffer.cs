@@ -40,6 +40,32 @@ namespace Unity.Entities
             Commands().commands.Add((entityManager, created) => entityManager.AddComponentData(Resolve(e, created), component));
         }
 
+        public void AddComponent<T>(Entity e) where T : struct, IComponentData
+        {
+            AddComponent(e, default(T));
+        }
+
+        /// <summary>Elements added to the returned buffer before playback are the buffer's contents.</summary>
+        public DynamicBuffer<T> AddBuffer<T>(Entity e) where T : struct, IBufferElementData
+        {
+            var contents = new BufferData<T>();
+            Commands().commands.Add((entityManager, created) => CopyTo(contents, entityManager.AddBuffer<T>(Resolve(e, created))));
+            return new DynamicBuffer<T>(contents);
+        }
+
+        /// <summary>Replaces the entity's buffer, at playback, with the elements added to the returned one.</summary>
+        public DynamicBuffer<T> SetBuffer<T>(Entity e) where T : struct, IBufferElementData
+        {
+            var contents = new BufferData<T>();
+            Commands().commands.Add((entityManager, created) =>
+            {
+                DynamicBuffer<T> target = entityManager.GetBuffer<T>(Resolve(e, created));
+                target.Clear();
+                CopyTo(contents, target);
+            });
+            return new DynamicBuffer<T>(contents);
+        }
+
         public void Playback(EntityManager entityManager)
         {
             var created = new Entity[Commands().createdCount];
@@ -61,6 +87,14 @@ namespace Unity.Entities
                 throw new ObjectDisposedException("EntityCommandBuffer", "The command buffer has been disposed or was never created");
             }
             return recording;
+        }
+
+        private static void CopyTo<T>(BufferData<T> contents, DynamicBuffer<T> target) where T : struct
+        {
+            for (int i = 0; i < contents.length; i++)
+            {
+                target.Add(contents.items[i]);
+            }
         }
 
         private static Entity Resolve(Entity entity, Entity[] created)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour with coroutines.
 using System;
 using System.Collections;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -51,6 +52,32 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        /// <summary>Calls the method of that name (private ones included) after time seconds, then every repeatRate seconds.</summary>
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            StartCoroutine(Repeat(methodName, time, repeatRate));
+        }
+
+        private IEnumerator Repeat(string methodName, float time, float repeatRate)
+        {
+            MethodInfo method = null;
+            for (Type type = GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                method = type.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            }
+            if (method == null)
+            {
+                Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
+                yield break;
+            }
+            yield return new WaitForSeconds(time);
+            while (true)
+            {
+                method.Invoke(this, null);
+                yield return new WaitForSeconds(repeatRate);
+            }
+        }
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -1,14 +1,19 @@
 namespace Common.Math
 {
     /// <summary>
-    /// A pair of integer coordinates, equal when both coordinates are.
+    /// A pair of integer coordinates, equal when both coordinates are. A reference type: its
+    /// holders keep one instance and move it by setting x and y.
     /// </summary>
-    public struct IntVector2
+    public class IntVector2
     {
         public static readonly IntVector2 ZERO = new IntVector2(0, 0);
 
         public int x;
         public int y;
+
+        public IntVector2()
+        {
+        }
 
         public IntVector2(int x, int y)
         {
