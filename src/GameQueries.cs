@@ -82,5 +82,13 @@ namespace Game
 
         // Reports and graphs
         public static readonly Query<object, int> GET_TOTAL_STUDENT_COUNT = new Query<object, int>();
+
+        // Zone details
+        public static readonly Query<object, GameObject> REQUEST_REQUIRED_OBJECT_DISPLAY = new Query<object, GameObject>();
+        public static readonly Query<object, float> GET_SCENARIO_ELECTRICITY_COST_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, float> GET_SCENARIO_WATER_COST_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, int> GET_LOT_MAX_POS_X = new Query<object, int>();
+        public static readonly Query<IsRoomLabelingSync, bool> IS_ROOM_LABELING_SYNC = new Query<IsRoomLabelingSync, bool>();
+        public static readonly Query<IsIndoor, bool> IS_INDOOR = new Query<IsIndoor, bool>();
     }
 }

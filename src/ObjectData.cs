@@ -19,5 +19,7 @@ namespace Game
         public IntVector2 MinPos { get; }
 
         public IntVector2 MaxPos { get; }
+
+        public string Layer => TileData.TileLayer;
     }
 }

@@ -28,6 +28,19 @@ namespace Game
 
         public Zone Zone { get; set; }
 
+        /// <summary>
+        /// The room that the last labelling pass found the tile in (0 for a wall), and that pass.
+        /// </summary>
+        public int RoomLabel { get; private set; }
+
+        public int RoomLabelTimestamp { get; private set; }
+
+        public void MarkRoomLabel(int label, int timestamp)
+        {
+            RoomLabel = label;
+            RoomLabelTimestamp = timestamp;
+        }
+
         public bool HasGroundCover => Contains(GROUND_COVER_LAYER);
 
         /// <summary>

@@ -24,6 +24,9 @@ namespace Game
             IsTask = element.GetAttribute("task") == "true";
             Width = element.HasAttribute("width") ? int.Parse(element.GetAttribute("width")) : 1;
             Height = element.HasAttribute("height") ? int.Parse(element.GetAttribute("height")) : 1;
+            BaseElectricityCost = element.HasAttribute("electricityCost") ? int.Parse(element.GetAttribute("electricityCost")) : 0;
+            BaseWaterCost = element.HasAttribute("waterCost") ? int.Parse(element.GetAttribute("waterCost")) : 0;
+            CanSatisfyIndoor = element.GetAttribute("canSatisfyIndoor") == "true";
         }
 
         public string Id { get; }
@@ -41,6 +44,18 @@ namespace Game
         public int Width { get; }
 
         public int Height { get; }
+
+        /// <summary>
+        /// What one such object costs per day in electricity and in water, before modifiers.
+        /// </summary>
+        public int BaseElectricityCost { get; }
+
+        public int BaseWaterCost { get; }
+
+        /// <summary>
+        /// Whether the object closes a room off from the outside, as walls do.
+        /// </summary>
+        public bool CanSatisfyIndoor { get; }
 
         /// <summary>
         /// Null for an id that the data does not name.

@@ -54,6 +54,27 @@ namespace Unity.Entities
 
         public ParallelWriter AsParallelWriter() => new ParallelWriter(this);
 
+        /// <summary>Elements added to the returned buffer before playback are the buffer's contents.</summary>
+        public DynamicBuffer<T> AddBuffer<T>(Entity e) where T : struct, IBufferElementData
+        {
+            var contents = new BufferData<T>();
+            Commands().commands.Add((0, (entityManager, created) => CopyTo(contents, entityManager.AddBuffer<T>(Resolve(e, created)))));
+            return new DynamicBuffer<T>(contents);
+        }
+
+        /// <summary>Replaces the entity's buffer, at playback, with the elements added to the returned one.</summary>
+        public DynamicBuffer<T> SetBuffer<T>(Entity e) where T : struct, IBufferElementData
+        {
+            var contents = new BufferData<T>();
+            Commands().commands.Add((0, (entityManager, created) =>
+            {
+                DynamicBuffer<T> target = entityManager.GetBuffer<T>(Resolve(e, created));
+                target.Clear();
+                CopyTo(contents, target);
+            }));
+            return new DynamicBuffer<T>(contents);
+        }
+
         public void Playback(EntityManager entityManager)
         {
             var created = new Entity[Commands().createdCount];
@@ -97,6 +118,14 @@ namespace Unity.Entities
                 throw new ObjectDisposedException("EntityCommandBuffer", "The command buffer has been disposed or was never created");
             }
             return recording;
+        }
+
+        private static void CopyTo<T>(BufferData<T> contents, DynamicBuffer<T> target) where T : struct
+        {
+            for (int i = 0; i < contents.length; i++)
+            {
+                target.Add(contents.items[i]);
+            }
         }
 
         private static Entity Resolve(Entity entity, Entity[] created)

@@ -10,14 +10,5 @@ namespace Common
         }
 
         protected override string Format => Game.LocalizationCenter.GetTranslation(base.Format);
-
-        public string ToString(params string[] values)
-        {
-            for (int i = 0; i < values.Length; i++)
-            {
-                SetParameter(i, values[i]);
-            }
-            return base.ToString();
-        }
     }
 }

@@ -3,7 +3,7 @@ namespace Common.Signal
     /// <summary>
     /// Reads a signal's parameters as options.
     /// </summary>
-    public static class SignalParameters
+    public static class SignalParameterExtensions
     {
         /// <summary>
         /// NONE when the parameter is missing or is not a T.
