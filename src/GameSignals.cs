@@ -136,6 +136,7 @@ namespace Game
         public static readonly Signal ADD_OBJECT = new Signal("AddObject");
         public static readonly Signal FORCE_ADD_OBJECT = new Signal("ForceAddObject");
         public static readonly Signal OBJECT_ADDED = new Signal("ObjectAdded");
+        public static readonly Signal OBJECT_REMOVED = new Signal("ObjectRemoved");
 
         // World
         public static readonly Signal REMOVE_NON_ROAD_OBJECTS = new Signal("RemoveNonRoadObjects");

@@ -7,7 +7,7 @@ namespace Game
     /// <summary>
     /// Owns the objects on the lot: ADD_OBJECT and FORCE_ADD_OBJECT place one on the tiles it
     /// covers and OBJECT_ADDED tells the others; REMOVE_OBJECT takes one off its tiles at once and
-    /// DELAYED_REMOVE_OBJECT at the manager's next update.
+    /// DELAYED_REMOVE_OBJECT at the manager's next update, and OBJECT_REMOVED tells the others.
     /// GET_OBJECT_COUNT answers how many objects of a kind stand on the lot.
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
@@ -78,6 +78,11 @@ namespace Game
                     grid.GetTile(x, y)?.RemoveItem(objectData);
                 }
             }
+
+            Signal signal = GameSignals.OBJECT_REMOVED;
+            signal.ClearParameters();
+            signal.AddParameter("ObjectData", objectData);
+            signal.Dispatch();
         }
     }
 }

@@ -76,6 +76,14 @@ namespace Game
             list.Add(objectData);
         }
 
+        public void RemoveObject(ObjectData objectData)
+        {
+            if (objects.TryGetValue(objectData.TileData.Id, out List<ObjectData> list))
+            {
+                list.Remove(objectData);
+            }
+        }
+
         public void CheckRequirements()
         {
             RequirementsCompleted = true;

@@ -12,7 +12,7 @@ namespace Game
     /// <summary>
     /// Owns the zones: CREATE_ZONE sets a rectangle of tiles aside for a kind of zone and
     /// REMOVE_ZONE frees it. A zone's requirements are checked when it is made and whenever an
-    /// object is added inside it, and ZONE_REQUIREMENTS_CHECKED follows each check.
+    /// object is added inside it or taken out, and ZONE_REQUIREMENTS_CHECKED follows each check.
     /// </summary>
     public class ZoneManager : SignalHandlerAcademiaComponent
     {
@@ -34,6 +34,7 @@ namespace Game
             AddSignalListener(GameSignals.CREATE_ZONE, CreateZone);
             GameSignals.REMOVE_ZONE.AddListener(RemoveZone);
             AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
+            AddSignalListener(GameSignals.OBJECT_REMOVED, OnObjectRemoved);
         }
 
         protected override void OnDestroy()
@@ -136,6 +137,18 @@ namespace Game
             if (zone != null)
             {
                 zone.AddObject(objectData);
+                CheckRequirements(zone);
+            }
+        }
+
+        private void OnObjectRemoved(ISignalParameters parameters)
+        {
+            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            objects.Remove(objectData);
+            Zone zone = TileUtils.ResolveTileGrid().GetTile(objectData.MinPos.x, objectData.MinPos.y)?.Zone;
+            if (zone != null)
+            {
+                zone.RemoveObject(objectData);
                 CheckRequirements(zone);
             }
         }

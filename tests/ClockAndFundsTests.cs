@@ -452,11 +452,17 @@ namespace Game.Tests
             Assert.True(toggle.interactable);
             Assert.Equal(1, GameQueries.GET_PRINCIPAL_COUNT.Execute());
 
+            // Taking an office object away makes the office unusable again.
             GameSignals.DESERIALIZATION_DONE.Dispatch();
+            Dispatch(GameSignals.REMOVE_OBJECT, "ObjectData", office.GetObjects("Fax")[0]);
+            Assert.False(toggle.interactable);
+            Assert.Equal("The principal's office is not usable.", NotificationManager.Notifications.Last().text);
+
+            Dispatch(GameSignals.FORCE_ADD_OBJECT, "TileItemStaticData", TileUtils.ResolveStaticData("Fax"), "MinTilePosition", new IntVector2(11, 12), "Orientation", null);
+            Assert.True(toggle.interactable);
             GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(office.Id, office.Type));
             Assert.False(toggle.interactable);
             Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", 1));
-            Assert.Equal("The principal's office is not usable.", NotificationManager.Notifications.Last().text);
         }
     }
 }
