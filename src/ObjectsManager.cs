@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 using Common.Math;
 using Common.Signal;
 
@@ -20,10 +21,28 @@ namespace Game
         {
             base.Awake();
             GameQueries.GET_OBJECT_COUNT.RegisterProvider(request => counts.TryGetValue(request.name, out int count) ? count : 0);
+            GameQueries.GET_OBJECT_NAMES_WITH_ELECTRICITY_FINANCE.RegisterProvider(_ => NamesOf(data => data.BaseElectricityCost > 0));
+            GameQueries.GET_OBJECT_NAMES_WITH_WATER_FINANCE.RegisterProvider(_ => NamesOf(data => data.BaseWaterCost > 0));
             AddSignalListener(GameSignals.ADD_OBJECT, Add);
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
             AddSignalListener(GameSignals.REMOVE_OBJECT, parameters => Remove((ObjectData)parameters.GetParameter("ObjectData")));
             AddSignalListener(GameSignals.DELAYED_REMOVE_OBJECT, parameters => delayedRemovals.Add((ObjectData)parameters.GetParameter("ObjectData")));
+        }
+
+        /// <summary>
+        /// The kinds of objects, from their static data, that the condition holds for.
+        /// </summary>
+        private static ReadOnlySimpleList<string> NamesOf(System.Func<TileItemStaticData, bool> condition)
+        {
+            var names = new SimpleList<string>();
+            foreach (TileItemStaticData data in TileItemStaticData.All)
+            {
+                if (condition(data))
+                {
+                    names.Add(data.Id);
+                }
+            }
+            return new ReadOnlySimpleList<string>(names);
         }
 
         private void Add(ISignalParameters parameters)

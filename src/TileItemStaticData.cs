@@ -62,6 +62,24 @@ namespace Game
         /// </summary>
         public static TileItemStaticData Resolve(string id)
         {
+            Load();
+            return ALL.TryGetValue(id, out TileItemStaticData data) ? data : null;
+        }
+
+        /// <summary>
+        /// Every kind of object that the data names.
+        /// </summary>
+        public static IEnumerable<TileItemStaticData> All
+        {
+            get
+            {
+                Load();
+                return ALL.Values;
+            }
+        }
+
+        private static void Load()
+        {
             string path = Path.Combine(Application.streamingAssetsPath, FILE);
             if (loadedFrom != path)
             {
@@ -75,7 +93,6 @@ namespace Game
                 }
                 loadedFrom = path;
             }
-            return ALL.TryGetValue(id, out TileItemStaticData data) ? data : null;
         }
     }
 }

@@ -236,6 +236,10 @@ namespace Game.Tests
             addFax.Pay();
             Assert.True(hasFax.IsMet());
             Assert.Equal("-$200", perFax.Text);
+            // A fax uses electricity, a pool both electricity and water: the costs count each object.
+            Data<AddObjectCost>(new NamedString("objectId", "Pool"), new NamedInt("xPosition", 8), new NamedInt("yPosition", 8)).Pay();
+            Assert.Equal("-$30", Data<FundsPerElectrictObjectCost>(new NamedInt("fundsAmount", 10)).Text);
+            Assert.Equal("-$10", Data<FundsPerWaterObjectCost>(new NamedInt("fundsAmount", 10)).Text);
             Assert.Equal("Fax", TileUtils.ResolveTileGrid().GetTile(4, 5).GetItem("Objects").Data.Id);
         }
     }

@@ -70,5 +70,9 @@ namespace Common
         {
             this.list = list;
         }
+
+        public int Count => list.Count;
+
+        public T this[int index] => list[index];
     }
 }
