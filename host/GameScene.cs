@@ -153,7 +153,7 @@ namespace Host
             principalToggle.SetActive(true);
             feedback.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), WorldScene.Load(), ReportsScene.Load(), ZoneDetailsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), WorldScene.Load(), ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load() })
             {
                 go.SetActive(true);
             }

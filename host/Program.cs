@@ -25,6 +25,7 @@ namespace Host
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
+    ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -143,6 +144,9 @@ namespace Host
                 case "show":
                     Show(argument);
                     break;
+                case "choose":
+                    Choose(argument);
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -197,6 +201,36 @@ namespace Host
             {
                 Show(transform.GetChild(i));
             }
+        }
+
+        /// <summary>
+        /// Turns on the toggle of the N-th active row of that component, counted down the list
+        /// (its order among its parent's children), as a click on it does.
+        /// </summary>
+        private static void Choose(string argument)
+        {
+            string[] words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var rows = new System.Collections.Generic.List<Component>();
+            if (words.Length == 2)
+            {
+                var method = typeof(Engine).GetMethod(nameof(Engine.FindObjectsOfType)).MakeGenericMethod(Scene.ResolveType(words[0]));
+                foreach (Component component in (Array)method.Invoke(null, null))
+                {
+                    if (component.gameObject.activeInHierarchy)
+                    {
+                        rows.Add(component);
+                    }
+                }
+            }
+            rows.Sort((a, b) => a.transform.GetSiblingIndex().CompareTo(b.transform.GetSiblingIndex()));
+            int index = words.Length == 2 && int.TryParse(words[1], out int n) ? n - 1 : -1;
+            Toggle toggle = index >= 0 && index < rows.Count ? rows[index].GetComponent<Toggle>() : null;
+            if (toggle == null)
+            {
+                Debug.Log("Nothing to choose: " + argument);
+                return;
+            }
+            toggle.isOn = true;
         }
 
         private static void Click(string target)

@@ -90,5 +90,19 @@ namespace Game
         public static readonly Query<object, int> GET_LOT_MAX_POS_X = new Query<object, int>();
         public static readonly Query<IsRoomLabelingSync, bool> IS_ROOM_LABELING_SYNC = new Query<IsRoomLabelingSync, bool>();
         public static readonly Query<IsIndoor, bool> IS_INDOOR = new Query<IsIndoor, bool>();
+
+        // Scenarios
+        public static readonly Query<object, bool> IS_SCENARIO_GAME = new Query<object, bool>();
+        public static readonly Query<object, float> GET_SCENARIO_OBJECT_PRICE_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, float> GET_SCENARIO_TEACHER_SALARY_MODIFIER = new Query<object, float>();
+        public static readonly Query<object, bool> IS_DESERIALIZING = new Query<object, bool>();
+        public static readonly Query<object, int> GET_LITTER_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS = new Query<object, int>();
+        public static readonly Query<object, int> GET_FUNDS_EARNED_FROM_RECYCLING = new Query<object, int>();
+        public static readonly Query<object, int> GET_ACCUMULATED_GRADUATES_COUNT = new Query<object, int>();
+        public static readonly Query<int, int> GET_NUMBER_OF_ELITE_UNIVERSITY_PASSERS_BY_SUBJECT = new Query<int, int>();
+        public static readonly Query<object, int> GET_OVERALL_GRADE_POINTS = new Query<object, int>();
+        public static readonly Query<string, int> GET_OVERALL_GRADE_MIN_RANGE = new Query<string, int>();
     }
 }

@@ -290,6 +290,25 @@ namespace Game
         public static readonly Signal RESOLVE_ENTRY_POSITIONS = new Signal("ResolveEntryPositions");
         public static readonly Signal OUTDOOR_LABELS_CHANGED = new Signal("OutdoorLabelsChanged");
 
+        // Scenarios
+        public static readonly Signal SELECT_SCENARIO = new Signal("SelectScenario");
+        public static readonly Signal OPEN_SCENARIOS_SCREEN = new Signal("OpenScenariosScreen");
+        public static readonly Signal CLOSE_SCENARIOS_SCREEN = new Signal("CloseScenariosScreen");
+        public static readonly Signal NEW_GAME_STARTED = new Signal("NewGameStarted");
+        public static readonly Signal LOADING_FILE_FROM_LOAD_PANEL_STARTED = new Signal("LoadingFileFromLoadPanelStarted");
+        public static readonly Signal REVERT_SCENARIO_OVERRIDES = new Signal("RevertScenarioOverrides");
+        public static readonly TypedSignal<bool> TOGGLE_TODO_SCENARIO_MODE = new TypedSignal<bool>();
+        public static readonly Signal TOGGLE_ON_TODO_PANEL = new Signal("ToggleOnTodoPanel");
+        public static readonly TypedSignal<ScenarioTasksParameter> UPDATE_SCENARIO_TASK_IN_TODO_PANEL = new TypedSignal<ScenarioTasksParameter>();
+        public static readonly TypedSignal<OtherTasksParameter> UPDATE_OTHER_TASK_IN_TODO_PANEL = new TypedSignal<OtherTasksParameter>();
+        public static readonly Signal SCENARIO_COMPLETED = new Signal("ScenarioCompleted");
+        public static readonly Signal PROCESS_EXAMS = new Signal("ProcessExams");
+        public static readonly Signal TRY_OPEN_SCENARIO_COMPLETE_PANEL = new Signal("TryOpenScenarioCompletePanel");
+        public static readonly Signal CHECK_OPEN_SCENARIO_COMPLETE_PANEL = new Signal("CheckOpenScenarioCompletePanel");
+        public static readonly Signal OPEN_SCENARIO_COMPLETE_PANEL = new Signal("OpenScenarioCompletePanel");
+        public static readonly Signal CLOSE_SCENARIO_COMPLETE_PANEL = new Signal("CloseScenarioCompletePanel");
+        public static readonly Signal CLOSE_MODAL_MESSAGE = new Signal("CloseModalMessage");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

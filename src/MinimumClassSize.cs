@@ -44,7 +44,7 @@ namespace Game
             }
         }
 
-        public override string TodoId => "Scenario.MaximumClassSize";
+        public override string TodoId => "Scenario.MinimumClassSize";
 
         private IReadOnlyList<Classroom> classrooms;
 

@@ -25,7 +25,7 @@ namespace Game
 
         public override bool IsMet
         {
-            get { return GameQueries.GET_SCHOOL_RANK.Execute() <= targetRank.Value; }
+            get { return GameQueries.GET_PLAYER_SCHOOL_RANK.Execute() <= targetRank.Value; }
         }
 
         public override string TodoId => "Scenario.RankReached";

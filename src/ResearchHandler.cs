@@ -23,6 +23,10 @@ namespace Game
             AddSignalListener(GameSignals.COMPLETE_RESEARCH, parameters => completed.Add(Category(parameters)));
             AddSignalListener(GameSignals.UNCOMPLETE_RESEARCH, parameters => completed.Remove(Category(parameters)));
             AddSignalListener(GameSignals.LOCK_RESEARCH, parameters => completed.Remove(Category(parameters)));
+            // The research tree (which research needs which) is not in the build yet, so a
+            // category completes with no parents, and uncompletes with no children, to take along.
+            AddSignalListener(GameSignals.COMPLETE_RESEARCH_WITH_PARENTS, parameters => completed.Add(Category(parameters)));
+            AddSignalListener(GameSignals.UNCOMPLETE_RESEARCH_WITH_CHILDREN, parameters => completed.Remove(Category(parameters)));
         }
 
         private static string Category(ISignalParameters parameters)

@@ -13,6 +13,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
+using Signal = Common.Signal.Signal;
 
 namespace Game
 {

@@ -12,11 +12,29 @@ namespace Game
         public static readonly Subject HISTORY = new Subject("History");
         public static readonly Subject PE = new Subject("PE");
 
+        private static readonly Subject[] ALL = { LANGUAGE, MATH, SCIENCE, ART, HISTORY, PE };
+
         public readonly string textId;
 
         private Subject(string textId)
         {
             this.textId = textId;
+        }
+
+        /// <summary>
+        /// The subject with the text id ("Math"); an unknown id asserts.
+        /// </summary>
+        public static Subject Convert(string textId)
+        {
+            for (int i = 0; i < ALL.Length; i++)
+            {
+                if (ALL[i].textId == textId)
+                {
+                    return ALL[i];
+                }
+            }
+            Common.Assertion.Assert(false, "Unknown subject: " + textId);
+            return null;
         }
     }
 }

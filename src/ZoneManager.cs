@@ -30,7 +30,7 @@ namespace Game
             base.Awake();
             LoadStaticData();
             QuerySystem.RegisterResolver("GetZonesOfType", request => GetZonesOfType((string)request.GetParameter(ParameterId.ZONE_TYPE)));
-            QuerySystem.RegisterResolver("GetZoneStaticData", request => staticData[(string)request.GetParameter(ParameterId.ZONE_TYPE)]);
+            QuerySystem.RegisterResolver("GetZoneStaticData", request => staticData.Find((string)request.GetParameter(ParameterId.ZONE_TYPE)));
             AddSignalListener(GameSignals.CREATE_ZONE, CreateZone);
             GameSignals.REMOVE_ZONE.AddListener(RemoveZone);
             AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);

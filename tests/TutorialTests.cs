@@ -371,14 +371,15 @@ namespace Game.Tests
         private static string LessonLabel(GameObject lesson) => Get<Text>(lesson.GetComponent<TutorialLessonEntry>(), "label").text;
 
         [Fact]
-        public void PlayWithoutASavesFolderShowsTheErrorInAModal()
+        public void PlayWithoutTheTutorialsSaveFileShowsTheErrorInAModal()
         {
             Engine.Frame();
             var modal = new List<string>();
             GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modal.Add(p.GetParameter("HeaderText") + ": " + p.GetParameter("BodyText")));
             var loads = Record(GameSignals.LOAD_GAME_FILE);
             Host.Program.Execute("click TutorialMenuHandler.Play");
-            Assert.Equal(new[] { "Error: The query has no provider" }, modal);
+            Assert.StartsWith("Error: Could not find", Assert.Single(modal));
+            Assert.EndsWith(".xml'.", modal[0]);
             Assert.Empty(loads);
         }
 

@@ -54,6 +54,14 @@ namespace Common
             return dataList.Find(item => item.Id == id);
         }
 
+        /// <summary>
+        /// NONE when no entry has the id.
+        /// </summary>
+        public Option<T> FindAsOption(string id)
+        {
+            return Option<T>.AsOption(Get(id));
+        }
+
         public IEnumerable<T> GetAll()
         {
             return dataList;

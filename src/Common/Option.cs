@@ -125,5 +125,21 @@ namespace Common
         {
             return IsSome ? matcher.OnSome(value) : matcher.OnNone();
         }
+
+        /// <summary>
+        /// Answers through a matcher given by its type (a struct, so no copy goes to the heap).
+        /// </summary>
+        public TResult MatchExplicit<TMatcher, TResult>(TMatcher matcher) where TMatcher : IFuncOptionMatcher<T, TResult>
+        {
+            return IsSome ? matcher.OnSome(value) : matcher.OnNone();
+        }
+
+        /// <summary>
+        /// As above, for a call that leaves the answer's type to the matcher.
+        /// </summary>
+        public TResult MatchExplicit<TResult>(IFuncOptionMatcher<T, TResult> matcher)
+        {
+            return IsSome ? matcher.OnSome(value) : matcher.OnNone();
+        }
     }
 }

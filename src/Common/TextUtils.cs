@@ -19,6 +19,14 @@ namespace Common
         }
 
         /// <summary>
+        /// 12345 reads "$12,345" and -500 reads "-$500".
+        /// </summary>
+        public static string AsDollarText(int value)
+        {
+            return value < 0 ? "-$" + (-value).AsCommaSeparated() : "$" + value.AsCommaSeparated();
+        }
+
+        /// <summary>
         /// 5 reads "+5", -5 reads "-5" and 0 reads "0".
         /// </summary>
         public static string AsSignedText(this int value)
@@ -32,14 +40,6 @@ namespace Common
         public static string ToSignedPercentText(this float value)
         {
             return value > 0 ? "+" + ToPercentText(value) : ToPercentText(value);
-        }
-
-        /// <summary>
-        /// Compares by ordinal, character by character.
-        /// </summary>
-        public static bool EqualsFast(this string value, string other)
-        {
-            return string.Equals(value, other, System.StringComparison.Ordinal);
         }
 
         /// <summary>

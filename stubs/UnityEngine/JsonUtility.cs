@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's JsonUtility: reads and writes the serialized fields (public, or
 // marked [SerializeField]) of plain [Serializable] objects, as the engine does: numbers, booleans,
-// strings, enums, lists, arrays and nested serializable objects.
+// strings, enums, lists, arrays and nested serializable objects. An object without a parameterless
+// constructor is made without running one; FromJsonOverwrite reads into an existing object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,6 +36,18 @@ namespace UnityEngine
             using (JsonDocument document = JsonDocument.Parse(json))
             {
                 return (T)ReadObject(document.RootElement, typeof(T));
+            }
+        }
+
+        /// <summary>
+        /// Sets the serialized fields of an existing object from the JSON; fields that the JSON
+        /// does not name keep their values.
+        /// </summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (JsonDocument document = JsonDocument.Parse(json))
+            {
+                ReadFields(document.RootElement, objectToOverwrite);
             }
         }
 
@@ -101,17 +114,28 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// As the engine does, an object is made with its parameterless constructor, or without
+        /// running any constructor when it has none.
+        /// </summary>
         private static object ReadObject(JsonElement element, Type type)
         {
-            object obj = Activator.CreateInstance(type, true);
-            foreach (FieldInfo field in SerializedFields(type))
+            object obj = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            ReadFields(element, obj);
+            return obj;
+        }
+
+        private static void ReadFields(JsonElement element, object obj)
+        {
+            foreach (FieldInfo field in SerializedFields(obj.GetType()))
             {
                 if (element.TryGetProperty(field.Name, out JsonElement value))
                 {
                     field.SetValue(obj, ReadValue(value, field.FieldType));
                 }
             }
-            return obj;
         }
 
         private static object ReadValue(JsonElement element, Type type)

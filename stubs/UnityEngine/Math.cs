@@ -211,6 +211,13 @@ namespace UnityEngine
             color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
             return true;
         }
+
+        /// <summary>The colour as "RRGGBB" in upper-case hexadecimal, without alpha.</summary>
+        public static string ToHtmlStringRGB(Color color)
+        {
+            Color32 c = color;
+            return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+        }
     }
 
     public static class Mathf

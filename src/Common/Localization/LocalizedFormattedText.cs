@@ -5,7 +5,7 @@ namespace Common
     /// </summary>
     public class LocalizedFormattedText : FormattedText
     {
-        public LocalizedFormattedText(string termId, int parameterCount) : base(termId, parameterCount)
+        public LocalizedFormattedText(string termId, int parameterCount = 1) : base(termId, parameterCount)
         {
         }
 

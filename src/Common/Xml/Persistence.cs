@@ -93,6 +93,15 @@ namespace Common.Xml
         }
 
         /// <summary>
+        /// The attribute read as a boolean ("True" or "false", in any case); the element must have
+        /// it.
+        /// </summary>
+        public bool GetAttributeAsBool(string key)
+        {
+            return bool.Parse(GetAttribute(key));
+        }
+
+        /// <summary>
         /// The attribute read as a number with a decimal point, whatever the culture; the element
         /// must have it.
         /// </summary>

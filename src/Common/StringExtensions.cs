@@ -1,0 +1,13 @@
+namespace Common
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Compares by ordinal, character by character.
+        /// </summary>
+        public static bool EqualsFast(this string value, string other)
+        {
+            return string.Equals(value, other, System.StringComparison.Ordinal);
+        }
+    }
+}
