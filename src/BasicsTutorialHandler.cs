@@ -387,11 +387,11 @@ namespace Game
 		private static void OnDepartmentSubjectSelected(ISignalParameters parameters)
 		{
 			var option = parameters.GetParameterAsOption<string>("Subject");
-			if (option.Equals(Option<string>.Some("Math")))
+			if (option.Equals("Math"))
 			{
 				GameSignals.MATH_DEPARTMENT_SELECTED.Dispatch();
 			}
-			else if (option.Equals(Option<string>.Some("Science")))
+			else if (option.Equals("Science"))
 			{
 				GameSignals.SCIENCE_DEPARTMENT_SELECTED.Dispatch();
 			}

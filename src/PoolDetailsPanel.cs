@@ -2,6 +2,7 @@ using Common;
 using Common.Signal;
 using Common.Xml;
 using Game;
+using Game.CoreGlue.Zone;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -98,6 +98,24 @@ namespace Common
 
         public bool IsNone => !IsSome;
 
+        /// <summary>
+        /// An option equals another that holds an equal value (or that is NONE too), and equals a
+        /// value that it holds.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            if (obj is Option<T> other)
+            {
+                return IsSome == other.IsSome && (!IsSome || System.Collections.Generic.EqualityComparer<T>.Default.Equals(value, other.value));
+            }
+            return IsSome && obj is T held && System.Collections.Generic.EqualityComparer<T>.Default.Equals(value, held);
+        }
+
+        public override int GetHashCode()
+        {
+            return IsSome ? System.Collections.Generic.EqualityComparer<T>.Default.GetHashCode(value) : 0;
+        }
+
         public void Match<TMatcher>(TMatcher matcher) where TMatcher : IOptionMatcher<T>
         {
             if (IsSome)
