@@ -25,6 +25,7 @@ namespace Host
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
+    ///   select OBJECT              a click on the character of that name: its context panel opens at the pointer
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -143,6 +144,9 @@ namespace Host
                 case "show":
                     Show(argument);
                     break;
+                case "select":
+                    Select(argument);
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -197,6 +201,22 @@ namespace Host
             {
                 Show(transform.GetChild(i));
             }
+        }
+
+        /// <summary>
+        /// A click on a character: the pointer goes over it and the pet's context panel is asked
+        /// to open with it, as the character selection handler does for a click on a character.
+        /// </summary>
+        private static void Select(string name)
+        {
+            Character character = GameObject.Find(name)?.GetComponent<Character>();
+            if (character == null)
+            {
+                Debug.Log("No character to select: " + name);
+                return;
+            }
+            Input.mousePosition = Engine.FindObjectOfType<Camera>().WorldToScreenPoint(character.WorldPosition);
+            Dispatch(GameSignals.OPEN_PET_CONTEXT_PANEL, "CharacterObject", character.gameObject);
         }
 
         private static void Click(string target)

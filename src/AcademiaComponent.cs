@@ -1,4 +1,5 @@
 using System.Xml;
+using Common;
 using Common.Xml;
 using UnityEngine;
 
@@ -6,10 +7,23 @@ namespace Game
 {
     /// <summary>
     /// Base of the game's components. A component that is saved with the game writes itself into
-    /// its element and reads itself back.
+    /// its element and reads itself back. A pooled component puts its states back to their
+    /// defaults when its object is handed out again (ResetStates).
     /// </summary>
     public abstract class AcademiaComponent : MonoBehaviour, IAcademiaSerializable
     {
+        public virtual void ResetStates()
+        {
+        }
+
+        /// <summary>
+        /// Like GetComponent, but asserts that the component is there.
+        /// </summary>
+        protected T GetRequiredComponent<T>() where T : Component
+        {
+            return gameObject.GetRequiredComponent<T>();
+        }
+
         public virtual void Serialize(XmlWriter writer)
         {
         }

@@ -13,7 +13,7 @@ namespace Game
             base.Start(agent);
             if (!CachedComponent.Begin())
             {
-                return GoapResult.FAILED;
+                return GoapResult.Failed;
             }
             return GoapResult.SUCCESS;
         }

@@ -290,6 +290,18 @@ namespace Game
         public static readonly Signal RESOLVE_ENTRY_POSITIONS = new Signal("ResolveEntryPositions");
         public static readonly Signal OUTDOOR_LABELS_CHANGED = new Signal("OutdoorLabelsChanged");
 
+        // Characters and pets
+        public static readonly Signal CREATE_PET = new Signal("CreatePet");
+        public static readonly Signal NEW_GAME_STARTED = new Signal("NewGameStarted");
+        public static readonly Signal SET_SCHOOL_PET_DATA_ID = new Signal("SetSchoolPetDataId");
+        public static readonly Signal TILED_TEXTURE_POOL_LOADED = new Signal("TiledTexturePoolLoaded");
+        public static readonly Signal RANDOMIZE_SCHOOL_CUSTOMIZATION = new Signal("RandomizeSchoolCustomization");
+        public static readonly Signal PREPARE_SCHOOL_DATA = new Signal("PrepareSchoolData");
+        public static readonly Signal OPEN_PET_CONTEXT_PANEL = new Signal("OpenPetContextPanel");
+        public static readonly Signal CLOSE_PET_CONTEXT_PANEL = new Signal("ClosePetContextPanel");
+        public static readonly Signal CAT_SELECTED = new Signal("CatSelected");
+        public static readonly Signal DOG_SELECTED = new Signal("DogSelected");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

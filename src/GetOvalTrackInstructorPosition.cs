@@ -20,7 +20,7 @@ namespace Game
             ScheduleEntry currentSchedule = CachedComponent.ResolveCurrentSchedule();
             if (currentSchedule?.SpecialZone == null || !currentSchedule.SpecialZone.Type.EqualsFast(ZoneType.OVAL_TRACK.Id))
             {
-                return GoapResult.FAILURE;
+                return GoapResult.Failed;
             }
 
             // Takes the first oval-track object only; indexing assumes the zone holds at least

@@ -29,7 +29,7 @@ namespace Game
             {
                 // Fails only when the character is off the grid; a missing slot or tracker still
                 // completes.
-                return GoapResult.FAILED;
+                return GoapResult.Failed;
             }
             CharacterSlot slot = CharacterSlotManager.GET_CHARACTER_SLOT_AT_TILE_POSITION.Execute(tile.Position);
             UseCountTracker useCountTracker = ResolveEntry(slot)?.ObjectData.GetComponent<UseCountTracker>();
@@ -37,7 +37,7 @@ namespace Game
             {
                 useCountTracker.Increment();
             }
-            return GoapResult.COMPLETED;
+            return GoapResult.SUCCESS;
         }
 
         /// <summary>

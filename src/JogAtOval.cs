@@ -102,7 +102,7 @@ namespace Game
 
             fsm.Start(MOVE);
 
-            return GoapResult.RUNNING;
+            return GoapResult.INPROGRESS;
         }
 
         public override GoapResult Update(GoapAgent agent)
@@ -117,7 +117,7 @@ namespace Game
 
             fsm.Update();
 
-            return GoapResult.RUNNING;
+            return GoapResult.INPROGRESS;
         }
 
         public override void OnActionOwnerFinished(GoapAgent agent)

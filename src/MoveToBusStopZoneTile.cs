@@ -19,13 +19,13 @@ namespace Game
 			}
 			if (!schoolBusRider.HasPreferredBusStop)
 			{
-				return GoapResult.COMPLETED;
+				return GoapResult.SUCCESS;
 			}
 			if (!GameQueries.SCHOOL_BUS_HAS_PASSED.Execute(schoolBusRider.PreferredZoneCenter.x))
 			{
 				return base.Update(agent);
 			}
-			return GoapResult.COMPLETED;
+			return GoapResult.SUCCESS;
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace Game
             CachedComponent.HangoutZoneType.Match(matcher);
 
             // Fails when no hangout zone is set, so plans that need a zone stop here.
-            return string.IsNullOrEmpty(result.Value) ? GoapResult.FAIL : GoapResult.SUCCESS;
+            return string.IsNullOrEmpty(result.Value) ? GoapResult.Failed : GoapResult.SUCCESS;
         }
     }
 
@@ -99,7 +99,7 @@ namespace Game
                     return GoapResult.SUCCESS;
                 }, () =>
                 {
-                    return GoapResult.FAIL;
+                    return GoapResult.Failed;
                 });
             }
 

@@ -32,12 +32,12 @@ namespace Game
             // Both checks run before the matcher so a missing or distant pet fails early.
             if (!PetsManager.HAS_PET.Execute())
             {
-                return GoapResult.FAIL;
+                return GoapResult.Failed;
             }
 
             if (!IsPetInTheSameTile())
             {
-                return GoapResult.FAIL;
+                return GoapResult.Failed;
             }
 
             pet = PetsManager.GET_PET.Execute();
@@ -50,7 +50,7 @@ namespace Game
                     // asserts there is none.
                     if (pet.HasPetter)
                     {
-                        return GoapResult.FAIL;
+                        return GoapResult.Failed;
                     }
 
                     // Registering also replans the pet's agent, so its plan reacts to the new
@@ -63,7 +63,7 @@ namespace Game
                     return GoapResult.SUCCESS;
                 }, () =>
                 {
-                    return GoapResult.FAIL;
+                    return GoapResult.Failed;
                 });
             }
 

@@ -143,6 +143,7 @@ namespace Game
                 var pet = this.Characters[this.Characters.Count - 1];
                 var currentPetter = pet.CurrentPetter;
                 currentPetter.Match<ReplanCurrentPetter>(default);
+                pet.Recycle();
                 this.Remove(pet);
             }
         }

@@ -15,7 +15,7 @@ namespace Game
 		{
 			base.Start(agent);
 			CachedComponent.Play(clipName.Value);
-			return GoapResult.OK;
+			return GoapResult.SUCCESS;
 		}
 
 		public override void OnFail(GoapAgent agent)

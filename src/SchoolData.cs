@@ -9,5 +9,10 @@ namespace Game
         /// A sandbox game is started from the title screen's sandbox button.
         /// </summary>
         public bool SandboxMode { get; set; }
+
+        /// <summary>
+        /// The pet body data id of the school's pet, as chosen for a new game; empty until then.
+        /// </summary>
+        public string PetDataId { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using Common;
 using Common.Query;
+using Common.Signal;
 using UnityEngine;
 
 namespace Game
@@ -30,6 +31,7 @@ namespace Game
             GameSignals.ADD_PRESTIGE.AddListener(AddPrestige);
             GameSignals.SUBTRACT_PRESTIGE.AddListener(SubtractPrestige);
             GameSignals.SET_PRESTIGE.AddListener(SetPrestige);
+            GameSignals.SET_SCHOOL_PET_DATA_ID.AddListener(SetPetDataId);
         }
 
         private void OnDestroy()
@@ -40,6 +42,7 @@ namespace Game
             GameSignals.ADD_PRESTIGE.RemoveListener(AddPrestige);
             GameSignals.SUBTRACT_PRESTIGE.RemoveListener(SubtractPrestige);
             GameSignals.SET_PRESTIGE.RemoveListener(SetPrestige);
+            GameSignals.SET_SCHOOL_PET_DATA_ID.RemoveListener(SetPetDataId);
         }
 
         private void AddFunds(FundParameters parameters)
@@ -70,6 +73,14 @@ namespace Game
         private void SetPrestige(int value)
         {
             prestige = value;
+        }
+
+        /// <summary>
+        /// The pet chosen for a new game, which the pets' manager reads after a load.
+        /// </summary>
+        private void SetPetDataId(ISignalParameters parameters)
+        {
+            schoolData.PetDataId = (string)parameters.GetParameter("PetDataId");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Game
         {
             base.Start(agent);
             CachedComponent.IsInPosition = true;
-            return GoapResult.SUCCEEED;
+            return GoapResult.SUCCESS;
         }
     }
 }

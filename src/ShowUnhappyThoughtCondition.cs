@@ -129,14 +129,14 @@ namespace Game
                 Assertion.AssertNotNull(needToChange);
                 if (needToChange == null)
                 {
-                    return GoapResult.FAIL;
+                    return GoapResult.Failed;
                 }
             }
 
             // A student who has dropped out gets no more satisfaction.
             if (CachedComponent.DroppedOut)
             {
-                return GoapResult.FAIL;
+                return GoapResult.Failed;
             }
 
             CachedComponent.AddSatisfactionValueById(needToChange.Id, RecoveryValue.Value);

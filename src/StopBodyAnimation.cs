@@ -13,7 +13,7 @@ namespace Game
 		{
 			base.Start(agent);
 			CachedComponent.Stop();
-			return GoapResult.OK;
+			return GoapResult.SUCCESS;
 		}
 	}
 }

@@ -42,7 +42,7 @@ namespace Game
             }
 
             fsm.Start(IDLE);
-            return GoapResult.OPERATING;
+            return GoapResult.INPROGRESS;
         }
 
         public override GoapResult Update(GoapAgent agent)
@@ -52,7 +52,7 @@ namespace Game
             if (!CachedComponent.HasVictim)
             {
                 fsm.SendEvent(FINISHED);
-                return GoapResult.SUCCEEED;
+                return GoapResult.SUCCESS;
             }
 
             fsm.Update();
@@ -62,10 +62,10 @@ namespace Game
             if (fsm.GetCurrentState() == finished)
             {
                 foodProjectile.Hide();
-                return GoapResult.SUCCEEED;
+                return GoapResult.SUCCESS;
             }
 
-            return GoapResult.OPERATING;
+            return GoapResult.INPROGRESS;
         }
 
         private void PrepareFsm()

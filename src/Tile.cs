@@ -22,11 +22,19 @@ namespace Game
         public Tile(int x, int y)
         {
             Position = new IntVector2(x, y);
+            Cell = new GridCell(x, y);
         }
 
         public IntVector2 Position { get; }
 
+        /// <summary>
+        /// Where the tile lies in the world.
+        /// </summary>
+        public GridCell Cell { get; }
+
         public Zone Zone { get; set; }
+
+        public Option<Zone> ZoneAsOption => Option<Zone>.AsOption(Zone);
 
         /// <summary>
         /// The room that the last labelling pass found the tile in (0 for a wall), and that pass.

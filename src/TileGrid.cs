@@ -1,4 +1,5 @@
 using Common;
+using UnityEngine;
 
 namespace Game
 {
@@ -33,6 +34,19 @@ namespace Game
         public Option<Tile> GetTileAsOption(int x, int y)
         {
             return Option<Tile>.AsOption(GetTile(x, y));
+        }
+
+        /// <summary>
+        /// The tile that covers the world position (see GridCell); null outside the lot.
+        /// </summary>
+        public Tile ResolveTileAtWorld(Vector3 worldPosition)
+        {
+            return GetTile(Mathf.FloorToInt(worldPosition.x), Mathf.FloorToInt(worldPosition.y));
+        }
+
+        public Option<Tile> ResolveTileAtWorldAsOption(Vector3 worldPosition)
+        {
+            return Option<Tile>.AsOption(ResolveTileAtWorld(worldPosition));
         }
 
         /// <summary>

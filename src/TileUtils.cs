@@ -2,6 +2,7 @@ using Common;
 using Common.Math;
 using Common.Query;
 using Unity.Mathematics;
+using UnityEngine;
 
 namespace Game
 {
@@ -28,6 +29,30 @@ namespace Game
         public static Option<Tile> ResolveTileAsOption(IntVector2 position)
         {
             return Grid.GetTileAsOption(position.x, position.y);
+        }
+
+        /// <summary>
+        /// Null outside the lot.
+        /// </summary>
+        public static Tile ResolveTile(this IntVector2 position)
+        {
+            return Grid.GetTile(position.x, position.y);
+        }
+
+        /// <summary>
+        /// The tile that covers the world position; null outside the lot.
+        /// </summary>
+        public static Tile ResolveTile(this Vector3 worldPosition)
+        {
+            return Grid.ResolveTileAtWorld(worldPosition);
+        }
+
+        /// <summary>
+        /// The tile that covers the world position; NONE outside the lot.
+        /// </summary>
+        public static Option<Tile> ResolveTileAsOption(this Vector3 worldPosition)
+        {
+            return Grid.ResolveTileAtWorldAsOption(worldPosition);
         }
 
         /// <summary>

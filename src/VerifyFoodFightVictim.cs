@@ -17,10 +17,10 @@ namespace Game
 
             if (!CachedComponent.HasVictim)
             {
-                return GoapResult.FAILURE;
+                return GoapResult.Failed;
             }
 
-            return GoapResult.SUCCEEED;
+            return GoapResult.SUCCESS;
         }
     }
 }

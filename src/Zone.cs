@@ -60,6 +60,15 @@ namespace Game
             BoundingBox.AddToContain(position);
         }
 
+        /// <summary>
+        /// One of the zone's tiles, picked at random; the zone must have tiles.
+        /// </summary>
+        public IntVector2 GetRandomPosition()
+        {
+            Assertion.Assert(positions.Count > 0, "The zone has no tiles");
+            return positions[UnityEngine.Random.Range(0, positions.Count)];
+        }
+
         public bool Contains(IntVector2 position)
         {
             return positions.Contains(position);

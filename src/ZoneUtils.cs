@@ -16,6 +16,14 @@ namespace Game
         }
 
         /// <summary>
+        /// The same list as an option, for callers that match on it; it may be empty.
+        /// </summary>
+        public static Option<SimpleList<Zone>> GetZonesOfTypeAsOption(string zoneType)
+        {
+            return Option<SimpleList<Zone>>.AsOption(GetZonesOfType(zoneType));
+        }
+
+        /// <summary>
         /// Null when no zone of the type has the id.
         /// </summary>
         public static Zone GetZoneWithId(string zoneType, int zoneId)

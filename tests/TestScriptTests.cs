@@ -61,6 +61,7 @@ namespace Game.Tests
                 Scene.Add<UnmanagedMemoryCleaner>(go);
                 Scene.Add<StaticBatchingTest>(go, "target", new GameObject("StaticObjects"));
                 Scene.Add(go, "TestLoadAssembly");
+                Scene.Add(go, "ConditionIdTest");
                 go.SetActive(true);
                 Engine.Frame();
                 Engine.Frame();
@@ -77,6 +78,7 @@ namespace Game.Tests
             Assert.Contains(Line(new Vector2(0.5f, 0.5001f).GetHashCode()), Output);
             Assert.Contains("Assembly loaded!", Output);
             Assert.Contains("Result: 7", Output);
+            Assert.Contains("TestDictionary passed!", Output);
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Game.Basketball
             base.Start(agent);
             // Marks the referee ready and always succeeds.
             CachedComponent.MarkAsReady();
-            return GoapResult.Success;
+            return GoapResult.SUCCESS;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Game.Basketball
             BasketballGameHandler adapter = tile.Zone.GetComponent<BasketballGameHandler>();
             adapter.NotifyReady();
 
-            return GoapResult.Success;
+            return GoapResult.SUCCESS;
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Game.Basketball
             }
 
             fsm.Start(MOVE);
-            return GoapResult.Running;
+            return GoapResult.INPROGRESS;
         }
 
         private bool ResolveCourtCenter(ScheduleEntry entry)
@@ -163,7 +163,7 @@ namespace Game.Basketball
         {
             fsm.Update();
 
-            return GoapResult.Running;
+            return GoapResult.INPROGRESS;
         }
 
         /// <summary>

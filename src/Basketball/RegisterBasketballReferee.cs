@@ -32,7 +32,7 @@ namespace Game.Basketball
             BasketballGameHandler adapter = current.SpecialZone.GetComponent<BasketballGameHandler>();
             // A later referee registration replaces the earlier one.
             adapter.Register(CachedComponent);
-            return GoapResult.Success;
+            return GoapResult.SUCCESS;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Game.Basketball
             BasketballGameHandler adapter = current.SpecialZone.GetComponent<BasketballGameHandler>();
             // Registering the same player twice is ignored by the handler.
             adapter.Register(CachedComponent);
-            return GoapResult.Success;
+            return GoapResult.SUCCESS;
         }
     }
 }

@@ -45,4 +45,19 @@ namespace Common
 
         public string RendererClassName { get; }
     }
+
+    /// <summary>
+    /// Tells the data editor how to fill a property. "Selection" picks one of the agent's named
+    /// variables, so the property reads and writes that variable rather than a value of its own.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class EditorHintAttribute : Attribute
+    {
+        public EditorHintAttribute(string hint)
+        {
+            Hint = hint;
+        }
+
+        public string Hint { get; }
+    }
 }

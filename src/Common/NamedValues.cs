@@ -50,7 +50,10 @@ namespace Common
             Value = value;
         }
 
-        public string Value { get; }
+        /// <summary>
+        /// Set by the actions that write their result into the variable.
+        /// </summary>
+        public string Value { get; set; }
     }
 
     /// <summary>
@@ -76,6 +79,9 @@ namespace Common
             Value = value;
         }
 
-        public Math.IntVector2 Value { get; }
+        /// <summary>
+        /// Set by the actions that write their result into the variable.
+        /// </summary>
+        public Math.IntVector2 Value { get; set; }
     }
 }

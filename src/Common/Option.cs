@@ -121,9 +121,26 @@ namespace Common
             }
         }
 
-        public TResult Match<TResult>(IFuncOptionMatcher<T, TResult> matcher)
+        /// <summary>
+        /// Like Match with a function matcher, with the matcher's type named so that a struct
+        /// matcher is not boxed.
+        /// </summary>
+        public TResult MatchExplicit<TMatcher, TResult>(TMatcher matcher) where TMatcher : IFuncOptionMatcher<T, TResult>
         {
             return IsSome ? matcher.OnSome(value) : matcher.OnNone();
+        }
+    }
+
+    /// <summary>
+    /// The answer of a function matcher for an option. It is an extension so that a call that
+    /// names a struct matcher's type, Match&lt;TMatcher&gt;(default), finds the option's own Match
+    /// alone.
+    /// </summary>
+    public static class OptionExtensions
+    {
+        public static TResult Match<T, TResult>(this Option<T> option, IFuncOptionMatcher<T, TResult> matcher)
+        {
+            return option.MatchExplicit<IFuncOptionMatcher<T, TResult>, TResult>(matcher);
         }
     }
 }

@@ -58,6 +58,7 @@ namespace Common
 
     public static class VectorUtils
     {
+        public static readonly UnityEngine.Vector3 ZERO = UnityEngine.Vector3.zero;
         public static readonly UnityEngine.Vector3 ONE = UnityEngine.Vector3.one;
     }
 }

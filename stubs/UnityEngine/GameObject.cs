@@ -72,6 +72,19 @@ namespace UnityEngine
             return null;
         }
 
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (var component in components)
+            {
+                if (!component.destroyed && component is T t)
+                {
+                    found.Add(t);
+                }
+            }
+            return found.ToArray();
+        }
+
         public T GetComponentInChildren<T>()
         {
             T own = GetComponent<T>();

@@ -111,6 +111,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => PressedNow(key);
 
+        /// <summary>The pointer's position on the screen, in pixels; the host or a test moves it.</summary>
+        public static Vector3 mousePosition { get; set; }
+
         /// <summary>Button 0 is KeyCode.Mouse0, 1 is Mouse1, as the engine maps them.</summary>
         public static bool GetMouseButtonDown(int button) => PressedNow(KeyCode.Mouse0 + button);
 
@@ -118,6 +121,7 @@ namespace UnityEngine
         {
             held.Clear();
             pressed.Clear();
+            mousePosition = Vector3.zero;
         }
     }
 }

@@ -143,6 +143,33 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
+
+        /// <summary>
+        /// The world point under a screen point: the screen's centre is the camera's position and
+        /// its height spans twice the orthographic size.
+        /// </summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unitsPerPixel = 2f * orthographicSize / Screen.height;
+            Vector3 center = transform.position;
+            return new Vector3(center.x + (position.x - Screen.width / 2f) * unitsPerPixel, center.y + (position.y - Screen.height / 2f) * unitsPerPixel, position.z);
+        }
+
+        /// <summary>The screen point over a world point, the inverse of ScreenToWorldPoint.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
+            Vector3 center = transform.position;
+            return new Vector3(Screen.width / 2f + (position.x - center.x) * pixelsPerUnit, Screen.height / 2f + (position.y - center.y) * pixelsPerUnit, position.z);
+        }
+    }
+
+    /// <summary>The game's window: a fixed full HD screen.</summary>
+    public static class Screen
+    {
+        public static int width => 1920;
+
+        public static int height => 1080;
     }
 
     public class SpriteRenderer : Renderer
@@ -162,7 +189,15 @@ namespace UnityEngine
     {
         private float startTime = float.NegativeInfinity;
 
-        public AnimationClip clip { get; set; }
+        // Serialized, so that an instantiated copy keeps its clip.
+        [SerializeField]
+        private AnimationClip clipValue;
+
+        public AnimationClip clip
+        {
+            get => clipValue;
+            set => clipValue = value;
+        }
 
         public bool isPlaying => clip != null && Time.time < startTime + clip.length;
 

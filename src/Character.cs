@@ -1,0 +1,120 @@
+using Common;
+using Common.Time;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// A person or animal on the lot: its name, gender and walking speed, the way it faces, and
+    /// its walk to a destination. It walks in a straight line at MoveSpeed world units (tiles) per
+    /// second of world time, so it stops while the game is paused, and faces the way it walks.
+    /// </summary>
+    public class Character : AcademiaComponent
+    {
+        private CharacterView view;
+        private TimeReference worldTime;
+        private ObjectOrientation orientation = ObjectOrientation.DOWN;
+        private Vector3 destination;
+        private bool moving;
+
+        private void Awake()
+        {
+            view = GetRequiredComponent<CharacterView>();
+            worldTime = TimeReferencePool.GetInstance().Get("WorldTimeline").Value;
+        }
+
+        public override void ResetStates()
+        {
+            moving = false;
+        }
+
+        public Vector3 WorldPosition => transform.position;
+
+        public float MoveSpeed { get; set; }
+
+        public Gender Gender { get; set; }
+
+        /// <summary>
+        /// The name as it is stored: a term of the translations, or the name the player typed.
+        /// </summary>
+        [Persist]
+        public string CharacterName { get; set; }
+
+        public string LocalizedName => LocalizationCenter.GetTranslation(CharacterName);
+
+        public ObjectOrientation Orientation
+        {
+            get => orientation;
+            set
+            {
+                orientation = value;
+                view.Orientation = value;
+            }
+        }
+
+        /// <summary>
+        /// True from MoveTo until the character stands at the destination.
+        /// </summary>
+        public bool IsMoving => moving;
+
+        public void MoveTo(Vector3 destination)
+        {
+            this.destination = destination;
+            moving = true;
+        }
+
+        /// <summary>
+        /// Stops the walk where the character stands.
+        /// </summary>
+        public void StopMoving()
+        {
+            moving = false;
+        }
+
+        private void Update()
+        {
+            if (!moving)
+            {
+                return;
+            }
+
+            Vector3 position = transform.position;
+            Vector3 toDestination = destination - position;
+            float distance = toDestination.magnitude;
+            float step = MoveSpeed * worldTime.DeltaTime;
+            if (step <= 0)
+            {
+                return;
+            }
+            if (distance <= step)
+            {
+                transform.position = destination;
+                moving = false;
+                return;
+            }
+
+            Face(toDestination);
+            transform.position = position + toDestination * (step / distance);
+        }
+
+        /// <summary>
+        /// Faces the way of the larger part of the direction.
+        /// </summary>
+        private void Face(Vector3 direction)
+        {
+            ObjectOrientation facing;
+            if (Mathf.Abs(direction.x) >= Mathf.Abs(direction.y))
+            {
+                facing = direction.x >= 0 ? ObjectOrientation.RIGHT : ObjectOrientation.LEFT;
+            }
+            else
+            {
+                facing = direction.y >= 0 ? ObjectOrientation.UP : ObjectOrientation.DOWN;
+            }
+            if (facing != orientation)
+            {
+                Orientation = facing;
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using Common;
+using GoapBrain;
+
+namespace Game
+{
+    /// <summary>
+    /// Walks the character to the tile in target; fails when the tile is off the lot.
+    /// </summary>
+    [Group("Game.Character")]
+    public class MoveToTile : ComponentAction<Character>
+    {
+        [EditorHint("Selection")]
+        public NamedIntVector2 target { get; set; }
+
+        public override GoapResult Start(GoapAgent agent)
+        {
+            base.Start(agent);
+
+            Tile tile = target.Value?.ResolveTile();
+            if (tile == null)
+            {
+                return GoapResult.Failed;
+            }
+
+            CachedComponent.MoveTo(tile.Cell.bottomCenterWorldPosition);
+            return GoapResult.INPROGRESS;
+        }
+
+        public override GoapResult Update(GoapAgent agent)
+        {
+            return CachedComponent.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+        }
+
+        /// <summary>
+        /// A walk that its action no longer needs, such as one dropped for a new plan, stops.
+        /// </summary>
+        public override void OnActionOwnerFinished(GoapAgent agent)
+        {
+            base.OnActionOwnerFinished(agent);
+            CachedComponent.StopMoving();
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using Common;
+using GoapBrain;
+
+namespace Game
+{
+    /// <summary>
+    /// Walks the character to a random tile of a random zone of the type in zoneType; fails when
+    /// there is no zone of the type.
+    /// </summary>
+    [Group("Game.Character")]
+    public class MoveToZoneTile : ComponentAction<Character>
+    {
+        [EditorHint("Selection")]
+        public NamedString zoneType { get; set; }
+
+        public override GoapResult Start(GoapAgent agent)
+        {
+            base.Start(agent);
+
+            if (string.IsNullOrEmpty(zoneType.Value))
+            {
+                return GoapResult.Failed;
+            }
+            SimpleList<Zone> zones = ZoneUtils.GetZonesOfType(zoneType.Value);
+            if (zones.Count == 0)
+            {
+                return GoapResult.Failed;
+            }
+
+            Zone zone = zones[UnityEngine.Random.Range(0, zones.Count)];
+            CachedComponent.MoveTo(zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
+            return GoapResult.INPROGRESS;
+        }
+
+        public override GoapResult Update(GoapAgent agent)
+        {
+            return CachedComponent.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+        }
+
+        /// <summary>
+        /// A walk that its action no longer needs, such as one dropped for a new plan, stops.
+        /// </summary>
+        public override void OnActionOwnerFinished(GoapAgent agent)
+        {
+            base.OnActionOwnerFinished(agent);
+            CachedComponent.StopMoving();
+        }
+    }
+}
