@@ -26,6 +26,7 @@ namespace Host
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
+    ///   select OBJECT              a click on the character of that name: its context panel opens at the pointer
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -147,6 +148,9 @@ namespace Host
                 case "choose":
                     Choose(argument);
                     break;
+                case "select":
+                    Select(argument);
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -231,6 +235,22 @@ namespace Host
                 return;
             }
             toggle.isOn = true;
+        }
+
+        /// <summary>
+        /// A click on a character: the pointer goes over it and the pet's context panel is asked
+        /// to open with it, as the character selection handler does for a click on a character.
+        /// </summary>
+        private static void Select(string name)
+        {
+            Character character = GameObject.Find(name)?.GetComponent<Character>();
+            if (character == null)
+            {
+                Debug.Log("No character to select: " + name);
+                return;
+            }
+            Input.mousePosition = Engine.FindObjectOfType<Camera>().WorldToScreenPoint(character.WorldPosition);
+            Dispatch(GameSignals.OPEN_PET_CONTEXT_PANEL, "CharacterObject", character.gameObject);
         }
 
         private static void Click(string target)
