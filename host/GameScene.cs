@@ -153,7 +153,8 @@ namespace Host
             principalToggle.SetActive(true);
             feedback.SetActive(true);
 
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), WorldScene.Load(), ReportsScene.Load(), ZoneDetailsScene.Load() })
+            var world = WorldScene.Load();
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), BuildingScene.Load(world) })
             {
                 go.SetActive(true);
             }

@@ -25,6 +25,11 @@ namespace Host
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
+    ///   mode NAME [ITEM]           a HUD tool button: picks the pointer mode, with the item it places or zones
+    ///   mouse X Y                  moves the pointer over tile (X, Y)
+    ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
+    ///   rightdrag X1 Y1 X2 Y2      the same with the right button
+    ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -143,6 +148,29 @@ namespace Host
                 case "show":
                     Show(argument);
                     break;
+                case "mode":
+                    string[] modeWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    GameSignals.CHANGE_POINTER_BEHAVIOUR.ClearParameters();
+                    GameSignals.CHANGE_POINTER_BEHAVIOUR.AddParameter("InputMode", modeWords[0]);
+                    if (modeWords.Length > 1)
+                    {
+                        GameSignals.CHANGE_POINTER_BEHAVIOUR.AddParameter("TileItemId", modeWords[1]);
+                    }
+                    GameSignals.CHANGE_POINTER_BEHAVIOUR.Dispatch();
+                    break;
+                case "mouse":
+                    string[] mouseWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    MoveMouse(int.Parse(mouseWords[0]), int.Parse(mouseWords[1]));
+                    break;
+                case "drag":
+                    Drag(argument, KeyCode.Mouse0);
+                    break;
+                case "rightdrag":
+                    Drag(argument, KeyCode.Mouse1);
+                    break;
+                case "scroll":
+                    Input.Scroll(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -154,6 +182,31 @@ namespace Host
                     RTConsole.Instance.Execute(line);
                     break;
             }
+        }
+
+        /// <summary>Puts the pointer over the centre of the tile, as the world camera shows it.</summary>
+        public static void MoveMouse(int x, int y)
+        {
+            Camera camera = Common.UnityUtils.GetRequiredComponent<Camera>(BuildingScene.WORLD_CAMERA);
+            Input.mousePosition = camera.WorldToScreenPoint(TileUtils.ResolveTileGrid().WorldGrid.GetCellCenter(x, y));
+        }
+
+        /// <summary>
+        /// Presses the button over the first tile, moves to the second and lets go there, a frame
+        /// for each step.
+        /// </summary>
+        public static void Drag(string argument, KeyCode button)
+        {
+            string[] words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            MoveMouse(int.Parse(words[0]), int.Parse(words[1]));
+            Engine.Frame();
+            Input.Press(button);
+            Input.Hold(button, true);
+            Engine.Frame();
+            MoveMouse(int.Parse(words[2]), int.Parse(words[3]));
+            Engine.Frame();
+            Input.Hold(button, false);
+            Engine.Frame();
         }
 
         /// <summary>Dispatches a signal as the game's tools do, with their named parameters.</summary>
@@ -222,6 +275,11 @@ namespace Host
         {
             string[] words = argument.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             GameObject target = words.Length == 2 ? GameObject.Find(words[1]) : null;
+            // The event system tells the world's tools that the pointer is over this object.
+            if (target != null && EventSystem.current != null && words[0] != "click")
+            {
+                EventSystem.current.hoveredObject = words[0] == "enter" ? target : null;
+            }
             var data = new PointerEventData();
             bool handled = target != null && words[0] switch
             {

@@ -1,4 +1,5 @@
 using System.Xml;
+using Common;
 using Common.Xml;
 using UnityEngine;
 
@@ -10,6 +11,14 @@ namespace Game
     /// </summary>
     public abstract class AcademiaComponent : MonoBehaviour, IAcademiaSerializable
     {
+        /// <summary>
+        /// Like GetComponent, but asserts that the component is there.
+        /// </summary>
+        protected T GetRequiredComponent<T>() where T : Component
+        {
+            return gameObject.GetRequiredComponent<T>();
+        }
+
         public virtual void Serialize(XmlWriter writer)
         {
         }

@@ -12,6 +12,28 @@ namespace Game
         {
             this.amount = amount;
             this.itemId = itemId;
+            TermId = null;
+            TermParameters = null;
+            MultipleEntries = false;
         }
+
+        public FundParameters(int amount, string itemId, string termId, object[] termParameters, bool multipleEntries)
+        {
+            this.amount = amount;
+            this.itemId = itemId;
+            TermId = termId;
+            TermParameters = termParameters;
+            MultipleEntries = multipleEntries;
+        }
+
+        /// <summary>
+        /// The term of the entry's text in the day's spending, with its parameters, when the entry
+        /// has its own text; and whether it stands for several objects bought at once.
+        /// </summary>
+        public string TermId { get; }
+
+        public object[] TermParameters { get; }
+
+        public bool MultipleEntries { get; }
     }
 }

@@ -90,5 +90,9 @@ namespace Game
         public static readonly Query<object, int> GET_LOT_MAX_POS_X = new Query<object, int>();
         public static readonly Query<IsRoomLabelingSync, bool> IS_ROOM_LABELING_SYNC = new Query<IsRoomLabelingSync, bool>();
         public static readonly Query<IsIndoor, bool> IS_INDOOR = new Query<IsIndoor, bool>();
+
+        // Building tools
+        public static readonly Query<object, int> GET_LOT_MAX_POS_Y = new Query<object, int>();
+        public static readonly Query<object, float> GET_SCENARIO_OBJECT_PRICE_MODIFIER = new Query<object, float>();
     }
 }

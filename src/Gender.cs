@@ -10,6 +10,10 @@ namespace Game
     {
         public static readonly Gender MALE = new Gender("Male", 0);
         public static readonly Gender FEMALE = new Gender("Female", 1);
+        /// <summary>
+        /// Either gender, for what is open to both (a toilet for anyone); no character has it.
+        /// </summary>
+        public static readonly Gender ANY = new Gender("Any", 2);
 
         private static readonly Gender[] ALL = { MALE, FEMALE };
 

@@ -150,9 +150,9 @@ namespace Game
                 else
                 {
                     parameters[0] = quantity.ToString();
-                    parameters[1] = tileItemData.ItemId;
+                    parameters[1] = tileItemData.Id;
                     // Pays TotalCost, which uses the same inclusive count as the check above.
-                    GameSignals.USE_FUNDS.Dispatch(new FundParameters(TotalCost, tileItemData.ItemId, "DailySpending.MultipleEntries", parameters, true));
+                    GameSignals.USE_FUNDS.Dispatch(new FundParameters(TotalCost, tileItemData.Id, "DailySpending.MultipleEntries", parameters, true));
                 }
             }
 

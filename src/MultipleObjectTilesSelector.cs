@@ -202,8 +202,8 @@ namespace Game {
                 }
 
                 parameters[0] = selectors.Count.ToString();
-                parameters[1] = tileData.ItemId;
-                GameSignals.USE_FUNDS.Dispatch(new FundParameters(totalCost, tileData.ItemId, "DailySpending.MultipleEntries", parameters, true));
+                parameters[1] = tileData.Id;
+                GameSignals.USE_FUNDS.Dispatch(new FundParameters(totalCost, tileData.Id, "DailySpending.MultipleEntries", parameters, true));
             }
             int count = selectors.Count;
             for (int i = 0; i < count; i++) {

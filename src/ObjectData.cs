@@ -1,17 +1,24 @@
+using System.Collections.Generic;
 using Common.Math;
 
 namespace Game
 {
     /// <summary>
-    /// An object standing on the lot: what it is and the tiles at its lower and upper corners.
+    /// An object standing on the lot: what it is, the way it faces, the tiles at its lower and
+    /// upper corners (its size turned with it) and the classes that give it behaviour of its own
+    /// (such as Litter), which their managers attach.
     /// </summary>
     public class ObjectData
     {
-        public ObjectData(TileItemStaticData tileData, IntVector2 minPos)
+        private readonly List<ObjectDataClassAdapter> components = new List<ObjectDataClassAdapter>();
+
+        public ObjectData(TileItemStaticData tileData, IntVector2 minPos, ObjectOrientation orientation)
         {
             TileData = tileData;
             MinPos = minPos;
-            MaxPos = new IntVector2(minPos.x + tileData.Width - 1, minPos.y + tileData.Height - 1);
+            int width = orientation.SwapsSize ? tileData.Height : tileData.Width;
+            int height = orientation.SwapsSize ? tileData.Width : tileData.Height;
+            MaxPos = new IntVector2(minPos.x + width - 1, minPos.y + height - 1);
         }
 
         public TileItemStaticData TileData { get; }
@@ -21,5 +28,26 @@ namespace Game
         public IntVector2 MaxPos { get; }
 
         public string Layer => TileData.TileLayer;
+
+        public void AddComponent(ObjectDataClassAdapter component)
+        {
+            components.Add(component);
+            component.ObjectData = this;
+        }
+
+        /// <summary>
+        /// Null when no class of that type is attached.
+        /// </summary>
+        public T GetComponent<T>() where T : ObjectDataClassAdapter
+        {
+            foreach (ObjectDataClassAdapter component in components)
+            {
+                if (component is T found)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

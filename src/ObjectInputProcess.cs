@@ -1,3 +1,4 @@
+using Common;
 using UnityEngine;
 
 using Input = UnityEngine.Input;

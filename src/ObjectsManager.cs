@@ -30,17 +30,19 @@ namespace Game
         {
             var tileData = (TileItemStaticData)parameters.GetParameter("TileItemStaticData");
             var minPos = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
+            // The object tool names the way the object faces; other callers place it facing down.
+            var orientation = parameters.GetParameter("Orientation") as ObjectOrientation ?? ObjectOrientation.DOWN;
             // Callers reuse one position for many objects, so the object keeps its own copy.
-            var objectData = new ObjectData(tileData, new IntVector2(minPos.x, minPos.y));
+            var objectData = new ObjectData(tileData, new IntVector2(minPos.x, minPos.y), orientation);
             objects.Add(objectData);
             counts[tileData.Id] = (counts.TryGetValue(tileData.Id, out int count) ? count : 0) + 1;
-            var item = new TileItem(objectData);
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
             {
                 for (int y = objectData.MinPos.y; y <= objectData.MaxPos.y; y++)
                 {
-                    grid.GetTile(x, y)?.SetItem(item);
+                    Tile tile = grid.GetTile(x, y);
+                    tile?.SetItem(new TileItem(objectData, tile));
                 }
             }
 

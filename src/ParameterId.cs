@@ -9,5 +9,10 @@ namespace Game
         public const string MIN_TILE_POSITION = "MinTilePosition";
         public const string MAX_TILE_POSITION = "MaxTilePosition";
         public const string TILE = "Tile";
+        public const string TILE_ITEM_STATIC_DATA = "TileItemStaticData";
+        public const string ORIENTATION = "Orientation";
+        public const string ROUTE_TYPE = "RouteType";
+        public const string REQUESTOR = "Requestor";
+        public const string GENDER = "Gender";
     }
 }

@@ -6,7 +6,7 @@ namespace Game
 {
     /// <summary>
     /// Hires the principal at the tile that HIRE_PRINCIPAL carries. The office zone on that tile,
-    /// if any, becomes the principal's office.
+    /// if any, becomes the principal's office: its Office is occupied by the principal.
     /// </summary>
     public class PrincipalManager : SignalHandlerAcademiaComponent
     {
@@ -37,6 +37,10 @@ namespace Game
             principal = new GameObject("Principal").AddComponent<Principal>();
             principal.transform.position = new Vector3(tile.Position.x, tile.Position.y, 0);
             officeZoneId = tile.Zone != null && tile.Zone.Type == ZoneType.OFFICE.Id ? tile.Zone.Id : NO_ZONE;
+            if (officeZoneId != NO_ZONE)
+            {
+                tile.Zone.GetComponent<Office>().Occupy(StaffType.PRINCIPAL);
+            }
             GameSignals.PRINCIPAL_HIRED.Dispatch();
         }
     }

@@ -20,7 +20,7 @@ namespace Game
         /// <summary>
         /// A single instance reused for each tile sent in the remove signals.
         /// </summary>
-        private readonly IntVector2 positionToErase = IntVector2.ZERO;
+        private readonly IntVector2 positionToErase = new IntVector2();
 
         public PriorityEraserProcess(Camera newReferenceCamera, PriorityTileSelector newPriorityTileSelector, int newActor)
         {

@@ -58,7 +58,7 @@ namespace Game
                 // dispatched, and without a balance check here.
                 if (price > 0)
                 {
-                    GameSignals.USE_FUNDS.Dispatch(new FundParameters(price, tileStaticData.ItemId));
+                    GameSignals.USE_FUNDS.Dispatch(new FundParameters(price, tileStaticData.Id));
                 }
             }
         }

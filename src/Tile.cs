@@ -19,12 +19,18 @@ namespace Game
         private readonly Dictionary<string, TileItem> items = new Dictionary<string, TileItem>();
         private readonly Dictionary<string, TileItem> taskItems = new Dictionary<string, TileItem>();
 
-        public Tile(int x, int y)
+        public Tile(int x, int y, GridCell cell)
         {
             Position = new IntVector2(x, y);
+            Cell = cell;
         }
 
         public IntVector2 Position { get; }
+
+        /// <summary>
+        /// The tile's cell of the world grid: where it lies in the world.
+        /// </summary>
+        public GridCell Cell { get; }
 
         public Zone Zone { get; set; }
 
@@ -42,6 +48,16 @@ namespace Game
         }
 
         public bool HasGroundCover => Contains(GROUND_COVER_LAYER);
+
+        /// <summary>
+        /// True when a built wall or object stands on it, which characters cannot pass.
+        /// </summary>
+        public bool HasPhysicalBlocker => Contains(TileLayers.STRUCTURES) || Contains(TileLayers.OBJECTS);
+
+        /// <summary>
+        /// True when an object waits to be built on any of its layers.
+        /// </summary>
+        public bool HasTaskItems => taskItems.Count > 0;
 
         /// <summary>
         /// True when a built object stands on the layer.
@@ -94,7 +110,7 @@ namespace Game
 
         private Dictionary<string, TileItem> LayerOf(TileItemStaticData data)
         {
-            return data.IsTask ? taskItems : items;
+            return data.WorkerTask ? taskItems : items;
         }
     }
 }

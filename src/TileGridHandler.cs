@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// Makes the lot's tile grid at its serialized size and answers "GetTileGrid" and the lot's
-    /// right edge. It also makes the grid's twin in the ECS world: a grid entity whose cell
+    /// Makes the lot's tile grid at its serialized size and answers "GetTileGrid", the world grid
+    /// it lies on (GetWorldGrid) and the lot's right and top edges. It also makes the grid's twin in the ECS world: a grid entity whose cell
     /// entities carry each tile's room label (GET_GRID_ENTITY). Once every object of the scene has
     /// woken, TILE_GRID_INITIALIZATION_DONE tells them the grid is ready.
     /// </summary>
@@ -29,6 +29,8 @@ namespace Game
             QuerySystem.RegisterResolver("GetTileGrid", request => grid);
             // The lot is the whole grid, so its last column is its right edge.
             GameQueries.GET_LOT_MAX_POS_X.RegisterProvider(_ => grid.ColumnCount - 1);
+            GameQueries.GET_LOT_MAX_POS_Y.RegisterProvider(_ => grid.RowCount - 1);
+            QueryManager.RegisterProvider<GetWorldGrid, WorldGrid>(_ => grid.WorldGrid);
             GameQueries.GET_GRID_ENTITY.RegisterProvider(_ => gridEntity);
         }
 

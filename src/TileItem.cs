@@ -1,16 +1,20 @@
 namespace Game
 {
     /// <summary>
-    /// An object as it stands on the tiles it covers: what it is and its placement.
+    /// An object as it stands on one of the tiles it covers: what it is, its placement and that
+    /// tile.
     /// </summary>
     public class TileItem
     {
-        public TileItem(ObjectData objectData)
+        public TileItem(ObjectData objectData, Tile tile)
         {
             ObjectData = objectData;
+            Tile = tile;
         }
 
         public ObjectData ObjectData { get; }
+
+        public Tile Tile { get; }
 
         public TileItemStaticData Data => ObjectData.TileData;
     }

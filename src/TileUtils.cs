@@ -1,12 +1,17 @@
+using System.Collections.Generic;
 using Common;
 using Common.Math;
 using Common.Query;
 using Unity.Mathematics;
+using UnityEngine;
 
 namespace Game
 {
     public static class TileUtils
     {
+        private static readonly int[] NEIGHBOUR_X = { 1, -1, 0, 0 };
+        private static readonly int[] NEIGHBOUR_Y = { 0, 0, 1, -1 };
+
         public static TileGrid ResolveTileGrid()
         {
             return QuerySystem.Query<TileGrid>("GetTileGrid");
@@ -20,6 +25,70 @@ namespace Game
         public static TileItemStaticData ResolveStaticData(string itemId)
         {
             return TileItemStaticData.Resolve(itemId);
+        }
+
+        /// <summary>
+        /// Null outside the lot.
+        /// </summary>
+        public static Tile ResolveTile(IntVector2 position)
+        {
+            return Grid.GetTile(position);
+        }
+
+        /// <summary>
+        /// The world centre of the tiles that a layout covers from its lower left tile.
+        /// </summary>
+        public static Vector3 ResolveImageCenter(Tile minTile, TileItemLayout layout)
+        {
+            TileGrid grid = Grid;
+            Vector3 center = minTile.Cell.centerWorldPosition;
+            center.x += (layout.Width - 1) * grid.TileWorldWidth * 0.5f;
+            center.y += (layout.Height - 1) * grid.TileWorldHeight * 0.5f;
+            return center;
+        }
+
+        /// <summary>
+        /// True when a character can walk from one tile to the other.
+        /// </summary>
+        public static bool CanReachByConnection(Tile from, Tile to)
+        {
+            return FindWalk(Grid, from, to, new List<Tile>());
+        }
+
+        /// <summary>
+        /// Fills the list with the shortest walk from the start to the end tile, both included, in
+        /// steps to the four neighbouring tiles over tiles without a physical blocker. False, with
+        /// the list empty, when there is none.
+        /// </summary>
+        public static bool FindWalk(TileGrid grid, Tile start, Tile end, List<Tile> walk)
+        {
+            walk.Clear();
+            var previous = new Dictionary<Tile, Tile> { [start] = null };
+            var frontier = new Queue<Tile>();
+            frontier.Enqueue(start);
+            while (frontier.Count > 0)
+            {
+                Tile tile = frontier.Dequeue();
+                if (tile == end)
+                {
+                    for (Tile step = end; step != null; step = previous[step])
+                    {
+                        walk.Insert(0, step);
+                    }
+                    return true;
+                }
+
+                for (int i = 0; i < NEIGHBOUR_X.Length; i++)
+                {
+                    Tile neighbour = grid.GetTile(tile.Position.x + NEIGHBOUR_X[i], tile.Position.y + NEIGHBOUR_Y[i]);
+                    if (neighbour != null && !neighbour.HasPhysicalBlocker && !previous.ContainsKey(neighbour))
+                    {
+                        previous[neighbour] = tile;
+                        frontier.Enqueue(neighbour);
+                    }
+                }
+            }
+            return false;
         }
 
         /// <summary>

@@ -5,13 +5,15 @@ using Common.Math;
 namespace Game
 {
     /// <summary>
-    /// A rectangle of tiles set aside for one kind of room, with the objects that stand in it. It
-    /// can be used once every object its static data requires stands in it.
+    /// A rectangle of tiles set aside for one kind of room, with the objects that stand in it and
+    /// the parts that make it what it is (an office zone's Office). It can be used once every
+    /// object its static data requires stands in it.
     /// </summary>
     public class Zone
     {
         private readonly List<IntVector2> positions = new List<IntVector2>();
         private readonly Dictionary<string, List<ObjectData>> objects = new Dictionary<string, List<ObjectData>>();
+        private readonly List<object> components = new List<object>();
 
         public Zone(int id, ZoneStaticData staticData)
         {
@@ -74,6 +76,29 @@ namespace Game
                 objects[name] = list;
             }
             list.Add(objectData);
+        }
+
+        /// <summary>
+        /// Gives the zone the part that makes it what it is, such as the Office of an office zone.
+        /// </summary>
+        public void AddComponent(object component)
+        {
+            components.Add(component);
+        }
+
+        /// <summary>
+        /// Null when the zone has no part of that type.
+        /// </summary>
+        public T GetComponent<T>() where T : class
+        {
+            foreach (object component in components)
+            {
+                if (component is T found)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         public void CheckRequirements()

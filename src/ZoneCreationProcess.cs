@@ -151,7 +151,7 @@ namespace Game
 
             if (item != null)
             {
-                if (item.Data.ItemId == TileItemId)
+                if (item.Data.Id == TileItemId)
                 {
                     tileSelector.MarkAsValid();
                     return;

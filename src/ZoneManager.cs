@@ -10,8 +10,9 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// Owns the zones: CREATE_ZONE sets a rectangle of tiles aside for a kind of zone and
-    /// REMOVE_ZONE frees it. A zone's requirements are checked when it is made and whenever an
+    /// Owns the zones: CREATE_ZONE sets a rectangle of tiles aside for a kind of zone, each tile
+    /// holding the zone's item on its "Zones" layer, and REMOVE_ZONE frees it. An office zone is
+    /// made with its Office. A zone's requirements are checked when it is made and whenever an
     /// object is added inside it, and ZONE_REQUIREMENTS_CHECKED follows each check.
     /// </summary>
     public class ZoneManager : SignalHandlerAcademiaComponent
@@ -19,6 +20,7 @@ namespace Game
         public const string FILE = "BaseGame/Data/Zones.xml";
 
         public static readonly TypedSignal<SetZoneColor> SET_ZONE_COLOR = new TypedSignal<SetZoneColor>();
+        public static readonly TypedSignal<ResetZoneColor> RESET_ZONE_COLOR = new TypedSignal<ResetZoneColor>();
 
         private readonly Dictionary<string, ZoneStaticData> staticData = new Dictionary<string, ZoneStaticData>();
         private readonly Dictionary<string, SimpleList<Zone>> zonesOfType = new Dictionary<string, SimpleList<Zone>>();
@@ -31,6 +33,7 @@ namespace Game
             LoadStaticData();
             QuerySystem.RegisterResolver("GetZonesOfType", request => GetZonesOfType((string)request.GetParameter(ParameterId.ZONE_TYPE)));
             QuerySystem.RegisterResolver("GetZoneStaticData", request => staticData[(string)request.GetParameter(ParameterId.ZONE_TYPE)]);
+            QueryManager.RegisterProvider<GetZoneManager, ZoneManager>(_ => this);
             AddSignalListener(GameSignals.CREATE_ZONE, CreateZone);
             GameSignals.REMOVE_ZONE.AddListener(RemoveZone);
             AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
@@ -59,6 +62,14 @@ namespace Game
         }
 
         /// <summary>
+        /// True when the zone is of that kind.
+        /// </summary>
+        public bool IsSameZone(Zone zone, string zoneType)
+        {
+            return zone.Type == zoneType;
+        }
+
+        /// <summary>
         /// The same list is kept up to date as zones of the type come and go.
         /// </summary>
         private SimpleList<Zone> GetZonesOfType(string zoneType)
@@ -79,8 +90,13 @@ namespace Game
             var max = (IntVector2)parameters.GetParameter(ParameterId.MAX_TILE_POSITION);
 
             var zone = new Zone(nextId++, staticData[zoneType]);
+            if (zoneType == ZoneType.OFFICE.Id)
+            {
+                zone.AddComponent(new Office());
+            }
             TileGrid grid = TileUtils.ResolveTileGrid();
             // The drag may run either way, so the rectangle is taken from its smaller corner.
+            var zoneItem = new ObjectData(TileUtils.ResolveStaticData(zoneType), new IntVector2(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y)), ObjectOrientation.DOWN);
             for (int x = Mathf.Min(min.x, max.x); x <= Mathf.Max(min.x, max.x); x++)
             {
                 for (int y = Mathf.Min(min.y, max.y); y <= Mathf.Max(min.y, max.y); y++)
@@ -89,6 +105,7 @@ namespace Game
                     if (tile != null && tile.Zone == null)
                     {
                         tile.Zone = zone;
+                        tile.SetItem(new TileItem(zoneItem, tile));
                         zone.AddPosition(tile.Position);
                     }
                 }
@@ -120,7 +137,9 @@ namespace Game
                 TileGrid grid = TileUtils.ResolveTileGrid();
                 foreach (IntVector2 position in zone.Positions)
                 {
-                    grid.GetTile(position.x, position.y).Zone = null;
+                    Tile tile = grid.GetTile(position.x, position.y);
+                    tile.Zone = null;
+                    tile.RemoveItem(tile.GetItem(TileLayers.ZONES).ObjectData);
                 }
                 zones.RemoveAt(i);
                 Dispatch(GameSignals.ZONE_REMOVED, zone);

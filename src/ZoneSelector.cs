@@ -65,7 +65,7 @@ namespace Game
 			grid = TileUtils.Grid;
 		}
 
-		public void StartZone(Color highlighterColor, string layer, string dimensionChangeSignalName, string zoneTypeId)
+		public void StartZone(Color highlighterColor, string layer, string dimensionChangeSignalName, string zoneTypeId = null)
 		{
 			this.highlighterColor = highlighterColor;
 			this.layer = layer;

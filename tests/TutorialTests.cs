@@ -24,7 +24,7 @@ namespace Game.Tests
         {
             ["Welcome"] = () => Point("click", "Continue"),
             ["SelectAdmin"] = () => Dispatch(GameSignals.REFRESH_ZONES_PANEL, "Name", "Admin"),
-            ["SelectOfficeZone"] = () => Dispatch(GameSignals.CHANGE_POINTER_BEHAVIOUR, "TileItemId", "OfficeZone"),
+            ["SelectOfficeZone"] = () => Dispatch(GameSignals.CHANGE_POINTER_BEHAVIOUR, "InputMode", "Zones", "TileItemId", "OfficeZone"),
             ["CreateOfficeZone"] = () => CreateZone(Host.TutorialScene.OFFICE_MIN, Host.TutorialScene.OFFICE_MAX),
             ["OfficeCreated"] = () => Point("click", "Continue"),
             ["SelectWalls"] = () => Dispatch(GameSignals.REFRESH_BUILD_PANEL, "Name", "Walls"),

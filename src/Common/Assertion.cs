@@ -26,6 +26,14 @@ namespace Common
             }
         }
 
+        /// <summary>
+        /// Names the object that holds the pointer when it fails.
+        /// </summary>
+        public static void AssertNotNull<T>(object pointer, T context) where T : UnityEngine.Object
+        {
+            AssertNotNull(pointer, "Pointer of " + context.name);
+        }
+
         public static void AssertNotEmpty(string text, string name = null)
         {
             if (string.IsNullOrEmpty(text))

@@ -42,6 +42,18 @@ namespace Common
             max = new int2(System.Math.Max(max.x, position.x), System.Math.Max(max.y, position.y));
         }
 
+        public int2 Min => min;
+
+        public int2 Max => max;
+
+        /// <summary>
+        /// Makes the box empty again, to be grown anew.
+        /// </summary>
+        public void Empty()
+        {
+            empty = true;
+        }
+
         public bool Contains(IntVector2 position)
         {
             return !empty && position.x >= min.x && position.x <= max.x && position.y >= min.y && position.y <= max.y;

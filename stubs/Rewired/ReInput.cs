@@ -126,6 +126,43 @@ namespace Rewired
             return false;
         }
 
+        /// <summary>
+        /// True while the action is held: pressed by name this frame, or a key bound to it held.
+        /// </summary>
+        public bool GetButton(string actionName)
+        {
+            return (Time.frameCount == pressFrame && pressed.Contains(actionName)) || AnyBoundKey(actionName, Input.GetKey);
+        }
+
+        /// <summary>
+        /// True on the frame the action comes up: the frame after it is pressed by name (a
+        /// click), or when a key bound to it comes up.
+        /// </summary>
+        public bool GetButtonUp(string actionName)
+        {
+            return (Time.frameCount == pressFrame + 1 && pressed.Contains(actionName)) || AnyBoundKey(actionName, Input.GetKeyUp);
+        }
+
+        private bool AnyBoundKey(string actionName, Func<KeyCode, bool> keyState)
+        {
+            InputAction action = ReInput.mapping.GetAction(actionName);
+            if (action == null)
+            {
+                return false;
+            }
+            foreach (ControllerMap map in controllers.maps.All)
+            {
+                foreach (ActionElementMap elementMap in map.ElementMapsWithAction(action.id))
+                {
+                    if (elementMap.axisContribution == Pole.Positive && keyState(elementMap.keyCode))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         public sealed class ControllerHelper
         {
             internal ControllerHelper()

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's attributes (inspector and serialization markers).
+// Stand-in for the Unity engine's attributes (inspector and serialization markers), its assertions,
+// and the assertion and rendering namespaces that the game names without using.
 using System;
 
 namespace UnityEngine
@@ -98,5 +99,22 @@ namespace UnityEngine.Assertions
         public AssertionException(string message) : base(message)
         {
         }
+    }
+}
+
+namespace UnityEngine.Assertions.Must
+{
+    /// <summary>The engine's fluent assertions; the game names the namespace and calls none.</summary>
+    public static class MustExtensions
+    {
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    /// <summary>The engine's rendering namespace; the game names it and uses nothing in it.</summary>
+    public enum ShadowCastingMode
+    {
+        Off = 0,
     }
 }

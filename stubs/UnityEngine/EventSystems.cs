@@ -1,8 +1,48 @@
-// Stand-in for the Unity engine's event system (UnityEngine.EventSystems): the pointer handler
-// interfaces and ExecuteEvents, which hands a pointer event to the handlers on an object as the
-// engine does for the object under the pointer. Nothing is raycast: the host names the object.
+// Stand-in for the Unity engine's event system (UnityEngine.EventSystems): the pointer and
+// selection handler interfaces, ExecuteEvents, which hands a pointer event to the handlers on an
+// object as the engine does for the object under the pointer, and the EventSystem, which tells
+// whether the pointer is over such an object. Nothing is raycast: the host names the object.
 namespace UnityEngine.EventSystems
 {
+    /// <summary>
+    /// The scene's event system. The pointer is over the UI while the object that the host names
+    /// as the one under it (hoveredObject) is active.
+    /// </summary>
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; private set; }
+
+        public GameObject hoveredObject { get; set; }
+
+        private void OnEnable()
+        {
+            current = this;
+        }
+
+        private void OnDisable()
+        {
+            if (current == this)
+            {
+                current = null;
+            }
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return hoveredObject != null && hoveredObject.activeInHierarchy;
+        }
+    }
+
+    public interface ISelectHandler : IEventSystemHandler
+    {
+        void OnSelect(BaseEventData eventData);
+    }
+
+    public interface IDeselectHandler : IEventSystemHandler
+    {
+        void OnDeselect(BaseEventData eventData);
+    }
+
     public interface IEventSystemHandler
     {
     }

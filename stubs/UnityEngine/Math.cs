@@ -123,6 +123,8 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
         }
+
+        public static Vector2Int zero => new Vector2Int(0, 0);
     }
 
     public struct Color : IEquatable<Color>
@@ -221,6 +223,8 @@ namespace UnityEngine
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Abs(int a) => Math.Abs(a);
         public static float Abs(float a) => Math.Abs(a);
+
+        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;

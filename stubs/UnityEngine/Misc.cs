@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: video, scenes, the keyboard and the mouse buttons. The host or a
-// test presses keys.
+// Stand-in for the Unity engine: video, scenes, the keyboard, the mouse buttons, the pointer's
+// position and the scroll wheel. The host or a test presses keys and moves the mouse.
 using System.Collections.Generic;
 
 namespace UnityEngine.Video
@@ -76,12 +76,22 @@ namespace UnityEngine
         Mouse1 = 324,
     }
 
-    /// <summary>Keys held down; Press holds a key for the next frame only.</summary>
+    /// <summary>
+    /// Keys held down; Press holds a key for the next frame only, and letting go of a held key
+    /// (Hold with false) brings it up on the next frame. The pointer stays where the host last
+    /// moved it (screen pixels); a scroll turns the wheel for the next frame.
+    /// </summary>
     public static class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
         private static int pressFrame = -1;
+        private static int releaseFrame = -1;
+        private static float scroll;
+        private static int scrollFrame = -1;
+
+        public static Vector3 mousePosition { get; set; }
 
         public static void Press(KeyCode key)
         {
@@ -102,7 +112,20 @@ namespace UnityEngine
             else
             {
                 held.Remove(key);
+                if (releaseFrame != Time.frameCount + 1)
+                {
+                    released.Clear();
+                }
+                released.Add(key);
+                releaseFrame = Time.frameCount + 1;
             }
+        }
+
+        /// <summary>Turns the scroll wheel by that much for the next frame.</summary>
+        public static void Scroll(float amount)
+        {
+            scroll = amount;
+            scrollFrame = Time.frameCount + 1;
         }
 
         private static bool PressedNow(KeyCode key) => Time.frameCount == pressFrame && pressed.Contains(key);
@@ -114,10 +137,22 @@ namespace UnityEngine
         /// <summary>Button 0 is KeyCode.Mouse0, 1 is Mouse1, as the engine maps them.</summary>
         public static bool GetMouseButtonDown(int button) => PressedNow(KeyCode.Mouse0 + button);
 
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+
+        public static bool GetKeyUp(KeyCode key) => Time.frameCount == releaseFrame && released.Contains(key);
+
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+
+        /// <summary>Only the "Mouse ScrollWheel" axis turns: by the scroll of this frame.</summary>
+        public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" && Time.frameCount == scrollFrame ? scroll : 0f;
+
         internal static void Clear()
         {
             held.Clear();
             pressed.Clear();
+            released.Clear();
+            mousePosition = Vector3.zero;
+            scrollFrame = -1;
         }
     }
 }

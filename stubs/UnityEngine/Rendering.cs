@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites,
-// materials and canvases keep their values so that the game's code can set and read them.
+// materials and canvases keep their values so that the game's code can set and read them. The
+// screen has a fixed size, orthographic cameras map it onto the world, and the cursor keeps the
+// texture it was given.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -143,6 +145,55 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
+
+        private float WorldUnitsPerPixel => 2f * orthographicSize / Screen.height;
+
+        /// <summary>
+        /// The world point shown at that screen pixel: the screen's centre is the camera's
+        /// position; z is the distance in front of the camera.
+        /// </summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Vector3 origin = transform.position;
+            return new Vector3(
+                origin.x + (position.x - Screen.width * 0.5f) * WorldUnitsPerPixel,
+                origin.y + (position.y - Screen.height * 0.5f) * WorldUnitsPerPixel,
+                origin.z + position.z);
+        }
+
+        /// <summary>The screen pixel that shows the world point, the inverse of ScreenToWorldPoint.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 origin = transform.position;
+            return new Vector3(
+                Screen.width * 0.5f + (position.x - origin.x) / WorldUnitsPerPixel,
+                Screen.height * 0.5f + (position.y - origin.y) / WorldUnitsPerPixel,
+                position.z - origin.z);
+        }
+    }
+
+    /// <summary>The game's window, of a fixed size in pixels.</summary>
+    public static class Screen
+    {
+        public static int width => 1920;
+
+        public static int height => 1080;
+    }
+
+    public enum CursorMode
+    {
+        Auto = 0,
+    }
+
+    /// <summary>The hardware cursor: the texture it shows.</summary>
+    public static class Cursor
+    {
+        public static Texture2D texture { get; private set; }
+
+        public static void SetCursor(Texture2D cursorTexture, Vector2 cursorHotspot, CursorMode cursorMode)
+        {
+            texture = cursorTexture;
+        }
     }
 
     public class SpriteRenderer : Renderer

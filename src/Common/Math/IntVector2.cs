@@ -27,6 +27,11 @@ namespace Common.Math
             this.y = y;
         }
 
+        public void Set(IntVector2 other)
+        {
+            Set(other.x, other.y);
+        }
+
         public override bool Equals(object obj)
         {
             return obj is IntVector2 other && x == other.x && y == other.y;

@@ -1,0 +1,74 @@
+using Unity.Mathematics;
+using UnityEngine;
+
+namespace Common
+{
+    /// <summary>
+    /// A grid of equal cells laid on the world's plane, with the lower left corner of cell (0, 0)
+    /// at the world's origin. It turns world points into cells and cells into their centres; a
+    /// point off the grid still falls in a cell, outside the grid's columns and rows.
+    /// </summary>
+    public class WorldGrid
+    {
+        private readonly GridCell[,] cells;
+
+        public WorldGrid(int columnCount, int rowCount, float cellWidth, float cellHeight)
+        {
+            CellWidth = cellWidth;
+            CellHeight = cellHeight;
+            cells = new GridCell[columnCount, rowCount];
+            for (int x = 0; x < columnCount; x++)
+            {
+                for (int y = 0; y < rowCount; y++)
+                {
+                    cells[x, y] = new GridCell(x, y, GetCellCenter(x, y));
+                }
+            }
+        }
+
+        public float CellWidth { get; }
+
+        public float CellHeight { get; }
+
+        public GridCell GetCell(int x, int y)
+        {
+            return cells[x, y];
+        }
+
+        public Vector3 GetCellCenter(int x, int y)
+        {
+            return new Vector3((x + 0.5f) * CellWidth, (y + 0.5f) * CellHeight, 0f);
+        }
+
+        /// <summary>
+        /// The cell that holds the point: (2, 0) for (2.7, 0.1) with cells one unit wide.
+        /// </summary>
+        public int2 GetWorldCoordinate(Vector3 position)
+        {
+            return new int2(Mathf.FloorToInt(position.x / CellWidth), Mathf.FloorToInt(position.y / CellHeight));
+        }
+
+        public Vector3 GetCellCenterAtPosition(Vector3 position)
+        {
+            int2 coordinate = GetWorldCoordinate(position);
+            return GetCellCenter(coordinate.x, coordinate.y);
+        }
+    }
+
+    /// <summary>
+    /// One cell of a WorldGrid: its column, its row and its centre in the world.
+    /// </summary>
+    public class GridCell
+    {
+        public readonly int x;
+        public readonly int y;
+        public readonly Vector3 centerWorldPosition;
+
+        public GridCell(int x, int y, Vector3 centerWorldPosition)
+        {
+            this.x = x;
+            this.y = y;
+            this.centerWorldPosition = centerWorldPosition;
+        }
+    }
+}
