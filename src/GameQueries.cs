@@ -106,5 +106,8 @@ namespace Game
         public static readonly Query<int, int> GET_NUMBER_OF_ELITE_UNIVERSITY_PASSERS_BY_SUBJECT = new Query<int, int>();
         public static readonly Query<object, int> GET_OVERALL_GRADE_POINTS = new Query<object, int>();
         public static readonly Query<string, int> GET_OVERALL_GRADE_MIN_RANGE = new Query<string, int>();
+
+        // Building tools
+        public static readonly Query<object, int> GET_LOT_MAX_POS_Y = new Query<object, int>();
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's rendering side. Nothing is drawn: textures, sprites,
-// materials and canvases keep their values so that the game's code can set and read them.
+// materials and canvases keep their values so that the game's code can set and read them. The
+// screen has a fixed size, orthographic cameras map it onto the world, and the cursor keeps the
+// texture it was given.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -144,32 +146,54 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
 
+        private float WorldUnitsPerPixel => 2f * orthographicSize / Screen.height;
+
         /// <summary>
-        /// The world point under a screen point: the screen's centre is the camera's position and
-        /// its height spans twice the orthographic size.
+        /// The world point shown at that screen pixel: the screen's centre is the camera's
+        /// position; z is the distance in front of the camera.
         /// </summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float unitsPerPixel = 2f * orthographicSize / Screen.height;
-            Vector3 center = transform.position;
-            return new Vector3(center.x + (position.x - Screen.width / 2f) * unitsPerPixel, center.y + (position.y - Screen.height / 2f) * unitsPerPixel, position.z);
+            Vector3 origin = transform.position;
+            return new Vector3(
+                origin.x + (position.x - Screen.width * 0.5f) * WorldUnitsPerPixel,
+                origin.y + (position.y - Screen.height * 0.5f) * WorldUnitsPerPixel,
+                origin.z + position.z);
         }
 
-        /// <summary>The screen point over a world point, the inverse of ScreenToWorldPoint.</summary>
+        /// <summary>The screen pixel that shows the world point, the inverse of ScreenToWorldPoint.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            float pixelsPerUnit = Screen.height / (2f * orthographicSize);
-            Vector3 center = transform.position;
-            return new Vector3(Screen.width / 2f + (position.x - center.x) * pixelsPerUnit, Screen.height / 2f + (position.y - center.y) * pixelsPerUnit, position.z);
+            Vector3 origin = transform.position;
+            return new Vector3(
+                Screen.width * 0.5f + (position.x - origin.x) / WorldUnitsPerPixel,
+                Screen.height * 0.5f + (position.y - origin.y) / WorldUnitsPerPixel,
+                position.z - origin.z);
         }
     }
 
-    /// <summary>The game's window: a fixed full HD screen.</summary>
+    /// <summary>The game's window, of a fixed size in pixels.</summary>
     public static class Screen
     {
         public static int width => 1920;
 
         public static int height => 1080;
+    }
+
+    public enum CursorMode
+    {
+        Auto = 0,
+    }
+
+    /// <summary>The hardware cursor: the texture it shows.</summary>
+    public static class Cursor
+    {
+        public static Texture2D texture { get; private set; }
+
+        public static void SetCursor(Texture2D cursorTexture, Vector2 cursorHotspot, CursorMode cursorMode)
+        {
+            texture = cursorTexture;
+        }
     }
 
     public class SpriteRenderer : Renderer
