@@ -20,7 +20,7 @@ namespace Game {
 
     private SimpleList<Zone> classroomZones;
 
-    public CafeteriaToClassroomZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.CAFETERIA, ZoneType.CLASS, ZoneAssignmentType.CLASSROOM_TO_CAFETERIA, colors, linkToUnlinkedZones: true) {
+    public CafeteriaToClassroomZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.CAFETERIA, ZoneType.CLASS, ZoneAssignmentType.CLASSROOM_TO_CAFETERIA, colors, isStudentAgent: true) {
       GameSignals.LOCK_CAFETERIA_TO_CLASSROOM_LINK_SUBJECT_SELECTOR.AddListener(a => subjectSelectorLocked = true);
       GameSignals.UNLOCK_CAFETERIA_TO_CLASSROOM_LINK_SUBJECT_SELECTOR.AddListener(a => subjectSelectorLocked = false);
       GameSignals.SET_CAFETERIA_TO_CLASSROOM_UNLINK_ENABLED.AddListener(SetUnlinkEnabled);

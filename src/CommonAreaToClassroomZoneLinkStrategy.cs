@@ -2,8 +2,7 @@ using Common;
 
 namespace Game {
   /// <summary>
-  /// Links classrooms to common areas; classrooms may also be linked to zones that have no links
-  /// yet.
+  /// Links classrooms to common areas; students walk the links.
   /// </summary>
   public class CommonAreaToClassroomZoneLinkStrategy : ZoneLinkHandlerStrategy {
     private readonly AssignedZonesResolver commonAreaToClassroomResolver = new AssignedZonesResolver(ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA);
@@ -15,7 +14,7 @@ namespace Game {
     private const string COMMON_AREA_PANEL_PREFAB = "CommonAreaZoneLinkPanel";
     private const string CLASSROOM_PANEL_PREFAB = "ClassroomZoneLinkPanel";
 
-    public CommonAreaToClassroomZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.COMMON_AREA, ZoneType.CLASS, ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA, colors, linkToUnlinkedZones: true) {
+    public CommonAreaToClassroomZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.COMMON_AREA, ZoneType.CLASS, ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA, colors, isStudentAgent: true) {
 
     }
 

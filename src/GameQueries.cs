@@ -109,5 +109,10 @@ namespace Game
 
         // Building tools
         public static readonly Query<object, int> GET_LOT_MAX_POS_Y = new Query<object, int>();
+
+        // Zone links
+        public static readonly Query<GetAssignedZones, AssignedZones> GET_ASSIGNED_ZONES = new Query<GetAssignedZones, AssignedZones>();
+        public static readonly Query<GetSpriteLayerEntity, Unity.Entities.Entity> GET_SPRITE_LAYER_ENTITY = new Query<GetSpriteLayerEntity, Unity.Entities.Entity>();
+        public static readonly Query<object, bool> IS_ZONE_LINK_MINI_PANELS_VISIBLE = new Query<object, bool>();
     }
 }

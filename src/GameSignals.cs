@@ -423,6 +423,30 @@ namespace Game
         public static readonly TypedSignal<PriorityTaskPosition> REMOVE_PRIORITY_TASK = new TypedSignal<PriorityTaskPosition>();
         public static readonly TypedSignal<ShowFundsText> SHOW_FUNDS_TEXT = new TypedSignal<ShowFundsText>();
 
+        // Zone links
+        public static readonly Signal ADD_EXISTING_LINK_ICON = new Signal("AddExistingLinkIcon");
+        public static readonly Signal APPLY_ZONE_LINK_MINI_PANELS_VISIBILITY = new Signal("ApplyZoneLinkMiniPanelsVisibility");
+        public static readonly Signal CLEAR_ALL_EXISTING_LINK_ICONS = new Signal("ClearAllExistingLinkIcons");
+        public static readonly Signal CLEAR_ALL_ZONE_LINK_LINE_VIEWS = new Signal("ClearAllZoneLinkLineViews");
+        public static readonly Signal CREATE_EXISTING_LINK_ICONS = new Signal("CreateExistingLinkIcons");
+        public static readonly Signal HIDE_FLOATING_ZONE_LINK_ICONS = new Signal("HideFloatingZoneLinkIcons");
+        public static readonly Signal HIDE_TENTATIVE_ZONE_LINK_VIEW = new Signal("HideTentativeZoneLinkView");
+        public static readonly Signal LOCK_CAFETERIA_TO_CLASSROOM_LINK_SUBJECT_SELECTOR = new Signal("LockCafeteriaToClassroomLinkSubjectSelector");
+        public static readonly Signal REMOVE_EXISTING_LINK_ICON = new Signal("RemoveExistingLinkIcon");
+        public static readonly Signal REMOVE_ZONE_LINK_VIEW = new Signal("RemoveZoneLinkView");
+        public static readonly Signal RESOLVE_PATH = new Signal("ResolvePath");
+        public static readonly Signal SHOW_ZONE_LINK_AS_ASSIGNED = new Signal("ShowZoneLinkAsAssigned");
+        public static readonly Signal SHOW_ZONE_LINK_AS_TO_BE_UNASSIGNED = new Signal("ShowZoneLinkAsToBeUnassigned");
+        public static readonly Signal UI_CLICKED_NEGATIVE = new Signal("UiClickedNegative");
+        public static readonly Signal ZONE_ASSIGNMENT_ADDED = new Signal("ZoneAssignmentAdded");
+        public static readonly Signal ZONE_ASSIGNMENT_REMOVED = new Signal("ZoneAssignmentRemoved");
+        public static readonly Signal ZONE_LINK_SELECTED_ZONE_CHANGED = new Signal("ZoneLinkSelectedZoneChanged");
+        public static readonly TypedSignal<bool> SET_CHARACTER_SPRITES_ENABLED = new TypedSignal<bool>();
+        public static readonly TypedSignal<bool> SET_DURABILITY_BLINKERS_VISIBILITY_BY_BOOL = new TypedSignal<bool>();
+        public static readonly TypedSignal<UnityEngine.Vector3> SHOW_ADD_ZONE_LINK_ICON = new TypedSignal<UnityEngine.Vector3>();
+        public static readonly TypedSignal<UnityEngine.Vector3> SHOW_DISABLED_ZONE_LINK_ICON = new TypedSignal<UnityEngine.Vector3>();
+        public static readonly TypedSignal<UnityEngine.Vector3> SHOW_REMOVE_ZONE_LINK_ICON = new TypedSignal<UnityEngine.Vector3>();
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

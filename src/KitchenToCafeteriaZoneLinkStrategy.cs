@@ -2,8 +2,8 @@ using Common;
 
 namespace Game {
   /// <summary>
-  /// Links kitchens to cafeterias; unlike the classroom strategies, linking to unlinked zones is
-  /// off.
+  /// Links kitchens to cafeterias; unlike the classroom strategies, the links are not walked by
+  /// students.
   /// </summary>
   public class KitchenToCafeteriaZoneLinkStrategy : ZoneLinkHandlerStrategy {
     private const string KITCHEN_PANEL_PREFAB = "KitchenZoneLinkPanel";
@@ -14,7 +14,7 @@ namespace Game {
 
     private readonly AssignedZonesResolver kitchenToCafeteriaResolver = new AssignedZonesResolver(ZoneAssignmentType.KITCHEN_TO_CAFETERIA);
 
-    public KitchenToCafeteriaZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.KITCHEN, ZoneType.CAFETERIA, ZoneAssignmentType.KITCHEN_TO_CAFETERIA, colors, linkToUnlinkedZones: false) {
+    public KitchenToCafeteriaZoneLinkStrategy(ZoneLinkColors colors) : base(ZoneType.KITCHEN, ZoneType.CAFETERIA, ZoneAssignmentType.KITCHEN_TO_CAFETERIA, colors, isStudentAgent: false) {
     }
 
     protected override void PrepareMiniPanels() {

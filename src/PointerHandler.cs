@@ -206,10 +206,10 @@ namespace Game
                 RouteType.WORKER);
             modeMap["Ruler"] = new RulerInputProcess(tileSelector, zoneSelector, pointerInfo);
 
-            modeMap["KitchenToCafeteriaLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.CAFETERIA_ONLY);
-            modeMap["CafeteriaToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.CLASSROOM_ONLY);
-            modeMap["CommonAreaToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.COMMON_ONLY);
-            modeMap["PrincipalsOfficeToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.OFFICE_ONLY);
+            modeMap["KitchenToCafeteriaLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.KITCHEN_TO_CAFETERIA);
+            modeMap["CafeteriaToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.CLASSROOM_TO_CAFETERIA);
+            modeMap["CommonAreaToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA);
+            modeMap["PrincipalsOfficeToClassroomLink"] = new ZoneLinkInputProcess(ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE);
             modeMap["AddDirt"] = new AddDirtInputProcess(tileSelector);
             modeMap["RemoveAllDirt"] = new SignalDispatcherInputProcess(tileSelector,
                 GameSignals.REMOVE_ALL_DIRT, pointerInfo, 0);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Common;
 using Common.Math;
 using Common.Query;
+using ShadowStar.AStar;
 using Unity.Mathematics;
 using UnityEngine;
 
@@ -11,6 +12,11 @@ namespace Game
     {
         private static readonly int[] NEIGHBOUR_X = { 1, -1, 0, 0 };
         private static readonly int[] NEIGHBOUR_Y = { 0, 0, 1, -1 };
+
+        private static readonly AStarSearch<Tile> SEARCH = new AStarSearch<Tile>(CollectNeighbours);
+
+        /// <summary>The grid that the running search walks.</summary>
+        private static TileGrid searchGrid;
 
         public static TileGrid ResolveTileGrid()
         {
@@ -121,6 +127,56 @@ namespace Game
         public static Option<Tile> ResolveTileAsOption(int2 position)
         {
             return Grid.GetTileAsOption(position.x, position.y);
+        }
+    
+        /// <summary>
+        /// Fills the path with the shortest way over the four neighbouring tiles from the start to
+        /// the nearest goal tile; with no reachability given every step may be made.
+        /// </summary>
+        public static void ResolvePathWithGoalIdentifier(AStarPath<Tile> path, Tile start, GoalIdentifier<Tile> goal, Option<Reachability<Tile>> reachability)
+        {
+            Reachability<Tile> steps = null;
+            reachability.Match(value => steps = value);
+            searchGrid = Grid;
+            SEARCH.Resolve(path, start, goal, steps, _ => 0);
+        }
+
+        /// <summary>
+        /// Fills the path with the shortest way from the start to the destination tile; when none
+        /// is in reach, with the way to the reached tile nearest the destination.
+        /// </summary>
+        public static void ResolvePath(AStarPath<Tile> path, Tile start, Tile destination, Reachability<Tile> reachability)
+        {
+            searchGrid = Grid;
+            SEARCH.Resolve(path, start, new TileGoal(destination), reachability,
+                tile => System.Math.Abs(tile.Position.x - destination.Position.x) + System.Math.Abs(tile.Position.y - destination.Position.y));
+        }
+
+        private static void CollectNeighbours(Tile tile, List<Tile> neighbours)
+        {
+            for (int i = 0; i < NEIGHBOUR_X.Length; i++)
+            {
+                Tile neighbour = searchGrid.GetTile(tile.Position.x + NEIGHBOUR_X[i], tile.Position.y + NEIGHBOUR_Y[i]);
+                if (neighbour != null)
+                {
+                    neighbours.Add(neighbour);
+                }
+            }
+        }
+
+        private sealed class TileGoal : GoalIdentifier<Tile>
+        {
+            private readonly Tile destination;
+
+            public TileGoal(Tile destination)
+            {
+                this.destination = destination;
+            }
+
+            public bool IsGoal(Tile position)
+            {
+                return position == destination;
+            }
         }
     }
 }

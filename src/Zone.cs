@@ -34,6 +34,17 @@ namespace Game
         /// </summary>
         public IntAabb2 BoundingBox { get; } = new IntAabb2();
 
+        /// <summary>
+        /// The tile in the middle of the bounding box; it may lie outside a zone that is not a
+        /// rectangle.
+        /// </summary>
+        public IntVector2 Center => new IntVector2((BoundingBox.Min.x + BoundingBox.Max.x) / 2, (BoundingBox.Min.y + BoundingBox.Max.y) / 2);
+
+        /// <summary>
+        /// Only the staff use it (a staff cafeteria or toilet), as its tool made it.
+        /// </summary>
+        public bool StaffOnly { get; set; }
+
         public bool RequirementsCompleted { get; private set; }
 
         public bool IsUsable => RequirementsCompleted;

@@ -33,9 +33,9 @@ namespace Game
             // over between openings.
             strategyMap[ZoneAssignmentType.KITCHEN_TO_CAFETERIA] =
                 new KitchenToCafeteriaZoneLinkStrategy(colors);
-            strategyMap[ZoneAssignmentType.CAFETERIA_TO_CLASSROOM] =
+            strategyMap[ZoneAssignmentType.CLASSROOM_TO_CAFETERIA] =
                 new CafeteriaToClassroomZoneLinkStrategy(colors);
-            strategyMap[ZoneAssignmentType.COMMON_AREAS_TO_CLASSROOMS] =
+            strategyMap[ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA] =
                 new CommonAreaToClassroomZoneLinkStrategy(colors);
             strategyMap[ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE] =
                 new PrincipalsOfficeToClassroomZoneLinkStrategy(colors);

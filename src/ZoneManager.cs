@@ -14,6 +14,7 @@ namespace Game
     /// holding the zone's item on its "Zones" layer, and REMOVE_ZONE frees it. An office zone is
     /// made with its Office. A zone's requirements are checked when it is made and whenever an
     /// object is added inside it or taken out, and ZONE_REQUIREMENTS_CHECKED follows each check.
+    /// A cafeteria or toilet is for the staff only when its form said so last.
     /// </summary>
     public class ZoneManager : SignalHandlerAcademiaComponent
     {
@@ -21,11 +22,15 @@ namespace Game
 
         public static readonly TypedSignal<SetZoneColor> SET_ZONE_COLOR = new TypedSignal<SetZoneColor>();
         public static readonly TypedSignal<ResetZoneColor> RESET_ZONE_COLOR = new TypedSignal<ResetZoneColor>();
+        public static readonly TypedSignal<Color> SET_COLOR_TO_ALL_ZONES = new TypedSignal<Color>();
+        public static readonly Signal RESET_ALL_ZONE_COLORS = new Signal("ResetAllZoneColors");
 
         private readonly Dictionary<string, ZoneStaticData> staticData = new Dictionary<string, ZoneStaticData>();
         private readonly Dictionary<string, SimpleList<Zone>> zonesOfType = new Dictionary<string, SimpleList<Zone>>();
         private readonly List<ObjectData> objects = new List<ObjectData>();
         private int nextId = 1;
+        private bool staffOnlyCafeteria;
+        private bool staffOnlyToilet;
 
         protected override void Awake()
         {
@@ -38,12 +43,30 @@ namespace Game
             GameSignals.REMOVE_ZONE.AddListener(RemoveZone);
             AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
             AddSignalListener(GameSignals.OBJECT_REMOVED, OnObjectRemoved);
+            GameSignals.CHANGE_CAFETERIA_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyCafeteria);
+            GameSignals.CHANGE_TOILET_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyToilet);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
             GameSignals.REMOVE_ZONE.RemoveListener(RemoveZone);
+            GameSignals.CHANGE_CAFETERIA_AUTO_STAFF_ONLY.RemoveListener(SetStaffOnlyCafeteria);
+            GameSignals.CHANGE_TOILET_AUTO_STAFF_ONLY.RemoveListener(SetStaffOnlyToilet);
+        }
+
+        /// <summary>
+        /// The cafeteria and toilet forms say whether the zones that they make next are for the
+        /// staff only.
+        /// </summary>
+        private void SetStaffOnlyCafeteria(bool staffOnly)
+        {
+            staffOnlyCafeteria = staffOnly;
+        }
+
+        private void SetStaffOnlyToilet(bool staffOnly)
+        {
+            staffOnlyToilet = staffOnly;
         }
 
         private void LoadStaticData()
@@ -95,6 +118,7 @@ namespace Game
             {
                 zone.AddComponent(new Office());
             }
+            zone.StaffOnly = zoneType == ZoneType.CAFETERIA.Id ? staffOnlyCafeteria : zoneType == ZoneType.TOILET.Id && staffOnlyToilet;
             TileGrid grid = TileUtils.ResolveTileGrid();
             // The drag may run either way, so the rectangle is taken from its smaller corner.
             var zoneItem = new ObjectData(TileUtils.ResolveStaticData(zoneType), new IntVector2(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y)), ObjectOrientation.DOWN);

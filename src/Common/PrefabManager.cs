@@ -41,6 +41,17 @@ public class PrefabManager : MonoBehaviour
         return null;
     }
 
+    /// <summary>
+    /// An instance placed at the position with the rotation.
+    /// </summary>
+    public GameObject Request(string prefabName, Vector3 position, Quaternion rotation)
+    {
+        GameObject instance = Request(prefabName);
+        instance.transform.position = position;
+        instance.transform.rotation = rotation;
+        return instance;
+    }
+
     internal void Recycle(GameObject instance)
     {
         instance.SetActive(false);

@@ -52,6 +52,20 @@ namespace Common
             buffer[--count] = default;
         }
 
+        /// <summary>
+        /// Removes the first item equal to the one given; false when none is.
+        /// </summary>
+        public bool Remove(T item)
+        {
+            int index = Array.IndexOf(buffer, item, 0, count);
+            if (index < 0)
+            {
+                return false;
+            }
+            RemoveAt(index);
+            return true;
+        }
+
         public void Clear()
         {
             Array.Clear(buffer, 0, count);

@@ -33,5 +33,15 @@ namespace Common
         public static readonly Color YELLOW = new Color(1, 0.92156863f, 0.015686275f, 1);
 
         public static readonly Color BLACK_ZERO_ALPHA = new Color(0, 0, 0, 0);
+
+        /// <summary>
+        /// The colour of an HTML notation ("#e7ff20"); the notation must be valid.
+        /// </summary>
+        public static Color Parse(string htmlColor)
+        {
+            bool parsed = ColorUtility.TryParseHtmlString(htmlColor, out Color color);
+            Assertion.Assert(parsed, "Not a colour: " + htmlColor);
+            return color;
+        }
     }
 }

@@ -54,7 +54,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         public class ToggleEvent : UnityEvent<bool>
         {
@@ -95,6 +95,15 @@ namespace UnityEngine.UI
         private void OnEnable() => JoinGroup();
 
         private void OnDisable() => m_Group?.toggles.Remove(this);
+
+        /// <summary>A click turns the toggle over while it can be pressed.</summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && isActiveAndEnabled)
+            {
+                isOn = !isOn;
+            }
+        }
 
         public bool isOn
         {
