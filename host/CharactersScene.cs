@@ -8,8 +8,9 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The characters' part of the scene: the characters' sprite sets, the pets' manager with its
-    /// pet prefab and the pets' domain, the pet's context panel and the new game's pet selection.
+    /// The characters' part of the scene: the characters' sprite sets (the students' too), the
+    /// pets' manager with its pet prefab and the pets' domain, the pet's context panel and the new
+    /// game's pet selection.
     /// </summary>
     public static class CharactersScene
     {
@@ -170,6 +171,7 @@ namespace Host
             return Blanks(names.ToArray());
         }
 
+        /// <summary>The pets' poses and the students' parts.</summary>
         private static IEnumerable<string> SpriteSetIds()
         {
             foreach (var pet in PETS)
@@ -178,6 +180,10 @@ namespace Host
                 {
                     yield return pet.id + pose;
                 }
+            }
+            foreach (string setId in StudentsScene.SpriteSetIds())
+            {
+                yield return setId;
             }
         }
 

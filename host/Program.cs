@@ -26,7 +26,7 @@ namespace Host
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
-    ///   select OBJECT              a click on the character of that name: its context panel opens at the pointer
+    ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -141,6 +141,7 @@ namespace Host
                         break;
                     }
                     input.text = typeWords.Length > 1 ? typeWords[1] : string.Empty;
+                    input.onEndEdit.Invoke(input.text);
                     break;
                 case "show":
                     Show(argument);
@@ -238,8 +239,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A click on a character: the pointer goes over it and the pet's context panel is asked
-        /// to open with it, as the character selection handler does for a click on a character.
+        /// A click on a character: the pointer goes over it, which shows its name and action in the
+        /// selected character's display, and the pet's context panel is asked to open with it, as
+        /// the character selection handler does for a click on a character. A student's profile
+        /// opens, as the student's context panel (not in the first commit) opens it.
         /// </summary>
         private static void Select(string name)
         {
@@ -250,7 +253,12 @@ namespace Host
                 return;
             }
             Input.mousePosition = Engine.FindObjectOfType<Camera>().WorldToScreenPoint(character.WorldPosition);
+            Engine.FindObjectOfType<SelectedCharacterDisplay>()?.UpdateDisplay(character);
             Dispatch(GameSignals.OPEN_PET_CONTEXT_PANEL, "CharacterObject", character.gameObject);
+            if (character.GetComponent<Student>() is Student student)
+            {
+                Dispatch(GameSignals.OPEN_STUDENT_PROFILE, "Student", student);
+            }
         }
 
         private static void Click(string target)

@@ -24,6 +24,13 @@ namespace Game
             return gameObject.GetRequiredComponent<T>();
         }
 
+        /// <summary>
+        /// Runs as a save is loaded, before the component's element (if the save has one) is read.
+        /// </summary>
+        public virtual void Load()
+        {
+        }
+
         public virtual void Serialize(XmlWriter writer)
         {
         }

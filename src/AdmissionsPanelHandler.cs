@@ -263,11 +263,11 @@ namespace Game
 
             var totalDifference = 0;
 
-            // Surpluses and shortages cancel out: 3 missing seats in one level and 3 spare in
-            // another give zero and no warning.
+            // Only shortages count: students sit in classrooms of their own level, so spare seats
+            // in one level do not seat students of another.
             for (var index = 0; index < differences.Length; ++index)
             {
-                totalDifference += differences[index];
+                totalDifference += Mathf.Max(0, differences[index]);
             }
 
             if (totalDifference > 0)

@@ -11,7 +11,13 @@ namespace Game
     /// </summary>
     public class Character : AcademiaComponent
     {
+        /// <summary>
+        /// The middle of a character, from where it stands.
+        /// </summary>
+        private static readonly Vector3 CENTER = new Vector3(0f, 0.5f, 0f);
+
         private CharacterView view;
+        private GoapBrain.GoapAgent agent;
         private TimeReference worldTime;
         private ObjectOrientation orientation = ObjectOrientation.DOWN;
         private Vector3 destination;
@@ -20,6 +26,7 @@ namespace Game
         private void Awake()
         {
             view = GetRequiredComponent<CharacterView>();
+            agent = GetComponent<GoapBrain.GoapAgent>();
             worldTime = TimeReferencePool.GetInstance().Get("WorldTimeline").Value;
         }
 
@@ -41,6 +48,21 @@ namespace Game
         public string CharacterName { get; set; }
 
         public string LocalizedName => LocalizationCenter.GetTranslation(CharacterName);
+
+        /// <summary>
+        /// What it is doing: the action that its agent runs ("Actions/" and it is the action's
+        /// term); none while it does nothing.
+        /// </summary>
+        public string ActionDescription => agent != null ? agent.CurrentActionName : null;
+
+        /// <summary>
+        /// Makes the object a child of the character, at its middle, so that it follows it.
+        /// </summary>
+        public void AddToCenter(Transform child)
+        {
+            child.SetParent(transform);
+            child.localPosition = CENTER;
+        }
 
         public ObjectOrientation Orientation
         {

@@ -22,6 +22,8 @@ namespace Game
 
         public string DownSpriteId => GetSpriteId(ObjectOrientation.DOWN);
 
+        internal IReadOnlyList<string> SpriteIds => spriteIds;
+
         public string GetSpriteId(ObjectOrientation orientation)
         {
             return spriteIds[orientation.Index];
@@ -53,6 +55,8 @@ namespace Game
             }
             SPRITES = sprites;
         }
+
+        internal static IEnumerable<CharacterSpriteSet> Sets => SETS.Values;
 
         public static CharacterSpriteSet GetCharacterSpriteSet(string setId)
         {

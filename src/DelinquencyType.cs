@@ -26,6 +26,31 @@ namespace Game
         public string Text { get; }
 
         /// <summary>
+        /// The term of its trait's name ("Delinquency/Rowdy").
+        /// </summary>
+        public string DescriptionId => "Delinquency/" + Text;
+
+        /// <summary>
+        /// The type with the id, NONE included.
+        /// </summary>
+        public static DelinquencyType Convert(int id)
+        {
+            if (id == NONE.Id)
+            {
+                return NONE;
+            }
+            foreach (DelinquencyType type in ALL)
+            {
+                if (type.Id == id)
+                {
+                    return type;
+                }
+            }
+            Assertion.Assert(false, "Unknown delinquency type " + id);
+            return NONE;
+        }
+
+        /// <summary>
         /// The type named by the text, as typed in the console (Rowdy, Bully, Truant, Smoker).
         /// </summary>
         public static DelinquencyType ConvertFromText(string text)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common;
+using Common.Signal;
 using UnityEngine;
 
 namespace Game

@@ -106,5 +106,28 @@ namespace Game
         public static readonly Query<int, int> GET_NUMBER_OF_ELITE_UNIVERSITY_PASSERS_BY_SUBJECT = new Query<int, int>();
         public static readonly Query<object, int> GET_OVERALL_GRADE_POINTS = new Query<object, int>();
         public static readonly Query<string, int> GET_OVERALL_GRADE_MIN_RANGE = new Query<string, int>();
+
+        // Students
+        public static readonly Query<object, int> GET_POPULATION_CAP = new Query<object, int>();
+        public static readonly Query<object, int> GET_YEAR_END_INTERESTED_STUDENTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_LAST_YEAR_END_INTERESTED_STUDENTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_TOTAL_INCOMING_STUDENT = new Query<object, int>();
+        public static readonly Query<object, int> GET_ARRIVING_STUDENTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, bool> IS_ADMISSION_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_SANDBOX_MODE = new Query<object, bool>();
+        public static readonly Query<object, int> GET_EXPELLED_FRESHMEN_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_EXPELLED_SOPHOMORE_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_EXPELLED_JUNIOR_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_EXPELLED_SENIOR_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DROPPED_OUT_FRESHMEN_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DROPPED_OUT_SOPHOMORE_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DROPPED_OUT_JUNIOR_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_DROPPED_OUT_SENIOR_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_EXPELLED_STUDENTS_COUNT = new Query<object, int>();
+        public static readonly Query<int, HashSet<int>> GET_UNASSIGNED_STUDENTS_BY_YEAR = new Query<int, HashSet<int>>();
+        public static readonly Query<object, int> GET_TOTAL_UNASSIGNED_STUDENTS_COUNT = new Query<object, int>();
+        public static readonly Query<object, bool> IS_STUDENT_PROFILE_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> ARE_SPRITES_PACKED = new Query<object, bool>();
+        public static readonly Query<object, Texture2D> GET_PACKED_ATLAS = new Query<object, Texture2D>();
     }
 }

@@ -321,6 +321,50 @@ namespace Game
         public static readonly Signal CAT_SELECTED = new Signal("CatSelected");
         public static readonly Signal DOG_SELECTED = new Signal("DogSelected");
 
+        // Students
+        public static readonly Signal OPEN_ADMISSIONS_PANEL = new Signal("OpenAdmissionsPanel");
+        public static readonly Signal CLOSE_ADMISSIONS_PANEL = new Signal("CloseAdmissionsPanel");
+        public static readonly Signal NOTIFY_SCHOOL_YEAR_NOT_STARTED = new Signal("NotifySchoolYearNotStarted");
+        public static readonly TypedSignal<TransitionParameter> PREPARE_NEW_STUDENTS = new TypedSignal<TransitionParameter>();
+        public static readonly Signal FINISHED_ADDING_NEW_STUDENTS = new Signal("FinishedAddingNewStudents");
+        public static readonly Signal ALL_YEAR_LEVELS_ADMITTED = new Signal("AllYearLevelsAdmitted");
+        public static readonly Signal INCOMING_STUDENT_CHANGED = new Signal("IncomingStudentChanged");
+        public static readonly Signal OPEN_TRANSFEREE_ADMISSIONS = new Signal("OpenTransfereeAdmissions");
+        public static readonly Signal TRANSFEREE_STUDENTS_ADDED = new Signal("TransfereeStudentsAdded");
+        public static readonly Signal ASSIGN_CLASS = new Signal("AssignClass");
+        public static readonly Signal CLASSROOM_ADDED = new Signal("ClassroomAdded");
+        public static readonly Signal CLASSROOM_REMOVED = new Signal("ClassroomRemoved");
+        public static readonly Signal CLASSROOM_CHANGED = new Signal("ClassroomChanged");
+        public static readonly Signal OPEN_CLASSROOM_REPORT = new Signal("OpenClassroomReport");
+        public static readonly Signal EXAM_RESULTS_DONE = new Signal("ExamResultsDone");
+        public static readonly Signal CLOSE_YEAR_END_RESULTS_SCREEN = new Signal("CloseYearEndResultsScreen");
+        public static readonly TypedSignal<StudentAssignedParameter> STUDENT_ASSIGNED = new TypedSignal<StudentAssignedParameter>();
+        public static readonly TypedSignal<StudentAssignedParameter> STUDENT_UNASSIGNED = new TypedSignal<StudentAssignedParameter>();
+        public static readonly Signal STUDENT_YEAR_LEVEL_CHANGED = new Signal("StudentYearLevelChanged");
+        public static readonly Signal NOTIFY_STUDENT_LEFT = new Signal("NotifyStudentLeft");
+        public static readonly Signal OPEN_TRANSFER_CLASSROOM = new Signal("OpenTransferClassroom");
+        public static readonly TypedSignal<TransferClassroomParameter> TRANSFER_CLASSROOM_PARAMETER = new TypedSignal<TransferClassroomParameter>();
+        public static readonly TypedSignal<TransferClassroomParameter> SELECT_TRANSFER_CLASSROOM = new TypedSignal<TransferClassroomParameter>();
+        public static readonly Signal HIDE_TOOLTIP = new Signal("HideTooltip");
+        public static readonly Signal OPEN_STUDENT_PROFILE = new Signal("OpenStudentProfile");
+        public static readonly Signal CLOSE_STUDENT_PROFILE = new Signal("CloseStudentProfile");
+        public static readonly Signal UPDATE_STUDENT_PROFILE = new Signal("UpdateStudentProfile");
+        public static readonly Signal OPEN_CLASSROOM_DETAILS = new Signal("OpenClassroomDetails");
+        public static readonly Signal CLOSE_CLASSROOM_DETAILS = new Signal("CloseClassroomDetails");
+        public static readonly Signal MOVE_SCHEDULE_CLASSROOM_YEAR = new Signal("MoveScheduleClassroomYear");
+        public static readonly TypedSignal<ClearStudentSlot> CLEAR_STUDENT_SLOT = new TypedSignal<ClearStudentSlot>();
+        public static readonly Signal DETENTION_ROOM_COUNT_CHANGED = new Signal("DetentionRoomCountChanged");
+        public static readonly Signal ASSIGN_DETENTION_FACILITATOR = new Signal("AssignDetentionFacilitator");
+        public static readonly Signal OPEN_TEACHER_SELECTOR = new Signal("OpenTeacherSelector");
+        public static readonly Signal TEACHER_FOR_CLASSROOM_SELECTED = new Signal("TeacherForClassroomSelected");
+        public static readonly Signal OPEN_DELINQUENCY_REPORT = new Signal("OpenDelinquencyReport");
+        public static readonly Signal OPEN_DELINQUENCY_GROUP = new Signal("OpenDelinquencyGroup");
+        public static readonly TypedSignal<int> TOGGLE_DELINQUENCY_TYPE_IN_DELINQUENCY_GROUP = new TypedSignal<int>();
+        public static readonly TypedSignal<int> SELECT_DELINQUENCY_TYPE = new TypedSignal<int>();
+        public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<int> ADD_HEALTH_DAMAGE_CAUSE_TO_REPORTS = new TypedSignal<int>();
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

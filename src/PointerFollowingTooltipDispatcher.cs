@@ -7,9 +7,27 @@ namespace Game
     /// </summary>
     public class PointerFollowingTooltipDispatcher : MonoBehaviour
     {
+        /// <summary>
+        /// The terms of a tooltip that the scene sets, whose body is filled with parameters.
+        /// </summary>
+        [SerializeField]
+        private string titleTermId;
+
+        [SerializeField]
+        private string bodyTermId;
+
         public string Title { get; private set; }
 
         public string Body { get; private set; }
+
+        /// <summary>
+        /// Shows the scene's title and its body filled with the parameters ({0}, {1}, ...).
+        /// </summary>
+        public void SetBodyParameters(object[] parameters)
+        {
+            Title = LocalizationCenter.GetTranslation(titleTermId);
+            Body = string.Format(LocalizationCenter.GetTranslation(bodyTermId), parameters);
+        }
 
         public void InitWithTranslation(string title, string body)
         {

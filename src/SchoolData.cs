@@ -11,6 +11,12 @@ namespace Game
         public bool SandboxMode { get; set; }
 
         /// <summary>
+        /// What the school's tuition and subsidies are multiplied by, as the admissions panels show
+        /// them.
+        /// </summary>
+        public float IncomeModifier { get; set; } = 1f;
+
+        /// <summary>
         /// The pet body data id of the school's pet, as chosen for a new game; empty until then.
         /// </summary>
         public string PetDataId { get; set; }

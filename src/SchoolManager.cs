@@ -22,6 +22,7 @@ namespace Game
         private void Awake()
         {
             QuerySystem.RegisterResolver("GetSchoolData", request => schoolData);
+            GameQueries.IS_SANDBOX_MODE.RegisterProvider(a => schoolData.SandboxMode);
             GameQueries.GET_FUNDS.RegisterProvider(a => funds);
             GameQueries.GET_CURRENT_PRESTIGE_VALUE.RegisterProvider(a => prestige);
 

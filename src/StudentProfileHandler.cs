@@ -96,7 +96,7 @@ namespace Game
         private Texture2D packedAtlas;
 
         /// <summary>
-        /// Gates the periodic refresh in Update. It is set even when the signal carries no student.
+        /// Gates the periodic refresh in Update. It is set only when the signal carries a student.
         /// </summary>
         private bool opened;
 
@@ -213,12 +213,10 @@ namespace Game
 
         private void OnOpen(ISignalParameters parameters)
         {
-            opened = true;
-
             studentOnOpen = parameters.GetParameter("Student") as Student;
+            opened = studentOnOpen != null;
             
-            // With no student, the panel state is left unchanged apart from opened, which stays
-            // true.
+            // With no student, the panel state is left unchanged and is not refreshed.
             if (studentOnOpen == null)
             {
                 return;

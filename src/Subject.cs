@@ -12,7 +12,7 @@ namespace Game
         public static readonly Subject HISTORY = new Subject("History");
         public static readonly Subject PE = new Subject("PE");
 
-        private static readonly Subject[] ALL = { LANGUAGE, MATH, SCIENCE, ART, HISTORY, PE };
+        public static readonly Subject[] ALL = { LANGUAGE, MATH, SCIENCE, ART, HISTORY, PE };
 
         public readonly string textId;
 

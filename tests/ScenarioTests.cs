@@ -326,6 +326,13 @@ namespace Game.Tests
             };
             foreach (ScenarioGoal goal in goals)
             {
+                // The students' and classrooms' owners answer for delinquents and class sizes: a
+                // school without students or classrooms meets those goals.
+                if (goal is DelinquentsLessThanOrEqual or MaximumClassSize or MinimumClassSize)
+                {
+                    Assert.True(goal.IsMet);
+                    continue;
+                }
                 Assert.Throws<AssertionException>(() => goal.IsMet);
             }
             Assert.Equal(new[]

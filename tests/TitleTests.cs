@@ -190,7 +190,9 @@ namespace Game.Tests
             {
                 dispatched.Clear();
                 RTConsole.Instance.Execute(line);
-                Assert.Equal(new[] { expected }, dispatched);
+                // The command's own signal is recorded last: the owners that handle it (the
+                // students' manager, say) dispatch theirs while it is handled.
+                Assert.Equal(expected, dispatched[^1]);
             }
             Assert.Contains("Marked completed: S1", Output);
             int commands = typeof(ConsoleCommands).GetMethods().Count(m => m.GetCustomAttribute<RTC.Base.CommandAttribute>() != null);

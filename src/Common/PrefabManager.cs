@@ -32,6 +32,7 @@ public class PrefabManager : MonoBehaviour
                 if (item != null)
                 {
                     item.Owner = this;
+                    item.PrefabName = prefabName;
                 }
                 instance.SetActive(true);
                 return instance;
@@ -45,10 +46,11 @@ public class PrefabManager : MonoBehaviour
     {
         instance.SetActive(false);
         instance.transform.SetParent(transform);
-        if (!recycled.TryGetValue(instance.name, out Stack<GameObject> stack))
+        string prefabName = instance.GetComponent<SwarmItem>()?.PrefabName ?? instance.name;
+        if (!recycled.TryGetValue(prefabName, out Stack<GameObject> stack))
         {
             stack = new Stack<GameObject>();
-            recycled[instance.name] = stack;
+            recycled[prefabName] = stack;
         }
         stack.Push(instance);
     }

@@ -57,6 +57,13 @@ namespace Common
             Array.Clear(buffer, 0, count);
             count = 0;
         }
+
+        public void Sort(Comparison<T> comparison)
+        {
+            Array.Sort(buffer, 0, count, System.Collections.Generic.Comparer<T>.Create(comparison));
+        }
+
+        public ReadOnlySimpleList<T> AsReadOnly => new ReadOnlySimpleList<T>(this);
     }
 
     /// <summary>

@@ -8,6 +8,12 @@ public class SwarmItem : MonoBehaviour
 {
     internal PrefabManager Owner { get; set; }
 
+    /// <summary>
+    /// The prefab it was made from, so that it goes back to that prefab's instances even when its
+    /// object has been renamed.
+    /// </summary>
+    internal string PrefabName { get; set; }
+
     public void Recycle()
     {
         Assertion.AssertNotNull(Owner, "SwarmItem without a PrefabManager");

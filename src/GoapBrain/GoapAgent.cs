@@ -66,6 +66,11 @@ namespace GoapBrain
         }
 
         /// <summary>
+        /// The name of the action that its plan runs; null while it has no plan.
+        /// </summary>
+        public string CurrentActionName => plan?[actionIndex].Name;
+
+        /// <summary>
         /// Adds a goal after the ones it has: the named condition made true.
         /// </summary>
         public void AddGoal(string conditionName)

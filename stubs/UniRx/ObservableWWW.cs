@@ -23,6 +23,11 @@ namespace UniRx
 
     public static class ObservableExtensions
     {
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
+        {
+            return source.Subscribe(new CallbackObserver<T>(onNext, error => throw error));
+        }
+
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError)
         {
             return source.Subscribe(new CallbackObserver<T>(onNext, onError));

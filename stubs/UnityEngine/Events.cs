@@ -11,27 +11,34 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal readonly List<(Object target, string member)> persistent = new List<(Object, string)>();
+        internal readonly List<(Object target, string member, object[] argument)> persistent = new List<(Object, string, object[])>();
 
         /// <summary>Binds a member of a scene object, as the editor does.</summary>
-        public void AddPersistentListener(Object target, string member) => persistent.Add((target, member));
+        public void AddPersistentListener(Object target, string member) => persistent.Add((target, member, null));
+
+        /// <summary>
+        /// Binds a method of a scene object with the fixed argument that the editor sets for it (an
+        /// int, a string, ...), in place of the event's own.
+        /// </summary>
+        public void AddPersistentListener(Object target, string member, object argument) => persistent.Add((target, member, new[] { argument }));
 
         internal void CopyPersistentFrom(UnityEventBase source, Func<Object, Object> remap)
         {
-            foreach (var (target, member) in source.persistent)
+            foreach (var (target, member, argument) in source.persistent)
             {
-                persistent.Add((remap(target), member));
+                persistent.Add((remap(target), member, argument));
             }
         }
 
-        protected void InvokePersistent(object[] args)
+        protected void InvokePersistent(object[] eventArgs)
         {
-            foreach (var (target, member) in persistent.ToArray())
+            foreach (var (target, member, argument) in persistent.ToArray())
             {
                 if (!target)
                 {
                     continue;
                 }
+                object[] args = argument ?? eventArgs;
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
                 Type type = target.GetType();
                 PropertyInfo property = args.Length == 1 ? type.GetProperty(member, flags) : null;

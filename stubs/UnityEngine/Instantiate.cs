@@ -22,6 +22,8 @@ namespace UnityEngine
             }
             var map = new Dictionary<Object, Object>();
             GameObject clone = CloneHierarchy(source, map);
+            // Only the copy's root is renamed, as in the engine.
+            clone.name = source.name + "(Clone)";
             clone.SetActive(false);
             foreach (var pair in map)
             {
@@ -40,7 +42,7 @@ namespace UnityEngine
 
         private static GameObject CloneHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(source.name + "(Clone)");
+            var clone = new GameObject(source.name);
             clone.SetActive(false);
             map[source] = clone;
             map[source.transform] = clone.transform;

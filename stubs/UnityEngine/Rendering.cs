@@ -66,6 +66,55 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors) => colors.CopyTo(pixels, 0);
 
+        /// <summary>
+        /// Makes this texture an atlas of the textures, placed in rows left to right with the
+        /// padding between them within the maximum size, and returns each one's place in UV
+        /// coordinates. The atlas's sides are powers of two; the pixels are not copied, since
+        /// nothing is drawn.
+        /// </summary>
+        public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize)
+        {
+            var places = new Rect[textures.Length];
+            int x = 0;
+            int y = 0;
+            int rowHeight = 0;
+            int usedWidth = 1;
+            for (int i = 0; i < textures.Length; i++)
+            {
+                Texture2D texture = textures[i];
+                if (x > 0 && x + texture.width > maximumAtlasSize)
+                {
+                    x = 0;
+                    y += rowHeight + padding;
+                    rowHeight = 0;
+                }
+                places[i] = new Rect(x, y, texture.width, texture.height);
+                x += texture.width + padding;
+                rowHeight = Math.Max(rowHeight, texture.height);
+                usedWidth = Math.Max(usedWidth, x - padding);
+            }
+
+            width = Math.Min(NextPowerOfTwo(usedWidth), maximumAtlasSize);
+            height = Math.Min(NextPowerOfTwo(Math.Max(1, y + rowHeight)), maximumAtlasSize);
+            pixels = new Color32[width * height];
+            for (int i = 0; i < places.Length; i++)
+            {
+                Rect place = places[i];
+                places[i] = new Rect(place.x / width, place.y / height, place.width / width, place.height / height);
+            }
+            return places;
+        }
+
+        private static int NextPowerOfTwo(int value)
+        {
+            int power = 1;
+            while (power < value)
+            {
+                power *= 2;
+            }
+            return power;
+        }
+
         public void Apply()
         {
         }

@@ -21,6 +21,13 @@ namespace UnityEngine
 
         public Quaternion rotation { get; set; } = Quaternion.identity;
 
+        /// <summary>The rotation within the parent; rotations do not add up the chain here, as nothing is drawn.</summary>
+        public Quaternion localRotation
+        {
+            get => rotation;
+            set => rotation = value;
+        }
+
         public Vector3 position
         {
             get => parentTransform == null ? localPosition : parentTransform.position + localPosition;

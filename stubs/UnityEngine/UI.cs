@@ -31,6 +31,11 @@ namespace UnityEngine.UI
         public string text { get; set; } = string.Empty;
     }
 
+    /// <summary>Takes the pointer's hits on its canvas's graphics while enabled; no hits are cast here.</summary>
+    public class GraphicRaycaster : Behaviour
+    {
+    }
+
     public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
@@ -185,9 +190,16 @@ namespace UnityEngine.UI
         {
         }
 
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
         private string textValue = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        /// <summary>Raised when the player ends editing the text (the host does after typing it).</summary>
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public string text
         {

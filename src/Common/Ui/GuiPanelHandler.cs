@@ -1,19 +1,48 @@
+using Common.Signal;
 using UnityEngine;
 
 namespace Common
 {
     /// <summary>
-    /// Shows and hides a panel: its root object is active while the panel is open.
+    /// Shows and hides a panel: its root object is active while the panel is open. A panel whose
+    /// open and close signals are named in the scene opens and closes on them.
     /// </summary>
     public class GuiPanelHandler : MonoBehaviour
     {
         [SerializeField]
         private GameObject root;
 
+        [SerializeField]
+        private string openSignal;
+
+        [SerializeField]
+        private string closeSignal;
+
+        private Signal.Signal open;
+        private Signal.Signal close;
+
         private void Awake()
         {
             Assertion.AssertNotNull(root);
+            if (!string.IsNullOrEmpty(openSignal))
+            {
+                open = Game.GameSignals.GetSignal(openSignal);
+                open.AddListener(OnOpenSignal);
+            }
+            if (!string.IsNullOrEmpty(closeSignal))
+            {
+                close = Game.GameSignals.GetSignal(closeSignal);
+                close.AddListener(OnCloseSignal);
+            }
         }
+
+        private void OnDestroy()
+        {
+            open?.RemoveListener(OnOpenSignal);
+            close?.RemoveListener(OnCloseSignal);
+        }
+
+        public bool Opened => root.activeSelf;
 
         public void Open()
         {
@@ -23,6 +52,16 @@ namespace Common
         public void Close()
         {
             root.SetActive(false);
+        }
+
+        private void OnOpenSignal(ISignalParameters parameters)
+        {
+            Open();
+        }
+
+        private void OnCloseSignal(ISignalParameters parameters)
+        {
+            Close();
         }
     }
 }

@@ -1,0 +1,140 @@
+using System.Collections.Generic;
+using Common;
+using Common.Signal;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the classrooms: each zone of the classroom kind is one, from its creation to its
+    /// removal (CLASSROOM_ADDED, CLASSROOM_REMOVED). Its seats follow the student chairs in the
+    /// zone; a student whose seat goes, with its chair or its room, is left without a classroom.
+    /// It answers GetAllClassrooms and, for the year levels, their seats.
+    /// </summary>
+    public class ClassroomManager : SignalHandlerAcademiaComponent
+    {
+        public const string ZONE_TYPE = "ClassroomZone";
+
+        private static ClassroomManager INSTANCE;
+
+        private readonly List<Classroom> classrooms = new List<Classroom>();
+        private readonly List<int> unseatedStudentIds = new List<int>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            INSTANCE = this;
+            QueryManager.RegisterProvider<GetAllClassrooms, IReadOnlyList<Classroom>>(_ => classrooms);
+            AddSignalListener(GameSignals.ZONE_CREATED, OnZoneCreated);
+            AddSignalListener(GameSignals.ZONE_REMOVED, OnZoneRemoved);
+            AddSignalListener(GameSignals.ZONE_REQUIREMENTS_CHECKED, OnZoneRequirementsChecked);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (INSTANCE == this)
+            {
+                INSTANCE = null;
+            }
+        }
+
+        /// <summary>
+        /// Null when no classroom is in the zone with the id.
+        /// </summary>
+        public static Classroom GetClassroomWithZoneId(int zoneId)
+        {
+            foreach (Classroom classroom in INSTANCE.classrooms)
+            {
+                if (classroom.ZoneId == zoneId)
+                {
+                    return classroom;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Null when the zone is no classroom.
+        /// </summary>
+        public static Classroom GetClassroomWithZone(Zone zone)
+        {
+            return GetClassroomWithZoneId(zone.Id);
+        }
+
+        /// <summary>
+        /// The seats of the usable classrooms of the year level.
+        /// </summary>
+        public static int GetSeatCount(int yearLevel)
+        {
+            int seats = 0;
+            foreach (Classroom classroom in INSTANCE.classrooms)
+            {
+                if (classroom.Valid && classroom.YearLevel == yearLevel)
+                {
+                    seats += classroom.SlotCount;
+                }
+            }
+            return seats;
+        }
+
+        private void OnZoneCreated(ISignalParameters parameters)
+        {
+            var zone = (Zone)parameters.GetParameter("Zone");
+            if (zone.Type != ZONE_TYPE)
+            {
+                return;
+            }
+
+            var classroom = new Classroom(zone);
+            classrooms.Add(classroom);
+            classroom.UpdateSlots(unseatedStudentIds);
+            Dispatch(GameSignals.CLASSROOM_ADDED, classroom);
+        }
+
+        private void OnZoneRemoved(ISignalParameters parameters)
+        {
+            Classroom classroom = GetClassroomWithZoneId(((Zone)parameters.GetParameter("Zone")).Id);
+            if (classroom == null)
+            {
+                return;
+            }
+
+            classrooms.Remove(classroom);
+            classroom.GetStudentIds(unseatedStudentIds);
+            Unseat();
+            Dispatch(GameSignals.CLASSROOM_REMOVED, classroom);
+        }
+
+        /// <summary>
+        /// The zone's objects changed: its chairs may have come or gone.
+        /// </summary>
+        private void OnZoneRequirementsChecked(ISignalParameters parameters)
+        {
+            Classroom classroom = GetClassroomWithZoneId(((Zone)parameters.GetParameter("Zone")).Id);
+            if (classroom == null)
+            {
+                return;
+            }
+
+            classroom.UpdateSlots(unseatedStudentIds);
+            Unseat();
+        }
+
+        private void Unseat()
+        {
+            foreach (int studentId in unseatedStudentIds)
+            {
+                GetStudentWithId.INSTANCE.StudentId = studentId;
+                QueryManager.Query<GetStudentWithId, Student>(GetStudentWithId.INSTANCE)?.ClearClassroomSlot();
+            }
+            unseatedStudentIds.Clear();
+        }
+
+        private static void Dispatch(Signal signal, Classroom classroom)
+        {
+            signal.ClearParameters();
+            signal.AddParameter("Classroom", classroom);
+            signal.Dispatch();
+        }
+    }
+}

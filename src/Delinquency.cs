@@ -1,0 +1,63 @@
+using System;
+
+namespace Game
+{
+    /// <summary>
+    /// A student's delinquency: the kind of delinquent it is (none for most), whether that shows
+    /// in what it does, and how strong a hold it has on the student (its stat, from 0 to 1, which
+    /// detention and counselling wear down). A student who becomes an active delinquent is added
+    /// to the delinquents' report (ADD_STUDENT_TO_DELINQUENT_LIST); its observers hear each
+    /// change.
+    /// </summary>
+    public class Delinquency : AcademiaComponent
+    {
+        public const float FULL_STAT = 1f;
+
+        private Action<bool> activeObservers;
+        private Action<int> typeObservers;
+
+        public int DelinquencyTypeInt { get; private set; }
+
+        public DelinquencyType Type => DelinquencyType.Convert(DelinquencyTypeInt);
+
+        public bool Active { get; private set; }
+
+        public float Stat { get; private set; }
+
+        public override void ResetStates()
+        {
+            Change(DelinquencyType.NONE);
+        }
+
+        public void AddDelinquencyActiveValueObserver(Action<bool> observer)
+        {
+            activeObservers += observer;
+        }
+
+        public void AddDelinquencyTypeIntValueObserver(Action<int> observer)
+        {
+            typeObservers += observer;
+        }
+
+        /// <summary>
+        /// Makes it a delinquent of the type, at once active and with a full hold.
+        /// </summary>
+        public void SetType(DelinquencyType type)
+        {
+            Change(type);
+            if (Active)
+            {
+                GameSignals.ADD_STUDENT_TO_DELINQUENT_LIST.Dispatch(new CharacterParameter(gameObject));
+            }
+        }
+
+        private void Change(DelinquencyType type)
+        {
+            DelinquencyTypeInt = type.Id;
+            Active = type != DelinquencyType.NONE;
+            Stat = Active ? FULL_STAT : 0f;
+            typeObservers?.Invoke(DelinquencyTypeInt);
+            activeObservers?.Invoke(Active);
+        }
+    }
+}

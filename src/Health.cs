@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+namespace Game
+{
+    /// <summary>
+    /// What hears a character fall sick or get well.
+    /// </summary>
+    public interface IHealthObserver
+    {
+        void IsSickChanged(bool isSick);
+    }
+
+    /// <summary>
+    /// A character's health: full, less the harm that each cause has done to it, and whether it
+    /// is sick (which the health system makes it; its observers hear each change).
+    /// </summary>
+    public class Health : AcademiaComponent
+    {
+        public const float MAX = 100f;
+
+        private readonly Dictionary<HealthDamageCause, HealthDamage> damages = new Dictionary<HealthDamageCause, HealthDamage>();
+        private readonly List<IHealthObserver> observers = new List<IHealthObserver>();
+
+        private void Awake()
+        {
+            ResetStates();
+        }
+
+        public override void ResetStates()
+        {
+            damages.Clear();
+            foreach (HealthDamageCause cause in HealthDamageCause.ALL)
+            {
+                damages[cause] = new HealthDamage();
+            }
+        }
+
+        public IReadOnlyDictionary<HealthDamageCause, HealthDamage> HealthDamageCauseMap => damages;
+
+        public bool IsSick { get; private set; }
+
+        public void AddObserver(IHealthObserver observer)
+        {
+            observers.Add(observer);
+        }
+
+        public int TotalHealthDamage
+        {
+            get
+            {
+                int total = 0;
+                foreach (HealthDamage damage in damages.Values)
+                {
+                    total += damage.Damage;
+                }
+                return total;
+            }
+        }
+
+        public float InternalValue => UnityEngine.Mathf.Max(0f, MAX - TotalHealthDamage);
+
+        /// <summary>
+        /// Whether nothing is harming it, so that it can only mend.
+        /// </summary>
+        public bool Increasing => TotalHealthDamage == 0;
+    }
+}

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using Common;
+using Game.Traits;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// A student of the school, the component on a student character: its id, year level and
+    /// classroom seat, what it is like (needs, health, motivation, discipline, learning,
+    /// satisfaction, delinquency and traits) and its leaving. Taking a seat and giving one up are
+    /// told through STUDENT_ASSIGNED and STUDENT_UNASSIGNED.
+    /// </summary>
+    public class Student : AcademiaComponent
+    {
+        public const int NO_CLASSROOM = -1;
+
+        private static readonly FloatGameVariable BASE_MOTIVATION = new FloatGameVariable("BaseStudentMotivation");
+        private static readonly FloatGameVariable BASE_DISCIPLINE = new FloatGameVariable("BaseStudentDiscipline");
+
+        /// <summary>
+        /// The needs that every student has, by name.
+        /// </summary>
+        [SerializeField]
+        private string[] needNames;
+
+        private readonly Dictionary<StudentTraitType, string> traits = new Dictionary<StudentTraitType, string>();
+
+        private Character character;
+        private CharacterView view;
+        private GoalSelector goalSelector;
+        private Schedule schedule;
+        private Health health;
+        private Delinquency delinquency;
+        private StudentLeavingComponent leavingComponent;
+        private StudentSlot slot;
+
+        private void Awake()
+        {
+            Assertion.Assert(needNames != null && needNames.Length > 0, "A student needs needs");
+            character = GetRequiredComponent<Character>();
+            view = GetRequiredComponent<CharacterView>();
+            goalSelector = GetRequiredComponent<GoalSelector>();
+            schedule = GetRequiredComponent<Schedule>();
+            health = GetRequiredComponent<Health>();
+            delinquency = GetRequiredComponent<Delinquency>();
+            leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
+        }
+
+        public override void ResetStates()
+        {
+            StudentId = 0;
+            YearLevel = Game.YearLevel.FRESHMEN.Level;
+            ClassroomZoneId = NO_CLASSROOM;
+            slot = null;
+            traits.Clear();
+        }
+
+        /// <summary>
+        /// Sets up a student who comes to the school: its needs and satisfaction are full, it has
+        /// learned nothing yet and it has no seat.
+        /// </summary>
+        public void Init(int studentId, int yearLevel, string academicTrait, string personalityTrait)
+        {
+            StudentId = studentId;
+            YearLevel = yearLevel;
+            traits[StudentTraitType.ACADEMIC] = academicTrait;
+            traits[StudentTraitType.PERSONALITY] = personalityTrait;
+            Needs = new Needs(needNames);
+            Motivation = new Motivation(BASE_MOTIVATION.Value);
+            Discipline = new Discipline(BASE_DISCIPLINE.Value, delinquency);
+            SubjectLearning = new SubjectLearning();
+            Satisfaction = new Satisfaction();
+        }
+
+        public int StudentId { get; private set; }
+
+        /// <summary>
+        /// One-based, as in YearLevel.Level; past the last level once it has graduated.
+        /// </summary>
+        public int YearLevel { get; private set; }
+
+        public bool Graduated => YearLevel > Game.YearLevel.ALL.Length;
+
+        /// <summary>
+        /// The zone id of its classroom; NO_CLASSROOM while it has no seat.
+        /// </summary>
+        public int ClassroomZoneId { get; private set; } = NO_CLASSROOM;
+
+        public Character Character => character;
+
+        public CharacterView View => view;
+
+        public GoalSelector GoalSelector => goalSelector;
+
+        public Schedule Schedule => schedule;
+
+        public Health Health => health;
+
+        public Delinquency Delinquency => delinquency;
+
+        public StudentLeavingComponent LeavingComponent => leavingComponent;
+
+        public Needs Needs { get; private set; }
+
+        public Motivation Motivation { get; private set; }
+
+        public Discipline Discipline { get; private set; }
+
+        public SubjectLearning SubjectLearning { get; private set; }
+
+        public Satisfaction Satisfaction { get; private set; }
+
+        /// <summary>
+        /// The term of its trait of the kind.
+        /// </summary>
+        public string GetStudentTrait(StudentTraitType type)
+        {
+            return traits[type];
+        }
+
+        /// <summary>
+        /// It takes the seat of the classroom, which holds it for the student already.
+        /// </summary>
+        public void AssignClass(Classroom classroom, StudentSlot slot)
+        {
+            Assertion.Assert(slot.ReserveeStudentId == StudentId, "The seat is held for another student");
+            this.slot = slot;
+            ClassroomZoneId = classroom.ZoneId;
+            GameSignals.STUDENT_ASSIGNED.Dispatch(new StudentAssignedParameter(StudentId, YearLevel));
+        }
+
+        /// <summary>
+        /// It gives up its seat, if it has one, and is left without a classroom.
+        /// </summary>
+        public void ClearClassroomSlot()
+        {
+            ReleaseClassroomSlot();
+            GameSignals.STUDENT_UNASSIGNED.Dispatch(new StudentAssignedParameter(StudentId, YearLevel));
+        }
+
+        /// <summary>
+        /// Gives up its seat without telling the others, as it leaves the school.
+        /// </summary>
+        internal void ReleaseClassroomSlot()
+        {
+            if (slot != null && slot.ReserveeStudentId == StudentId)
+            {
+                slot.Release();
+            }
+            slot = null;
+            ClassroomZoneId = NO_CLASSROOM;
+        }
+    }
+}

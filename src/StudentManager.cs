@@ -1,0 +1,333 @@
+using System.Collections.Generic;
+using Common;
+using Common.Query;
+using Common.Signal;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the students. ADD_TRANSFEREE_STUDENTS brings students of a year level to the school,
+    /// each seated in a usable classroom of its level with a free seat, or left without one. The
+    /// school sends students away (EXPEL_RANDOM_NUMBER_OF_STUDENTS,
+    /// FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE) and makes delinquents of them (SET_DELINQUENTS);
+    /// a student who has left goes home at the end of the day and is taken off the lot. A
+    /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
+    /// students (GetAllStudents) and each by id, and how many students are interested in coming
+    /// next year.
+    /// </summary>
+    public class StudentManager : CharacterTypeManager<Student>
+    {
+        private const string STUDENT_PREFAB = "Student";
+
+        private static readonly IntGameVariable BASE_STUDENTS = new IntGameVariable("BaseStudents");
+        private static readonly FloatGameVariable STUDENT_MULTIPLIER = new FloatGameVariable("StudentMultiplier");
+        private static readonly FloatGameVariable STUDENT_MULTIPLIER_LEVEL_2 = new FloatGameVariable("StudentMultiplierLevel2");
+        private static readonly FloatGameVariable STUDENT_MULTIPLIER_LEVEL_3 = new FloatGameVariable("StudentMultiplierLevel3");
+
+        private static StudentManager INSTANCE;
+
+        [SerializeField]
+        private PrefabManager objectPool;
+
+        [SerializeField]
+        private string[] maleFirstNames;
+
+        [SerializeField]
+        private string[] femaleFirstNames;
+
+        [SerializeField]
+        private string[] lastNames;
+
+        [SerializeField]
+        private string[] faceSetIds;
+
+        [SerializeField]
+        private string[] maleHeadSetIds;
+
+        [SerializeField]
+        private string[] femaleHeadSetIds;
+
+        [SerializeField]
+        private string[] maleBodySetIds;
+
+        [SerializeField]
+        private string[] femaleBodySetIds;
+
+        [SerializeField]
+        private string[] academicTraits;
+
+        [SerializeField]
+        private string[] personalityTraits;
+
+        private readonly IdGenerator idGenerator = new IdGenerator();
+        private readonly ListDictionary<int, Student> allStudents = new ListDictionary<int, Student>();
+        private readonly List<Student> candidates = new List<Student>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            INSTANCE = this;
+
+            Assertion.AssertNotNull(objectPool);
+
+            GameQueries.GET_STUDENT_COUNT.RegisterProvider(_ => CountStudents(student => !student.LeavingComponent.LeftSchool));
+            GameQueries.GET_TOTAL_STUDENT_COUNT.RegisterProvider(_ => CharacterCount);
+            GameQueries.GET_EXPELLED_FRESHMEN_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.FRESHMEN));
+            GameQueries.GET_EXPELLED_SOPHOMORE_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.SOPHOMORE));
+            GameQueries.GET_EXPELLED_JUNIOR_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.JUNIOR));
+            GameQueries.GET_EXPELLED_SENIOR_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.SENIOR));
+            GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.FRESHMEN));
+            GameQueries.GET_DROPPED_OUT_SOPHOMORE_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.SOPHOMORE));
+            GameQueries.GET_DROPPED_OUT_JUNIOR_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.JUNIOR));
+            GameQueries.GET_DROPPED_OUT_SENIOR_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.SENIOR));
+            GameQueries.GET_YEAR_END_INTERESTED_STUDENTS_COUNT.RegisterProvider(_ => ComputeInterestedStudents());
+            QueryManager.RegisterProvider<GetStudentWithId, Student>(request => allStudents.Find(request.StudentId));
+            QuerySystem.RegisterResolver("GetAllStudents", _ => allStudents);
+
+            GameSignals.ADD_TRANSFEREE_STUDENTS.AddListener(AddTransfereeStudents);
+            GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS.AddListener(ExpelRandomStudents);
+            GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE.AddListener(FlagRandomStudentsToLeave);
+            GameSignals.SET_DELINQUENTS.AddListener(SetDelinquents);
+            GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
+            AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameSignals.ADD_TRANSFEREE_STUDENTS.RemoveListener(AddTransfereeStudents);
+            GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS.RemoveListener(ExpelRandomStudents);
+            GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE.RemoveListener(FlagRandomStudentsToLeave);
+            GameSignals.SET_DELINQUENTS.RemoveListener(SetDelinquents);
+            GameSignals.CLEAR_STUDENT_SLOT.RemoveListener(ClearStudentSlot);
+            if (INSTANCE == this)
+            {
+                INSTANCE = null;
+            }
+        }
+
+        /// <summary>
+        /// The students of the year level on the lot, those who are leaving included.
+        /// </summary>
+        public static int GetStudentCountInYearLevel(int yearLevel)
+        {
+            return INSTANCE.CountStudents(student => student.YearLevel == yearLevel);
+        }
+
+        private int CountStudents(System.Func<Student, bool> condition)
+        {
+            int count = 0;
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                if (condition(GetCharacterByIndex(i)))
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The students of the level who were expelled or sent away and have not gone yet.
+        /// </summary>
+        private int CountExpelled(YearLevel yearLevel)
+        {
+            return CountStudents(student => student.YearLevel == yearLevel.Level && student.LeavingComponent.LeftSchool
+                && (student.LeavingComponent.LeaveType == LeaveType.EXPEL || student.LeavingComponent.LeaveType == LeaveType.EXCLUDED));
+        }
+
+        private int CountDroppedOut(YearLevel yearLevel)
+        {
+            return CountStudents(student => student.YearLevel == yearLevel.Level && student.LeavingComponent.LeftSchool
+                && student.LeavingComponent.LeaveType == LeaveType.SELECTED_DROP_OUT);
+        }
+
+        /// <summary>
+        /// The base count and a share of the school's prestige, a larger share with each level of
+        /// the student limit research.
+        /// </summary>
+        private static int ComputeInterestedStudents()
+        {
+            float multiplier = !ResearchUtils.IsLocked("StudentLimitLevel3") ? STUDENT_MULTIPLIER_LEVEL_3.Value
+                : !ResearchUtils.IsLocked("StudentLimitLevel2") ? STUDENT_MULTIPLIER_LEVEL_2.Value
+                : STUDENT_MULTIPLIER.Value;
+            return BASE_STUDENTS.Value + Mathf.RoundToInt(GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute() * multiplier);
+        }
+
+        private void AddTransfereeStudents(AddTransfereeStudents parameter)
+        {
+            YearLevel.Convert(parameter.yearLevel);
+            for (int i = 0; i < parameter.studentCount; i++)
+            {
+                Student student = Create(parameter.yearLevel, parameter.useSpawnPosition ? ResolvePosition(parameter.spawnPosition) : ResolveArrivalPosition());
+                if (parameter.isDelinquent)
+                {
+                    student.Delinquency.SetType(DelinquencyType.Convert(parameter.delinquencyType));
+                }
+                Seat(student);
+            }
+        }
+
+        private Student Create(int yearLevel, Vector3 position)
+        {
+            GameObject go = objectPool.Request(STUDENT_PREFAB);
+            ResetCommonComponents(go);
+            int studentId = idGenerator.Generate();
+            go.name = STUDENT_PREFAB + studentId;
+            go.transform.position = position;
+
+            Gender gender = Random.Range(0, 2) == 0 ? Gender.MALE : Gender.FEMALE;
+            bool male = gender == Gender.MALE;
+            var character = go.GetRequiredComponent<Character>();
+            character.Gender = gender;
+            character.MoveSpeed = Random.Range(0.45f, 0.55f);
+            character.CharacterName = PickFrom(male ? maleFirstNames : femaleFirstNames) + " " + PickFrom(lastNames);
+            go.GetRequiredComponent<CharacterView>().SetParts(PickFrom(faceSetIds),
+                PickFrom(male ? maleHeadSetIds : femaleHeadSetIds), PickFrom(male ? maleBodySetIds : femaleBodySetIds));
+
+            var student = go.GetRequiredComponent<Student>();
+            student.Init(studentId, yearLevel, PickFrom(academicTraits), PickFrom(personalityTraits));
+            Add(student);
+            allStudents.Add(studentId, student);
+            return student;
+        }
+
+        private static string PickFrom(string[] choices)
+        {
+            return choices[Random.Range(0, choices.Length)];
+        }
+
+        /// <summary>
+        /// Students come in through the lot's entrance: a tile of the first enter/exit zone, or
+        /// the world's origin while there is none.
+        /// </summary>
+        private static Vector3 ResolveArrivalPosition()
+        {
+            SimpleList<Zone> zones = ZoneUtils.GetZonesOfType(ZoneType.ENTER_EXIT.Id);
+            return zones.Count > 0 ? ResolvePosition(zones[0].GetRandomPosition()) : VectorUtils.ZERO;
+        }
+
+        private static Vector3 ResolvePosition(Common.Math.IntVector2 tilePosition)
+        {
+            Tile tile = tilePosition.ResolveTile();
+            return tile != null ? tile.Cell.bottomCenterWorldPosition : VectorUtils.ZERO;
+        }
+
+        /// <summary>
+        /// Takes a seat for the student in the usable classroom of its level with the most free
+        /// seats; with none free, it is left without a classroom.
+        /// </summary>
+        private static void Seat(Student student)
+        {
+            Classroom chosen = null;
+            foreach (Classroom classroom in QueryManager.Query<GetAllClassrooms, IReadOnlyList<Classroom>>(GetAllClassrooms.INSTANCE))
+            {
+                if (classroom.Valid && classroom.YearLevel == student.YearLevel && classroom.FreeSeat > 0
+                    && (chosen == null || classroom.FreeSeat > chosen.FreeSeat))
+                {
+                    chosen = classroom;
+                }
+            }
+
+            if (chosen == null)
+            {
+                student.ClearClassroomSlot();
+                return;
+            }
+
+            chosen.GetEmptySlot().Match(slot =>
+            {
+                slot.Reserve(student.StudentId);
+                student.AssignClass(chosen, slot);
+            });
+        }
+
+        private void ExpelRandomStudents(StudentLeaveParameter parameter)
+        {
+            SendAwayRandomStudents(parameter, LeaveType.EXPEL);
+        }
+
+        private void FlagRandomStudentsToLeave(StudentLeaveParameter parameter)
+        {
+            SendAwayRandomStudents(parameter, LeaveType.EXCLUDED);
+        }
+
+        private void SendAwayRandomStudents(StudentLeaveParameter parameter, LeaveType leaveType)
+        {
+            PickRandomStudents(parameter.count, parameter.genderIndex, false);
+            foreach (Student student in candidates)
+            {
+                StudentUtils.LeaveSchool(student, parameter.shouldDispatchNotification, leaveType);
+            }
+            candidates.Clear();
+        }
+
+        private void SetDelinquents(SetDelinquents parameter)
+        {
+            DelinquencyType type = DelinquencyType.Convert(parameter.delinquencyType);
+            PickRandomStudents(parameter.count, parameter.genderIndex, true);
+            foreach (Student student in candidates)
+            {
+                student.Delinquency.SetType(type);
+            }
+            candidates.Clear();
+        }
+
+        /// <summary>
+        /// Up to the count of students in school, at random, of the gender when one is given and,
+        /// when asked, who are not delinquents yet; they are left in candidates.
+        /// </summary>
+        private void PickRandomStudents(int count, Option<int> genderIndex, bool notDelinquent)
+        {
+            candidates.Clear();
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                Student student = GetCharacterByIndex(i);
+                if (student.LeavingComponent.LeftSchool || (notDelinquent && student.Delinquency.Active))
+                {
+                    continue;
+                }
+                if (genderIndex.IsSome && !genderIndex.Equals(student.Character.Gender.Index))
+                {
+                    continue;
+                }
+                candidates.Add(student);
+            }
+
+            // Moves a random pick to the front until the count is reached, then drops the rest.
+            int picked = Mathf.Min(count, candidates.Count);
+            for (int i = 0; i < picked; i++)
+            {
+                int pick = Random.Range(i, candidates.Count);
+                (candidates[i], candidates[pick]) = (candidates[pick], candidates[i]);
+            }
+            candidates.RemoveRange(picked, candidates.Count - picked);
+        }
+
+        /// <summary>
+        /// A classroom lets the student go (its year level changed).
+        /// </summary>
+        private void ClearStudentSlot(ClearStudentSlot parameter)
+        {
+            allStudents.Find(parameter.studentId)?.ClearClassroomSlot();
+        }
+
+        /// <summary>
+        /// The students who have left went home; they are taken off the lot.
+        /// </summary>
+        private void OnDayChanged(ISignalParameters parameters)
+        {
+            for (int i = CharacterCount - 1; i >= 0; i--)
+            {
+                Student student = GetCharacterByIndex(i);
+                if (student.LeavingComponent.LeftSchool)
+                {
+                    Remove(student);
+                    allStudents.Remove(student.StudentId);
+                    student.gameObject.GetRequiredComponent<SwarmItem>().Recycle();
+                }
+            }
+        }
+    }
+}
