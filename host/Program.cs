@@ -26,7 +26,7 @@ namespace Host
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
     ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
-    ///   select OBJECT              a click on the character of that name: its context panel opens at the pointer
+    ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
     ///   mode NAME [ITEM]           a HUD tool button: picks the pointer mode, with the item it places or zones
     ///   mouse X Y                  moves the pointer over tile (X, Y)
     ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
@@ -146,6 +146,7 @@ namespace Host
                         break;
                     }
                     input.text = typeWords.Length > 1 ? typeWords[1] : string.Empty;
+                    input.onEndEdit.Invoke(input.text);
                     break;
                 case "show":
                     Show(argument);
@@ -291,8 +292,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A click on a character: the pointer goes over it and the pet's context panel is asked
-        /// to open with it, as the character selection handler does for a click on a character.
+        /// A click on a character: the pointer goes over it, which shows its name and action in the
+        /// selected character's display, and the pet's context panel is asked to open with it, as
+        /// the character selection handler does for a click on a character. A student's profile
+        /// opens, as the student's context panel (not in the first commit) opens it.
         /// </summary>
         private static void Select(string name)
         {
@@ -303,7 +306,12 @@ namespace Host
                 return;
             }
             Input.mousePosition = Engine.FindObjectOfType<Camera>().WorldToScreenPoint(character.WorldPosition);
+            Engine.FindObjectOfType<SelectedCharacterDisplay>()?.UpdateDisplay(character);
             Dispatch(GameSignals.OPEN_PET_CONTEXT_PANEL, "CharacterObject", character.gameObject);
+            if (character.GetComponent<Student>() is Student student)
+            {
+                Dispatch(GameSignals.OPEN_STUDENT_PROFILE, "Student", student);
+            }
         }
 
         private static void Click(string target)

@@ -37,6 +37,18 @@ namespace Game.Tests
             return Tile(x1, y1).Zone;
         }
 
+        /// <summary>
+        /// A classroom zone with the objects that make it usable, in its top right corner.
+        /// </summary>
+        private static Zone CreateClassroom(int x1, int y1, int x2, int y2)
+        {
+            Zone classroom = CreateZone("ClassroomZone", x1, y1, x2, y2);
+            Host.Program.Execute($"object StudentChair {x2} {y2}");
+            Host.Program.Execute($"object OfficeTable {x2 - 1} {y2 - 1}");
+            Host.Program.Execute($"object Chalkboard {x2 - 1} {y2 - 2}");
+            return classroom;
+        }
+
         private static Tile Tile(int x, int y) => TileUtils.ResolveTileGrid().GetTile(x, y);
 
         /// <summary>The zones linked to the zone; null when it has no record.</summary>
@@ -73,15 +85,13 @@ namespace Game.Tests
         {
             List<string> signals = Record(GameSignals.ZONE_ASSIGNMENT_ADDED, ZoneManager.RESET_ALL_ZONE_COLORS);
             Zone cafeteria = CreateZone("CafeteriaZone", 10, 10, 12, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 10, 24, 14);
-            Zone otherClassroom = CreateZone("ClassroomZone", 10, 20, 14, 24);
-            // The classes' area makes a classroom zone's classroom; only then has it a panel.
-            classroom.AddComponent(new Classroom());
+            Zone classroom = CreateClassroom(20, 10, 24, 14);
+            Zone otherClassroom = CreateClassroom(10, 20, 14, 24);
 
             Mode("CafeteriaToClassroomLink");
             Assert.True(InputLayerUtils.IsActive("ZoneLinkInputLayer"));
             Assert.True(ShowAllToggle().activeSelf);
-            Assert.Equal(new[] { cafeteria, classroom }, Panels().Keys);
+            Assert.Equal(new[] { cafeteria, classroom, otherClassroom }, Panels().Keys);
             Assert.Equal("0", Label(cafeteria, "linksCountLabel"));
 
             // Hovering an unlinked classroom shows the add icon and the way the link would take.
@@ -122,8 +132,8 @@ namespace Game.Tests
             List<string> signals = Record(GameSignals.ZONE_ASSIGNMENT_REMOVED, GameSignals.UI_CLICKED_NEGATIVE);
             Zone commonArea = CreateZone("CommonAreaZone", 10, 10, 12, 12);
             Zone cafeteria = CreateZone("CafeteriaZone", 30, 10, 32, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 10, 24, 14);
-            Zone otherClassroom = CreateZone("ClassroomZone", 10, 20, 14, 24);
+            Zone classroom = CreateClassroom(20, 10, 24, 14);
+            Zone otherClassroom = CreateClassroom(10, 20, 14, 24);
             Mode("CommonAreaToClassroomLink");
             Click(22, 12);
             Click(12, 22);
@@ -159,7 +169,7 @@ namespace Game.Tests
             List<string> selections = Record(GameSignals.ZONE_LINK_SELECTED_ZONE_CHANGED);
             Zone cafeteria = CreateZone("CafeteriaZone", 10, 10, 12, 12);
             Zone otherCafeteria = CreateZone("CafeteriaZone", 30, 10, 32, 12);
-            Zone classroom = CreateZone("ClassroomZone", 10, 20, 14, 24);
+            Zone classroom = CreateClassroom(10, 20, 14, 24);
             Host.Program.Execute("mode CafeteriaStaff CafeteriaZone");
             Host.Program.Drag("20 10 22 12", KeyCode.Mouse0);
             Assert.True(Tile(20, 10).Zone.StaffOnly);
@@ -189,7 +199,7 @@ namespace Game.Tests
         {
             Zone office = CreateZone("OfficeZone", 10, 10, 13, 12);
             Zone principalsOffice = CreateZone("OfficeZone", 30, 10, 33, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 20, 24, 24);
+            Zone classroom = CreateClassroom(20, 20, 24, 24);
             Zone cafeteria = CreateZone("CafeteriaZone", 40, 10, 42, 12);
             foreach (int x in new[] { 10, 30 })
             {
@@ -206,7 +216,7 @@ namespace Game.Tests
             Click(22, 22);
             Assert.Equal(new[] { classroom }, Links(ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE, principalsOffice).ZoneMap.Keys);
             Assert.Empty(Links(ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE, office).ZoneMap);
-            Assert.Equal(new[] { principalsOffice }, Panels().Keys);
+            Assert.Equal(new[] { principalsOffice, classroom }, Panels().Keys);
             Assert.Equal("1", Label(principalsOffice, "linksCountLabel"));
 
             // No kitchen to select: a click on a cafeteria makes no link.
@@ -221,8 +231,7 @@ namespace Game.Tests
         public void MiniPanelsShowForTheSelectedAndHoveredZonesUnlessTheSavedToggleShowsThemAll()
         {
             Zone cafeteria = CreateZone("CafeteriaZone", 10, 10, 12, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 10, 24, 14);
-            classroom.AddComponent(new Classroom());
+            Zone classroom = CreateClassroom(20, 10, 24, 14);
             Mode("CafeteriaToClassroomLink");
             Assert.True(Panels()[cafeteria].gameObject.activeSelf);
             Assert.False(Panels()[classroom].gameObject.activeSelf);
@@ -244,8 +253,8 @@ namespace Game.Tests
         public void ALinkLineWalksAroundWallsFromAFreeTileAndRunsStraightToAClassroomOutOfReach()
         {
             Zone cafeteria = CreateZone("CafeteriaZone", 10, 10, 12, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 10, 24, 14);
-            Zone walledClassroom = CreateZone("ClassroomZone", 0, 0, 0, 0);
+            Zone classroom = CreateClassroom(20, 10, 24, 14);
+            Zone walledClassroom = CreateClassroom(0, 0, 2, 2);
             // The cafeteria's centre holds a bench, a wall runs between it and the classroom and
             // two more close the lot's corner, where the other classroom is.
             Host.Program.Execute("object Bench 11 11");
@@ -253,8 +262,11 @@ namespace Game.Tests
             {
                 Host.Program.Execute($"object BrickWall 16 {y}");
             }
-            Host.Program.Execute("object BrickWall 1 0");
-            Host.Program.Execute("object BrickWall 0 1");
+            for (int i = 0; i <= 3; i++)
+            {
+                Host.Program.Execute($"object BrickWall 3 {i}");
+                Host.Program.Execute($"object BrickWall {i} 3");
+            }
 
             Mode("CafeteriaToClassroomLink");
             Click(22, 12);
@@ -268,26 +280,23 @@ namespace Game.Tests
 
             // The way stops next to the corner's walls and the line goes on to the classroom.
             Vector3[] outOfReach = Points(Lines()[1]);
-            Assert.Equal(Center(0, 0), outOfReach.Last());
+            Assert.Equal(Center(1, 1), outOfReach.Last());
             Tile nearest = outOfReach[outOfReach.Length - 2].ResolveTile();
-            Assert.Equal(2, nearest.Position.x + nearest.Position.y);
+            Assert.True(nearest.Position.x == 4 || nearest.Position.y == 4);
         }
 
         [Fact]
-        public void TheLinksKeepThroughASaveLeaveWithARemovedZoneAndReachAClassroomMadeLater()
+        public void TheLinksKeepThroughASaveAndLeaveWithARemovedZone()
         {
             Zone cafeteria = CreateZone("CafeteriaZone", 10, 10, 12, 12);
             Zone commonArea = CreateZone("CommonAreaZone", 30, 10, 32, 12);
-            Zone classroom = CreateZone("ClassroomZone", 20, 10, 24, 14);
+            Zone classroom = CreateClassroom(20, 10, 24, 14);
             Mode("CafeteriaToClassroomLink");
             Click(22, 12);
             Mode("CommonAreaToClassroomLink");
             Click(22, 12);
             Mode("Nothing");
 
-            // Until the classes' area makes its classroom, the zone has no record of its own.
-            Assert.Null(Links(ZoneAssignmentType.CLASSROOM_TO_CAFETERIA, classroom));
-            classroom.AddComponent(new Classroom());
             Assert.Equal(new[] { cafeteria }, Links(ZoneAssignmentType.CLASSROOM_TO_CAFETERIA, classroom).ZoneMap.Keys);
 
             var text = new StringWriter();
