@@ -32,6 +32,8 @@ namespace Host
     ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
     ///   rightdrag X1 Y1 X2 Y2      the same with the right button
     ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
+    ///   period SUBJECT FROM TO X Y gives every student on the lot a period of the subject from hour FROM to TO,
+    ///                              held in the zone on tile (X, Y): a class timetable's entry, as the class schedules will give it
     /// After each line the loop runs for a short while so that its effects play out.
     /// </summary>
     public static class Program
@@ -179,6 +181,20 @@ namespace Host
                     break;
                 case "scroll":
                     Input.Scroll(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "period":
+                    string[] periodWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Zone periodZone = TileUtils.ResolveTileGrid().GetTile(int.Parse(periodWords[3]), int.Parse(periodWords[4]))?.Zone;
+                    if (periodZone == null)
+                    {
+                        Debug.Log("No zone there");
+                        break;
+                    }
+                    var students = Common.Query.QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents");
+                    foreach (Student student in students.ListEntries)
+                    {
+                        student.Schedule.Add(periodZone, int.Parse(periodWords[1]), int.Parse(periodWords[2]), periodWords[0]);
+                    }
                     break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);

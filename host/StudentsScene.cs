@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Game;
-using GoapBrain;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,8 +38,8 @@ namespace Host
         public static readonly string[] FEMALE_BODY_SETS = { "FemaleBody1" };
 
         /// <summary>
-        /// The students' goal. Their domain has no actions yet (their AI comes with the areas that
-        /// move them), so their agents find no plan and wait.
+        /// The students' goal. Their domain has the basketball games' actions (a period at a
+        /// court); their other AI comes with the areas that move them.
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
 
@@ -87,11 +86,12 @@ namespace Host
 
         /// <summary>
         /// A student character: the parts every character has, a head and a face drawn over its
-        /// body, and a student's schedule, health, delinquency and leaving.
+        /// body, a student's schedule, health, delinquency and leaving, and its basketball player's
+        /// parts.
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var prefab = CharactersScene.CharacterPrefab("Student", new GoapDomain(), STUDENT_GOAL);
+            var prefab = CharactersScene.CharacterPrefab("Student", BasketballScene.StudentDomain(STUDENT_GOAL), STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
@@ -101,6 +101,7 @@ namespace Host
             Scene.Add<CharacterTinter>(prefab);
             Scene.Add<StudentLeavingComponent>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
+            BasketballScene.AddPlayer(prefab);
             return prefab;
         }
 

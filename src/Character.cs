@@ -33,11 +33,45 @@ namespace Game
         public override void ResetStates()
         {
             moving = false;
+            StopHandsAnimation();
         }
 
         public Vector3 WorldPosition => transform.position;
 
+        /// <summary>
+        /// Its middle in the world: where it holds what it carries, and what it throws from.
+        /// </summary>
+        public Vector3 CenterPosition => transform.position + CENTER;
+
+        public Transform SelfTransform => transform;
+
         public float MoveSpeed { get; set; }
+
+        /// <summary>
+        /// The speed at which it moves, all told; nothing changes a character's own speed yet.
+        /// </summary>
+        public float FinalMoveSpeed => MoveSpeed;
+
+        /// <summary>
+        /// The animation that its hands play over its body (dribbling a ball, say) until it is
+        /// stopped; null while they play none.
+        /// </summary>
+        public string HandsAnimation { get; private set; }
+
+        /// <summary>
+        /// Plays the hands' animation; loop tells whether its frames start over at their end or
+        /// stay on the last one (the art is blank, so only the animation's name is kept).
+        /// </summary>
+        public void PlayHandsAnimation(string animationName, bool loop = true)
+        {
+            Assertion.AssertNotEmpty(animationName, "Hands animation");
+            HandsAnimation = animationName;
+        }
+
+        public void StopHandsAnimation()
+        {
+            HandsAnimation = null;
+        }
 
         public Gender Gender { get; set; }
 

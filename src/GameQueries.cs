@@ -137,5 +137,8 @@ namespace Game
         public static readonly Query<object, bool> IS_STUDENT_PROFILE_OPENED = new Query<object, bool>();
         public static readonly Query<object, bool> ARE_SPRITES_PACKED = new Query<object, bool>();
         public static readonly Query<object, Texture2D> GET_PACKED_ATLAS = new Query<object, Texture2D>();
+
+        // Basketball
+        public static readonly Query<object, GameObject> GET_MOVABLE_BASKETBALL = new Query<object, GameObject>();
     }
 }

@@ -489,6 +489,9 @@ namespace Game
         public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<int> ADD_HEALTH_DAMAGE_CAUSE_TO_REPORTS = new TypedSignal<int>();
 
+        // Basketball
+        public static readonly TypedSignal<ScheduleChanged> SCHEDULE_CHANGED = new TypedSignal<ScheduleChanged>();
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

@@ -112,6 +112,14 @@ namespace Game
         public Satisfaction Satisfaction { get; private set; }
 
         /// <summary>
+        /// Drops what it is doing and plans again for its goals.
+        /// </summary>
+        public void Replan()
+        {
+            goalSelector.ClearAndReplan();
+        }
+
+        /// <summary>
         /// The term of its trait of the kind.
         /// </summary>
         public string GetStudentTrait(StudentTraitType type)

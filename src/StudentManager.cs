@@ -91,6 +91,7 @@ namespace Game
             GameSignals.SET_DELINQUENTS.AddListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
             AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
+            GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
         }
 
         protected override void OnDestroy()
@@ -101,10 +102,24 @@ namespace Game
             GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE.RemoveListener(FlagRandomStudentsToLeave);
             GameSignals.SET_DELINQUENTS.RemoveListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.RemoveListener(ClearStudentSlot);
+            GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
             if (INSTANCE == this)
             {
                 INSTANCE = null;
             }
+        }
+
+        /// <summary>
+        /// The students' schedules move on to the hour's entries, and the schedules' change is
+        /// told.
+        /// </summary>
+        private void OnHourChanged(HourChanged parameter)
+        {
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                GetCharacterByIndex(i).Schedule.RememberTime(parameter.hour);
+            }
+            GameSignals.SCHEDULE_CHANGED.Dispatch(new ScheduleChanged(parameter.hour));
         }
 
         /// <summary>
@@ -188,6 +203,7 @@ namespace Game
 
             var student = go.GetRequiredComponent<Student>();
             student.Init(studentId, yearLevel, PickFrom(academicTraits), PickFrom(personalityTraits));
+            student.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
             Add(student);
             allStudents.Add(studentId, student);
             return student;

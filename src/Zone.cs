@@ -129,6 +129,14 @@ namespace Game
             return null;
         }
 
+        /// <summary>
+        /// The zone's part of that type; none when it has no such part.
+        /// </summary>
+        public Option<T> GetComponentAsOption<T>() where T : class
+        {
+            return Option<T>.AsOption(GetComponent<T>());
+        }
+
         public void CheckRequirements()
         {
             RequirementsCompleted = true;

@@ -26,6 +26,21 @@ namespace Common
             }
         }
 
+        /// <summary>
+        /// Stops drawing the sprite; Show draws it again.
+        /// </summary>
+        public void Hide()
+        {
+            Prepare();
+            spriteRenderer.enabled = false;
+        }
+
+        public void Show()
+        {
+            Prepare();
+            spriteRenderer.enabled = true;
+        }
+
         public void Change(string spriteId)
         {
             Prepare();

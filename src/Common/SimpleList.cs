@@ -66,6 +66,21 @@ namespace Common
             return true;
         }
 
+        public bool Contains(T item)
+        {
+            return Array.IndexOf(buffer, item, 0, count) >= 0;
+        }
+
+        /// <summary>
+        /// Exchanges the items at the two indices.
+        /// </summary>
+        public void Swap(int index1, int index2)
+        {
+            T item = this[index1];
+            this[index1] = this[index2];
+            this[index2] = item;
+        }
+
         public void Clear()
         {
             Array.Clear(buffer, 0, count);

@@ -60,5 +60,21 @@ namespace Common
     {
         public static readonly UnityEngine.Vector3 ZERO = UnityEngine.Vector3.zero;
         public static readonly UnityEngine.Vector3 ONE = UnityEngine.Vector3.one;
+
+        /// <summary>
+        /// A point of the box from min to max: each coordinate picked at random between the two.
+        /// </summary>
+        public static UnityEngine.Vector2 RandomRange(UnityEngine.Vector2 min, UnityEngine.Vector2 max)
+        {
+            return new UnityEngine.Vector2(UnityEngine.Random.Range(min.x, max.x), UnityEngine.Random.Range(min.y, max.y));
+        }
+
+        /// <summary>
+        /// The point moved by the offset on the x and y axes; its z stays.
+        /// </summary>
+        public static UnityEngine.Vector3 Add(this UnityEngine.Vector3 point, UnityEngine.Vector2 offset)
+        {
+            return new UnityEngine.Vector3(point.x + offset.x, point.y + offset.y, point.z);
+        }
     }
 }

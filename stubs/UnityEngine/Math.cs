@@ -95,6 +95,29 @@ namespace UnityEngine
         }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        /// <summary>The rotation of z degrees about the z axis, x about the x axis and y about the y axis, in that order.</summary>
+        public static Quaternion Euler(Vector3 euler)
+        {
+            float toHalfRadians = (float)System.Math.PI / 360f;
+            float cx = (float)System.Math.Cos(euler.x * toHalfRadians), sx = (float)System.Math.Sin(euler.x * toHalfRadians);
+            float cy = (float)System.Math.Cos(euler.y * toHalfRadians), sy = (float)System.Math.Sin(euler.y * toHalfRadians);
+            float cz = (float)System.Math.Cos(euler.z * toHalfRadians), sz = (float)System.Math.Sin(euler.z * toHalfRadians);
+            Quaternion qx = new Quaternion(sx, 0, 0, cx);
+            Quaternion qy = new Quaternion(0, sy, 0, cy);
+            Quaternion qz = new Quaternion(0, 0, sz, cz);
+            return qy * qx * qz;
+        }
+
+        /// <summary>The rotation by rhs, then by lhs.</summary>
+        public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+        {
+            return new Quaternion(
+                lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
+                lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
+                lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
+                lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+        }
     }
 
     public struct Rect

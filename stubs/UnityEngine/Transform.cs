@@ -28,6 +28,12 @@ namespace UnityEngine
             set => rotation = value;
         }
 
+        /// <summary>Turns the object by the angles in degrees (z, then x, then y) about its own axes.</summary>
+        public void Rotate(Vector3 eulers)
+        {
+            rotation = rotation * Quaternion.Euler(eulers);
+        }
+
         public Vector3 position
         {
             get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
