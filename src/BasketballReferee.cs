@@ -56,12 +56,14 @@ namespace Game
 			isReady = true;
 		}
 		/// <summary>
-		/// Clears both flags and rebuilds the goal list, so the referee stops pursuing match goals.
+		/// Clears both flags, drops the ball it may hold and rebuilds the goal list, so the referee
+		/// stops pursuing match goals.
 		/// </summary>
 		public void Reset()
 		{
 			registered = false;
 			isReady = false;
+			taskDoer.UnmarkAsCarrying();
 			goalSelector.ClearAndReplan();
 		}
 	}

@@ -247,7 +247,7 @@ namespace Game.Tests
             Student leaving = students[3];
             leaving.Schedule.Add(handler.Zone, 6, 8, "PE");
             leaving.GetComponent<SatisfactionComponentDataWrapper>().SetDropoutFlag(true);
-            Run(10.5f);
+            Run(11f);
             // A student who will drop out sits the game out, and three are not enough: the draft
             // waits again and no game starts.
             Assert.True(Player(leaving).Registered);
