@@ -14,7 +14,8 @@ namespace Game
     /// a student who has left goes home at the end of the day and is taken off the lot. A
     /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
-    /// next year.
+    /// next year. As the hours pass, the students' schedules come to each hour's entries and the
+    /// change is told (SCHEDULE_CHANGED).
     /// </summary>
     public class StudentManager : CharacterTypeManager<Student>
     {
