@@ -155,7 +155,7 @@ namespace Host
 
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load(), VehiclesScene.Load() })
             {
                 go.SetActive(true);
             }

@@ -197,7 +197,7 @@ namespace Host
         public static void MoveMouse(int x, int y)
         {
             Camera camera = Common.UnityUtils.GetRequiredComponent<Camera>(BuildingScene.WORLD_CAMERA);
-            Input.mousePosition = camera.WorldToScreenPoint(TileUtils.ResolveTileGrid().WorldGrid.GetCellCenter(x, y));
+            Input.mousePosition = camera.WorldToScreenPoint(TileUtils.ResolveTileGrid().WorldGrid.GetTileCenterWorldPosition(x, y));
         }
 
         /// <summary>

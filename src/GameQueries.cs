@@ -137,5 +137,12 @@ namespace Game
         public static readonly Query<object, bool> IS_STUDENT_PROFILE_OPENED = new Query<object, bool>();
         public static readonly Query<object, bool> ARE_SPRITES_PACKED = new Query<object, bool>();
         public static readonly Query<object, Texture2D> GET_PACKED_ATLAS = new Query<object, Texture2D>();
+
+        // Vehicles
+        public static readonly Query<object, int> GET_TRASH_PICKUP_TIME = new Query<object, int>();
+        public static readonly Query<object, Common.Math.IntVector2> GET_TRASH_PICKUP_TILE = new Query<object, Common.Math.IntVector2>();
+        public static readonly Query<object, bool> IS_TRASH_TRUCK_PARKED = new Query<object, bool>();
+        public static readonly Query<object, int> GET_TRASH_BAG_FEE = new Query<object, int>();
+        public static readonly Query<object, int> GET_ACTUAL_RECYCLABLES_BAGS_VALUE = new Query<object, int>();
     }
 }

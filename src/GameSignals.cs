@@ -489,6 +489,11 @@ namespace Game
         public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<int> ADD_HEALTH_DAMAGE_CAUSE_TO_REPORTS = new TypedSignal<int>();
 
+        // Vehicles
+        public static readonly Signal START_TRASH_COLLECTION = new Signal("StartTrashCollection");
+        public static readonly Signal TRASH_COLLECTION_STARTED = new Signal("TrashCollectionStarted");
+        public static readonly Signal TRASH_TRUCK_LEFT = new Signal("TrashTruckLeft");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

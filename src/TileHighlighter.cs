@@ -108,7 +108,7 @@ namespace Game
 				ResolveGrid();
 				return;
 			}
-			selfTransform.position = grid.GetCellCenter(x, y);
+			selfTransform.position = grid.GetTileCenterWorldPosition(x, y);
 		}
 
 		public void SetPosition(Vector3 position)

@@ -182,7 +182,7 @@ namespace Game.Tests
         {
             Engine.Frame();
             var mover = new GameObject("Mover");
-            LeanTween.move(mover, new Vector3(10, 0, 0), 1f);
+            LeanTween.move(mover, new Vector3(10, 0, 0), 1f).setUseManualTime(true);
             GameSignals.PAUSE.Dispatch();
             Engine.RunFor(2f);
             Assert.Equal(Vector3.zero, mover.transform.position);

@@ -17,9 +17,10 @@ namespace Common
     }
 
     /// <summary>
-    /// Shows a property in the data editor without letting it be edited.
+    /// Shows a property in the data editor, or a serialized field in the inspector, without
+    /// letting it be edited.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public class ReadOnlyFieldAttribute : Attribute
     {
     }

@@ -60,5 +60,13 @@ namespace Common
     {
         public static readonly UnityEngine.Vector3 ZERO = UnityEngine.Vector3.zero;
         public static readonly UnityEngine.Vector3 ONE = UnityEngine.Vector3.one;
+
+        /// <summary>
+        /// Whether the two points are the same, each axis within Comparison's tolerance.
+        /// </summary>
+        public static bool Equals(UnityEngine.Vector3 a, UnityEngine.Vector3 b)
+        {
+            return a.x.TolerantEquals(b.x) && a.y.TolerantEquals(b.y) && a.z.TolerantEquals(b.z);
+        }
     }
 }

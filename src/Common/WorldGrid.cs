@@ -21,7 +21,7 @@ namespace Common
             {
                 for (int y = 0; y < rowCount; y++)
                 {
-                    Vector3 center = GetCellCenter(x, y);
+                    Vector3 center = GetTileCenterWorldPosition(x, y);
                     cells[x, y] = new GridCell(x, y, center, new Vector3(center.x, center.y - cellHeight * 0.5f, center.z));
                 }
             }
@@ -36,7 +36,11 @@ namespace Common
             return cells[x, y];
         }
 
-        public Vector3 GetCellCenter(int x, int y)
+        /// <summary>
+        /// The centre of the tile at the column and row; a column or row off the grid gives a
+        /// point off it, such as a vehicle's start point past the lot's edge.
+        /// </summary>
+        public Vector3 GetTileCenterWorldPosition(int x, int y)
         {
             return new Vector3((x + 0.5f) * CellWidth, (y + 0.5f) * CellHeight, 0f);
         }
@@ -52,7 +56,7 @@ namespace Common
         public Vector3 GetCellCenterAtPosition(Vector3 position)
         {
             int2 coordinate = GetWorldCoordinate(position);
-            return GetCellCenter(coordinate.x, coordinate.y);
+            return GetTileCenterWorldPosition(coordinate.x, coordinate.y);
         }
     }
 

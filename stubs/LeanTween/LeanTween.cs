@@ -1,5 +1,6 @@
 // Stand-in for the LeanTween asset: tweens of position and UI alpha with easing, stepped each
-// frame by Time.deltaTime, or by dtManual once a customization sets it.
+// frame by Time.deltaTime, or by dtManual (which a customization sets each frame) for tweens that
+// use manual time.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,10 +21,18 @@ public class LTDescr
     internal float passed;
     internal LeanTweenType ease = LeanTweenType.linear;
     internal Action onComplete;
+    internal bool useManualTime;
 
     public LTDescr setEase(LeanTweenType easeType)
     {
         ease = easeType;
+        return this;
+    }
+
+    /// <summary>Steps the tween by LeanTween.dtManual instead of Time.deltaTime.</summary>
+    public LTDescr setUseManualTime(bool useManualTime)
+    {
+        this.useManualTime = useManualTime;
         return this;
     }
 
@@ -53,7 +62,6 @@ public static class LeanTween
 {
     private static readonly List<LTDescr> tweens = new List<LTDescr>();
     private static float manualDelta;
-    private static bool manualTime;
 
     static LeanTween()
     {
@@ -61,19 +69,15 @@ public static class LeanTween
         Engine.Cleared += () =>
         {
             tweens.Clear();
-            manualTime = false;
+            manualDelta = 0f;
         };
     }
 
-    /// <summary>When set, tweens step by this instead of Time.deltaTime.</summary>
+    /// <summary>The step of the tweens that use manual time.</summary>
     public static float dtManual
     {
         get => manualDelta;
-        set
-        {
-            manualDelta = value;
-            manualTime = true;
-        }
+        set => manualDelta = value;
     }
 
     public static void init(int maxSimultaneousTweens)
@@ -116,10 +120,9 @@ public static class LeanTween
 
     private static void Update()
     {
-        float delta = manualTime ? manualDelta : Time.deltaTime;
         foreach (var tween in tweens.ToArray())
         {
-            tween.passed += delta;
+            tween.passed += tween.useManualTime ? manualDelta : Time.deltaTime;
             float ratio = tween.duration <= 0 ? 1f : Mathf.Clamp01(tween.passed / tween.duration);
             tween.apply(tween.Eased(ratio));
             if (ratio >= 1f)

@@ -1,5 +1,3 @@
-using System;
-
 namespace Common.Fsm
 {
     /// <summary>
@@ -76,11 +74,11 @@ namespace Common.Fsm
         private readonly UnityEngine.UI.Graphic graphic;
         private readonly CountdownTimer timer;
         private readonly string finishEvent;
-        private readonly Option<Action> onComplete;
+        private readonly Option<System.Action> onComplete;
         private UnityEngine.Color from;
         private UnityEngine.Color to;
 
-        public InterpolateGraphicColor(FsmState owner, UnityEngine.UI.Graphic graphic, string timeReferenceName, string finishEvent, Option<Action> onComplete) : base(owner)
+        public InterpolateGraphicColor(FsmState owner, UnityEngine.UI.Graphic graphic, string timeReferenceName, string finishEvent, Option<System.Action> onComplete) : base(owner)
         {
             this.graphic = graphic;
             this.finishEvent = finishEvent;
@@ -113,9 +111,9 @@ namespace Common.Fsm
             }
         }
 
-        private readonly struct InvokeMatcher : IOptionMatcher<Action>
+        private readonly struct InvokeMatcher : IOptionMatcher<System.Action>
         {
-            public void OnSome(Action action)
+            public void OnSome(System.Action action)
             {
                 action();
             }
