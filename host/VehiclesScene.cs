@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The vehicles' part of the scene: the garbage truck and the collection of its bags. Each
+    /// The vehicles' part of the scene: the garbage truck and the collection of its bags, the food
+    /// truck and the refrigerators that it fills. Each
     /// vehicle waits past the lot's right edge on the road, its start and leave points beside it,
     /// with its body, wheels, exhaust smoke and engine sounds (blank art, silent audio).
     /// </summary>
@@ -17,10 +18,14 @@ namespace Host
         /// <summary>The hour the garbage truck comes each day.</summary>
         public const int TRASH_PICKUP_HOUR = 9;
 
+        /// <summary>The hour the food truck comes each day.</summary>
+        public const int FOOD_DELIVERY_HOUR = 7;
+
         public static GameObject Load()
         {
             var root = Scene.Create("Vehicles");
             Scene.Add<TrashCollection>(Scene.Create("TrashCollection", root.transform));
+            Scene.Add<RefrigeratorManager>(Scene.Create("RefrigeratorManager", root.transform));
 
             var truck = Vehicle(root, "GarbageTruck", out Transform start, out Transform leave, out object[] parts);
             Scene.Add(truck, "TrashPickup", Join(parts,
@@ -28,6 +33,13 @@ namespace Host
                 "leavePosition", leave,
                 "pickUpTarget", Target(truck, "PickUpTarget"),
                 "pickupTime", TRASH_PICKUP_HOUR));
+
+            var foodTruck = Vehicle(root, "FoodTruck", out start, out leave, out parts);
+            Scene.Add(foodTruck, "FoodDelivery", Join(parts,
+                "startingPosition", start,
+                "leavePosition", leave,
+                "deliveryTarget", Target(foodTruck, "DeliveryTarget"),
+                "deliveryTime", FOOD_DELIVERY_HOUR));
 
             foreach (Transform child in Children(root))
             {

@@ -196,6 +196,7 @@ namespace Game
                 exhaustSmoke.Stop();
                 vehicleAudioHandler.Stop();
                 selfTransform.position = startingPosition.position;
+                HasUsableKitchen();
                 ResolveStockCount();
             }));
 
@@ -294,8 +295,9 @@ namespace Game
 
         /// <summary>
         /// FOOD_DELIVERED is dispatched in the finally block, so listeners hear it even if
-        /// resolving throws. FINISHED is sent after any event that ResolveZoneAndDeliveryItems
-        /// already sent to the owner.
+        /// resolving throws. FINISHED is sent only while the owner is still the current state, so
+        /// an event that ResolveZoneAndDeliveryItems already sent (a wait for the delivery zone,
+        /// or nothing to deliver) stands.
         /// </summary>
         private void ValidateDelivery(FsmState owner)
         {
@@ -307,7 +309,10 @@ namespace Game
             {
               GameSignals.FOOD_DELIVERED.Dispatch();
             }
-            owner?.SendEvent(FINISHED);
+            if (fsm.GetCurrentState() == owner)
+            {
+                owner?.SendEvent(FINISHED);
+            }
         }
 
         private const string NO_FREE_DELIVERY_ZONE_TILE = "NoDeliveryZoneTile";

@@ -144,5 +144,8 @@ namespace Game
         public static readonly Query<object, bool> IS_TRASH_TRUCK_PARKED = new Query<object, bool>();
         public static readonly Query<object, int> GET_TRASH_BAG_FEE = new Query<object, int>();
         public static readonly Query<object, int> GET_ACTUAL_RECYCLABLES_BAGS_VALUE = new Query<object, int>();
+        public static readonly Query<object, int> GET_TOTAL_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_SCHOOL_POPULATION = new Query<object, int>();
     }
 }

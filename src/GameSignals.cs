@@ -493,6 +493,12 @@ namespace Game
         public static readonly Signal START_TRASH_COLLECTION = new Signal("StartTrashCollection");
         public static readonly Signal TRASH_COLLECTION_STARTED = new Signal("TrashCollectionStarted");
         public static readonly Signal TRASH_TRUCK_LEFT = new Signal("TrashTruckLeft");
+        public static readonly Signal FOOD_DELIVERED = new Signal("FoodDelivered");
+        public static readonly Signal GET_FOOD_DELIVERY_STOCK = new Signal("GetFoodDeliveryStock");
+        public static readonly Signal ADD_CARRY_FOOD_DELIVERY_TASK = new Signal("AddCarryFoodDeliveryTask");
+        public static readonly Signal REFRIGERATOR_ADDED = new Signal("RefrigeratorAdded");
+        public static readonly Signal REFRIGERATOR_REMOVED = new Signal("RefrigeratorRemoved");
+        public static readonly TypedSignal<SchoolPopulationChanged> SCHOOL_POPULATION_CHANGED = new TypedSignal<SchoolPopulationChanged>();
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

@@ -14,7 +14,7 @@ namespace Game
     /// a student who has left goes home at the end of the day and is taken off the lot. A
     /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
-    /// next year.
+    /// next year; SCHOOL_POPULATION_CHANGED tells when students come or leave.
     /// </summary>
     public class StudentManager : CharacterTypeManager<Student>
     {
@@ -72,6 +72,8 @@ namespace Game
             Assertion.AssertNotNull(objectPool);
 
             GameQueries.GET_STUDENT_COUNT.RegisterProvider(_ => CountStudents(student => !student.LeavingComponent.LeftSchool));
+            // The school's population is its students in school until the staff come.
+            GameQueries.GET_SCHOOL_POPULATION.RegisterProvider(_ => CountStudents(student => !student.LeavingComponent.LeftSchool));
             GameQueries.GET_TOTAL_STUDENT_COUNT.RegisterProvider(_ => CharacterCount);
             GameQueries.GET_EXPELLED_FRESHMEN_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.FRESHMEN));
             GameQueries.GET_EXPELLED_SOPHOMORE_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.SOPHOMORE));
@@ -91,6 +93,7 @@ namespace Game
             GameSignals.SET_DELINQUENTS.AddListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
             AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
+            AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, _ => GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged()));
         }
 
         protected override void OnDestroy()
@@ -167,6 +170,7 @@ namespace Game
                 }
                 Seat(student);
             }
+            GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged());
         }
 
         private Student Create(int yearLevel, Vector3 position)

@@ -67,6 +67,14 @@ namespace Game
             return objects.TryGetValue(objectName, out List<ObjectData> list) ? list : null;
         }
 
+        /// <summary>
+        /// The zone's objects of that kind, or nothing when it has none.
+        /// </summary>
+        public Maybe<IReadOnlyList<ObjectData>> GetObjectsSafely(string objectName)
+        {
+            return objects.TryGetValue(objectName, out List<ObjectData> list) ? new Maybe<IReadOnlyList<ObjectData>>(list) : Maybe<IReadOnlyList<ObjectData>>.Nothing;
+        }
+
         public void AddPosition(IntVector2 position)
         {
             positions.Add(position);

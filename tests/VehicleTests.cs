@@ -121,5 +121,73 @@ namespace Game.Tests
             RunMinutes(3 * 60 + 10);
             Assert.True(GameQueries.IS_TRASH_TRUCK_PARKED.Execute());
         }
+
+        private static Transform FoodTruck() => GameObject.Find("FoodTruck").transform;
+
+        /// <summary>A usable kitchen with refrigerators along its first row, as a loaded school has.</summary>
+        private static void BuildKitchen(int refrigerators)
+        {
+            Execute("zone KitchenZone 40 10 45 12");
+            for (int i = 0; i < refrigerators; i++)
+            {
+                Execute($"object Refrigerator {40 + i} 10");
+            }
+        }
+
+        [Fact]
+        public void FoodTruckBringsTheCratesThatTheRefrigeratorsNeedAndLeavesOnceTheyAreCarriedOff()
+        {
+            BuildKitchen(3);
+            // One of the zone's three tiles already holds a crate.
+            Execute("zone DeliveryZone 50 6 52 6", "object FoodCrate 52 6");
+            var sounds = Record(GameSignals.PLAY_SFX_BY_STRING);
+            var delivered = Record(GameSignals.FOOD_DELIVERED);
+            var tasks = new List<Tile>();
+            GameSignals.ADD_CARRY_FOOD_DELIVERY_TASK.AddListener(parameters => tasks.Add((Tile)parameters.GetParameter("Tile")));
+            // A loaded school: the truck starts waiting for its hour.
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+
+            RunMinutes(60 + 8);
+            Assert.Single(delivered);
+            Assert.Equal(new Vector2(51.5f, Host.VehiclesScene.ROAD_ROW + 0.5f), (Vector2)FoodTruck().position);
+            Assert.Equal(Enumerable.Repeat("DeliveryTruckHonkExtras", 3), sounds.Select(sound => sound.id));
+            // Three refrigerators need a crate each, but only two tiles are free, and one crate is
+            // there already: one crate is to be carried from behind the truck.
+            Assert.Contains(NotificationManager.Notifications, notification => notification.text == "The delivery zone has no room for every food crate.");
+            Assert.Equal(2, GameQueries.GET_FOOD_DELIVERY_STOCK_COUNT.Execute());
+            Assert.Equal(3, GameQueries.GET_TOTAL_FOOD_DELIVERY_STOCK_COUNT.Execute());
+            Assert.Equal(new IntVector2(51, Host.VehiclesScene.ROAD_ROW + 2), Assert.Single(tasks).Position);
+
+            // The carriers take the crate, so the truck leaves before its half hour is over.
+            GameSignals.GET_FOOD_DELIVERY_STOCK.Dispatch();
+            RunMinutes(12);
+            Assert.Equal((Vector2)GameObject.Find("FoodTruckStart").transform.position, (Vector2)FoodTruck().position);
+            Assert.Equal(3, GameQueries.GET_TOTAL_FOOD_DELIVERY_STOCK_COUNT.Execute());
+        }
+
+        [Fact]
+        public void FoodTruckStaysAwayWithoutAUsableKitchenAndWaitsForADeliveryZone()
+        {
+            var tasks = Record(GameSignals.UPDATE_OTHER_TASK_IN_TODO_PANEL);
+            Execute("AddStudents 1 25");
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            RunMinutes(60 + 8);
+            // No kitchen: nothing to deliver, and 25 students need two refrigerators.
+            Assert.Equal((Vector2)GameObject.Find("FoodTruckStart").transform.position, (Vector2)FoodTruck().position);
+            Assert.Equal("Add 2 more refrigerators to the kitchens.", tasks.Last(task => task.id == "NeedsRefrigeratorTask").text);
+
+            BuildKitchen(1);
+            Assert.True(tasks.Last(task => task.id == "NoDeliveryZoneTask").active);
+            NextDay();
+            RunMinutes(60 + 5);
+            Assert.Equal(2, NotificationManager.Notifications.Count(notification => notification.text == "The food truck found no delivery zone."));
+
+            // It tries again every two seconds within its hour, and comes once there is a zone.
+            Execute("zone DeliveryZone 50 6 52 6");
+            RunMinutes(10);
+            Assert.Equal(51.5f, FoodTruck().position.x);
+            Assert.False(tasks.Last(task => task.id == "NoDeliveryZoneTask").active);
+            Assert.Equal("Add 1 more refrigerators to the kitchens.", tasks.Last(task => task.id == "NeedsRefrigeratorTask").text);
+        }
     }
 }
