@@ -39,8 +39,9 @@ namespace Host
         public static readonly string[] FEMALE_BODY_SETS = { "FemaleBody1" };
 
         /// <summary>
-        /// The students' goal. Their domain has no actions yet (their AI comes with the areas that
-        /// move them), so their agents find no plan and wait.
+        /// The students' goal. Their domain has no actions for it yet (their AI comes with the areas
+        /// that move them), so their agents find no plan for it and wait; before it they ride the
+        /// school bus when they have a stop (VehiclesScene.SchoolBusRiderDomain).
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
 
@@ -87,11 +88,11 @@ namespace Host
 
         /// <summary>
         /// A student character: the parts every character has, a head and a face drawn over its
-        /// body, and a student's schedule, health, delinquency and leaving.
+        /// body, and a student's schedule, health, delinquency, leaving and school bus rides.
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var prefab = CharactersScene.CharacterPrefab("Student", new GoapDomain(), STUDENT_GOAL);
+            var prefab = CharactersScene.CharacterPrefab("Student", VehiclesScene.SchoolBusRiderDomain(), VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
@@ -100,6 +101,7 @@ namespace Host
             Scene.Add<Delinquency>(prefab);
             Scene.Add<CharacterTinter>(prefab);
             Scene.Add<StudentLeavingComponent>(prefab);
+            Scene.Add<SchoolBusRider>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             return prefab;
         }

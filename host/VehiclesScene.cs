@@ -1,12 +1,16 @@
 using Common;
 using Game;
+using Game.SchoolBusZone;
+using GoapBrain;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
     /// <summary>
     /// The vehicles' part of the scene: the garbage truck and the collection of its bags, the food
-    /// truck and the refrigerators that it fills. Each
+    /// truck and the refrigerators that it fills, the school bus with the bus stops' owner and
+    /// panel, and the students' rides. Each
     /// vehicle waits past the lot's right edge on the road, its start and leave points beside it,
     /// with its body, wheels, exhaust smoke and engine sounds (blank art, silent audio).
     /// </summary>
@@ -21,11 +25,19 @@ namespace Host
         /// <summary>The hour the food truck comes each day.</summary>
         public const int FOOD_DELIVERY_HOUR = 7;
 
+        /// <summary>The students' goals of a ride, before their others: boarding, then waiting.</summary>
+        public const string RODE_SCHOOL_BUS = "RodeSchoolBus";
+        public const string WAITED_FOR_SCHOOL_BUS = "WaitedForSchoolBus";
+
+        private const string BUS_STOP_ZONE_ID = "busStopZoneId";
+        private const string SCHOOL_BUS_TILE = "schoolBusTile";
+
         public static GameObject Load()
         {
             var root = Scene.Create("Vehicles");
             Scene.Add<TrashCollection>(Scene.Create("TrashCollection", root.transform));
             Scene.Add<RefrigeratorManager>(Scene.Create("RefrigeratorManager", root.transform));
+            Scene.Add<BusStopZoneManager>(Scene.Create("BusStopZoneManager", root.transform), "zoneType", ZoneType.BUS_STOP.Id);
 
             var truck = Vehicle(root, "GarbageTruck", out Transform start, out Transform leave, out object[] parts);
             Scene.Add(truck, "TrashPickup", Join(parts,
@@ -41,11 +53,92 @@ namespace Host
                 "deliveryTarget", Target(foodTruck, "DeliveryTarget"),
                 "deliveryTime", FOOD_DELIVERY_HOUR));
 
+            var bus = Vehicle(root, "SchoolBus", out start, out leave, out parts);
+            Scene.Add<SchoolBus>(bus, Join(parts,
+                "startingPosition", start,
+                "leavePosition", leave,
+                "studentEntryTarget", Target(bus, "StudentEntryTarget")));
+            BusStopPanel(root);
+
             foreach (Transform child in Children(root))
             {
                 child.gameObject.SetActive(true);
             }
             return root;
+        }
+
+        /// <summary>
+        /// A student's rides: with a stop, it walks to the stop and waits there; once the school
+        /// bus is parked at the stop, it walks to the bus's door and boards. Each atom action of a
+        /// walk stops short once the bus has passed the stop.
+        /// </summary>
+        public static GoapDomain SchoolBusRiderDomain()
+        {
+            var domain = new GoapDomain();
+            domain.AddConditionResolver("HasBusStop", new HasPreferredBusStop());
+            domain.AddConditionResolver("AtBusStop", new IsAtPreferredBusStop());
+            domain.AddConditionResolver("SchoolBusAtBusStop", new IsSchoolBusAtPreferredBusStop());
+            domain.AddAction("WalkToBusStop")
+                .AddPrecondition("HasBusStop", true)
+                .AddPrecondition("AtBusStop", false)
+                .AddEffect("AtBusStop", true)
+                .AddAtomAction(new GetPreferredBusStopZone { result = new NamedInt(BUS_STOP_ZONE_ID, -1) })
+                .AddAtomAction(new MoveToBusStopZoneTile { zoneType = new NamedString("busStopZoneType", ZoneType.BUS_STOP.Id), zoneId = new NamedInt(BUS_STOP_ZONE_ID, -1) });
+            domain.AddAction("WaitForSchoolBus")
+                .AddPrecondition("AtBusStop", true)
+                .AddPrecondition("SchoolBusAtBusStop", false)
+                .AddEffect(WAITED_FOR_SCHOOL_BUS, true)
+                .AddAtomAction(new WaitForSchoolBus());
+            domain.AddAction("BoardSchoolBus")
+                .AddPrecondition("AtBusStop", true)
+                .AddPrecondition("SchoolBusAtBusStop", true)
+                .AddEffect(RODE_SCHOOL_BUS, true)
+                .AddAtomAction(new GetSchoolBusEntryTile { result = new NamedIntVector2(SCHOOL_BUS_TILE, null) })
+                .AddAtomAction(new MoveToSchoolBus { target = new NamedIntVector2(SCHOOL_BUS_TILE, null) })
+                .AddAtomAction(new BoardSchoolBus());
+            return domain;
+        }
+
+        /// <summary>
+        /// The bus stop's panel: a row for each year level with its seats' field and cost and its
+        /// buttons (IncreaseBusFreshmen, DecreaseBus..., AddAllBus..., RemoveAllBus...) bound with
+        /// the row's index, the totals, the stop's required objects and the button that confirms
+        /// the seats for the next trips (ConfirmBusSeats).
+        /// </summary>
+        private static void BusStopPanel(GameObject root)
+        {
+            var panel = Scene.Create("BusStopDetailsPanel", root.transform);
+            var rows = new SchoolBusUsageRow[StudentsScene.YEAR_LEVELS.Length];
+            // The panel requires a SignalIntegrityHandler beside it, as the engine adds it.
+            Scene.Add<Common.Signal.SignalIntegrityHandler>(panel);
+            for (int i = 0; i < rows.Length; i++)
+            {
+                string level = StudentsScene.YEAR_LEVELS[i];
+                var row = Scene.Create("SchoolBusUsageRow" + level, panel.transform);
+                var seats = Scene.Child<InputField>(row, "BusSeats" + level);
+                rows[i] = Scene.Add<SchoolBusUsageRow>(row, "yearLevel", i, "studentsInputField", seats, "costText", Scene.Child<Text>(row, "BusCost" + level));
+                row.SetActive(true);
+            }
+            var requiredObjects = Scene.Create("RequiredObjects", panel.transform);
+            var panelHandler = Scene.Add<BusStopDetailsPanel>(panel,
+                "rows", rows,
+                "totalBusStopStudentsText", Scene.Child<Text>(panel, "TotalBusStopStudents"),
+                "totalStudentsText", Scene.Child<Text>(panel, "TotalStudents"),
+                "totalCostText", Scene.Child<Text>(panel, "TotalBusCost"),
+                "requiredObjectsDisplayHandler", Scene.Add<RequiredObjectsDisplayHandler>(requiredObjects, "requiredObjectDisplayParent", (RectTransform)requiredObjects.transform));
+            requiredObjects.SetActive(true);
+            for (int i = 0; i < rows.Length; i++)
+            {
+                string level = StudentsScene.YEAR_LEVELS[i];
+                foreach (string method in new[] { "IncreaseStudents", "DecreaseStudents", "AddAllStudents", "RemoveAllStudents" })
+                {
+                    string buttonName = method.Replace("Students", "Bus") + level;
+                    Scene.Child<Button>(rows[i].gameObject, buttonName).onClick.AddPersistentListener(panelHandler, method, i);
+                }
+                rows[i].StudentsInputField.onEndEdit.AddPersistentListener(panelHandler, "OnEndEdit", i);
+            }
+            var confirm = Scene.Child<Button>(panel, "ConfirmBusSeats");
+            Scene.Add<DispatchSignalOnPointerClick>(confirm.gameObject, "signalName", GameSignals.RESET_BUS_STOP_STUDENT_COUNTS.Name, "uiElement", confirm);
         }
 
         /// <summary>

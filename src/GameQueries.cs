@@ -147,5 +147,20 @@ namespace Game
         public static readonly Query<object, int> GET_TOTAL_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_SCHOOL_POPULATION = new Query<object, int>();
+        public static readonly Query<object, bool> IS_SCHOOL_BUS_PARKED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_SCHOOL_BUS_INSIDE_MAP = new Query<object, bool>();
+        public static readonly Query<object, int> GET_CURRENT_BUS_STOP_LOCATION_ZONE_ID = new Query<object, int>();
+        public static readonly Query<object, Vector3> GET_BUS_STOP_ENTRY_POSITION = new Query<object, Vector3>();
+        public static readonly Query<float, bool> SCHOOL_BUS_HAS_PASSED = new Query<float, bool>();
+        public static readonly Query<object, int> GET_BUS_STOP_AUTO_YEAR_LEVEL = new Query<object, int>();
+        public static readonly Query<object, bool> HAS_BUS_STOP_ZONES = new Query<object, bool>();
+        public static readonly Query<int, int> GET_RIGHTMOST_BUS_STOP_ID_BY_YEAR_LEVEL = new Query<int, int>();
+        public static readonly Query<int, int> GET_NUMBER_OF_STUDENTS_IN_BUS_STOP = new Query<int, int>();
+        public static readonly Query<object, int> GET_CURRENT_BUS_STOP_LOCATION_YEAR_LEVEL = new Query<object, int>();
+        public static readonly Query<int, int> GET_AVAILABLE_SCHOOL_BUS_SLOT_BY_YEAR_LEVEL = new Query<int, int>();
+        public static readonly Query<int, int> GET_ALLOWED_STUDENTS_AT_BUS_STOP_BY_YEAR_LEVEL = new Query<int, int>();
+        public static readonly Query<object, int> GET_TOTAL_AVAILABLE_STUDENT_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_TOTAL_ALLOWED_BUS_STOP_STUDENTS = new Query<object, int>();
+        public static readonly Query<object, int> GET_TOTAL_COST_OF_BUS_STOP_USAGE = new Query<object, int>();
     }
 }

@@ -499,6 +499,14 @@ namespace Game
         public static readonly Signal REFRIGERATOR_ADDED = new Signal("RefrigeratorAdded");
         public static readonly Signal REFRIGERATOR_REMOVED = new Signal("RefrigeratorRemoved");
         public static readonly TypedSignal<SchoolPopulationChanged> SCHOOL_POPULATION_CHANGED = new TypedSignal<SchoolPopulationChanged>();
+        public static readonly TypedSignal<ScheduleChanged> SCHEDULE_CHANGED = new TypedSignal<ScheduleChanged>();
+        public static readonly Signal COLLECT_SCHOOL_BUS_RIDERS = new Signal("CollectSchoolBusRiders");
+        public static readonly TypedSignal<int> SCHOOL_BUS_IS_PARKED_AT_BUS_STOP = new TypedSignal<int>();
+        public static readonly Signal SCHOOL_BUS_LEFT_THE_SCHOOL = new Signal("SchoolBusLeftTheSchool");
+        public static readonly TypedSignal<int> ASSIGNED_STUDENT_TO_BUS_STOP = new TypedSignal<int>();
+        public static readonly Signal RESET_BUS_STOP_STUDENT_COUNTS = new Signal("ResetBusStopStudentCounts");
+        public static readonly TypedSignal<SchoolBusRowTextChangedParameter> SCHOOL_BUS_REPORTS_ROW_CHANGED = new TypedSignal<SchoolBusRowTextChangedParameter>();
+        public static readonly TypedSignal<SchoolBusCosts> SCHOOL_BUS_COST_CHANGED = new TypedSignal<SchoolBusCosts>();
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

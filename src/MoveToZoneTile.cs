@@ -4,14 +4,18 @@ using GoapBrain;
 namespace Game
 {
     /// <summary>
-    /// Walks the character to a random tile of a random zone of the type in zoneType; fails when
-    /// there is no zone of the type.
+    /// Walks the character to a random tile of a random zone of the type in zoneType, or of the
+    /// zone of the type whose id is in zoneId when that is given (0 or more); fails when there is
+    /// no such zone.
     /// </summary>
     [Group("Game.Character")]
     public class MoveToZoneTile : ComponentAction<Character>
     {
         [EditorHint("Selection")]
         public NamedString zoneType { get; set; }
+
+        [EditorHint("Selection")]
+        public NamedInt zoneId { get; set; }
 
         public override GoapResult Start(GoapAgent agent)
         {
@@ -27,7 +31,11 @@ namespace Game
                 return GoapResult.Failed;
             }
 
-            Zone zone = zones[UnityEngine.Random.Range(0, zones.Count)];
+            Zone zone = zoneId != null && zoneId.Value >= 0 ? ZoneUtils.GetZoneWithId(zoneType.Value, zoneId.Value) : zones[UnityEngine.Random.Range(0, zones.Count)];
+            if (zone == null)
+            {
+                return GoapResult.Failed;
+            }
             CachedComponent.MoveTo(zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
             return GoapResult.INPROGRESS;
         }

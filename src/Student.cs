@@ -8,8 +8,8 @@ namespace Game
     /// <summary>
     /// A student of the school, the component on a student character: its id, year level and
     /// classroom seat, what it is like (needs, health, motivation, discipline, learning,
-    /// satisfaction, delinquency and traits) and its leaving. Taking a seat and giving one up are
-    /// told through STUDENT_ASSIGNED and STUDENT_UNASSIGNED.
+    /// satisfaction, delinquency and traits), its leaving and its rides on the school bus. Taking a
+    /// seat and giving one up are told through STUDENT_ASSIGNED and STUDENT_UNASSIGNED.
     /// </summary>
     public class Student : AcademiaComponent
     {
@@ -33,6 +33,7 @@ namespace Game
         private Health health;
         private Delinquency delinquency;
         private StudentLeavingComponent leavingComponent;
+        private SchoolBusRider schoolBusRider;
         private StudentSlot slot;
 
         private void Awake()
@@ -45,6 +46,7 @@ namespace Game
             health = GetRequiredComponent<Health>();
             delinquency = GetRequiredComponent<Delinquency>();
             leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
+            schoolBusRider = GetRequiredComponent<SchoolBusRider>();
         }
 
         public override void ResetStates()
@@ -101,6 +103,8 @@ namespace Game
 
         public StudentLeavingComponent LeavingComponent => leavingComponent;
 
+        public SchoolBusRider SchoolBusRider => schoolBusRider;
+
         public Needs Needs { get; private set; }
 
         public Motivation Motivation { get; private set; }
@@ -117,6 +121,14 @@ namespace Game
         public string GetStudentTrait(StudentTraitType type)
         {
             return traits[type];
+        }
+
+        /// <summary>
+        /// Drops what it is doing and plans for its goals again.
+        /// </summary>
+        public void ForceReplan()
+        {
+            goalSelector.ClearAndReplan();
         }
 
         /// <summary>

@@ -122,6 +122,11 @@ namespace Game
             components.Add(component);
         }
 
+        public void RemoveComponent(object component)
+        {
+            components.Remove(component);
+        }
+
         /// <summary>
         /// Null when the zone has no part of that type.
         /// </summary>

@@ -38,5 +38,54 @@ namespace Game
             }
             return null;
         }
+
+        public static bool IsZoneAsOptionUsable(Option<Zone> zone)
+        {
+            return zone.MatchExplicit<IsUsableMatcher, bool>(default);
+        }
+
+        /// <summary>
+        /// The zone's id; -1 for none.
+        /// </summary>
+        public static int GetZoneIdFromOption(Option<Zone> zone)
+        {
+            return zone.MatchExplicit<ZoneIdMatcher, int>(default);
+        }
+
+        /// <summary>
+        /// What the function answers for the zone's centre tile; false for no zone.
+        /// </summary>
+        public static bool MatchZoneCenter(Option<Zone> zone, System.Func<Common.Math.IntVector2, bool> function)
+        {
+            return zone.MatchExplicit<ZoneCenterMatcher, bool>(new ZoneCenterMatcher(function));
+        }
+
+        private readonly struct IsUsableMatcher : IFuncOptionMatcher<Zone, bool>
+        {
+            public bool OnSome(Zone zone) => zone.IsUsable;
+
+            public bool OnNone() => false;
+        }
+
+        private readonly struct ZoneIdMatcher : IFuncOptionMatcher<Zone, int>
+        {
+            public int OnSome(Zone zone) => zone.Id;
+
+            public int OnNone() => -1;
+        }
+
+        private readonly struct ZoneCenterMatcher : IFuncOptionMatcher<Zone, bool>
+        {
+            private readonly System.Func<Common.Math.IntVector2, bool> function;
+
+            public ZoneCenterMatcher(System.Func<Common.Math.IntVector2, bool> function)
+            {
+                this.function = function;
+            }
+
+            public bool OnSome(Zone zone) => function(zone.Center);
+
+            public bool OnNone() => false;
+        }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common;
 using Common.Math;
+using Common.Query;
 using Common.Signal;
 using UnityEngine;
 using Xunit;
@@ -188,6 +189,127 @@ namespace Game.Tests
             Assert.Equal(51.5f, FoodTruck().position.x);
             Assert.False(tasks.Last(task => task.id == "NoDeliveryZoneTask").active);
             Assert.Equal("Add 1 more refrigerators to the kitchens.", tasks.Last(task => task.id == "NeedsRefrigeratorTask").text);
+        }
+
+        private static Zone ZoneAt(int x, int y) => TileUtils.ResolveTileGrid().GetTile(x, y).Zone;
+
+        /// <summary>
+        /// A loaded school (its entrance at the lot's right edge, where students come in) whose
+        /// year has started, with a freshmen's bus stop near the entrance and two seats booked
+        /// for the freshmen.
+        /// </summary>
+        private static Zone SchoolWithABusStop(int freshmen)
+        {
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            // The building tools work once the title screen has gone.
+            PassSplash();
+            Execute("mode FreshmenBusStopZone BusStopZone", "drag 150 6 152 8", "object BusStopSign 150 8", $"AddStudents 1 {freshmen}");
+            Execute("pointer click IncreaseBusFreshmen", "pointer click IncreaseBusFreshmen", "pointer click ConfirmBusSeats");
+            Execute("signal START_SCHOOL_YEAR");
+            Time.fixedStep = 0.25f;
+            Engine.RunFor(5f);
+            Time.fixedStep = Host.Program.STEP;
+            return ZoneAt(150, 6);
+        }
+
+        private static Student[] Students()
+        {
+            return QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents").ListEntries.ToArray();
+        }
+
+        [Fact]
+        public void RidersWalkToTheirStopAndBoardTheSchoolBusThatStopsThere()
+        {
+            Zone stop = SchoolWithABusStop(3);
+            var assigned = Record(GameSignals.ASSIGNED_STUDENT_TO_BUS_STOP);
+            var left = Record(GameSignals.SCHOOL_BUS_LEFT_THE_SCHOOL);
+            var parkedAt = Record(GameSignals.SCHOOL_BUS_IS_PARKED_AT_BUS_STOP);
+            RunMinutes(61);
+            // At the drop-off hour the two booked seats go to two freshmen, who walk to the stop.
+            Assert.Equal(new[] { 1, 1 }, assigned);
+            Assert.Equal(0, GameQueries.GET_AVAILABLE_SCHOOL_BUS_SLOT_BY_YEAR_LEVEL.Execute(1));
+            Student[] riders = Students().Where(student => student.SchoolBusRider.HasPreferredBusStop).ToArray();
+            Assert.Equal(2, riders.Length);
+            Assert.Equal(2, GameQueries.GET_NUMBER_OF_STUDENTS_IN_BUS_STOP.Execute(stop.Id));
+
+            for (int minute = 0; minute < 60 && left.Count == 0; minute++)
+            {
+                RunMinutes(1);
+            }
+            Assert.Equal(new[] { stop.Id }, parkedAt);
+            Assert.Single(left);
+            // Both boarded at the bus's door, on the lot's tile behind the bus in front of the stop.
+            Assert.All(riders, rider => Assert.False(rider.SchoolBusRider.HasPreferredBusStop));
+            Assert.All(riders, rider => Assert.Equal(new IntVector2(151, Host.VehiclesScene.ROAD_ROW + 2), TileUtils.ResolveTile(rider.transform.position).Position));
+            Assert.Equal(2, GameQueries.GET_AVAILABLE_SCHOOL_BUS_SLOT_BY_YEAR_LEVEL.Execute(1));
+        }
+
+        private static string Label(string name)
+        {
+            GameObject label = GameObject.Find(name);
+            return label.GetComponent<UnityEngine.UI.Text>()?.text ?? label.GetComponent<UnityEngine.UI.InputField>().text;
+        }
+
+        [Fact]
+        public void BusStopPanelBooksSeatsWithinEachYearLevelsStudentsForTheNextTrips()
+        {
+            var tasks = Record(GameSignals.UPDATE_OTHER_TASK_IN_TODO_PANEL);
+            var costs = Record(GameSignals.SCHOOL_BUS_COST_CHANGED);
+            Execute("zone BusStopZone 30 6 31 7", "AddStudents 1 5", "AddStudents 2 1");
+            for (int i = 0; i < 6; i++)
+            {
+                Execute("pointer click IncreaseBusFreshmen");
+            }
+            Execute("pointer click AddAllBusSophomore", "pointer click DecreaseBusJunior");
+            // Five freshmen can have no more than five seats, at $2 a day each.
+            Assert.Equal(new[] { "5", "$10 / day", "1", "0" }, new[] { "BusSeatsFreshmen", "BusCostFreshmen", "BusSeatsSophomore", "BusSeatsJunior" }.Select(Label));
+            Assert.Equal(new[] { "6", "6", "$12 / day" }, new[] { "TotalBusStopStudents", "TotalStudents", "TotalBusCost" }.Select(Label));
+            Assert.Equal(6, GameQueries.GET_TOTAL_ALLOWED_BUS_STOP_STUDENTS.Execute());
+            Assert.Equal(12, GameQueries.GET_TOTAL_COST_OF_BUS_STOP_USAGE.Execute());
+            Assert.Equal(5, GameQueries.GET_ALLOWED_STUDENTS_AT_BUS_STOP_BY_YEAR_LEVEL.Execute(1));
+            Assert.Equal(10, costs.Last().freshmen);
+            // With a stop, a year level without seats is a task.
+            Assert.Equal("Book school bus seats for every year level.", tasks.Last(task => task.id == "NoStudentAssignedToSchoolBusTask").text);
+
+            // A count that is not a number is none; the seats count for the bus once confirmed.
+            Execute("type Game.SchoolBusZone.SchoolBusUsageRow seven");
+            Assert.Equal("0", Label("BusSeatsFreshmen"));
+            Assert.Equal(0, GameQueries.GET_TOTAL_AVAILABLE_STUDENT_COUNT.Execute());
+            Execute("pointer click ConfirmBusSeats");
+            Assert.Equal(1, GameQueries.GET_TOTAL_AVAILABLE_STUDENT_COUNT.Execute());
+            Assert.Equal(1, GameQueries.GET_AVAILABLE_SCHOOL_BUS_SLOT_BY_YEAR_LEVEL.Execute(2));
+        }
+
+        [Fact]
+        public void RidersGoToTheRightmostStopOfTheirLevelWhichTheBusVisitsFirstAndLeaveItWhenTheyLeaveTheSchool()
+        {
+            PassSplash();
+            Execute("mode SeniorBusStopZone BusStopZone", "drag 140 6 142 7", "object BusStopSign 140 7",
+                "mode AllBusStopZone BusStopZone", "drag 120 6 122 7", "object BusStopSign 120 7",
+                "mode FreshmenBusStopZone BusStopZone", "drag 100 6 102 7", "object BusStopSign 100 7");
+            Zone allLevels = ZoneAt(120, 6);
+            // Each tool's stop serves its level: the seniors' rightmost stop is theirs.
+            Assert.Equal(ZoneAt(140, 6).Id, GameQueries.GET_RIGHTMOST_BUS_STOP_ID_BY_YEAR_LEVEL.Execute(4));
+            Assert.Equal(allLevels.Id, GameQueries.GET_RIGHTMOST_BUS_STOP_ID_BY_YEAR_LEVEL.Execute(1));
+            Execute("AddStudents 1 2", "pointer click AddAllBusFreshmen", "pointer click ConfirmBusSeats", "signal START_SCHOOL_YEAR");
+            Time.fixedStep = 0.25f;
+            Engine.RunFor(5f);
+            RunMinutes(61);
+            // The senior stop is further right, but not for freshmen.
+            Assert.Equal(2, GameQueries.GET_NUMBER_OF_STUDENTS_IN_BUS_STOP.Execute(allLevels.Id));
+            Assert.Equal(0, GameQueries.GET_NUMBER_OF_STUDENTS_IN_BUS_STOP.Execute(ZoneAt(100, 6).Id));
+
+            // A rider who leaves the school leaves its stop and its seat.
+            Execute("ExpelNumberOfStudents 1 \"false\"");
+            Assert.Equal(1, GameQueries.GET_NUMBER_OF_STUDENTS_IN_BUS_STOP.Execute(allLevels.Id));
+            Assert.Equal("1", Label("BusSeatsFreshmen"));
+
+            // The bus passes the empty senior stop and parks at the stop of all levels.
+            RunMinutes(8);
+            Assert.True(GameQueries.IS_SCHOOL_BUS_PARKED.Execute());
+            Assert.Equal(5, GameQueries.GET_CURRENT_BUS_STOP_LOCATION_YEAR_LEVEL.Execute());
+            Assert.True(GameQueries.SCHOOL_BUS_HAS_PASSED.Execute(141));
+            Assert.False(GameQueries.SCHOOL_BUS_HAS_PASSED.Execute(101));
         }
     }
 }

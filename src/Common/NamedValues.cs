@@ -20,7 +20,10 @@ namespace Common
             Value = value;
         }
 
-        public int Value { get; }
+        /// <summary>
+        /// Set by the actions that write their result into the variable.
+        /// </summary>
+        public int Value { get; set; }
     }
 
     public class NamedFloat : NamedVariable

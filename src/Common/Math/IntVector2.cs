@@ -32,6 +32,16 @@ namespace Common.Math
             Set(other.x, other.y);
         }
 
+        /// <summary>
+        /// The square of the distance to the other tile: 25 from (0, 0) to (3, 4).
+        /// </summary>
+        public int SquareDistanceTo(IntVector2 other)
+        {
+            int dx = other.x - x;
+            int dy = other.y - y;
+            return dx * dx + dy * dy;
+        }
+
         public override bool Equals(object obj)
         {
             return obj is IntVector2 other && x == other.x && y == other.y;

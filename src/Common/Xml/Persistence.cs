@@ -142,8 +142,21 @@ namespace Common
 
         public void Write(XmlWriter writer, object instance)
         {
-            writer.WriteStartElement(elementName);
+            Start(writer);
             WriteProperties(writer, instance);
+            End(writer);
+        }
+
+        /// <summary>
+        /// Opens the element named after the type; WriteProperties then writes into it.
+        /// </summary>
+        public void Start(XmlWriter writer)
+        {
+            writer.WriteStartElement(elementName);
+        }
+
+        public void End(XmlWriter writer)
+        {
             writer.WriteEndElement();
         }
 
