@@ -10,7 +10,7 @@ namespace Host
     /// <summary>
     /// The vehicles' part of the scene: the garbage truck and the collection of its bags, the food
     /// truck and the refrigerators that it fills, the school bus with the bus stops' owner and
-    /// panel, and the students' rides. Each
+    /// panel, and the students' rides, and the ambulance. Each
     /// vehicle waits past the lot's right edge on the road, its start and leave points beside it,
     /// with its body, wheels, exhaust smoke and engine sounds (blank art, silent audio).
     /// </summary>
@@ -59,6 +59,12 @@ namespace Host
                 "leavePosition", leave,
                 "studentEntryTarget", Target(bus, "StudentEntryTarget")));
             BusStopPanel(root);
+
+            var ambulance = Vehicle(root, "Ambulance", out start, out leave, out parts);
+            Scene.Add<CallAmbulanceHandler>(ambulance, Join(parts,
+                "startingPosition", start,
+                "leavePosition", leave,
+                "characterTarget", Target(ambulance, "CharacterTarget")));
 
             foreach (Transform child in Children(root))
             {

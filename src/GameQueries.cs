@@ -162,5 +162,7 @@ namespace Game
         public static readonly Query<object, int> GET_TOTAL_AVAILABLE_STUDENT_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_TOTAL_ALLOWED_BUS_STOP_STUDENTS = new Query<object, int>();
         public static readonly Query<object, int> GET_TOTAL_COST_OF_BUS_STOP_USAGE = new Query<object, int>();
+        public static readonly Query<object, Vector3> GET_AMBULANCE_ENTRY_POSITION = new Query<object, Vector3>();
+        public static readonly Query<object, bool> IS_AMBULANCE_PARKED = new Query<object, bool>();
     }
 }

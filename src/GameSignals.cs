@@ -507,6 +507,11 @@ namespace Game
         public static readonly Signal RESET_BUS_STOP_STUDENT_COUNTS = new Signal("ResetBusStopStudentCounts");
         public static readonly TypedSignal<SchoolBusRowTextChangedParameter> SCHOOL_BUS_REPORTS_ROW_CHANGED = new TypedSignal<SchoolBusRowTextChangedParameter>();
         public static readonly TypedSignal<SchoolBusCosts> SCHOOL_BUS_COST_CHANGED = new TypedSignal<SchoolBusCosts>();
+        public static readonly Signal NOTIFY_AMBULANCE_TO_ENTER_SCHOOL = new Signal("NotifyAmbulanceToEnterSchool");
+        public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_AMBULANCE = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_AMBULANCE_LIST = new TypedSignal<CharacterParameter>();
+        public static readonly Signal AMBULANCE_LEFT = new Signal("AmbulanceLeft");
+        public static readonly TypedSignal<YearLevelStudentCountChanged> YEAR_LEVEL_STUDENT_COUNT_CHANGED = new TypedSignal<YearLevelStudentCountChanged>();
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

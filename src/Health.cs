@@ -28,6 +28,7 @@ namespace Game
 
         public override void ResetStates()
         {
+            IsSentToAmbulance = false;
             damages.Clear();
             foreach (HealthDamageCause cause in HealthDamageCause.ALL)
             {
@@ -38,6 +39,11 @@ namespace Game
         public IReadOnlyDictionary<HealthDamageCause, HealthDamage> HealthDamageCauseMap => damages;
 
         public bool IsSick { get; private set; }
+
+        /// <summary>
+        /// Whether it is on the list of the ambulance that was called for the sick.
+        /// </summary>
+        public bool IsSentToAmbulance { get; set; }
 
         public void AddObserver(IHealthObserver observer)
         {

@@ -311,5 +311,45 @@ namespace Game.Tests
             Assert.True(GameQueries.SCHOOL_BUS_HAS_PASSED.Execute(141));
             Assert.False(GameQueries.SCHOOL_BUS_HAS_PASSED.Execute(101));
         }
+
+        [Fact]
+        public void AmbulanceComesWhenCalledAndLeavesOnceNoStudentOnItsListIsLeftToTake()
+        {
+            // A loaded school, its entrance at the lot's right edge, with two students.
+            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            Execute("AddStudents 2 2");
+            Student[] students = Students();
+            var counts = Record(GameSignals.YEAR_LEVEL_STUDENT_COUNT_CHANGED);
+            var left = Record(GameSignals.AMBULANCE_LEFT);
+            // The sick students' report puts them on the ambulance's list and calls it.
+            foreach (Student student in students)
+            {
+                student.Health.IsSentToAmbulance = true;
+                GameSignals.ADD_STUDENT_TO_AMBULANCE.Dispatch(new CharacterParameter(student.gameObject));
+            }
+            GameSignals.NOTIFY_AMBULANCE_TO_ENTER_SCHOOL.Dispatch();
+            for (int frame = 0; frame < 300 && !GameQueries.IS_AMBULANCE_PARKED.Execute(); frame++)
+            {
+                Engine.Frame();
+            }
+            Transform ambulance = GameObject.Find("Ambulance").transform;
+            Assert.Equal(new Vector2(159.5f, Host.VehiclesScene.ROAD_ROW + 0.5f), (Vector2)ambulance.position);
+            Assert.Equal(ambulance.position, GameQueries.GET_AMBULANCE_ENTRY_POSITION.Execute());
+
+            // One gets in: its year level is counted again, and the ambulance waits for the other.
+            GameSignals.REMOVE_STUDENT_FROM_AMBULANCE_LIST.Dispatch(new CharacterParameter(students[0].gameObject));
+            Assert.Equal(new[] { 2 }, counts.Select(count => count.yearLevel));
+            Assert.True(GameQueries.IS_AMBULANCE_PARKED.Execute());
+
+            // The other is not sick: within a second it is dropped from the list, and the ambulance
+            // leaves.
+            Time.fixedStep = 0.25f;
+            Engine.RunFor(1.5f);
+            Assert.False(GameQueries.IS_AMBULANCE_PARKED.Execute());
+            Engine.RunFor(10f);
+            Time.fixedStep = Host.Program.STEP;
+            Assert.Single(left);
+            Assert.Equal((Vector2)GameObject.Find("AmbulanceStart").transform.position, (Vector2)ambulance.position);
+        }
     }
 }

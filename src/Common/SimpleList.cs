@@ -52,6 +52,11 @@ namespace Common
             buffer[--count] = default;
         }
 
+        public bool Contains(T item)
+        {
+            return Array.IndexOf(buffer, item, 0, count) >= 0;
+        }
+
         /// <summary>
         /// Removes the first item equal to the one given; false when none is.
         /// </summary>
