@@ -39,7 +39,9 @@ namespace Host
 
         /// <summary>
         /// The students' goal. Their domain has the basketball games' actions (a period at a
-        /// court); their other AI comes with the areas that move them.
+        /// court), and before it they ride the school bus when they have a stop
+        /// (VehiclesScene.AddSchoolBusRiderActions); their other AI comes with the areas that move
+        /// them.
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
 
@@ -86,12 +88,13 @@ namespace Host
 
         /// <summary>
         /// A student character: the parts every character has, a head and a face drawn over its
-        /// body, a student's schedule, health, delinquency and leaving, and its basketball player's
-        /// parts.
+        /// body, a student's schedule, health, delinquency, leaving and school bus rides, and its
+        /// basketball player's parts.
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var prefab = CharactersScene.CharacterPrefab("Student", BasketballScene.StudentDomain(STUDENT_GOAL), STUDENT_GOAL);
+            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.StudentDomain(STUDENT_GOAL));
+            var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
@@ -100,6 +103,7 @@ namespace Host
             Scene.Add<Delinquency>(prefab);
             Scene.Add<CharacterTinter>(prefab);
             Scene.Add<StudentLeavingComponent>(prefab);
+            Scene.Add<SchoolBusRider>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             BasketballScene.AddPlayer(prefab);
             return prefab;

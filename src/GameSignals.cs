@@ -492,6 +492,29 @@ namespace Game
         // Basketball
         public static readonly TypedSignal<ScheduleChanged> SCHEDULE_CHANGED = new TypedSignal<ScheduleChanged>();
 
+        // Vehicles
+        public static readonly Signal START_TRASH_COLLECTION = new Signal("StartTrashCollection");
+        public static readonly Signal TRASH_COLLECTION_STARTED = new Signal("TrashCollectionStarted");
+        public static readonly Signal TRASH_TRUCK_LEFT = new Signal("TrashTruckLeft");
+        public static readonly Signal FOOD_DELIVERED = new Signal("FoodDelivered");
+        public static readonly Signal GET_FOOD_DELIVERY_STOCK = new Signal("GetFoodDeliveryStock");
+        public static readonly Signal ADD_CARRY_FOOD_DELIVERY_TASK = new Signal("AddCarryFoodDeliveryTask");
+        public static readonly Signal REFRIGERATOR_ADDED = new Signal("RefrigeratorAdded");
+        public static readonly Signal REFRIGERATOR_REMOVED = new Signal("RefrigeratorRemoved");
+        public static readonly TypedSignal<SchoolPopulationChanged> SCHOOL_POPULATION_CHANGED = new TypedSignal<SchoolPopulationChanged>();
+        public static readonly Signal COLLECT_SCHOOL_BUS_RIDERS = new Signal("CollectSchoolBusRiders");
+        public static readonly TypedSignal<int> SCHOOL_BUS_IS_PARKED_AT_BUS_STOP = new TypedSignal<int>();
+        public static readonly Signal SCHOOL_BUS_LEFT_THE_SCHOOL = new Signal("SchoolBusLeftTheSchool");
+        public static readonly TypedSignal<int> ASSIGNED_STUDENT_TO_BUS_STOP = new TypedSignal<int>();
+        public static readonly Signal RESET_BUS_STOP_STUDENT_COUNTS = new Signal("ResetBusStopStudentCounts");
+        public static readonly TypedSignal<SchoolBusRowTextChangedParameter> SCHOOL_BUS_REPORTS_ROW_CHANGED = new TypedSignal<SchoolBusRowTextChangedParameter>();
+        public static readonly TypedSignal<SchoolBusCosts> SCHOOL_BUS_COST_CHANGED = new TypedSignal<SchoolBusCosts>();
+        public static readonly Signal NOTIFY_AMBULANCE_TO_ENTER_SCHOOL = new Signal("NotifyAmbulanceToEnterSchool");
+        public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_AMBULANCE = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_AMBULANCE_LIST = new TypedSignal<CharacterParameter>();
+        public static readonly Signal AMBULANCE_LEFT = new Signal("AmbulanceLeft");
+        public static readonly TypedSignal<YearLevelStudentCountChanged> YEAR_LEVEL_STUDENT_COUNT_CHANGED = new TypedSignal<YearLevelStudentCountChanged>();
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

@@ -14,8 +14,8 @@ namespace Game
         public static Vector3 ResolveCenter(this ObjectData objectData)
         {
             Common.WorldGrid grid = TileUtils.ResolveTileGrid().WorldGrid;
-            Vector3 min = grid.GetCellCenter(objectData.MinPos.x, objectData.MinPos.y);
-            Vector3 max = grid.GetCellCenter(objectData.MaxPos.x, objectData.MaxPos.y);
+            Vector3 min = grid.GetTileCenterWorldPosition(objectData.MinPos.x, objectData.MinPos.y);
+            Vector3 max = grid.GetTileCenterWorldPosition(objectData.MaxPos.x, objectData.MaxPos.y);
             return (min + max) * 0.5f;
         }
     }

@@ -14,8 +14,8 @@ namespace Game
     /// a student who has left goes home at the end of the day and is taken off the lot. A
     /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
-    /// next year. As the hours pass, the students' schedules come to each hour's entries and the
-    /// change is told (SCHEDULE_CHANGED).
+    /// next year; SCHOOL_POPULATION_CHANGED tells when students come or leave. As the hours pass,
+    /// the students' schedules come to each hour's entries and the change is told (SCHEDULE_CHANGED).
     /// </summary>
     public class StudentManager : CharacterTypeManager<Student>
     {
@@ -73,6 +73,8 @@ namespace Game
             Assertion.AssertNotNull(objectPool);
 
             GameQueries.GET_STUDENT_COUNT.RegisterProvider(_ => CountStudents(student => !student.LeavingComponent.LeftSchool));
+            // The school's population is its students in school until the staff come.
+            GameQueries.GET_SCHOOL_POPULATION.RegisterProvider(_ => CountStudents(student => !student.LeavingComponent.LeftSchool));
             GameQueries.GET_TOTAL_STUDENT_COUNT.RegisterProvider(_ => CharacterCount);
             GameQueries.GET_EXPELLED_FRESHMEN_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.FRESHMEN));
             GameQueries.GET_EXPELLED_SOPHOMORE_COUNT.RegisterProvider(_ => CountExpelled(YearLevel.SOPHOMORE));
@@ -93,6 +95,7 @@ namespace Game
             GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
             AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
+            AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, _ => GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged()));
         }
 
         protected override void OnDestroy()
@@ -183,6 +186,7 @@ namespace Game
                 }
                 Seat(student);
             }
+            GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged());
         }
 
         private Student Create(int yearLevel, Vector3 position)

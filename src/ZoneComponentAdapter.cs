@@ -1,11 +1,25 @@
+using Common;
+
 namespace Game
 {
     /// <summary>
-    /// A part of a zone that its kind's manager gives it when it is made (a court's basketball
-    /// game handler, say), and that knows its zone.
+    /// A part that a ZoneComponentManager keeps for each zone of its type, such as a bus stop or
+    /// a court's basketball game: its zone, and the zone's id, which is saved with it.
     /// </summary>
-    public abstract class ZoneComponentAdapter
+    public class ZoneComponentAdapter
     {
-        public Zone Zone { get; internal set; }
+        /// <summary>
+        /// Null until the manager attaches it to its zone.
+        /// </summary>
+        public Zone Zone { get; private set; }
+
+        [Persist]
+        public int ZoneId { get; set; } = -1;
+
+        internal void Attach(Zone zone)
+        {
+            Zone = zone;
+            ZoneId = zone.Id;
+        }
     }
 }

@@ -1,13 +1,15 @@
 using System.Collections.Generic;
-using Common;
 using Common.Signal;
 using UnityEngine;
 
 namespace Game
 {
     /// <summary>
-    /// Gives each zone of its kind (zoneType, an id of Zones.xml, as the scene sets it) a part of
-    /// type T when the zone is made, and takes it away when the zone is removed.
+    /// Keeps a part for each zone of its type (zoneType, set by the scene): a zone that is made
+    /// gets a new one (OnNewComponentCreated), which it holds as its own component, and a zone
+    /// that is removed loses it (OnComponentRemoved). Parts read from a save wait among the loaded
+    /// ones until the load is done, then take the place of those of their zones; a loaded part
+    /// whose zone is gone is dropped.
     /// </summary>
     public abstract class ZoneComponentManager<T> : SignalHandlerAcademiaComponent where T : ZoneComponentAdapter, new()
     {
@@ -15,18 +17,51 @@ namespace Game
         private string zoneType;
 
         private readonly List<T> components = new List<T>();
+        private readonly List<T> loadedComponents = new List<T>();
 
-        /// <summary>
-        /// The parts of the zones of its kind, in the order the zones were made.
-        /// </summary>
         protected IReadOnlyList<T> Components => components;
+
+        protected int ComponentCount => components.Count;
 
         protected override void Awake()
         {
             base.Awake();
-            Assertion.AssertNotEmpty(zoneType, "Zone type");
             AddSignalListener(GameSignals.ZONE_CREATED, OnZoneCreated);
             AddSignalListener(GameSignals.ZONE_REMOVED, OnZoneRemoved);
+            AddSignalListener(GameSignals.DESERIALIZATION_DONE, OnDeserializationDone);
+        }
+
+        /// <summary>
+        /// Null when no part has the zone id.
+        /// </summary>
+        protected T FindWithZoneId(int zoneId)
+        {
+            foreach (T component in components)
+            {
+                if (component.ZoneId == zoneId)
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
+
+        protected virtual void OnNewComponentCreated(T component)
+        {
+        }
+
+        protected virtual void OnComponentRemoved(T component)
+        {
+        }
+
+        protected void ClearLoadedComponents()
+        {
+            loadedComponents.Clear();
+        }
+
+        protected void AddToLoadedComponents(T component)
+        {
+            loadedComponents.Add(component);
         }
 
         private void OnZoneCreated(ISignalParameters parameters)
@@ -36,32 +71,53 @@ namespace Game
             {
                 return;
             }
-
-            var component = new T { Zone = zone };
-            zone.AddComponent(component);
-            components.Add(component);
+            var component = new T();
+            Add(component, zone);
+            OnNewComponentCreated(component);
         }
 
         private void OnZoneRemoved(ISignalParameters parameters)
         {
             var zone = (Zone)parameters.GetParameter("Zone");
-            for (int i = 0; i < components.Count; i++)
+            T component = FindWithZoneId(zone.Id);
+            if (zone.Type != zoneType || component == null)
             {
-                T component = components[i];
-                if (component.Zone == zone)
-                {
-                    components.RemoveAt(i);
-                    OnComponentRemoved(component);
-                    return;
-                }
+                return;
             }
+            Remove(component);
+            OnComponentRemoved(component);
         }
 
-        /// <summary>
-        /// What the kind does with the part of a zone that was removed.
-        /// </summary>
-        protected virtual void OnComponentRemoved(T component)
+        private void OnDeserializationDone(ISignalParameters parameters)
         {
+            foreach (T loaded in loadedComponents)
+            {
+                Zone zone = ZoneUtils.GetZoneWithId(zoneType, loaded.ZoneId);
+                if (zone == null)
+                {
+                    continue;
+                }
+                T replaced = FindWithZoneId(zone.Id);
+                if (replaced != null)
+                {
+                    Remove(replaced);
+                }
+                Add(loaded, zone);
+            }
+            loadedComponents.Clear();
+        }
+
+        private void Add(T component, Zone zone)
+        {
+            component.Attach(zone);
+            zone.AddComponent(component);
+            components.Add(component);
+        }
+
+        private void Remove(T component)
+        {
+            component.Zone.RemoveComponent(component);
+            components.Remove(component);
         }
     }
 }

@@ -154,7 +154,7 @@ namespace Game.Tests
             Host.Program.Execute("period PE 6 8 13 12");
             RunUntilPlaying(handler);
             GameObject ball = Ball(handler);
-            Vector3 courtCenter = TileUtils.ResolveTileGrid().WorldGrid.GetCellCenter(COURT_TILE.x, COURT_TILE.y);
+            Vector3 courtCenter = TileUtils.ResolveTileGrid().WorldGrid.GetTileCenterWorldPosition(COURT_TILE.x, COURT_TILE.y);
 
             // The inbounder of the team with the ball holds it, hidden, for a second.
             var carriers = students.FindAll(student => student.GetComponent<TaskDoer>().CarriedItemId == "Basketball");

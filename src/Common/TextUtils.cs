@@ -76,5 +76,13 @@ namespace Common
         {
             return new UnityEngine.Vector3(point.x + offset.x, point.y + offset.y, point.z);
         }
+
+        /// <summary>
+        /// Whether the two points are the same, each axis within Comparison's tolerance.
+        /// </summary>
+        public static bool Equals(UnityEngine.Vector3 a, UnityEngine.Vector3 b)
+        {
+            return a.x.TolerantEquals(b.x) && a.y.TolerantEquals(b.y) && a.z.TolerantEquals(b.z);
+        }
     }
 }
