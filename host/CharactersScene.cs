@@ -171,7 +171,7 @@ namespace Host
             return Blanks(names.ToArray());
         }
 
-        /// <summary>The pets' poses and the students' parts.</summary>
+        /// <summary>The pets' poses, the students' parts and the staff's.</summary>
         private static IEnumerable<string> SpriteSetIds()
         {
             foreach (var pet in PETS)
@@ -182,6 +182,10 @@ namespace Host
                 }
             }
             foreach (string setId in StudentsScene.SpriteSetIds())
+            {
+                yield return setId;
+            }
+            foreach (string setId in StaffScene.SpriteSetIds())
             {
                 yield return setId;
             }

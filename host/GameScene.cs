@@ -119,8 +119,7 @@ namespace Host
             Scene.Add<ZoneManager>(zones);
             var objects = Scene.Create("ObjectsRoot");
             Scene.Add<ObjectsManager>(objects);
-            var principals = Scene.Create("PrincipalManager");
-            Scene.Add<PrincipalManager>(principals);
+            var staff = StaffScene.LoadManagers();
 
             var emergencyLoan = Scene.Create("EmergencyLoanScreen");
             Scene.Add<EmergencyLoanHandler>(emergencyLoan, "text", Scene.Child<Text>(emergencyLoan, "Message"));
@@ -155,10 +154,11 @@ namespace Host
 
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, principals, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load() })
             {
                 go.SetActive(true);
             }
+            StaffScene.LoadPanels().SetActive(true);
         }
 
         /// <summary>A HUD toolbar, closed until the player opens it.</summary>

@@ -157,6 +157,9 @@ namespace Host
                 case "select":
                     Select(argument);
                     break;
+                case "fire":
+                    Fire(argument);
+                    break;
                 case "mode":
                     string[] modeWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     GameSignals.CHANGE_POINTER_BEHAVIOUR.ClearParameters();
@@ -312,6 +315,25 @@ namespace Host
             {
                 Dispatch(GameSignals.OPEN_STUDENT_PROFILE, "Student", student);
             }
+        }
+
+        /// <summary>
+        /// The staff context panel's fire button (the panel is not in the first commit): the fire
+        /// signal of the staff member's kind, with its object.
+        /// </summary>
+        private static void Fire(string name)
+        {
+            GameObject staff = GameObject.Find(name);
+            Signal fire = staff == null ? null
+                : staff.GetComponent<Accountant>() != null ? GameSignals.FIRE_ACCOUNTANT
+                : staff.GetComponent<Lawyer>() != null ? GameSignals.FIRE_LAWYER
+                : null;
+            if (fire == null)
+            {
+                Debug.Log("No staff member to fire: " + name);
+                return;
+            }
+            Dispatch(fire, "CharacterObject", staff);
         }
 
         private static void Click(string target)

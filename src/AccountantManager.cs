@@ -1,6 +1,7 @@
 namespace Game {
 	using System;
 	using Common;
+	using Common.Signal;
 	using UnityEngine;
 	using Common.Xml;
 

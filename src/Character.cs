@@ -33,13 +33,14 @@ namespace Game
         public override void ResetStates()
         {
             moving = false;
+            Gender = Gender.NONE;
         }
 
         public Vector3 WorldPosition => transform.position;
 
         public float MoveSpeed { get; set; }
 
-        public Gender Gender { get; set; }
+        public Gender Gender { get; set; } = Gender.NONE;
 
         /// <summary>
         /// The name as it is stored: a term of the translations, or the name the player typed.
@@ -48,6 +49,14 @@ namespace Game
         public string CharacterName { get; set; }
 
         public string LocalizedName => LocalizationCenter.GetTranslation(CharacterName);
+
+        /// <summary>
+        /// Gives it a random first name of its gender and a random last name.
+        /// </summary>
+        public void GenerateName()
+        {
+            CharacterName = CharacterNames.PickFirstName(Gender) + " " + CharacterNames.PickLastName();
+        }
 
         /// <summary>
         /// What it is doing: the action that its agent runs ("Actions/" and it is the action's

@@ -6,7 +6,8 @@ namespace Game
     /// <summary>
     /// Keeps the characters of one kind (pets, lawyers, accountants, ...) in the order they were
     /// added, for the kind's manager to create, find and remove them. Removing a character only
-    /// stops tracking it; its manager recycles it when it leaves the lot.
+    /// stops tracking it; its manager recycles it when it leaves the lot. Removing random ones
+    /// takes them off the lot at once.
     /// </summary>
     public abstract class CharacterTypeManager<T> : SignalHandlerAcademiaComponent where T : AcademiaComponent
     {
@@ -29,6 +30,20 @@ namespace Game
         protected void Remove(T character)
         {
             characters.Remove(character);
+        }
+
+        /// <summary>
+        /// Takes that many characters, picked at random (all of them when there are fewer), off
+        /// the lot at once: each is removed and recycled.
+        /// </summary>
+        protected void RemoveRandom(int count)
+        {
+            for (int i = 0; i < count && characters.Count > 0; i++)
+            {
+                T character = characters[Random.Range(0, characters.Count)];
+                characters.Remove(character);
+                (character as Common.IRecyclable)?.Recycle();
+            }
         }
 
         /// <summary>

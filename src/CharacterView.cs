@@ -29,14 +29,103 @@ namespace Game
             Assertion.AssertNotNull(body);
         }
 
+        private string type;
+        private string headType;
+        private string faceType;
+        private string gender;
+        private string headGender;
+        private string faceGender;
+
         /// <summary>
-        /// The kind of unique character, as SetAsUnique names it; null for none.
+        /// The kind of character: a unique one's, as SetAsUnique names it, or a generated one's
+        /// whose parts follow its kinds (below); null for none.
         /// </summary>
-        public string Type { get; private set; }
+        public string Type
+        {
+            get => type;
+            set
+            {
+                type = value;
+                ResolveParts();
+            }
+        }
+
+        /// <summary>
+        /// Whether it is drawn with its own body set alone. A character that is not is drawn with
+        /// the body of its type, the head of its head type and the face of its face type, each of
+        /// the part's gender (the sets "TYPE" "GENDER" Body, Head and Face: AccountantFemaleBody,
+        /// TeacherFemaleHead, GenericFemaleFace), once each is known.
+        /// </summary>
+        public bool Unique { get; set; }
+
+        public string HeadType
+        {
+            get => headType;
+            set
+            {
+                headType = value;
+                ResolveParts();
+            }
+        }
+
+        public string FaceType
+        {
+            get => faceType;
+            set
+            {
+                faceType = value;
+                ResolveParts();
+            }
+        }
+
+        /// <summary>
+        /// The gender of its body, by its id.
+        /// </summary>
+        public string Gender
+        {
+            get => gender;
+            set
+            {
+                gender = value;
+                ResolveParts();
+            }
+        }
+
+        public string HeadGender
+        {
+            get => headGender;
+            set
+            {
+                headGender = value;
+                ResolveParts();
+            }
+        }
+
+        public string FaceGender
+        {
+            get => faceGender;
+            set
+            {
+                faceGender = value;
+                ResolveParts();
+            }
+        }
+
+        private void ResolveParts()
+        {
+            if (Unique || string.IsNullOrEmpty(type) || string.IsNullOrEmpty(gender))
+            {
+                return;
+            }
+            headSetId = string.IsNullOrEmpty(headType) || string.IsNullOrEmpty(headGender) ? null : headType + headGender + "Head";
+            faceSetId = string.IsNullOrEmpty(faceType) || string.IsNullOrEmpty(faceGender) ? null : faceType + faceGender + "Face";
+            ChangeBody(type + gender + "Body");
+        }
 
         public void SetAsUnique(string type, string bodySetId)
         {
-            Type = type;
+            Unique = true;
+            this.type = type;
             headSetId = null;
             faceSetId = null;
             ChangeBody(bodySetId);
@@ -48,7 +137,8 @@ namespace Game
         public void SetParts(string faceSetId, string headSetId, string bodySetId)
         {
             Assertion.Assert(head != null && face != null, "The view draws no head or face");
-            Type = null;
+            Unique = false;
+            type = null;
             this.faceSetId = faceSetId;
             this.headSetId = headSetId;
             ChangeBody(bodySetId);

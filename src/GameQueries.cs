@@ -137,5 +137,11 @@ namespace Game
         public static readonly Query<object, bool> IS_STUDENT_PROFILE_OPENED = new Query<object, bool>();
         public static readonly Query<object, bool> ARE_SPRITES_PACKED = new Query<object, bool>();
         public static readonly Query<object, Texture2D> GET_PACKED_ATLAS = new Query<object, Texture2D>();
+
+        // Staff and teachers
+        public static readonly Query<object, int> GET_ACCOUNTANT_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_LAWYER_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_VICE_PRINCIPAL_COUNT = new Query<object, int>();
+        public static readonly Query<object, bool> IS_MASS_FIRING_ENABLED = new Query<object, bool>();
     }
 }

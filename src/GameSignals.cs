@@ -489,6 +489,15 @@ namespace Game
         public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<int> ADD_HEALTH_DAMAGE_CAUSE_TO_REPORTS = new TypedSignal<int>();
 
+        // Staff and teachers
+        public static readonly Signal FIRE_ACCOUNTANT = new Signal("FireAccountant");
+        public static readonly Signal FIRE_LAWYER = new Signal("FireLawyer");
+        public static readonly TypedSignal<int> REMOVE_RANDOM_ACCOUNTANTS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_LAWYERS = new TypedSignal<int>();
+        public static readonly Signal ASSIGN_OFFICE_OCCUPANT_ID = new Signal("AssignOfficeOccupantId");
+        public static readonly Signal ASSIGN_OFFICE_AT_TILE = new Signal("AssignOfficeAtTile");
+        public static readonly Signal STAFF_ADDED = new Signal("StaffAdded");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

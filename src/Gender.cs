@@ -14,6 +14,10 @@ namespace Game
         /// Either gender, for what is open to both (a toilet for anyone); no character has it.
         /// </summary>
         public static readonly Gender ANY = new Gender("Any", 2);
+        /// <summary>
+        /// No gender yet: a character's before it is given one.
+        /// </summary>
+        public static readonly Gender NONE = new Gender("None", -1);
 
         private static readonly Gender[] ALL = { MALE, FEMALE };
 
@@ -28,6 +32,14 @@ namespace Game
         public int Index { get; }
 
         public string LocalizedDescription => LocalizationCenter.GetTranslation(Id);
+
+        /// <summary>
+        /// Male or female, at even odds.
+        /// </summary>
+        public static Gender ResolveRandomGender()
+        {
+            return ALL[UnityEngine.Random.Range(0, ALL.Length)];
+        }
 
         public static Gender Convert(string id)
         {

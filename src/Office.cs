@@ -1,17 +1,32 @@
+using Common;
+
 namespace Game
 {
     /// <summary>
-    /// The office that an office zone is: the kind of staff who has it, once someone does.
+    /// The office that an office zone is: the staff member who has it, once someone does, and
+    /// the kind of staff that member is.
     /// </summary>
     public class Office
     {
-        public bool HasOccupant => OccupantStaffType != null;
+        public Option<OfficeOccupant> Occupant { get; private set; }
 
+        public bool HasOccupant => Occupant.IsSome;
+
+        /// <summary>
+        /// Null while no one has it.
+        /// </summary>
         public StaffType OccupantStaffType { get; private set; }
 
-        public void Occupy(StaffType staffType)
+        public void Occupy(OfficeOccupant occupant)
         {
-            OccupantStaffType = staffType;
+            Occupant = Option<OfficeOccupant>.Some(occupant);
+            OccupantStaffType = occupant.StaffType;
+        }
+
+        public void Vacate()
+        {
+            Occupant = Option<OfficeOccupant>.NONE;
+            OccupantStaffType = null;
         }
     }
 }

@@ -5,43 +5,114 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// Hires the principal at the tile that HIRE_PRINCIPAL carries. The office zone on that tile,
-    /// if any, becomes the principal's office: its Office is occupied by the principal.
+    /// Hires the principal at the tile that HIRE_PRINCIPAL carries, and once a principal stands, the
+    /// vice principal (the vice principal's tool sends the same signal): a staff character from
+    /// the pool, paid its yearly salary, who works in the office zone on that tile, if that zone
+    /// is an office that no one has, from six to four with an hour for lunch.
     /// </summary>
     public class PrincipalManager : SignalHandlerAcademiaComponent
     {
-        private const int NO_ZONE = 0;
+        private const string PRINCIPAL_PREFAB = "Principal";
+        private const string VICE_PRINCIPAL_PREFAB = "VicePrincipal";
+
+        [SerializeField]
+        private PrefabManager pool;
 
         private Principal principal;
-        private int officeZoneId = NO_ZONE;
+        private Principal vicePrincipal;
 
         protected override void Awake()
         {
             base.Awake();
+            Assertion.AssertNotNull(pool);
             AddSignalListener(GameSignals.HIRE_PRINCIPAL, Hire);
+            AddSignalListener(GameSignals.DAY_CHANGED, _ => RememberHour(6));
+            GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             GameQueries.GET_PRINCIPAL_COUNT.RegisterProvider(_ => principal != null ? 1 : 0);
-            GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.RegisterProvider(_ => officeZoneId);
+            GameQueries.GET_VICE_PRINCIPAL_COUNT.RegisterProvider(_ => vicePrincipal != null ? 1 : 0);
+            GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.RegisterProvider(_ => principal != null ? principal.OfficeOccupant.OfficeZoneId : OfficeOccupant.NO_OFFICE);
             QueryManager.RegisterProvider<GetPrincipalRequest, Principal>(_ => principal);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
         }
 
         private void Hire(ISignalParameters parameters)
         {
-            // HireVicePrincipalInputProcess shares this signal once a principal stands; the vice
-            // principal is not hired here.
-            if (principal != null)
+            var tile = (Tile)parameters.GetParameter(ParameterId.TILE);
+            if (principal == null)
             {
-                return;
+                principal = Create(PRINCIPAL_PREFAB, tile, StaffType.PRINCIPAL);
+                GameSignals.PRINCIPAL_HIRED.Dispatch();
+            }
+            else if (vicePrincipal == null)
+            {
+                vicePrincipal = Create(VICE_PRINCIPAL_PREFAB, tile, StaffType.VICE_PRINCIPAL);
+            }
+        }
+
+        private Principal Create(string prefab, Tile tile, StaffType staffType)
+        {
+            GameObject go = pool.Request(prefab);
+            go.transform.position = tile.Cell.bottomCenterWorldPosition;
+            foreach (AcademiaComponent component in go.GetComponents<AcademiaComponent>())
+            {
+                component.ResetStates();
             }
 
-            var tile = (Tile)parameters.GetParameter(ParameterId.TILE);
-            principal = new GameObject("Principal").AddComponent<Principal>();
-            principal.transform.position = new Vector3(tile.Position.x, tile.Position.y, 0);
-            officeZoneId = tile.Zone != null && tile.Zone.Type == ZoneType.OFFICE.Id ? tile.Zone.Id : NO_ZONE;
-            if (officeZoneId != NO_ZONE)
+            var character = go.GetRequiredComponent<Character>();
+            character.MoveSpeed = Random.Range(0.45f, 0.65f);
+            character.Gender = Gender.ResolveRandomGender();
+            character.GenerateName();
+
+            var view = go.GetRequiredComponent<CharacterView>();
+            view.Unique = false;
+            view.Type = prefab;
+            view.HeadType = "Teacher";
+            view.FaceType = "Generic";
+            view.Gender = character.Gender.Id;
+            view.FaceGender = view.Gender;
+            view.HeadGender = view.Gender;
+
+            var principalComponent = go.GetRequiredComponent<Principal>();
+            Schedule schedule = principalComponent.Schedule;
+            schedule.Add(null, 6, 13, "Work");
+            schedule.Add(null, 13, 14, "Lunch");
+            schedule.Add(null, 14, 16, "Work");
+            schedule.Sort();
+            schedule.RememberTime(GameQueries.GET_HOUR.Execute());
+
+            Dispatch(GameSignals.ASSIGN_OFFICE_OCCUPANT_ID, principalComponent.OfficeOccupant, null);
+            Dispatch(GameSignals.ASSIGN_OFFICE_AT_TILE, principalComponent.OfficeOccupant, tile);
+
+            GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffType.ScaledYearlySalary, prefab));
+            GameSignals.STAFF_ADDED.Dispatch();
+            return principalComponent;
+        }
+
+        private static void Dispatch(Signal signal, OfficeOccupant occupant, Tile tile)
+        {
+            signal.ClearParameters();
+            signal.AddParameter("OfficeOccupant", occupant);
+            if (tile != null)
             {
-                tile.Zone.GetComponent<Office>().Occupy(StaffType.PRINCIPAL);
+                signal.AddParameter("Tile", tile);
             }
-            GameSignals.PRINCIPAL_HIRED.Dispatch();
+            signal.Dispatch();
+        }
+
+        private void OnHourChanged(HourChanged parameter)
+        {
+            RememberHour(parameter.hour);
+        }
+
+        private void RememberHour(int hour)
+        {
+            principal?.Schedule.RememberTime(hour);
+            vicePrincipal?.Schedule.RememberTime(hour);
         }
     }
 }

@@ -3,22 +3,88 @@ using Common;
 namespace Game
 {
     /// <summary>
-    /// What a character follows through the school day: the entries of its class's timetable
-    /// that it has taken on. Clear drops them, so that they are taken on again from the
-    /// character's classroom (the timetables come with the class schedules).
+    /// What a character follows through the day: its entries, in the order of their hours, and
+    /// the hour its owner last told it (RememberTime), from which it answers what the character
+    /// does now. Clear drops the entries, so that they are taken on again from where they come
+    /// from (a class's timetable, a staff member's working day).
     /// </summary>
     public class Schedule : AcademiaComponent
     {
+        private const int NO_HOUR = -1;
+
         private readonly SimpleList<ScheduleEntry> entries = new SimpleList<ScheduleEntry>();
+        private int hour = NO_HOUR;
 
         public override void ResetStates()
         {
             Clear();
+            hour = NO_HOUR;
         }
 
         public void Clear()
         {
             entries.Clear();
         }
+
+        public bool HasEntries => entries.Count > 0;
+
+        public int EntryCount => entries.Count;
+
+        public ScheduleEntry GetEntry(int index)
+        {
+            return entries[index];
+        }
+
+        /// <summary>
+        /// Adds an entry of the subject (or activity) from the hour to the hour, in the classroom
+        /// (none for null).
+        /// </summary>
+        public void Add(Classroom classroom, int timeFrom, int timeTo, string subjectId)
+        {
+            entries.Add(new ScheduleEntry
+            {
+                ClassroomZoneId = classroom == null ? ScheduleEntry.NO_CLASSROOM : classroom.ZoneId,
+                TimeFrom = timeFrom,
+                TimeTo = timeTo,
+                SubjectId = subjectId,
+            });
+        }
+
+        /// <summary>
+        /// Puts the entries in the order of their hours.
+        /// </summary>
+        public void Sort()
+        {
+            entries.Sort(ScheduleEntry.CompareByTime);
+        }
+
+        /// <summary>
+        /// The hour it is now, as the character's owner tells it.
+        /// </summary>
+        public void RememberTime(int hour)
+        {
+            this.hour = hour;
+        }
+
+        /// <summary>
+        /// The entry for the hour it remembers; null when none covers it.
+        /// </summary>
+        public ScheduleEntry ResolveCurrentSchedule()
+        {
+            for (int i = 0; i < entries.Count; i++)
+            {
+                if (entries[i].Covers(hour))
+                {
+                    return entries[i];
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Whether the hour it remembers is within its day: from the first entry's start to the
+        /// last entry's end (the entries being in order).
+        /// </summary>
+        public bool IsInSchool => HasEntries && entries[0].TimeFrom <= hour && hour < entries[entries.Count - 1].TimeTo;
     }
 }

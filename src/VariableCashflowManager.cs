@@ -4,13 +4,15 @@ using Common;
 namespace Game
 {
     /// <summary>
-    /// The school's daily expenses that change from day to day, such as the bank loan payment.
+    /// The school's daily expenses that change from day to day, such as the bank loan payment and
+    /// the staff's pay (a day's share of each one's yearly salary, for the staff the school has).
     /// Answers GET_DAILY_CASHFLOW and books the expenses when a new day starts, then dispatches
     /// CASHFLOW_PROCESSED.
     /// </summary>
     public class VariableCashflowManager : SignalHandlerAcademiaComponent
     {
         private const string BANK_LOAN = "BankLoan";
+        private const string STAFF_SALARIES = "StaffSalaries";
 
         private readonly Dictionary<string, int> dailyExpenses = new Dictionary<string, int>();
 
@@ -20,6 +22,7 @@ namespace Game
             GameQueries.GET_DAILY_CASHFLOW.RegisterProvider(a => DailyCashflow);
             GameSignals.UPDATE_LOAN_EXPENSE.AddListener(UpdateLoanExpense);
             AddSignalListener(GameSignals.DAY_CHANGED, parameters => ProcessCashflow());
+            AddSignalListener(GameSignals.STAFF_ADDED, parameters => GameSignals.CASHFLOW_CHANGED.Dispatch());
         }
 
         protected override void OnDestroy()
@@ -32,7 +35,7 @@ namespace Game
         {
             get
             {
-                int cashflow = 0;
+                int cashflow = -StaffType.TotalDailySalaries;
                 foreach (int expense in dailyExpenses.Values)
                 {
                     cashflow -= expense;
@@ -49,6 +52,11 @@ namespace Game
 
         private void ProcessCashflow()
         {
+            int staffSalaries = StaffType.TotalDailySalaries;
+            if (staffSalaries != 0)
+            {
+                GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffSalaries, STAFF_SALARIES));
+            }
             foreach (KeyValuePair<string, int> expense in dailyExpenses)
             {
                 if (expense.Value != 0)

@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using Common.Math;
+using Common.Signal;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Area I: the staff (principal, vice principal, accountants and lawyers) hired into their
+    /// offices, at work through their day, fired and taken off the lot; the mass firing toggle.
+    /// </summary>
+    public class StaffTests : World
+    {
+        /// <summary>A step of a second for the long waits of the clock (a game minute each).</summary>
+        private const float LONG_STEP = 1f;
+
+        public StaffTests()
+        {
+            PassSplash();
+        }
+
+        private static void Execute(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Host.Program.Execute(line);
+            }
+        }
+
+        private static int Funds => GameQueries.GET_FUNDS.Execute();
+
+        private static Tile Tile(int x, int y) => TileUtils.ResolveTileGrid().GetTile(x, y);
+
+        private static string Label(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+        private static void Dispatch(Signal signal, params object[] parameters)
+        {
+            signal.ClearParameters();
+            for (int i = 0; i < parameters.Length; i += 2)
+            {
+                signal.AddParameter((string)parameters[i], parameters[i + 1]);
+            }
+            signal.Dispatch();
+        }
+
+        /// <summary>A usable office over the tiles from (x, y) to (x + 4, y + 4).</summary>
+        private static Zone BuildOffice(int x, int y)
+        {
+            Execute($"zone OfficeZone {x} {y} {x + 4} {y + 4}", $"object AdminTable {x} {y}", $"object Fax {x + 2} {y}", $"object FileCabinet {x} {y + 2}");
+            Zone office = Tile(x, y).Zone;
+            Assert.True(office.IsUsable);
+            return office;
+        }
+
+        /// <summary>A click of the hire tool on the tile.</summary>
+        private static void Hire(string mode, int x, int y) => Execute("mode " + mode, $"drag {x} {y} {x} {y}");
+
+        /// <summary>
+        /// Runs the clock, a game minute a frame, to a quarter past the hour (the staff finish
+        /// what they were doing as it strikes).
+        /// </summary>
+        private static void RunUntilHour(int hour)
+        {
+            Time.fixedStep = LONG_STEP;
+            while (GameQueries.GET_HOUR.Execute() != hour)
+            {
+                Engine.Frame();
+            }
+            Engine.RunFor(15f);
+            Time.fixedStep = Host.Program.STEP;
+        }
+
+        private static string Action(Component staff) => staff.GetComponent<Character>().ActionDescription;
+
+        private static Zone ZoneOf(Component staff) => staff.transform.position.ResolveTile().Zone;
+
+        [Fact]
+        public void AccountantsAndLawyersAreHiredIntoFreeOfficesAndWorkThereThroughTheirDay()
+        {
+            Zone office = BuildOffice(10, 10);
+            Execute("zone CafeteriaZone 18 10 21 13");
+            int funds = Funds;
+            Hire("HireAccountant", 11, 11);
+            Hire("HireLawyer", 12, 12);
+            Execute("drag 40 40 40 40");
+            Assert.Equal(1, GameQueries.GET_ACCOUNTANT_COUNT.Execute());
+            Assert.Equal(2, GameQueries.GET_LAWYER_COUNT.Execute());
+            // Each hire pays a year's salary, and a day's share of it each day.
+            Assert.Equal(funds - 12000 - 2 * 14000, Funds);
+            Assert.Equal(-(300 + 2 * 350), GameQueries.GET_DAILY_CASHFLOW.Execute());
+
+            // The accountant has the office; the lawyer hired there after it has none.
+            var accountant = Engine.FindObjectOfType<Accountant>();
+            Lawyer[] lawyers = Engine.FindObjectsOfType<Lawyer>();
+            Assert.Same(accountant.GetComponent<OfficeOccupant>(), office.GetComponent<Office>().Occupant.MatchExplicit(new DelegateFuncOptionMatcher<OfficeOccupant, OfficeOccupant>(occupant => occupant)));
+            Assert.Equal(StaffType.ACCOUNTANT, office.GetComponent<Office>().OccupantStaffType);
+            Assert.All(lawyers, lawyer => Assert.False(lawyer.GetComponent<OfficeOccupant>().HasOffice));
+            Assert.False(string.IsNullOrEmpty(accountant.GetComponent<Character>().CharacterName));
+
+            // The zone edit tool opens the accountant's office, which shows their number and pay.
+            Execute("mode ZoneEdit", "drag 11 11 11 11");
+            Engine.Frame();
+            Assert.Equal("$300/day", Label("AccountantSalary"));
+            Assert.Equal("1", Label("AccountantPopulation"));
+
+            // From seven the accountant works in its office; the lawyers wait for one.
+            RunUntilHour(7);
+            Assert.Equal("Work", Action(accountant));
+            Assert.All(lawyers, lawyer => Assert.Equal("WaitForOffice", Action(lawyer)));
+
+            // At one they go to the cafeteria for lunch, at two the accountant goes back to work,
+            // and after four it rests.
+            RunUntilHour(13);
+            Assert.Equal("HaveLunch", Action(accountant));
+            Engine.RunFor(30f);
+            Assert.Equal("CafeteriaZone", ZoneOf(accountant).Type);
+            RunUntilHour(15);
+            Assert.Equal("Work", Action(accountant));
+            Assert.Same(office, ZoneOf(accountant));
+            RunUntilHour(16);
+            Assert.Equal("Rest", Action(accountant));
+        }
+
+        [Fact]
+        public void FiredOrRemovedStaffLeaveTheLotAndAGoneOfficeLeavesItsOccupantWithout()
+        {
+            Zone office = BuildOffice(10, 10);
+            Zone lawyersOffice = BuildOffice(20, 10);
+            Hire("HireAccountant", 11, 11);
+            Hire("HireLawyer", 21, 11);
+            Execute("drag 40 40 40 40");
+            var accountant = Engine.FindObjectOfType<Accountant>();
+
+            Execute("fire Accountant");
+            Assert.Equal(0, GameQueries.GET_ACCOUNTANT_COUNT.Execute());
+            Assert.False(accountant.gameObject.activeSelf);
+            Assert.False(office.GetComponent<Office>().HasOccupant);
+
+            // A removed office leaves its lawyer without one; random removals take the lawyers
+            // there are.
+            var officeLawyer = Engine.FindObjectsOfType<Lawyer>().Single(lawyer => lawyer.GetComponent<OfficeOccupant>().HasOffice);
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(lawyersOffice.Id, lawyersOffice.Type));
+            Assert.False(officeLawyer.GetComponent<OfficeOccupant>().HasOffice);
+            GameSignals.REMOVE_RANDOM_LAWYERS.Dispatch(5);
+            Assert.Equal(0, GameQueries.GET_LAWYER_COUNT.Execute());
+            Assert.Empty(Engine.FindObjectsOfType<Lawyer>());
+
+            // A new hire takes a recycled character, again into the free office.
+            Execute("AddFunds 20000");
+            Hire("HireAccountant", 12, 12);
+            Assert.Same(accountant, Engine.FindObjectOfType<Accountant>());
+            Assert.Equal(StaffType.ACCOUNTANT, office.GetComponent<Office>().OccupantStaffType);
+        }
+
+        [Fact]
+        public void ThePrincipalThenTheVicePrincipalAreHiredIntoTheOfficeAndUnlockMassFiring()
+        {
+            var massFiring = Engine.FindObjectOfType<MassFiringHandler>();
+            var toggle = GameObject.Find("MassFiringToggle").GetComponent<Toggle>();
+            Assert.False(toggle.interactable);
+
+            // No vice principal without a principal.
+            Hire("HireVicePrincipal", 30, 30);
+            Assert.Equal(0, GameQueries.GET_VICE_PRINCIPAL_COUNT.Execute());
+
+            Zone office = BuildOffice(10, 10);
+            int funds = Funds;
+            Hire("HirePrincipal", 11, 11);
+            var principal = Engine.FindObjectOfType<Principal>();
+            Assert.Equal(1, GameQueries.GET_PRINCIPAL_COUNT.Execute());
+            Assert.Equal(office.Id, GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.Execute());
+            Assert.Contains(principal.GetComponent<CharacterView>().BodySet.Id, new[] { "PrincipalMaleBody", "PrincipalFemaleBody" });
+            Assert.Equal(funds - 20000, Funds);
+
+            // The principal in a usable office unlocks mass firing, which the toggle turns on.
+            Assert.True(toggle.interactable);
+            Assert.False(GameObject.Find("MassFiringLock"));
+            toggle.isOn = true;
+            Assert.True(GameQueries.IS_MASS_FIRING_ENABLED.Execute());
+
+            Hire("HireVicePrincipal", 30, 30);
+            Assert.Equal(1, GameQueries.GET_VICE_PRINCIPAL_COUNT.Execute());
+            Assert.Equal(funds - 20000 - 15000, Funds);
+            Dispatch(GameSignals.HIRE_PRINCIPAL, "Tile", Tile(31, 30));
+            Assert.Equal(2, Engine.FindObjectsOfType<Principal>().Length);
+
+            // Without the office the toggle locks and turns off.
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(office.Id, office.Type));
+            Assert.False(toggle.interactable);
+            Assert.False(GameQueries.IS_MASS_FIRING_ENABLED.Execute());
+            Assert.True(GameObject.Find("MassFiringLock"));
+        }
+    }
+}
