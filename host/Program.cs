@@ -327,6 +327,7 @@ namespace Host
             Signal fire = staff == null ? null
                 : staff.GetComponent<Accountant>() != null ? GameSignals.FIRE_ACCOUNTANT
                 : staff.GetComponent<Lawyer>() != null ? GameSignals.FIRE_LAWYER
+                : staff.GetComponent<Teacher>() != null ? GameSignals.FIRE_TEACHER
                 : null;
             if (fire == null)
             {

@@ -9,10 +9,11 @@ namespace Host
 {
     /// <summary>
     /// The staff's part of the scene: the offices' owner, the principal's, accountants' and
-    /// lawyers' managers with their staff prefabs and the office staff's domain (early, as the
+    /// lawyers' managers with their staff prefabs and the office staff's domain, the teachers'
+    /// manager with its prefab and domain, the candidates' pool and the departments (early, as the
     /// panels that the office staff unlock ask for the principal when they wake), then the staff
-    /// panels: the mass firing toggle, and the accountants' and lawyers' pay and population in
-    /// their offices' details.
+    /// panels: the teacher hire panel, the mass firing toggle, and the accountants' and lawyers'
+    /// pay and population in their offices' details.
     /// </summary>
     public static class StaffScene
     {
@@ -23,6 +24,18 @@ namespace Host
 
         /// <summary>The office staff's goal: to have done what their schedule has them do.</summary>
         public const string OFFICE_STAFF_GOAL = "Worked";
+
+        /// <summary>The teachers' goal: to have done what their schedule has them do.</summary>
+        public const string TEACHER_GOAL = "Taught";
+
+        /// <summary>How many candidates the hire panel shows, and the pool keeps.</summary>
+        public const int CANDIDATES = 3;
+
+        /// <summary>The thumbnails of the hire panel's pool tab: the school's teachers it shows.</summary>
+        public const int POOL_THUMBNAILS = 6;
+
+        /// <summary>A teacher's degrees, a medal each.</summary>
+        public const int DEGREE_MEDALS = 5;
 
         /// <summary>Seconds of world time that office staff stay put while they have no work.</summary>
         public const float IDLE_DURATION = 10f;
@@ -36,6 +49,7 @@ namespace Host
                 {
                     yield return kind + gender + "Body";
                 }
+                yield return "Teacher" + gender + "Body";
                 yield return "Teacher" + gender + "Head";
                 yield return "Generic" + gender + "Face";
             }
@@ -56,7 +70,12 @@ namespace Host
             var lawyers = Scene.Create("LawyerManager", root.transform);
             Scene.Add<LawyerManager>(lawyers, "pool", Scene.Add<PrefabManager>(lawyers, "prefabs", new[] { OfficeStaffPrefab("Lawyer", domain, typeof(Lawyer)) }));
 
-            foreach (var go in new[] { principals, accountants, lawyers })
+            var teachers = Scene.Create("TeachersManager", root.transform);
+            Scene.Add<TeachersManager>(teachers, "pool", Scene.Add<PrefabManager>(teachers, "prefabs", new[] { TeacherPrefab() }));
+            Scene.Add<TeachersPool>(teachers, "candidateCount", CANDIDATES);
+            Scene.Add<TeacherAdminDepartmentManager>(teachers);
+
+            foreach (var go in new[] { principals, accountants, lawyers, teachers })
             {
                 go.SetActive(true);
             }
@@ -66,7 +85,7 @@ namespace Host
         public static GameObject LoadPanels()
         {
             var root = Scene.Create("StaffPanels");
-            foreach (var go in new[] { MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
+            foreach (var go in new[] { HireTeacherPanel(root), MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
             {
                 go.SetActive(true);
             }
@@ -130,6 +149,146 @@ namespace Host
             Scene.Add<OfficeOccupant>(prefab, "staffTypeId", kind);
             Scene.Add(prefab, component.FullName);
             return prefab;
+        }
+
+        /// <summary>
+        /// The teachers' domain: they rest where they are, a while at a time.
+        /// </summary>
+        public static GoapDomain TeacherDomain()
+        {
+            var domain = new GoapDomain();
+            domain.AddAction("Rest")
+                .AddEffect(TEACHER_GOAL, true)
+                .AddAtomAction(new Idle { duration = new NamedFloat("duration", IDLE_DURATION) });
+            return domain;
+        }
+
+        /// <summary>A teacher character: a body with a head and a face, a schedule and its abilities.</summary>
+        private static GameObject TeacherPrefab()
+        {
+            var prefab = CharactersScene.CharacterPrefab("Teacher", TeacherDomain(), TEACHER_GOAL);
+            var view = prefab.GetComponent<CharacterView>();
+            Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
+            Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
+            Scene.Add<Schedule>(prefab);
+            Scene.Add<TeacherAbilities>(prefab);
+            Scene.Add<Teacher>(prefab);
+            return prefab;
+        }
+
+        /// <summary>
+        /// The teacher hire panel, closed until the hire teacher tool opens it: the candidates'
+        /// thumbnails (a toggle each, the first is the first candidate's), the chosen candidate's
+        /// details with its hire button, the find more button, and the pool tab with the school's
+        /// teachers.
+        /// </summary>
+        private static GameObject HireTeacherPanel(GameObject root)
+        {
+            var panel = Scene.Create("HireTeacherPanel", root.transform);
+            var frame = Scene.Create("HireTeacher", panel.transform);
+            Scene.Add<GuiPanelHandler>(panel, "root", frame, "openSignal", GameSignals.OPEN_HIRE_TEACHER_PANEL.Name, "closeSignal", GameSignals.CLOSE_HIRE_TEACHER_PANEL.Name);
+            Scene.Add<Common.Signal.SignalIntegrityHandler>(panel);
+
+            var candidates = Scene.Create("Candidates", frame.transform);
+            var group = candidates.AddComponent<ToggleGroup>();
+            var selectors = new Component[CANDIDATES];
+            for (int i = 0; i < selectors.Length; i++)
+            {
+                var thumbnail = Thumbnail(candidates, "TeacherCandidate" + (i + 1));
+                var toggle = thumbnail.AddComponent<Toggle>();
+                toggle.group = group;
+                selectors[i] = thumbnail.GetComponent(Scene.ResolveType("TeacherThumbnailDisplay"));
+                toggle.onValueChanged.AddPersistentListener(selectors[i], "ToggleValue");
+                thumbnail.SetActive(true);
+            }
+            candidates.SetActive(true);
+
+            var details = Scene.Create("SelectedTeacher", frame.transform);
+            var selected = Thumbnail(details, "SelectedTeacherThumbnail");
+            selected.SetActive(true);
+            var subjects = new Component[Subject.ALL.Length];
+            for (int i = 0; i < subjects.Length; i++)
+            {
+                var subject = Scene.Create("TeacherSubject" + (i + 1), details.transform);
+                subjects[i] = Scene.Add<TeacherSubjectInfoDisplay>(subject,
+                    "subjectLabel", Scene.Child<Text>(subject, "TeacherSubjectName" + (i + 1)),
+                    "pointsLabel", Scene.Child<Text>(subject, "TeacherSubjectPoints" + (i + 1)));
+                subject.SetActive(true);
+            }
+            var hireButton = Scene.Child<Button>(details, "HireSelectedTeacher");
+            var info = Scene.Add(details, "TeacherInfoDisplay",
+                "thumbnailDisplay", selected.GetComponent(Scene.ResolveType("TeacherThumbnailDisplay")),
+                "degreeLabel", Scene.Child<Text>(details, "TeacherDegree"),
+                "traitLabel", Scene.Child<Text>(details, "TeacherTrait"),
+                "signingBonusLabel", Scene.Child<Text>(details, "TeacherSigningBonus"),
+                "salaryLabel", Scene.Child<Text>(details, "TeacherSalary"),
+                "subjectInfo", ToArray<TeacherSubjectInfoDisplay>(subjects),
+                "hireLabel", Scene.Child<TMPro.TextMeshProUGUI>(hireButton.gameObject, "HireLabel"));
+            details.SetActive(true);
+
+            var pool = Scene.Create("TeacherPool", frame.transform);
+            var poolThumbnails = new Component[POOL_THUMBNAILS];
+            for (int i = 0; i < poolThumbnails.Length; i++)
+            {
+                var thumbnail = Thumbnail(pool, "PoolTeacher" + (i + 1));
+                poolThumbnails[i] = thumbnail.GetComponent(Scene.ResolveType("TeacherThumbnailDisplay"));
+            }
+            var poolHandler = Scene.Add<TeacherAdminPoolHandler>(pool, "thumbnails", ToArray(poolThumbnails, Scene.ResolveType("TeacherThumbnailDisplay")));
+            pool.SetActive(true);
+
+            var findMore = Scene.Child<Button>(frame, "FindMoreTeachers");
+            var poolTab = Scene.Child<Toggle>(frame, "TeacherPoolTab");
+            var handler = Scene.Add<HireTeacherPanelHandler>(panel,
+                "infoDisplay", info,
+                "teacherSelectors", ToArray(selectors, Scene.ResolveType("TeacherThumbnailDisplay")),
+                "firstTeacherSelector", selectors[0].GetComponent<Toggle>(),
+                "findMoreButtonLabel", Scene.Child<TMPro.TextMeshProUGUI>(findMore.gameObject, "FindMoreLabel"),
+                "findMoreButton", findMore,
+                "adminPoolHandler", poolHandler);
+            hireButton.onClick.AddPersistentListener(handler, "DoHire");
+            findMore.onClick.AddPersistentListener(handler, "FindMore");
+            poolTab.onValueChanged.AddPersistentListener(handler, "ToggleIsInPool");
+            return panel;
+        }
+
+        /// <summary>
+        /// A teacher's thumbnail: its name, degree medals, trait and the layers of its portrait.
+        /// </summary>
+        private static GameObject Thumbnail(GameObject parent, string name)
+        {
+            var thumbnail = Scene.Create(name, parent.transform);
+            var medals = new GameObject[DEGREE_MEDALS];
+            for (int i = 0; i < medals.Length; i++)
+            {
+                medals[i] = Scene.Create(name + "Medal" + (i + 1), thumbnail.transform);
+            }
+            var trait = Scene.Create(name + "Trait", thumbnail.transform);
+            Scene.Add<TeacherTraitDisplay>(trait, "traitLabel", Scene.Child<Text>(trait, name + "TraitName"));
+            trait.SetActive(true);
+            Scene.Add(thumbnail, "TeacherThumbnailDisplay",
+                "degreeMedals", medals,
+                "nameLabel", Scene.Child<Text>(thumbnail, name + "Name"),
+                "faceImage", Scene.Child<RawImage>(thumbnail, name + "Face"),
+                "headImage", Scene.Child<RawImage>(thumbnail, name + "Head"),
+                "bodyImage", Scene.Child<RawImage>(thumbnail, name + "Body"),
+                "teacherTraitDisplay", trait.GetComponent<TeacherTraitDisplay>());
+            return thumbnail;
+        }
+
+        /// <summary>An array of the components' own type, as a serialized field of that type holds them.</summary>
+        private static System.Array ToArray(Component[] components, System.Type type)
+        {
+            var array = System.Array.CreateInstance(type, components.Length);
+            for (int i = 0; i < components.Length; i++)
+            {
+                array.SetValue(components[i], i);
+            }
+            return array;
+        }
+
+        private static T[] ToArray<T>(Component[] components) where T : Component
+        {
+            return (T[])ToArray(components, typeof(T));
         }
 
         /// <summary>The staff panel's mass firing toggle, locked until the principal is in a usable office.</summary>

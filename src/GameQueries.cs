@@ -143,5 +143,6 @@ namespace Game
         public static readonly Query<object, int> GET_LAWYER_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_VICE_PRINCIPAL_COUNT = new Query<object, int>();
         public static readonly Query<object, bool> IS_MASS_FIRING_ENABLED = new Query<object, bool>();
+        public static readonly Query<object, string> GET_CURRENT_SELECTED_DEPARTMENT = new Query<object, string>();
     }
 }

@@ -497,6 +497,19 @@ namespace Game
         public static readonly Signal ASSIGN_OFFICE_OCCUPANT_ID = new Signal("AssignOfficeOccupantId");
         public static readonly Signal ASSIGN_OFFICE_AT_TILE = new Signal("AssignOfficeAtTile");
         public static readonly Signal STAFF_ADDED = new Signal("StaffAdded");
+        public static readonly Signal SELECT_AVAILABLE_TEACHER = new Signal("SelectAvailableTeacher");
+        public static readonly Signal REFRESH_HIRE_TEACHER_PANEL = new Signal("RefreshHireTeacherPanel");
+        public static readonly Signal SELECT_TEACHER_ADMIN_POOL_TAB = new Signal("SelectTeacherAdminPoolTab");
+        public static readonly Signal TEACHER_POOL_OPENED = new Signal("TeacherPoolOpened");
+        public static readonly Signal LOCK_BUILD_SELECTOR = new Signal("LockBuildSelector");
+        public static readonly Signal UNLOCK_BUILD_SELECTOR = new Signal("UnlockBuildSelector");
+        public static readonly Signal OPEN_GAME_OVER_SCREEN = new Signal("OpenGameOverScreen");
+        public static readonly Signal SET_TEACHER_FOR_HIRE = new Signal("SetTeacherForHire");
+        public static readonly Signal GENERATE_TEACHERS_FOR_HIRE = new Signal("GenerateTeachersForHire");
+        public static readonly Signal GENERATE_NEW_TEACHERS_FOR_HIRE = new Signal("GenerateNewTeachersForHire");
+        public static readonly Signal FIRE_TEACHER = new Signal("FireTeacher");
+        public static readonly Signal UPDATE_SCHEDULE = new Signal("UpdateSchedule");
+        public static readonly Signal CHECK_EMPTY_SCHEDULE_SLOT = new Signal("CheckEmptyScheduleSlot");
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

@@ -239,7 +239,7 @@ namespace Game
                     SimpleList<Zone> enterExitZones = ZoneUtils.GetZonesOfType(ZoneType.ENTER_EXIT.Id);
                     // Without enter/exit zones the teacher appears on a fixed fallback tile;
                     // otherwise on a random spot in the first such zone.
-                    Tile tileToUse = enterExitZones == null
+                    Tile tileToUse = enterExitZones == null || enterExitZones.Count == 0
                         ? TileUtils.ResolveTile(0, 6)
                         : TileUtils.ResolveTile(enterExitZones[0].GetRandomPosition());
 

@@ -28,6 +28,12 @@ namespace Game
             return terms.TryGetValue(termId, out string translation) ? translation : termId;
         }
 
+        public static bool HasTranslation(string termId)
+        {
+            LoadEnglish();
+            return terms.ContainsKey(termId);
+        }
+
         /// <summary>
         /// Puts the terms of a language file over the loaded ones. Returns the ids of the terms
         /// whose text is not a valid format, such as "{ 0}" or a lone brace.

@@ -66,5 +66,14 @@ namespace Game
         {
             return GameQueries.IS_RESEARCH_LOCKED.Execute(new IsResearchLocked(researchCategory));
         }
+
+        /// <summary>
+        /// What the research does to the value it changes: 1 while it is locked, its game variable
+        /// "CATEGORY"ResearchValueMultiplier once completed.
+        /// </summary>
+        public static float GetResearchValueMultiplier(string researchCategory)
+        {
+            return IsLocked(researchCategory) ? 1f : new FloatGameVariable(researchCategory + "ResearchValueMultiplier").Value;
+        }
     }
 }

@@ -10,7 +10,25 @@ namespace Game
         public const int NO_CLASSROOM = -1;
         public const int NO_TEACHER = -1;
 
+        private Teacher teacher;
+
         public string SubjectId { get; set; }
+
+        /// <summary>
+        /// Who teaches it; null for none. Its id is kept as it was set, so that a teacher who has
+        /// left is not found by it.
+        /// </summary>
+        public Teacher Teacher
+        {
+            get => teacher;
+            set
+            {
+                teacher = value;
+                TeacherId = value == null ? NO_TEACHER : value.Id;
+            }
+        }
+
+        public int TeacherId { get; private set; } = NO_TEACHER;
 
         /// <summary>
         /// The hour it begins, inclusive.

@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Common;
+using Common.Signal;
 using Game;
 
 namespace Game

@@ -100,6 +100,14 @@ namespace Game
         /// <summary>
         /// Null outside the lot.
         /// </summary>
+        public static Tile ResolveTile(int x, int y)
+        {
+            return Grid.GetTile(x, y);
+        }
+
+        /// <summary>
+        /// Null outside the lot.
+        /// </summary>
         public static Tile ResolveTile(this IntVector2 position)
         {
             return Grid.GetTile(position.x, position.y);

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using Common;
+using Common.Query;
 
 namespace Game
 {
     /// <summary>
     /// The school's daily expenses that change from day to day, such as the bank loan payment and
-    /// the staff's pay (a day's share of each one's yearly salary, for the staff the school has).
+    /// the staff's and teachers' pay (a day's share of each one's yearly salary).
     /// Answers GET_DAILY_CASHFLOW and books the expenses when a new day starts, then dispatches
     /// CASHFLOW_PROCESSED.
     /// </summary>
@@ -35,12 +36,28 @@ namespace Game
         {
             get
             {
-                int cashflow = -StaffType.TotalDailySalaries;
+                int cashflow = -StaffSalaries;
                 foreach (int expense in dailyExpenses.Values)
                 {
                     cashflow -= expense;
                 }
                 return cashflow;
+            }
+        }
+
+        /// <summary>
+        /// A day's pay of the office staff and of the teachers.
+        /// </summary>
+        private static int StaffSalaries
+        {
+            get
+            {
+                int salaries = StaffType.TotalDailySalaries;
+                foreach (Teacher teacher in QuerySystem.Query<IEnumerable<Teacher>>("GetAllTeachers"))
+                {
+                    salaries += teacher.DailySalary;
+                }
+                return salaries;
             }
         }
 
@@ -52,7 +69,7 @@ namespace Game
 
         private void ProcessCashflow()
         {
-            int staffSalaries = StaffType.TotalDailySalaries;
+            int staffSalaries = StaffSalaries;
             if (staffSalaries != 0)
             {
                 GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffSalaries, STAFF_SALARIES));

@@ -11,7 +11,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Area I: the staff (principal, vice principal, accountants and lawyers) hired into their
-    /// offices, at work through their day, fired and taken off the lot; the mass firing toggle.
+    /// offices, at work through their day, fired and taken off the lot; the mass firing toggle;
+    /// teachers hired from the hire panel's candidates and fired.
     /// </summary>
     public class StaffTests : World
     {
@@ -155,6 +156,82 @@ namespace Game.Tests
             Assert.Same(accountant, Engine.FindObjectOfType<Accountant>());
             Assert.Equal(StaffType.ACCOUNTANT, office.GetComponent<Office>().OccupantStaffType);
         }
+
+        private static List<TeacherData> Candidates => TeachersPool.GetAvailableTeachers();
+
+        [Fact]
+        public void TheHirePanelHiresTheChosenCandidateItsSalaryPaidAndFindsMoreForAFee()
+        {
+            Execute("zone EnterExitZone 150 5 155 8", "mode OpenHireTeacher");
+            Assert.True(GameObject.Find("HireTeacher"));
+            Assert.Equal(3, Candidates.Count);
+            Assert.Equal(Candidates.Select(CharacterName), new[] { 1, 2, 3 }.Select(i => Label($"TeacherCandidate{i}Name")));
+            // The first candidate is chosen; a click on the second chooses it.
+            Assert.Equal(Label("TeacherCandidate1Name"), Label("SelectedTeacherThumbnailName"));
+            Execute("pointer click TeacherCandidate2");
+            TeacherData chosen = Candidates[1];
+            Assert.Equal(CharacterName(chosen), Label("SelectedTeacherThumbnailName"));
+            Assert.Equal(chosen.Degree.LocalizedDescription, Label("TeacherDegree"));
+            Assert.Equal($"${chosen.ScaledYearlySalary:N0}", Label("TeacherSigningBonus"));
+            Assert.Equal($"${chosen.DailySalary}/Day", Label("TeacherSalary"));
+            Assert.Equal(chosen.Abilities[1].PointWithBonus.ToString(), Label("TeacherSubjectPoints2"));
+
+            int funds = Funds;
+            Execute("pointer click HireSelectedTeacher");
+            Teacher teacher = Engine.FindObjectOfType<Teacher>();
+            Assert.Same(chosen, teacher.Data);
+            Assert.Equal(CharacterName(chosen), teacher.CharacterName);
+            Assert.Equal("EnterExitZone", ZoneOf(teacher).Type);
+            Assert.Equal(funds - chosen.ScaledYearlySalary, Funds);
+            Assert.Equal(-chosen.DailySalary, GameQueries.GET_DAILY_CASHFLOW.Execute());
+            Assert.Equal(1, GameQueries.GET_DEPARTMENT_POPULATION.Execute(teacher.AssignedDepartment));
+            Assert.DoesNotContain(chosen, Candidates);
+
+            // The pool tab shows the school's teachers.
+            Execute("pointer click TeacherPoolTab");
+            Assert.Equal(CharacterName(chosen), Label("PoolTeacher1Name"));
+            Assert.False(GameObject.Find("PoolTeacher2"));
+
+            // Finding more costs its fee, halved by the Gregslist research, and replaces the
+            // candidates; without the fee nothing happens.
+            List<ShowFundsText> messages = Record(GameSignals.SHOW_FUNDS_TEXT);
+            List<TeacherData> before = Candidates.ToList();
+            Execute("pointer click TeacherPoolTab", "CompleteResearch \"Gregslist\"", "mode OpenHireTeacher");
+            funds = Funds;
+            Execute("pointer click FindMoreTeachers");
+            Assert.Equal(funds - 250, Funds);
+            Assert.Equal(3, Candidates.Count);
+            Assert.Empty(Candidates.Intersect(before));
+            Assert.Equal(CharacterName(Candidates[0]), Label("TeacherCandidate1Name"));
+            GameSignals.SET_FUNDS.Dispatch(100);
+            Execute("pointer click FindMoreTeachers", "pointer click HireSelectedTeacher");
+            Assert.Equal(100, Funds);
+            Assert.Equal(new[] { "Can't afford finding more teachers: it costs $250.", "Not enough funds!" }, messages.Select(message => message.text));
+            Assert.Single(Engine.FindObjectsOfType<Teacher>());
+        }
+
+        [Fact]
+        public void FiredTeachersLeaveTheLotAndTheirDepartmentsCountThemNoMore()
+        {
+            Execute("mode OpenHireTeacher", "pointer click HireSelectedTeacher", "mode OpenHireTeacher", "pointer click HireSelectedTeacher");
+            Teacher[] teachers = Engine.FindObjectsOfType<Teacher>();
+            Assert.Equal(2, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
+            // Without an enter/exit zone they come at the lot's corner.
+            Assert.Same(Tile(0, 6), teachers[0].transform.position.ResolveTile());
+
+            teachers[0].AssignedDepartment = "Math";
+            teachers[1].AssignedDepartment = "Math";
+            Execute("fire " + teachers[0].gameObject.name);
+            Assert.False(teachers[0].gameObject.activeSelf);
+            Assert.Equal(1, GameQueries.GET_DEPARTMENT_POPULATION.Execute("Math"));
+            Execute("FireTeacherInDepartment 3 \"Science\"");
+            Assert.Equal(1, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
+            Execute("FireTeacherInDepartment 3 \"Math\"");
+            Assert.Equal(0, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
+            Assert.Null(TeachersManager.GetTeacherWithId(teachers[1].Id));
+        }
+
+        private static string CharacterName(TeacherData data) => data.FirstName + " " + data.LastName;
 
         [Fact]
         public void ThePrincipalThenTheVicePrincipalAreHiredIntoTheOfficeAndUnlockMassFiring()

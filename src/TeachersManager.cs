@@ -1,0 +1,184 @@
+using System.Collections.Generic;
+using Common;
+using Common.Query;
+using Common.Signal;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the teachers. The hire panel sets the candidate to hire (SET_TEACHER_FOR_HIRE), then
+    /// HIRE_TEACHER makes a teacher character of it at the tile, pays its yearly salary and takes
+    /// it from the candidates; it teaches for the department of the subject it knows best. Fired
+    /// teachers (FIRE_TEACHER, FIRE_TEACHER_IN_DEPARTMENT) leave the lot. Each change asks for the
+    /// timetables to be made again (UPDATE_SCHEDULE). It keeps the teachers' schedules on the hour,
+    /// and answers GetAllTeachers, each by id, the teacher of a schedule entry, and the counts of
+    /// teachers (GET_DEPARTMENT_POPULATION, GET_REMOVABLE_TEACHER_COUNT).
+    /// </summary>
+    public class TeachersManager : CharacterTypeManager<Teacher>
+    {
+        private const string TEACHER_PREFAB = "Teacher";
+
+        private static TeachersManager INSTANCE;
+
+        [SerializeField]
+        private PrefabManager pool;
+
+        private readonly IdGenerator idGenerator = new IdGenerator();
+        private readonly List<Teacher> teachersToFire = new List<Teacher>();
+        private Option<TeacherData> teacherForHire;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            Assertion.AssertNotNull(pool);
+            INSTANCE = this;
+
+            AddSignalListener(GameSignals.SET_TEACHER_FOR_HIRE, parameters => teacherForHire = parameters.GetParameterAsOption<TeacherData>("TeacherData"));
+            AddSignalListener(GameSignals.HIRE_TEACHER, Hire);
+            AddSignalListener(GameSignals.FIRE_TEACHER, Fire);
+            AddSignalListener(GameSignals.DAY_CHANGED, _ => RememberHour(GameQueries.GET_HOUR.Execute()));
+            GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
+            GameSignals.FIRE_TEACHER_IN_DEPARTMENT.AddListener(FireInDepartment);
+
+            QuerySystem.RegisterResolver("GetAllTeachers", _ => Characters);
+            GameQueries.GET_DEPARTMENT_POPULATION.RegisterProvider(CountInDepartment);
+            GameQueries.GET_REMOVABLE_TEACHER_COUNT.RegisterProvider(_ => CharacterCount);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
+            GameSignals.FIRE_TEACHER_IN_DEPARTMENT.RemoveListener(FireInDepartment);
+            if (INSTANCE == this)
+            {
+                INSTANCE = null;
+            }
+        }
+
+        /// <summary>
+        /// Null when no teacher has the id.
+        /// </summary>
+        public static Teacher GetTeacherWithId(int teacherId)
+        {
+            foreach (Teacher teacher in INSTANCE.Characters)
+            {
+                if (teacher.Id == teacherId)
+                {
+                    return teacher;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The teacher of the entry, while it teaches at the school; null for an entry without one.
+        /// </summary>
+        public static Teacher FindTeacher(ScheduleEntry entry)
+        {
+            return GetTeacherWithId(entry.TeacherId);
+        }
+
+        private void Hire(ISignalParameters parameters)
+        {
+            if (teacherForHire.IsNone)
+            {
+                Debug.LogWarning("No teacher was set for hire");
+                return;
+            }
+            TeacherData data = teacherForHire.MatchExplicit(new DelegateFuncOptionMatcher<TeacherData, TeacherData>(value => value));
+            teacherForHire = Option<TeacherData>.NONE;
+            var tile = (Tile)parameters.GetParameter("Tile");
+
+            GameObject go = pool.Request(TEACHER_PREFAB);
+            go.transform.position = tile.Cell.bottomCenterWorldPosition;
+            ResetCommonComponents(go);
+
+            var character = go.GetRequiredComponent<Character>();
+            character.MoveSpeed = Random.Range(0.45f, 0.65f);
+            character.Gender = data.Gender;
+            character.CharacterName = data.FullName;
+            var view = go.GetRequiredComponent<CharacterView>();
+            if (data.IsUnique)
+            {
+                view.SetAsUnique(TEACHER_PREFAB, data.BodyId);
+            }
+            else
+            {
+                view.SetParts(data.FaceId, data.HeadId, data.BodyId);
+            }
+
+            var teacher = go.GetRequiredComponent<Teacher>();
+            int id = idGenerator.Generate();
+            go.name = TEACHER_PREFAB + id;
+            teacher.Init(id, data);
+            teacher.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
+            Add(teacher);
+            TeachersPool.RemoveAvailable(data);
+
+            GameSignals.USE_FUNDS.Dispatch(new FundParameters(data.ScaledYearlySalary, "HireTeacher"));
+            GameSignals.STAFF_ADDED.Dispatch();
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+        }
+
+        private void Fire(ISignalParameters parameters)
+        {
+            FireTeacher(((GameObject)parameters.GetParameter("CharacterObject")).GetRequiredComponent<Teacher>());
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+        }
+
+        /// <summary>
+        /// Fires that many teachers of the department (all of them when it has fewer), the last
+        /// hired first.
+        /// </summary>
+        private void FireInDepartment(FireTeacherInDepartment parameter)
+        {
+            teachersToFire.Clear();
+            for (int i = CharacterCount - 1; i >= 0 && teachersToFire.Count < parameter.number; i--)
+            {
+                if (GetCharacterByIndex(i).AssignedDepartment == parameter.department)
+                {
+                    teachersToFire.Add(GetCharacterByIndex(i));
+                }
+            }
+            foreach (Teacher teacher in teachersToFire)
+            {
+                FireTeacher(teacher);
+            }
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+        }
+
+        private void FireTeacher(Teacher teacher)
+        {
+            Remove(teacher);
+            teacher.Recycle();
+        }
+
+        private int CountInDepartment(string department)
+        {
+            int count = 0;
+            foreach (Teacher teacher in Characters)
+            {
+                if (teacher.AssignedDepartment == department)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        private void OnHourChanged(HourChanged parameter)
+        {
+            RememberHour(parameter.hour);
+        }
+
+        private void RememberHour(int hour)
+        {
+            foreach (Teacher teacher in Characters)
+            {
+                teacher.Schedule.RememberTime(hour);
+            }
+        }
+    }
+}
