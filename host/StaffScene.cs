@@ -13,7 +13,7 @@ namespace Host
     /// manager with its prefab and domain, the candidates' pool and the departments (early, as the
     /// panels that the office staff unlock ask for the principal when they wake), then the staff
     /// panels: the teacher hire panel, the mass firing toggle, and the accountants' and lawyers'
-    /// pay and population in their offices' details.
+    /// pay and population in their offices' details, and the class schedule.
     /// </summary>
     public static class StaffScene
     {
@@ -73,7 +73,11 @@ namespace Host
             var teachers = Scene.Create("TeachersManager", root.transform);
             Scene.Add<TeachersManager>(teachers, "pool", Scene.Add<PrefabManager>(teachers, "prefabs", new[] { TeacherPrefab() }));
             Scene.Add<TeachersPool>(teachers, "candidateCount", CANDIDATES);
-            Scene.Add<TeacherAdminDepartmentManager>(teachers);
+            var teacherAdmin = Scene.Create("TeacherAdmin", teachers.transform);
+            Scene.Add<TeacherAdminDepartmentManager>(teacherAdmin,
+                "pool", Scene.Add<PrefabManager>(teacherAdmin, "prefabs", new[] { TeacherStaffDisplayPrefab() }),
+                "content", ActiveChild(teacherAdmin, "TeacherCards").transform);
+            teacherAdmin.SetActive(true);
 
             foreach (var go in new[] { principals, accountants, lawyers, teachers })
             {
@@ -85,7 +89,7 @@ namespace Host
         public static GameObject LoadPanels()
         {
             var root = Scene.Create("StaffPanels");
-            foreach (var go in new[] { HireTeacherPanel(root), MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
+            foreach (var go in new[] { SchedulePanel(root), HireTeacherPanel(root), MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
             {
                 go.SetActive(true);
             }
@@ -152,12 +156,35 @@ namespace Host
         }
 
         /// <summary>
-        /// The teachers' domain: they rest where they are, a while at a time.
+        /// The teachers' domain: while their schedule has them teach a class they go to its
+        /// classroom and teach it until it ends; at lunch they go to a cafeteria, if the lot has
+        /// one, until lunch ends; otherwise they stay where they are for a while.
         /// </summary>
         public static GoapDomain TeacherDomain()
         {
             var domain = new GoapDomain();
+            domain.AddConditionResolver("HasClass", new HasClassNow());
+            domain.AddConditionResolver("InClassroom", new IsInClassroom());
+            domain.AddConditionResolver("IsLunchTime", new IsScheduledActivity { activity = new NamedString("activity", "Lunch") });
+            domain.AddConditionResolver("HasCafeteria", new HasZoneOfType { zoneType = new NamedString("zoneType", ZoneType.CAFETERIA.Id) });
+            domain.AddAction("GoToClass")
+                .AddPrecondition("HasClass", true)
+                .AddPrecondition("InClassroom", false)
+                .AddEffect("InClassroom", true)
+                .AddAtomAction(new MoveToClassroom());
+            domain.AddAction("Teach")
+                .AddPrecondition("HasClass", true)
+                .AddPrecondition("InClassroom", true)
+                .AddEffect(TEACHER_GOAL, true)
+                .AddAtomAction(new TeachClass());
+            domain.AddAction("HaveLunch")
+                .AddPrecondition("IsLunchTime", true)
+                .AddPrecondition("HasCafeteria", true)
+                .AddEffect(TEACHER_GOAL, true)
+                .AddAtomAction(new MoveToZoneTile { zoneType = new NamedString("zoneType", ZoneType.CAFETERIA.Id) })
+                .AddAtomAction(new StayWhileScheduled { activity = new NamedString("activity", "Lunch") });
             domain.AddAction("Rest")
+                .AddPrecondition("HasClass", false)
                 .AddEffect(TEACHER_GOAL, true)
                 .AddAtomAction(new Idle { duration = new NamedFloat("duration", IDLE_DURATION) });
             return domain;
@@ -289,6 +316,142 @@ namespace Host
         private static T[] ToArray<T>(Component[] components) where T : Component
         {
             return (T[])ToArray(components, typeof(T));
+        }
+
+        /// <summary>
+        /// A teacher's card in the teacher admin's departments: its name, degree and department,
+        /// a toggle for each year level it teaches (on at first) and its fire button.
+        /// </summary>
+        private static GameObject TeacherStaffDisplayPrefab()
+        {
+            var prefab = Scene.Create("TeacherStaffDisplay");
+            prefab.AddComponent<SwarmItem>();
+            var toggles = new Toggle[StudentsScene.YEAR_LEVELS.Length];
+            for (int i = 0; i < toggles.Length; i++)
+            {
+                toggles[i] = Scene.Child<Toggle>(prefab, "Teaches" + StudentsScene.YEAR_LEVELS[i]);
+                toggles[i].isOn = true;
+            }
+            var fire = Scene.Child<Button>(prefab, "FireTeacher");
+            var card = Scene.Add<TeacherStaffDisplay>(prefab,
+                "nameLabel", Scene.Child<Text>(prefab, "StaffName"),
+                "degreeLabel", Scene.Child<Text>(prefab, "StaffDegree"),
+                "departmentLabel", Scene.Child<Text>(prefab, "StaffDepartment"),
+                "yearLevelToggles", toggles,
+                "fireButton", fire);
+            foreach (var toggle in toggles)
+            {
+                toggle.onValueChanged.AddPersistentListener(card, "OnYearLevelToggled");
+            }
+            fire.onClick.AddPersistentListener(card, "Fire");
+            return prefab;
+        }
+
+        /// <summary>
+        /// The class schedule: the curriculum, the timetables' database with a handler for each year
+        /// level (its sections' rows from a pool, and its rule switch's buttons), and the panel with
+        /// a tab for each year level, closed until it is opened (OPEN_SCHEDULE_PANEL). The handlers
+        /// follow the classrooms whether the panel is open or not.
+        /// </summary>
+        private static GameObject SchedulePanel(GameObject root)
+        {
+            var panel = Scene.Create("SchedulePanel", root.transform);
+            Scene.Add<Common.Signal.SignalIntegrityHandler>(panel);
+            Scene.Add(panel, "CurriculumManager", "streamingRoot", "BaseGame");
+            var frame = Scene.Create("Schedule", panel.transform);
+            Scene.Add<GuiPanelHandler>(panel, "root", frame, "openSignal", GameSignals.OPEN_SCHEDULE_PANEL.Name, "closeSignal", GameSignals.CLOSE_SCHEDULE_PANEL.Name);
+
+            var tabs = new Toggle[StudentsScene.YEAR_LEVELS.Length];
+            var group = frame.AddComponent<ToggleGroup>();
+            var handlers = new ScheduleHandler[tabs.Length];
+            var sectionPrefab = SectionScheduleDisplayPrefab();
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                string level = StudentsScene.YEAR_LEVELS[i];
+                tabs[i] = Scene.Child<Toggle>(frame, "ScheduleTab" + level);
+                tabs[i].group = group;
+
+                var year = Scene.Create("Schedule" + level, panel.transform);
+                var sections = ActiveChild(year, "Sections" + level);
+                var endBorder = ActiveChild(sections, "EndBorder" + level);
+                var ruleSwitch = Scene.Create("RuleSwitch" + level, year.transform);
+                var switchHandler = Scene.Add<ScheduleRuleSwitch>(ruleSwitch, "teacherSwitchText", Scene.Child<Text>(ruleSwitch, "TeacherSwitch" + level), "yearLevel", i + 1);
+                Scene.Child<Button>(ruleSwitch, "IncreaseTeacherSwitch" + level).onClick.AddPersistentListener(switchHandler, "OnIncreaseButtonClicked");
+                Scene.Child<Button>(ruleSwitch, "DecreaseTeacherSwitch" + level).onClick.AddPersistentListener(switchHandler, "OnDecreaseButtonClicked");
+                ruleSwitch.SetActive(true);
+                handlers[i] = Scene.Add<ScheduleHandler>(year,
+                    "yearLevel", i + 1,
+                    "pool", Scene.Add<PrefabManager>(year, "prefabs", new[] { sectionPrefab }),
+                    "contentRoot", (RectTransform)sections.transform,
+                    "endBorderLine", (RectTransform)endBorder.transform,
+                    "scheduleRuleSwitch", switchHandler);
+                year.SetActive(true);
+            }
+            Scene.Add<ScheduleNotificationHandler>(panel, "toggle", tabs);
+            Scene.Add<ScheduleDatabase>(panel, "schedules", handlers);
+            return panel;
+        }
+
+        /// <summary>The subjects of a section's day, in the order the timetable starts with (recess third, lunch fifth).</summary>
+        public static readonly string[] DAY = { "Language", "Math", "Recess", "Science", "Lunch", "Art", "History", "PE" };
+
+        /// <summary>
+        /// A section's row of the timetable: its name, a cell for each hour from eight (named so
+        /// that their names sort in the day's first order), with the border lines between them and
+        /// a move up and down button each, and the dismissal cell after the last hour.
+        /// </summary>
+        private static GameObject SectionScheduleDisplayPrefab()
+        {
+            var prefab = Scene.Create("SectionScheduleDisplay");
+            prefab.AddComponent<SwarmItem>();
+            var section = Scene.Child<Text>(prefab, "SectionName");
+            ActiveChild(prefab, "SectionHeader");
+            ActiveChild(prefab, "SectionHeaderBorder");
+            var cells = new List<ScheduleCellDisplay>();
+            for (int i = 0; i < DAY.Length; i++)
+            {
+                cells.Add(Cell(prefab, "Cell" + (i + 1) + DAY[i], DAY[i]));
+                ActiveChild(prefab, "CellBorder" + (i + 1));
+            }
+            var lastBorder = ActiveChild(prefab, "LastBorder");
+            var dismissalBorder = ActiveChild(prefab, "DismissalBorder");
+            var dismissal = Cell(prefab, "DismissalCell", "Dismissal");
+            var display = Scene.Add<ScheduleDisplay>(prefab,
+                "cellDisplay", cells,
+                "section", section,
+                "lastBorderLine", lastBorder.transform,
+                "dismissalCellDisplay", dismissal,
+                "dismissalBorderline", (RectTransform)dismissalBorder.transform);
+            foreach (ScheduleCellDisplay cell in cells)
+            {
+                string subject = cell.SubjectId;
+                Scene.Child<Button>(cell.gameObject, "MoveUp" + subject).onClick.AddPersistentListener(display, "OnMoveSubjectUp", cell);
+                Scene.Child<Button>(cell.gameObject, "MoveDown" + subject).onClick.AddPersistentListener(display, "OnMoveSubjectDown", cell);
+            }
+            return prefab;
+        }
+
+        /// <summary>A timetable cell of the subject: its colour, its subject, teacher and rating labels.</summary>
+        private static ScheduleCellDisplay Cell(GameObject parent, string name, string subjectId)
+        {
+            var cell = Scene.Create(name, parent.transform);
+            var display = Scene.Add<ScheduleCellDisplay>(cell,
+                "subjectId", subjectId,
+                "backgroundColor", Scene.Add<Image>(cell),
+                "teacherLabelColor", Scene.Child<Image>(cell, subjectId + "TeacherLabel"),
+                "ratingLabelColor", Scene.Child<Image>(cell, subjectId + "RatingLabel"),
+                "subject", Scene.Child<Text>(cell, subjectId + "Subject"),
+                "teacherText", Scene.Child<Text>(cell, subjectId + "Teacher"),
+                "rating", Scene.Child<Text>(cell, subjectId + "Rating"));
+            cell.SetActive(true);
+            return display;
+        }
+
+        private static GameObject ActiveChild(GameObject parent, string name)
+        {
+            var child = Scene.Create(name, parent.transform);
+            child.SetActive(true);
+            return child;
         }
 
         /// <summary>The staff panel's mass firing toggle, locked until the principal is in a usable office.</summary>

@@ -5,8 +5,9 @@ namespace Game
 {
     /// <summary>
     /// A classroom: a zone of the classroom kind, the seats of its student chairs, the year level
-    /// it teaches and whether it is a detention room. Its class is the students who hold its
-    /// seats. It can hold classes while its zone has every object it needs.
+    /// it teaches and whether it is a detention room (and who holds its detention). Its class is
+    /// the students who hold its seats. It can hold classes while its zone has every object it
+    /// needs. Its observers (its timetable's row) are told when its name or year level changes.
     /// </summary>
     public class Classroom
     {
@@ -15,7 +16,11 @@ namespace Game
         private static readonly IntGameVariable BASE_TEACHING_BONUS = new IntGameVariable("ClassroomBaseTeachingBonus");
         private static readonly IntGameVariable STUDENTS_PER_TEACHING_BONUS_POINT = new IntGameVariable("ClassroomStudentsPerTeachingBonusPoint");
 
+        public const int NO_DETENTION_TEACHER = -1;
+
         private readonly List<StudentSlot> slots = new List<StudentSlot>();
+        private readonly List<IClassroomObserver> observers = new List<IClassroomObserver>();
+        private int yearLevel;
 
         public Classroom(Zone zone)
         {
@@ -33,13 +38,48 @@ namespace Game
         public string Name
         {
             get => string.IsNullOrEmpty(Zone.Name) ? LocalizationCenter.GetTranslation(Zone.Type) + " " + ZoneId : Zone.Name;
-            set => Zone.Name = value;
+            set
+            {
+                Zone.Name = value;
+                foreach (IClassroomObserver observer in observers)
+                {
+                    observer.OnNameChanged(Name);
+                }
+            }
         }
 
         /// <summary>
         /// One-based, as in YearLevel.Level.
         /// </summary>
-        public int YearLevel { get; set; }
+        public int YearLevel
+        {
+            get => yearLevel;
+            set
+            {
+                yearLevel = value;
+                foreach (IClassroomObserver observer in observers)
+                {
+                    observer.OnYearChanged(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The id of the teacher who holds its detention; NO_DETENTION_TEACHER while none does.
+        /// </summary>
+        public int DetentionTeacher { get; set; } = NO_DETENTION_TEACHER;
+
+        /// <summary>
+        /// Tells the observer of its name and year level changes from now on (once, however often
+        /// it is added).
+        /// </summary>
+        public void AddObserver(IClassroomObserver observer)
+        {
+            if (!observers.Contains(observer))
+            {
+                observers.Add(observer);
+            }
+        }
 
         public string YearLevelDescription => Game.YearLevel.Convert(YearLevel).LocalizedDescription;
 

@@ -144,5 +144,9 @@ namespace Game
         public static readonly Query<object, int> GET_VICE_PRINCIPAL_COUNT = new Query<object, int>();
         public static readonly Query<object, bool> IS_MASS_FIRING_ENABLED = new Query<object, bool>();
         public static readonly Query<object, string> GET_CURRENT_SELECTED_DEPARTMENT = new Query<object, string>();
+        public static readonly Query<int, bool> IS_RECESS_AT_HOUR = new Query<int, bool>();
+        public static readonly Query<int, bool> IS_LUNCH_AT_HOUR = new Query<int, bool>();
+        public static readonly Query<YearLevelAndHour, bool> IS_RECESS_AT_HOUR_FOR_YEAR_LEVEL = new Query<YearLevelAndHour, bool>();
+        public static readonly Query<YearLevelAndHour, bool> IS_LUNCH_AT_HOUR_FOR_YEAR_LEVEL = new Query<YearLevelAndHour, bool>();
     }
 }

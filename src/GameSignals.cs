@@ -510,6 +510,15 @@ namespace Game
         public static readonly Signal FIRE_TEACHER = new Signal("FireTeacher");
         public static readonly Signal UPDATE_SCHEDULE = new Signal("UpdateSchedule");
         public static readonly Signal CHECK_EMPTY_SCHEDULE_SLOT = new Signal("CheckEmptyScheduleSlot");
+        public static readonly Signal NOTIFY_EMPTY_SCHEDULE_SLOT = new Signal("NotifyEmptyScheduleSlot");
+        public static readonly Signal CLEAR_TEACHER_SCHEDULE_SET = new Signal("ClearTeacherScheduleSet");
+        public static readonly Signal SCHEDULE_ENTRIES_UPDATED = new Signal("ScheduleEntriesUpdated");
+        public static readonly Signal UPDATE_TEACHER_SCHEDULE_DISPLAY = new Signal("UpdateTeacherScheduleDisplay");
+        public static readonly Signal OPEN_SCHEDULE_PANEL = new Signal("OpenSchedulePanel");
+        public static readonly Signal CLOSE_SCHEDULE_PANEL = new Signal("CloseSchedulePanel");
+        public static readonly TypedSignal<int> POST_OPEN_SCHEDULE_PANEL = new TypedSignal<int>();
+        public static readonly TypedSignal<MoveSubject> MOVE_SUBJECT = new TypedSignal<MoveSubject>();
+        public static readonly TypedSignal<TeacherSwitch> TEACHER_SWITCH = new TypedSignal<TeacherSwitch>();
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

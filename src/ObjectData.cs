@@ -29,6 +29,15 @@ namespace Game
 
         public string Layer => TileData.TileLayer;
 
+        /// <summary>
+        /// Whether it is the worker task that marks an object to be taken down (dismantled): a
+        /// task whose data says so ("Dismantle"), rather than one that builds.
+        /// </summary>
+        public bool IsDismantleMarker()
+        {
+            return TileData.WorkerTask && TileData.GetProperty("Dismantle") == "true";
+        }
+
         public void AddComponent(ObjectDataClassAdapter component)
         {
             components.Add(component);

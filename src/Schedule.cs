@@ -51,6 +51,27 @@ namespace Game
         }
 
         /// <summary>
+        /// Takes on an entry of a timetable (the timetable's own, which follows its changes).
+        /// </summary>
+        public void Add(ScheduleEntry entry)
+        {
+            entries.Add(entry);
+        }
+
+        /// <summary>
+        /// Takes on the entries of a timetable, in place of those it had; none for no timetable.
+        /// </summary>
+        public void TakeOn(ScheduleSet set)
+        {
+            Clear();
+            for (int i = 0; set != null && i < set.Count; i++)
+            {
+                Add(set.GetAt(i));
+            }
+            Sort();
+        }
+
+        /// <summary>
         /// Puts the entries in the order of their hours.
         /// </summary>
         public void Sort()
@@ -79,6 +100,17 @@ namespace Game
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Whether what it has the character do now is a class of the curriculum (not a free or
+        /// meal time, nor a staff member's work).
+        /// </summary>
+        public bool IsCurrentScheduleRequiresClass()
+        {
+            ScheduleEntry entry = ResolveCurrentSchedule();
+            SubjectData subject = entry == null ? null : SubjectDataPool.GetSubjectData(entry.SubjectId);
+            return subject != null && subject.RequiresClass;
         }
 
         /// <summary>

@@ -197,6 +197,11 @@ namespace Game
                 System.Collections.Generic.IEnumerable<Classroom>>(GetAllClassrooms.INSTANCE);
 
             emptyYears.Clear();
+            // A slot for each year level, empty until a class of that level lacks a teacher.
+            for (int i = 0; i < schedules.Length; i++)
+            {
+                emptyYears.Add(null);
+            }
             emptyClassrooms.Clear();
 
             foreach (var classroom in allClassrooms)

@@ -142,7 +142,7 @@ namespace Game
 			bool flag = false;
 			for (int i = 0; i < classroomObjects.Length; i++)
 			{
-				if (objData.TileData.ItemId.EqualsFast(classroomObjects[i]))
+				if (objData.TileData.Id.EqualsFast(classroomObjects[i]))
 				{
 					flag = true;
 					break;

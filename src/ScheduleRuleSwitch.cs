@@ -1,3 +1,4 @@
+using Common;
 using Common.Phase;
 using Common.Signal;
 using Common.Xml;

@@ -12,7 +12,9 @@ namespace Game
     /// school sends students away (EXPEL_RANDOM_NUMBER_OF_STUDENTS,
     /// FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE) and makes delinquents of them (SET_DELINQUENTS);
     /// a student who has left goes home at the end of the day and is taken off the lot. A
-    /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
+    /// classroom lets its students go with CLEAR_STUDENT_SLOT. Each student follows its classroom's
+    /// timetable, taken on as the schedule makes the timetables (SCHEDULE_ENTRIES_UPDATED) and as
+    /// it takes a seat, and is told the hour. It answers the student counts, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
     /// next year.
     /// </summary>
@@ -91,6 +93,10 @@ namespace Game
             GameSignals.SET_DELINQUENTS.AddListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
             AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
+            AddSignalListener(GameSignals.SCHEDULE_ENTRIES_UPDATED, _ => TakeOnSchedules());
+            GameSignals.STUDENT_ASSIGNED.AddListener(OnStudentSeatChanged);
+            GameSignals.STUDENT_UNASSIGNED.AddListener(OnStudentSeatChanged);
+            GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
         }
 
         protected override void OnDestroy()
@@ -101,6 +107,9 @@ namespace Game
             GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE.RemoveListener(FlagRandomStudentsToLeave);
             GameSignals.SET_DELINQUENTS.RemoveListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.RemoveListener(ClearStudentSlot);
+            GameSignals.STUDENT_ASSIGNED.RemoveListener(OnStudentSeatChanged);
+            GameSignals.STUDENT_UNASSIGNED.RemoveListener(OnStudentSeatChanged);
+            GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
             if (INSTANCE == this)
             {
                 INSTANCE = null;
@@ -311,6 +320,49 @@ namespace Game
         private void ClearStudentSlot(ClearStudentSlot parameter)
         {
             allStudents.Find(parameter.studentId)?.ClearClassroomSlot();
+        }
+
+        /// <summary>
+        /// Each student follows its classroom's timetable as the schedule has made it.
+        /// </summary>
+        private void TakeOnSchedules()
+        {
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                TakeOnSchedule(GetCharacterByIndex(i));
+            }
+        }
+
+        /// <summary>
+        /// A student who took a seat follows its classroom's timetable; one without a seat, none.
+        /// </summary>
+        private void OnStudentSeatChanged(StudentAssignedParameter parameter)
+        {
+            Student student = allStudents.Find(parameter.id);
+            if (student != null)
+            {
+                TakeOnSchedule(student);
+            }
+        }
+
+        private static void TakeOnSchedule(Student student)
+        {
+            if (student.ClassroomZoneId == Student.NO_CLASSROOM)
+            {
+                student.Schedule.Clear();
+                return;
+            }
+            GetClassroomSchedule.INSTANCE.ClassroomId = student.ClassroomZoneId;
+            student.Schedule.TakeOn(QueryManager.Query<GetClassroomSchedule, ScheduleSet>(GetClassroomSchedule.INSTANCE));
+            student.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
+        }
+
+        private void OnHourChanged(HourChanged parameter)
+        {
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                GetCharacterByIndex(i).Schedule.RememberTime(parameter.hour);
+            }
         }
 
         /// <summary>

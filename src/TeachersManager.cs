@@ -11,8 +11,9 @@ namespace Game
     /// HIRE_TEACHER makes a teacher character of it at the tile, pays its yearly salary and takes
     /// it from the candidates; it teaches for the department of the subject it knows best. Fired
     /// teachers (FIRE_TEACHER, FIRE_TEACHER_IN_DEPARTMENT) leave the lot. Each change asks for the
-    /// timetables to be made again (UPDATE_SCHEDULE). It keeps the teachers' schedules on the hour,
-    /// and answers GetAllTeachers, each by id, the teacher of a schedule entry, and the counts of
+    /// timetables to be made again (UPDATE_SCHEDULE); once they are (SCHEDULE_ENTRIES_UPDATED) each
+    /// teacher follows its own. It keeps the teachers' schedules on the hour, gives a detention
+    /// room a teacher (ASSIGN_DETENTION_FACILITATOR), and answers GetAllTeachers, each by id, the teacher of a schedule entry, and the counts of
     /// teachers (GET_DEPARTMENT_POPULATION, GET_REMOVABLE_TEACHER_COUNT).
     /// </summary>
     public class TeachersManager : CharacterTypeManager<Teacher>
@@ -37,6 +38,8 @@ namespace Game
             AddSignalListener(GameSignals.SET_TEACHER_FOR_HIRE, parameters => teacherForHire = parameters.GetParameterAsOption<TeacherData>("TeacherData"));
             AddSignalListener(GameSignals.HIRE_TEACHER, Hire);
             AddSignalListener(GameSignals.FIRE_TEACHER, Fire);
+            AddSignalListener(GameSignals.SCHEDULE_ENTRIES_UPDATED, _ => TakeOnSchedules());
+            AddSignalListener(GameSignals.ASSIGN_DETENTION_FACILITATOR, AssignDetentionFacilitator);
             AddSignalListener(GameSignals.DAY_CHANGED, _ => RememberHour(GameQueries.GET_HOUR.Execute()));
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             GameSignals.FIRE_TEACHER_IN_DEPARTMENT.AddListener(FireInDepartment);
@@ -166,6 +169,35 @@ namespace Game
                 }
             }
             return count;
+        }
+
+        /// <summary>
+        /// Each teacher follows its timetable as the schedule has made it.
+        /// </summary>
+        private void TakeOnSchedules()
+        {
+            foreach (Teacher teacher in Characters)
+            {
+                GetTeacherSchedule.INSTANCE.TeacherId = teacher.Id;
+                teacher.Schedule.TakeOn(QueryManager.Query<GetTeacherSchedule, ScheduleSet>(GetTeacherSchedule.INSTANCE));
+            }
+        }
+
+        /// <summary>
+        /// A classroom that holds detention gets the first teacher who holds none, if any.
+        /// </summary>
+        private void AssignDetentionFacilitator(ISignalParameters parameters)
+        {
+            var classroom = (Classroom)parameters.GetParameter("Classroom");
+            foreach (Teacher teacher in Characters)
+            {
+                if (teacher.DetentionClassroomId == Teacher.NO_CLASSROOM)
+                {
+                    teacher.DetentionClassroomId = classroom.ZoneId;
+                    classroom.DetentionTeacher = teacher.Id;
+                    return;
+                }
+            }
         }
 
         private void OnHourChanged(HourChanged parameter)

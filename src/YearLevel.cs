@@ -56,4 +56,16 @@ namespace Game
             this.subject = subject;
         }
     }
+
+    public readonly struct YearLevelAndHour
+    {
+        public readonly int yearLevel;
+        public readonly int hour;
+
+        public YearLevelAndHour(int yearLevel, int hour)
+        {
+            this.yearLevel = yearLevel;
+            this.hour = hour;
+        }
+    }
 }

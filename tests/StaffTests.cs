@@ -12,7 +12,9 @@ namespace Game.Tests
     /// <summary>
     /// Area I: the staff (principal, vice principal, accountants and lawyers) hired into their
     /// offices, at work through their day, fired and taken off the lot; the mass firing toggle;
-    /// teachers hired from the hire panel's candidates and fired.
+    /// teachers hired from the hire panel's candidates and fired; the class schedule: the
+    /// sections' timetables with their teachers by department, breaks that move, the teacher
+    /// switch rule, the classes without a teacher, and the teachers and students who follow it.
     /// </summary>
     public class StaffTests : World
     {
@@ -61,17 +63,17 @@ namespace Game.Tests
         private static void Hire(string mode, int x, int y) => Execute("mode " + mode, $"drag {x} {y} {x} {y}");
 
         /// <summary>
-        /// Runs the clock, a game minute a frame, to a quarter past the hour (the staff finish
-        /// what they were doing as it strikes).
+        /// Runs the clock, a game minute a frame, to the minutes past the hour (a quarter by
+        /// default: the staff finish what they were doing as it strikes).
         /// </summary>
-        private static void RunUntilHour(int hour)
+        private static void RunUntilHour(int hour, int minutes = 15)
         {
             Time.fixedStep = LONG_STEP;
             while (GameQueries.GET_HOUR.Execute() != hour)
             {
                 Engine.Frame();
             }
-            Engine.RunFor(15f);
+            Engine.RunFor(minutes);
             Time.fixedStep = Host.Program.STEP;
         }
 
@@ -229,6 +231,130 @@ namespace Game.Tests
             Execute("FireTeacherInDepartment 3 \"Math\"");
             Assert.Equal(0, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
             Assert.Null(TeachersManager.GetTeacherWithId(teachers[1].Id));
+        }
+
+        /// <summary>
+        /// A usable classroom over the tiles, with that many chairs on its first row, its table and
+        /// its chalkboard.
+        /// </summary>
+        private static Classroom BuildClassroom(int x, int y, int chairs)
+        {
+            Execute($"zone ClassroomZone {x} {y} {x + 5} {y + 5}");
+            for (int i = 0; i < chairs; i++)
+            {
+                Execute($"object StudentChair {x + i} {y}");
+            }
+            Execute($"object OfficeTable {x} {y + 3}", $"object Chalkboard {x} {y + 5}");
+            return ClassroomManager.GetClassroomWithZoneId(Tile(x, y).Zone.Id);
+        }
+
+        /// <summary>The hire panel's first candidate, hired, teaching the department.</summary>
+        private static Teacher HireTeacher(string department)
+        {
+            Execute("mode OpenHireTeacher", "pointer click HireSelectedTeacher");
+            Teacher teacher = Engine.FindObjectsOfType<Teacher>().OrderBy(t => t.Id).Last();
+            teacher.AssignedDepartment = department;
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+            Engine.Frame();
+            return teacher;
+        }
+
+        private static ScheduleSet ClassroomSchedule(Classroom classroom)
+        {
+            GetClassroomSchedule.INSTANCE.ClassroomId = classroom.ZoneId;
+            return Common.QueryManager.Query<GetClassroomSchedule, ScheduleSet>(GetClassroomSchedule.INSTANCE);
+        }
+
+        private static IEnumerable<ScheduleEntry> Entries(Schedule schedule) => Enumerable.Range(0, schedule.EntryCount).Select(schedule.GetEntry);
+
+        [Fact]
+        public void EachClassGetsTheTeachersOfItsSubjectsDepartmentsWhoTeachItInItsClassroom()
+        {
+            // The game loaded, its entrance at the lot's right edge, a classroom near it.
+            Execute("signal DESERIALIZATION_DONE");
+            Classroom classroom = BuildClassroom(140, 8, 2);
+            Teacher math = HireTeacher("Math");
+            Teacher science = HireTeacher("Science");
+            Execute("AddStudents 1 1");
+            Engine.Frame();
+
+            // The freshmen's section shows its teachers with their rating in the subject.
+            Execute("signal OPEN_SCHEDULE_PANEL");
+            Assert.Equal(classroom.Name, Label("SectionName"));
+            Assert.Equal(math.CharacterName, Label("MathTeacher"));
+            Assert.Equal(math.Abilities.GetAbility("Math").PointWithBonus.ToString(), Label("MathRating"));
+            Assert.Equal(science.CharacterName, Label("ScienceTeacher"));
+            Assert.Equal("No teacher", Label("LanguageTeacher"));
+            Assert.Equal("Dismissal", Label("DismissalSubject"));
+
+            // Its timetable runs from eight, an hour a subject; the teachers and the student follow
+            // theirs (a teacher's has the breaks of the year levels it teaches).
+            ScheduleSet timetable = ClassroomSchedule(classroom);
+            Assert.Equal(Host.StaffScene.DAY, Enumerable.Range(0, timetable.Count).Select(i => timetable.GetAt(i).SubjectId));
+            Assert.Equal(new[] { 8, 9, 10 }, Enumerable.Range(0, 3).Select(i => timetable.GetAt(i).TimeFrom));
+            Assert.Equal(new[] { "Math", "Recess", "Lunch" }, Entries(math.Schedule).Select(entry => entry.SubjectId));
+            Assert.Same(math, TeachersManager.FindTeacher(Entries(math.Schedule).First()));
+            Student student = Engine.FindObjectOfType<Student>();
+            Assert.Equal(8, student.Schedule.EntryCount);
+
+            // At nine the math teacher goes to teach in the classroom, the science teacher rests,
+            // and the student is in class.
+            RunUntilHour(9, 45);
+            Assert.Equal("Teach", Action(math));
+            Assert.Same(classroom.Zone, ZoneOf(math));
+            Assert.Equal("Rest", Action(science));
+            Assert.True(student.Schedule.IsInSchool);
+            Assert.True(student.Schedule.IsCurrentScheduleRequiresClass());
+            RunUntilHour(10);
+            Assert.False(student.Schedule.IsCurrentScheduleRequiresClass());
+
+            // A teacher who no longer teaches the freshmen (on its card in the math department)
+            // leaves their classes.
+            Dispatch(GameSignals.DEPARTMENT_SUBJECT_SELECTED, "Subject", "Math");
+            Assert.Equal("Math", GameQueries.GET_CURRENT_SELECTED_DEPARTMENT.Execute());
+            var card = TeacherAdminDepartmentManager.GetTeacherStaffInPoolWithTeacher(math.Id);
+            GameObject.Find("TeachesFreshmen").GetComponent<Toggle>().isOn = false;
+            Engine.Frame();
+            Assert.Equal("No teacher", Label("MathTeacher"));
+            Assert.False(card.TeachesCurrentYear(1));
+        }
+
+        [Fact]
+        public void BreaksMoveAndSwapTheTeacherSwitchIsSetAndClassesWithoutTeachersAreReported()
+        {
+            Classroom classroom = BuildClassroom(20, 20, 2);
+            Execute("signal DESERIALIZATION_DONE", "signal OPEN_SCHEDULE_PANEL");
+            Engine.Frame();
+            Assert.True(GameObject.Find("ScheduleTabFreshmen").GetComponent<Toggle>().isOn);
+
+            // Recess moves down an hour, then swaps with lunch.
+            Execute("pointer click MoveDownRecess");
+            Engine.Frame();
+            Assert.True(GameQueries.IS_RECESS_AT_HOUR.Execute(11));
+            Assert.False(GameQueries.IS_RECESS_AT_HOUR_FOR_YEAR_LEVEL.Execute(new YearLevelAndHour(1, 10)));
+            Execute("pointer click MoveDownRecess");
+            Engine.Frame();
+            Assert.True(GameQueries.IS_LUNCH_AT_HOUR_FOR_YEAR_LEVEL.Execute(new YearLevelAndHour(1, 11)));
+            Assert.True(GameQueries.IS_RECESS_AT_HOUR.Execute(12));
+            Assert.Equal(new[] { "Language", "Math", "Science", "Lunch", "Recess" }, Enumerable.Range(0, 5).Select(i => ClassroomSchedule(classroom).GetAt(i).SubjectId));
+
+            // The teachers switch after two sections.
+            Execute("pointer click IncreaseTeacherSwitchFreshmen");
+            Assert.Equal("2", Label("TeacherSwitchFreshmen"));
+            GetScheduleRuleSwitch.INSTANCE.YearLevel = 1;
+            Assert.Equal(2, Common.QueryManager.Query<GetScheduleRuleSwitch, int>(GetScheduleRuleSwitch.INSTANCE));
+
+            // A new day finds the freshmen's class without teachers: a notice that focuses on it,
+            // and a to-do task.
+            List<OtherTasksParameter> tasks = Record(GameSignals.UPDATE_OTHER_TASK_IN_TODO_PANEL);
+            Execute("AddStudents 1 1", "signal CLOSE_SCHEDULE_PANEL");
+            GameSignals.DAY_CHANGED.Dispatch();
+            Assert.Equal("Some Freshmen classes have no teacher.", NotificationManager.Notifications.Last().text);
+            Assert.Equal("ClassesWithNoTeacherTask", tasks.Last().id);
+            Assert.True(tasks.Last().active);
+            NotificationManager.Notifications.Last().focusResolver.Focus();
+            Engine.Frame();
+            Assert.True(GameObject.Find("Schedule"));
         }
 
         private static string CharacterName(TeacherData data) => data.FirstName + " " + data.LastName;

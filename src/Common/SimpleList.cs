@@ -17,6 +17,11 @@ namespace Common
 
         public int Count => count;
 
+        /// <summary>
+        /// The items' storage: the first Count places hold them.
+        /// </summary>
+        public T[] Buffer => buffer;
+
         public bool IsEmpty()
         {
             return count == 0;

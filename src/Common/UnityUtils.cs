@@ -32,6 +32,10 @@ namespace Common
 
         public static readonly Color YELLOW = new Color(1, 0.92156863f, 0.015686275f, 1);
 
+        public static readonly Color RED = new Color(1, 0, 0, 1);
+
+        public static readonly Color GREEN = new Color(0, 1, 0, 1);
+
         public static readonly Color BLACK_ZERO_ALPHA = new Color(0, 0, 0, 0);
 
         /// <summary>

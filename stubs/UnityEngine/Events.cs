@@ -26,7 +26,9 @@ namespace UnityEngine.Events
         {
             foreach (var (target, member, argument) in source.persistent)
             {
-                persistent.Add((remap(target), member, argument));
+                // An argument that is an object of the copied hierarchy is the copy's, as the
+                // engine remaps it.
+                persistent.Add((remap(target), member, argument == null ? null : Array.ConvertAll(argument, value => value is Object obj ? remap(obj) : value)));
             }
         }
 

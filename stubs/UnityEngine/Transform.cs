@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: Transform and RectTransform (positions add up the parent chain).
+// Stand-in for the Unity engine: Transform and RectTransform (positions add up the parent chain;
+// a transform enumerates its children).
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +12,7 @@ namespace UnityEngine
         Self = 1
     }
 
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         private readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -43,6 +45,9 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
+
+        /// <summary>Its children, as they are when the enumeration starts.</summary>
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
