@@ -102,6 +102,8 @@ namespace Host
         {
             var dayTimer = Scene.Create("DayTimerRoot");
             Scene.Add<DayTimer>(dayTimer, "secondsPerGameMinute", SECONDS_PER_GAME_MINUTE);
+            // The clock is an entity of the world too, for the systems that read it.
+            Scene.Add<Unity.Entities.GameObjectEntity>(dayTimer);
 
             var tiles = Scene.Create("TileGrid");
             Scene.Add<TileGridHandler>(tiles, "columnCount", LOT_COLUMNS, "rowCount", LOT_ROWS);

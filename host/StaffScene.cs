@@ -70,6 +70,13 @@ namespace Host
             var lawyers = Scene.Create("LawyerManager", root.transform);
             Scene.Add<LawyerManager>(lawyers, "pool", Scene.Add<PrefabManager>(lawyers, "prefabs", new[] { OfficeStaffPrefab("Lawyer", domain, typeof(Lawyer)) }));
 
+            // The learning system's record of the ten-minute marks it has awarded, an entity of
+            // the world.
+            var learning = Scene.Create("LearningSystemData", root.transform);
+            Scene.Add<LearningSystemData>(learning);
+            Scene.Add<Unity.Entities.GameObjectEntity>(learning);
+            learning.SetActive(true);
+
             var teachers = Scene.Create("TeachersManager", root.transform);
             Scene.Add<TeachersManager>(teachers, "pool", Scene.Add<PrefabManager>(teachers, "prefabs", new[] { TeacherPrefab() }));
             Scene.Add<TeachersPool>(teachers, "candidateCount", CANDIDATES);
@@ -176,7 +183,7 @@ namespace Host
                 .AddPrecondition("HasClass", true)
                 .AddPrecondition("InClassroom", true)
                 .AddEffect(TEACHER_GOAL, true)
-                .AddAtomAction(new TeachClass());
+                .AddAtomAction(new StayForCurrentEntry());
             domain.AddAction("HaveLunch")
                 .AddPrecondition("IsLunchTime", true)
                 .AddPrecondition("HasCafeteria", true)
@@ -186,6 +193,39 @@ namespace Host
             domain.AddAction("Rest")
                 .AddPrecondition("HasClass", false)
                 .AddEffect(TEACHER_GOAL, true)
+                .AddAtomAction(new Idle { duration = new NamedFloat("duration", IDLE_DURATION) });
+            return domain;
+        }
+
+        /// <summary>
+        /// The students' domain: in school hours, while their schedule has them at a class, they
+        /// go to their classroom and attend it until it ends; between classes they stay where
+        /// they are for a while. Outside school hours they have no plan (their other doings come
+        /// with the areas that move them).
+        /// </summary>
+        public static GoapDomain StudentDomain()
+        {
+            var domain = new GoapDomain();
+            domain.AddConditionResolver("IsInSchool", new IsInSchoolHours());
+            domain.AddConditionResolver("IsClassTime", new IsClassTime());
+            domain.AddConditionResolver("HasSeat", new HasSeat());
+            domain.AddConditionResolver("InClassroom", new IsInOwnClassroom());
+            domain.AddAction("GoToClass")
+                .AddPrecondition("IsClassTime", true)
+                .AddPrecondition("HasSeat", true)
+                .AddPrecondition("InClassroom", false)
+                .AddEffect("InClassroom", true)
+                .AddAtomAction(new MoveToOwnClassroom());
+            domain.AddAction("AttendClass")
+                .AddPrecondition("IsClassTime", true)
+                .AddPrecondition("HasSeat", true)
+                .AddPrecondition("InClassroom", true)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new StayForCurrentEntry());
+            domain.AddAction("TakeBreak")
+                .AddPrecondition("IsInSchool", true)
+                .AddPrecondition("IsClassTime", false)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
                 .AddAtomAction(new Idle { duration = new NamedFloat("duration", IDLE_DURATION) });
             return domain;
         }

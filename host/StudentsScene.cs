@@ -39,8 +39,8 @@ namespace Host
         public static readonly string[] FEMALE_BODY_SETS = { "FemaleBody1" };
 
         /// <summary>
-        /// The students' goal. Their domain has no actions yet (their AI comes with the areas that
-        /// move them), so their agents find no plan and wait.
+        /// The students' goal: to attend their classes (area I's domain, `StaffScene.StudentDomain`;
+        /// their other doings come with the areas that move them).
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
 
@@ -91,7 +91,7 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var prefab = CharactersScene.CharacterPrefab("Student", new GoapDomain(), STUDENT_GOAL);
+            var prefab = CharactersScene.CharacterPrefab("Student", StaffScene.StudentDomain(), STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
@@ -101,6 +101,8 @@ namespace Host
             Scene.Add<CharacterTinter>(prefab);
             Scene.Add<StudentLeavingComponent>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
+            // An entity of the world, for the learning system.
+            Scene.Add<Unity.Entities.GameObjectEntity>(prefab);
             return prefab;
         }
 

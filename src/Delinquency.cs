@@ -22,6 +22,11 @@ namespace Game
 
         public bool Active { get; private set; }
 
+        /// <summary>
+        /// Whether it keeps the student from class: a truant's does.
+        /// </summary>
+        public bool SkippingClass => Active && Type == DelinquencyType.TRUANT;
+
         public float Stat { get; private set; }
 
         public override void ResetStates()

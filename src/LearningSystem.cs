@@ -3,10 +3,9 @@ using Common;
 using Common.Xml;
 using Game.CharacterGlue;
 using Game.CharacterNeeds;
-using Game.Delinquency;
 using Unity.Entities;
 using UnityEngine;
-using Zone = Game.CoreGlue.Zone.Zone;
+using Zone = Game.Zone;
 
 namespace Game
 {

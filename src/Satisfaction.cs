@@ -79,5 +79,24 @@ namespace Game
         }
 
         public IReadOnlyList<SatisfactionNeed> SatisfactionNeedsList => needs;
+
+        /// <summary>
+        /// The need it is least satisfied with (the first of the lowest).
+        /// </summary>
+        public SatisfactionNeed LowestNeed
+        {
+            get
+            {
+                SatisfactionNeed lowest = needs[0];
+                foreach (SatisfactionNeed need in needs)
+                {
+                    if (need.Value < lowest.Value)
+                    {
+                        lowest = need;
+                    }
+                }
+                return lowest;
+            }
+        }
     }
 }

@@ -50,6 +50,12 @@ namespace Game
         /// </summary>
         public Classroom Classroom => ClassroomZoneId == NO_CLASSROOM ? null : ClassroomManager.GetClassroomWithZoneId(ClassroomZoneId);
 
+        /// <summary>
+        /// The special room where the class is held instead of its classroom (a science lab, say);
+        /// null for none. The special rooms' classes are not made yet, so none is set.
+        /// </summary>
+        public Zone SpecialZone { get; set; }
+
         public bool Covers(int hour)
         {
             return TimeFrom <= hour && hour < TimeTo;

@@ -33,6 +33,7 @@ namespace Game
         private Health health;
         private Delinquency delinquency;
         private StudentLeavingComponent leavingComponent;
+        private ThoughtBubbleHandler thoughtBubbleHandler;
         private StudentSlot slot;
 
         private void Awake()
@@ -45,6 +46,7 @@ namespace Game
             health = GetRequiredComponent<Health>();
             delinquency = GetRequiredComponent<Delinquency>();
             leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
+            thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
         }
 
         public override void ResetStates()
@@ -88,6 +90,34 @@ namespace Game
         public int ClassroomZoneId { get; private set; } = NO_CLASSROOM;
 
         public Character Character => character;
+
+        public ThoughtBubbleHandler ThoughtBubbleHandler => thoughtBubbleHandler;
+
+        /// <summary>
+        /// Whether it has a seat in a classroom.
+        /// </summary>
+        public bool HasClass => ClassroomZoneId != NO_CLASSROOM;
+
+        /// <summary>
+        /// Whether it is unhappy with something: its least satisfied need is at or below its
+        /// threshold.
+        /// </summary>
+        public bool ShouldShowUnhappyThought
+        {
+            get
+            {
+                SatisfactionNeed lowest = Satisfaction.LowestNeed;
+                return lowest.Value <= lowest.Threshold;
+            }
+        }
+
+        /// <summary>
+        /// Thinks of what it is least satisfied with.
+        /// </summary>
+        public void ShowUnhappyThought()
+        {
+            thoughtBubbleHandler.Show(SatisfactionNeedType.Convert(Satisfaction.LowestNeed.EnumId).StringId, false);
+        }
 
         public CharacterView View => view;
 

@@ -29,6 +29,13 @@ namespace Game
 
         private static StudentManager INSTANCE;
 
+        private static readonly FloatGameVariable LEARNING_POINTS_PER_DAY = new FloatGameVariable("LearningPointsPerDay");
+
+        /// <summary>
+        /// What a student learns of its classes in a day at most.
+        /// </summary>
+        public static float LearningPointsPerDay => LEARNING_POINTS_PER_DAY.Value;
+
         [SerializeField]
         private PrefabManager objectPool;
 

@@ -18,6 +18,11 @@ namespace Game
         public string Subject { get; }
 
         public float Points { get; private set; }
+
+        public void AddPoints(float points)
+        {
+            Points += points;
+        }
     }
 
     /// <summary>
@@ -36,5 +41,27 @@ namespace Game
         }
 
         public IReadOnlyList<SubjectLearningData> Subjects => subjects;
+
+        /// <summary>
+        /// Whether the student stands on a spot of a special room that adds to what it learns there
+        /// (such a room's spots come with the special rooms' classes).
+        /// </summary>
+        public bool IsInLearningBonusSpot { get; set; }
+
+        /// <summary>
+        /// Adds the points to what it has learned of the subject (its text id).
+        /// </summary>
+        public void AddPoints(string subjectId, float points)
+        {
+            foreach (SubjectLearningData subject in subjects)
+            {
+                if (subject.Subject == subjectId)
+                {
+                    subject.AddPoints(points);
+                    return;
+                }
+            }
+            Common.Assertion.Assert(false, "Not a subject the students learn: " + subjectId);
+        }
     }
 }

@@ -62,23 +62,107 @@ namespace Game
     }
 
     /// <summary>
-    /// The teacher teaches the class of its schedule's entry now, until the entry ends.
+    /// The character keeps at what its schedule has it do now (teaching, attending a class) until
+    /// that entry ends.
     /// </summary>
-    [Group("Game.Teacher")]
-    public class TeachClass : ComponentAction<Teacher>
+    [Group("Game.Schedule")]
+    public class StayForCurrentEntry : ComponentAction<Schedule>
     {
         private ScheduleEntry entry;
 
         public override GoapResult Start(GoapAgent agent)
         {
             base.Start(agent);
-            entry = CachedComponent.Schedule.ResolveCurrentSchedule();
+            entry = CachedComponent.ResolveCurrentSchedule();
             return entry == null ? GoapResult.SUCCESS : GoapResult.INPROGRESS;
         }
 
         public override GoapResult Update(GoapAgent agent)
         {
-            return CachedComponent.Schedule.ResolveCurrentSchedule() == entry ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+            return CachedComponent.ResolveCurrentSchedule() == entry ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+        }
+    }
+
+    /// <summary>
+    /// Whether the character's schedule has it at a class of the curriculum now.
+    /// </summary>
+    [Group("Game.Schedule")]
+    public class IsClassTime : ComponentConditionResolver<Schedule>
+    {
+        protected override bool Resolve(GoapAgent agent)
+        {
+            base.Resolve(agent);
+            return CachedComponent.IsCurrentScheduleRequiresClass();
+        }
+    }
+
+    /// <summary>
+    /// Whether it is the character's school day (from its first entry to the end of its last).
+    /// </summary>
+    [Group("Game.Schedule")]
+    public class IsInSchoolHours : ComponentConditionResolver<Schedule>
+    {
+        protected override bool Resolve(GoapAgent agent)
+        {
+            base.Resolve(agent);
+            return CachedComponent.IsInSchool;
+        }
+    }
+
+    /// <summary>
+    /// Whether the student has a seat in a classroom.
+    /// </summary>
+    [Group("Game.Student")]
+    public class HasSeat : ComponentConditionResolver<Student>
+    {
+        protected override bool Resolve(GoapAgent agent)
+        {
+            base.Resolve(agent);
+            return CachedComponent.HasClass;
+        }
+    }
+
+    /// <summary>
+    /// Whether the student stands in its classroom.
+    /// </summary>
+    [Group("Game.Student")]
+    public class IsInOwnClassroom : ComponentConditionResolver<Student>
+    {
+        protected override bool Resolve(GoapAgent agent)
+        {
+            base.Resolve(agent);
+            Tile tile = CachedComponent.transform.position.ResolveTile();
+            return CachedComponent.HasClass && tile?.Zone != null && tile.Zone.Id == CachedComponent.ClassroomZoneId;
+        }
+    }
+
+    /// <summary>
+    /// Walks the student to a random tile of its classroom; fails when it has no seat.
+    /// </summary>
+    [Group("Game.Student")]
+    public class MoveToOwnClassroom : ComponentAction<Student>
+    {
+        public override GoapResult Start(GoapAgent agent)
+        {
+            base.Start(agent);
+            Classroom classroom = CachedComponent.HasClass ? ClassroomManager.GetClassroomWithZoneId(CachedComponent.ClassroomZoneId) : null;
+            if (classroom == null)
+            {
+                return GoapResult.Failed;
+            }
+            CachedComponent.Character.MoveTo(classroom.Zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
+            return GoapResult.INPROGRESS;
+        }
+
+        public override GoapResult Update(GoapAgent agent)
+        {
+            return CachedComponent.Character.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+        }
+
+        public override void OnActionOwnerFinished(GoapAgent agent)
+        {
+            base.OnActionOwnerFinished(agent);
+            CachedComponent.Character.StopMoving();
         }
     }
 }

@@ -36,6 +36,18 @@ namespace Game
         }
 
         /// <summary>
+        /// Shows the thought; unless it is forced, not while another one shows.
+        /// </summary>
+        public void Show(string thoughtId, bool force)
+        {
+            if (!force && bubble.activeSelf)
+            {
+                return;
+            }
+            ForceShow(thoughtId);
+        }
+
+        /// <summary>
         /// Shows the thought at once, in place of any thought showing, for the whole duration.
         /// </summary>
         public void ForceShow(string thoughtId)

@@ -272,7 +272,7 @@ namespace Game.Tests
         {
             // The game loaded, its entrance at the lot's right edge, a classroom near it.
             Execute("signal DESERIALIZATION_DONE");
-            Classroom classroom = BuildClassroom(140, 8, 2);
+            Classroom classroom = BuildClassroom(150, 8, 2);
             Teacher math = HireTeacher("Math");
             Teacher science = HireTeacher("Science");
             Execute("AddStudents 1 1");
@@ -318,6 +318,32 @@ namespace Game.Tests
             Assert.Equal("No teacher", Label("MathTeacher"));
             Assert.False(card.TeachesCurrentYear(1));
         }
+
+        [Fact]
+        public void StudentsAttendTheirClassesAndLearnAtEachTenMinuteMarkButTruantsDoNot()
+        {
+            UnityEngine.Random.InitState(7);
+            Execute("signal DESERIALIZATION_DONE");
+            BuildClassroom(150, 8, 2);
+            HireTeacher("Math");
+            Execute("AddStudents 1 2");
+            Student[] students = Engine.FindObjectsOfType<Student>();
+            students[1].Delinquency.SetType(DelinquencyType.TRUANT);
+
+            RunUntilHour(9, 45);
+            Assert.Equal("AttendClass", Action(students[0]));
+            Assert.Same(Tile(150, 8).Zone, ZoneOf(students[0]));
+            RunUntilHour(10, 0);
+            // Each mark a student passes its check (motivation, the teacher's ability and the
+            // room's bonus) it learns a fifth of a day's points; the truant learns nothing.
+            float math = Points(students[0], "Math");
+            Assert.InRange(math, 2f, 10f);
+            Assert.Equal(0f, math % 2f);
+            Assert.Equal(0f, Points(students[0], "Science"));
+            Assert.All(Subject.ALL, subject => Assert.Equal(0f, Points(students[1], subject.textId)));
+        }
+
+        private static float Points(Student student, string subject) => student.SubjectLearning.Subjects.Single(learning => learning.Subject == subject).Points;
 
         [Fact]
         public void BreaksMoveAndSwapTheTeacherSwitchIsSetAndClassesWithoutTeachersAreReported()

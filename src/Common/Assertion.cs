@@ -34,6 +34,14 @@ namespace Common
             AssertNotNull(pointer, "Pointer of " + context.name);
         }
 
+        /// <summary>
+        /// Names the pointer and the object that holds it when it fails.
+        /// </summary>
+        public static void AssertNotNull(object pointer, string name, UnityEngine.Object context)
+        {
+            AssertNotNull(pointer, name + " of " + context.name);
+        }
+
         public static void AssertNotEmpty(string text, string name = null)
         {
             if (string.IsNullOrEmpty(text))

@@ -54,6 +54,12 @@ namespace Unity.Entities
             return ToComponentDataArray<T>(allocator);
         }
 
+        /// <summary>The component objects of the query's entities (their GameObjects' components), in the query's order.</summary>
+        public T[] ToComponentArray<T>() where T : UnityEngine.Component
+        {
+            return Collect(archetype => archetype.Column<T>());
+        }
+
         public Entity GetSingletonEntity()
         {
             List<Archetype> chunks = Chunks().ToList();

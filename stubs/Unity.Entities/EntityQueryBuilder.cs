@@ -15,6 +15,9 @@ namespace Unity.Entities
 
         public delegate void F_ED<T0>(Entity entity, ref T0 c0) where T0 : struct, IComponentData;
 
+        /// <summary>A delegate over a component object (a GameObjectEntity's component).</summary>
+        public delegate void F_C<T0>(T0 c0) where T0 : class;
+
         private readonly EntityManager entityManager;
         private readonly EntityQuery query;
 
@@ -29,6 +32,14 @@ namespace Unity.Entities
         public void ForEach<T0>(F_D<T0> action) where T0 : struct, IComponentData
         {
             ForEach((Entity entity, ref T0 c0) => action(ref c0));
+        }
+
+        public void ForEach<T0>(F_C<T0> action) where T0 : class
+        {
+            foreach (T0 component in query.Collect(archetype => archetype.Column<T0>()))
+            {
+                action(component);
+            }
         }
 
         public void ForEach<T0>(F_ED<T0> action) where T0 : struct, IComponentData

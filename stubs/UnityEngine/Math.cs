@@ -252,7 +252,10 @@ namespace UnityEngine
     /// <summary>The engine's shared random number generator.</summary>
     public static class Random
     {
-        private static readonly System.Random generator = new System.Random();
+        private static System.Random generator = new System.Random();
+
+        /// <summary>Starts the sequence again from the seed, so that it repeats.</summary>
+        public static void InitState(int seed) => generator = new System.Random(seed);
 
         /// <summary>A number from 0 to 1.</summary>
         public static float value => (float)generator.NextDouble();
