@@ -160,6 +160,24 @@ namespace Host
                 case "fire":
                     Fire(argument);
                     break;
+                case "train":
+                    Character trainee = GameObject.Find(argument)?.GetComponent<Character>();
+                    if (trainee == null || trainee.GetComponent<Teacher>() == null)
+                    {
+                        Debug.Log("No teacher to train: " + argument);
+                        break;
+                    }
+                    Dispatch(GameSignals.OPEN_TEACHER_TRAINING, "Teacher", trainee.GetComponent<Teacher>());
+                    break;
+                case "notification":
+                    var notifications = NotificationManager.Notifications;
+                    if (notifications.Count == 0 || notifications[notifications.Count - 1].focusResolver == null)
+                    {
+                        Debug.Log("No notification to click");
+                        break;
+                    }
+                    notifications[notifications.Count - 1].focusResolver.Focus();
+                    break;
                 case "mode":
                     string[] modeWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     GameSignals.CHANGE_POINTER_BEHAVIOUR.ClearParameters();

@@ -12,8 +12,9 @@ namespace Host
     /// lawyers' managers with their staff prefabs and the office staff's domain, the teachers'
     /// manager with its prefab and domain, the candidates' pool and the departments (early, as the
     /// panels that the office staff unlock ask for the principal when they wake), then the staff
-    /// panels: the teacher hire panel, the mass firing toggle, and the accountants' and lawyers'
-    /// pay and population in their offices' details, and the class schedule.
+    /// panels: the teacher hire panel, the teacher training and its results, the mass firing
+    /// toggle, the accountants' and lawyers' pay and population in their offices' details, and
+    /// the class schedule.
     /// </summary>
     public static class StaffScene
     {
@@ -96,7 +97,7 @@ namespace Host
         public static GameObject LoadPanels()
         {
             var root = Scene.Create("StaffPanels");
-            foreach (var go in new[] { SchedulePanel(root), HireTeacherPanel(root), MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
+            foreach (var go in new[] { SchedulePanel(root), HireTeacherPanel(root), TeacherTrainingPanel(root), TrainingResultsPanel(root), MassFiring(root), OfficeStaffInfo(root, "Accountant", GameSignals.OPEN_ACCOUNTANT_OFFICE_DETAILS), OfficeStaffInfo(root, "Lawyer", GameSignals.OPEN_LAWYER_OFFICE_DETAILS) })
             {
                 go.SetActive(true);
             }
@@ -240,6 +241,7 @@ namespace Host
             Scene.Add<Schedule>(prefab);
             Scene.Add<TeacherAbilities>(prefab);
             Scene.Add<Teacher>(prefab);
+            Scene.Add<TeacherTraining>(prefab);
             return prefab;
         }
 
@@ -366,25 +368,155 @@ namespace Host
         {
             var prefab = Scene.Create("TeacherStaffDisplay");
             prefab.AddComponent<SwarmItem>();
+            TeacherCard(prefab, "Staff");
+            return prefab;
+        }
+
+        /// <summary>A teacher's card on the object, its parts named with the prefix.</summary>
+        private static TeacherStaffDisplay TeacherCard(GameObject card, string prefix)
+        {
             var toggles = new Toggle[StudentsScene.YEAR_LEVELS.Length];
             for (int i = 0; i < toggles.Length; i++)
             {
-                toggles[i] = Scene.Child<Toggle>(prefab, "Teaches" + StudentsScene.YEAR_LEVELS[i]);
+                toggles[i] = Scene.Child<Toggle>(card, prefix + "Teaches" + StudentsScene.YEAR_LEVELS[i]);
                 toggles[i].isOn = true;
             }
-            var fire = Scene.Child<Button>(prefab, "FireTeacher");
-            var card = Scene.Add<TeacherStaffDisplay>(prefab,
-                "nameLabel", Scene.Child<Text>(prefab, "StaffName"),
-                "degreeLabel", Scene.Child<Text>(prefab, "StaffDegree"),
-                "departmentLabel", Scene.Child<Text>(prefab, "StaffDepartment"),
+            var fire = Scene.Child<Button>(card, prefix + "FireTeacher");
+            var display = Scene.Add<TeacherStaffDisplay>(card,
+                "nameLabel", Scene.Child<Text>(card, prefix + "Name"),
+                "degreeLabel", Scene.Child<Text>(card, prefix + "Degree"),
+                "departmentLabel", Scene.Child<Text>(card, prefix + "Department"),
                 "yearLevelToggles", toggles,
                 "fireButton", fire);
             foreach (var toggle in toggles)
             {
-                toggle.onValueChanged.AddPersistentListener(card, "OnYearLevelToggled");
+                toggle.onValueChanged.AddPersistentListener(display, "OnYearLevelToggled");
             }
-            fire.onClick.AddPersistentListener(card, "Fire");
-            return prefab;
+            fire.onClick.AddPersistentListener(display, "Fire");
+            return display;
+        }
+
+        /// <summary>
+        /// The teacher training panel, which the teacher's training button opens
+        /// (OPEN_TEACHER_TRAINING) and a started training closes: the teacher's card and points,
+        /// the review and seminar tabs, the duration and (for a seminar) the subject with their
+        /// buttons, the random trait toggle, the effect with the seminar's bonuses, the train button
+        /// with its price, and the warning for a teacher with classes.
+        /// </summary>
+        private static GameObject TeacherTrainingPanel(GameObject root)
+        {
+            var panel = Scene.Create("TeacherTrainingPanel", root.transform);
+            var frame = Scene.Create("TeacherTraining", panel.transform);
+            Scene.Add<GuiPanelHandler>(panel, "root", frame, "openSignal", GameSignals.OPEN_TEACHER_TRAINING.Name, "closeSignal", GameSignals.TEACHER_TRAINING_STARTED.Name);
+
+            var card = Scene.Create("TrainingTeacher", frame.transform);
+            var teacherDisplay = TeacherCard(card, "Training");
+            card.SetActive(true);
+            var subjectsView = SubjectsView(frame, "TrainingPoints");
+
+            var warning = Scene.Create("TrainingWarning", panel.transform);
+            var popup = Scene.Create("TrainingWarningPopup", warning.transform);
+            var warningHandler = Scene.Add<TeacherTrainingWarningHandler>(warning, "popup", popup, "message", Scene.Child<Text>(popup, "TrainingWarningMessage"));
+            Scene.Child<Button>(popup, "ConfirmTraining").onClick.AddPersistentListener(warningHandler, "Confirm");
+            Scene.Child<Button>(popup, "CancelTraining").onClick.AddPersistentListener(warningHandler, "Cancel");
+            warning.SetActive(true);
+
+            foreach (var (tab, id) in new[] { ("ReviewTab", (byte)1), ("SeminarTab", (byte)2) })
+            {
+                var toggle = Scene.Child<Toggle>(frame, tab);
+                var selector = Scene.Add<TeacherTrainingTypeSelector>(toggle.gameObject, "teacherTrainingTypeId", id);
+                toggle.onValueChanged.AddPersistentListener(selector, "ToggleValue");
+            }
+
+            var seminar = ActiveChild(frame, "SeminarSection");
+            var arrows = new GameObject[Subject.ALL.Length];
+            for (int i = 0; i < arrows.Length; i++)
+            {
+                arrows[i] = ActiveChild(frame, "Arrow" + Subject.ALL[i].textId);
+            }
+            var buttons = new[] { "IncreaseDays", "DecreaseDays", "NextSubject", "PreviousSubject" };
+            var selectionButtons = new Button[buttons.Length];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                selectionButtons[i] = Scene.Child<Button>(frame, buttons[i]);
+            }
+            var train = Scene.Child<Button>(frame, "Train");
+            var effect = Scene.Child<Text>(frame, "TrainingEffect");
+            var zoneBonus = Scene.Child<Text>(seminar, "ZoneBonus");
+            var addTrait = Scene.Child<Toggle>(frame, "AddRandomTrait");
+            var handler = Scene.Add<TeacherTrainingHandler>(panel,
+                "teacherDisplay", teacherDisplay,
+                "subjectsView", subjectsView,
+                "warningHandler", warningHandler,
+                "seminarSections", new[] { seminar },
+                "subjectLabel", Scene.Child<Text>(seminar, "TrainingSubject"),
+                "durationLabel", Scene.Child<Text>(frame, "TrainingDuration"),
+                "selectionButtons", selectionButtons,
+                "trainButton", train,
+                "effectLabel", effect,
+                "effectTooltip", effect.gameObject.AddComponent<PointerFollowingTooltipDispatcher>(),
+                "trainButtonLabel", Scene.Child<Text>(train.gameObject, "TrainLabel"),
+                "trainButtonTooltip", train.gameObject.AddComponent<PointerFollowingTooltipDispatcher>(),
+                "addTraitToggle", addTrait,
+                "baseEffectLabel", Scene.Child<Text>(seminar, "BaseEffect"),
+                "zoneBonusLabel", zoneBonus,
+                "zoneBonusTooltip", zoneBonus.gameObject.AddComponent<PointerFollowingTooltipDispatcher>(),
+                "knowledgeBonusLabel", Scene.Child<Text>(seminar, "KnowledgeBonus"),
+                "subjectArrows", arrows);
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                selectionButtons[i].onClick.AddPersistentListener(handler, buttons[i]);
+            }
+            addTrait.onValueChanged.AddPersistentListener(handler, "AddRandomTraitChanged");
+            return panel;
+        }
+
+        /// <summary>
+        /// The training results panel, which a finished training's notice opens
+        /// (OPEN_TRAINING_RESULTS): the kind of training, the teacher's card and points, the
+        /// points each subject gained and the trait gained or lost; Continue closes it.
+        /// </summary>
+        private static GameObject TrainingResultsPanel(GameObject root)
+        {
+            var panel = Scene.Create("TrainingResultsPanel", root.transform);
+            var frame = Scene.Create("TrainingResults", panel.transform);
+            Scene.Add<GuiPanelHandler>(panel, "root", frame, "openSignal", GameSignals.OPEN_TRAINING_RESULTS.Name, "closeSignal", GameSignals.CLOSE_TRAINING_RESULTS.Name);
+            var card = Scene.Create("ResultsTeacher", frame.transform);
+            var teacherDisplay = TeacherCard(card, "Results");
+            card.SetActive(true);
+            var added = new Text[TeacherTrainingSubjectsView.SUBJECTS_ORDER.Length];
+            for (int i = 0; i < added.Length; i++)
+            {
+                added[i] = Scene.Child<Text>(frame, "PointsAdded" + TeacherTrainingSubjectsView.SUBJECTS_ORDER[i].textId);
+            }
+            var trait = Scene.Create("ChangedTrait", frame.transform);
+            Scene.Add<TeacherTraitDisplay>(trait, "traitLabel", Scene.Child<Text>(trait, "ChangedTraitName"));
+            trait.SetActive(true);
+            var handler = Scene.Add<TeacherTrainingResultsHandler>(panel,
+                "teacherDisplay", teacherDisplay,
+                "reviewToggle", Scene.Child<Toggle>(frame, "ResultReview"),
+                "seminarToggle", Scene.Child<Toggle>(frame, "ResultSeminar"),
+                "subjectsView", SubjectsView(frame, "ResultsPoints"),
+                "pointsAddedLabels", added,
+                "plusOrNegativeLabel", Scene.Child<Text>(frame, "TraitChangeSign"),
+                "noChangeLabel", Scene.Child<Text>(frame, "NoTraitChange"),
+                "changedTraitDisplay", trait.GetComponent<TeacherTraitDisplay>());
+            Scene.Child<Button>(frame, "ContinueTrainingResults").onClick.AddPersistentListener(handler, "Continue");
+            return panel;
+        }
+
+        /// <summary>A teacher's points in each subject, a label each named with the prefix.</summary>
+        private static TeacherTrainingSubjectsView SubjectsView(GameObject parent, string prefix)
+        {
+            var view = Scene.Create(prefix, parent.transform);
+            var labels = new Text[TeacherTrainingSubjectsView.SUBJECTS_ORDER.Length];
+            for (int i = 0; i < labels.Length; i++)
+            {
+                labels[i] = Scene.Child<Text>(view, prefix + TeacherTrainingSubjectsView.SUBJECTS_ORDER[i].textId);
+            }
+            var display = Scene.Add<TeacherTrainingSubjectsView>(view, "pointsLabels", labels);
+            view.SetActive(true);
+            return display;
         }
 
         /// <summary>

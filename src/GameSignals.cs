@@ -519,6 +519,13 @@ namespace Game
         public static readonly TypedSignal<int> POST_OPEN_SCHEDULE_PANEL = new TypedSignal<int>();
         public static readonly TypedSignal<MoveSubject> MOVE_SUBJECT = new TypedSignal<MoveSubject>();
         public static readonly TypedSignal<TeacherSwitch> TEACHER_SWITCH = new TypedSignal<TeacherSwitch>();
+        public static readonly Signal OPEN_TEACHER_TRAINING = new Signal("OpenTeacherTraining");
+        public static readonly Signal START_TEACHER_TRAINING = new Signal("StartTeacherTraining");
+        public static readonly Signal TEACHER_TRAINING_STARTED = new Signal("TeacherTrainingStarted");
+        public static readonly Signal SEMINAR_TAB_SELECTED = new Signal("SeminarTabSelected");
+        public static readonly Signal OPEN_TRAINING_RESULTS = new Signal("OpenTrainingResults");
+        public static readonly Signal CLOSE_TRAINING_RESULTS = new Signal("CloseTrainingResults");
+        public static readonly Signal TEACHER_TRAINING_REVIEWED = new Signal("TeacherTrainingReviewed");
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

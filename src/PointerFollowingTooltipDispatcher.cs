@@ -29,6 +29,15 @@ namespace Game
             Body = string.Format(LocalizationCenter.GetTranslation(bodyTermId), parameters);
         }
 
+        /// <summary>
+        /// Shows the terms' translations; empty terms show nothing.
+        /// </summary>
+        public void InitWithTermIds(string titleTermId, string bodyTermId)
+        {
+            Title = string.IsNullOrEmpty(titleTermId) ? string.Empty : LocalizationCenter.GetTranslation(titleTermId);
+            Body = string.IsNullOrEmpty(bodyTermId) ? string.Empty : LocalizationCenter.GetTranslation(bodyTermId);
+        }
+
         public void InitWithTranslation(string title, string body)
         {
             Title = title;

@@ -37,6 +37,7 @@ namespace Game
         {
             Id = id;
             Data = data;
+            TraitData = data.Trait;
             abilities.Init(data.Abilities);
             AssignedDepartment = data.BestSubject;
         }
@@ -58,7 +59,12 @@ namespace Game
 
         public TeacherAbilities Abilities => abilities;
 
-        public TeacherTrait.Type Trait => Data.Trait.TraitType;
+        public TeacherTrait.Type Trait => TraitData.TraitType;
+
+        /// <summary>
+        /// Its trait: the one it was hired with, until a training changes it.
+        /// </summary>
+        public TeacherTrait TraitData { get; set; }
 
         public TeacherDegree Degree => Data.Degree;
 

@@ -85,8 +85,8 @@ namespace Game
 
         /// <summary>
         /// A card for each teacher, in its department, each without a timetable: the cards of the
-        /// teachers who have left go back to the pool, a teacher who came gets a new one (teaching
-        /// every year level).
+        /// teachers who have left (or are away training) go back to the pool, a teacher who came
+        /// (or came back) gets a new one (teaching every year level).
         /// </summary>
         private void Refresh()
         {
@@ -94,7 +94,7 @@ namespace Game
             {
                 TeacherStaffDisplay card = cards[i];
                 card.ClearSchedule();
-                if (TeachersManager.GetTeacherWithId(card.TeacherId) != card.Teacher)
+                if (TeachersManager.GetTeacherWithId(card.TeacherId) != card.Teacher || card.Teacher.GetRequiredComponent<TeacherTraining>().IsTraining)
                 {
                     card.GetRequiredComponent<SwarmItem>().Recycle();
                     cards.RemoveAt(i);
@@ -103,7 +103,8 @@ namespace Game
 
             foreach (Teacher teacher in QuerySystem.Query<IEnumerable<Teacher>>("GetAllTeachers"))
             {
-                if (GetTeacherStaffInPoolWithTeacher(teacher.Id) != null)
+                // A teacher away training teaches nothing until it is back.
+                if (teacher.GetRequiredComponent<TeacherTraining>().IsTraining || GetTeacherStaffInPoolWithTeacher(teacher.Id) != null)
                 {
                     continue;
                 }

@@ -213,9 +213,9 @@ namespace Game
 		private void UpdateTrainButtonView()
 		{
 			var currentDay = GameQueries.GET_DAY.Execute();
-			// Past the last day the controls are already disabled, so the label and interactable
-			// state are left alone rather than re-enabling the button.
-			if (currentDay >= DAYS_PER_YEAR.Value)
+			// Past the last day, and in the build phase, the controls are already disabled, so the
+			// label and interactable state are left alone rather than re-enabling the button.
+			if (currentDay >= DAYS_PER_YEAR.Value || !GameQueries.IS_SCHOOL_STARTED.Execute())
 			{
 				return;
 			}

@@ -40,7 +40,7 @@ namespace Game
             AddSignalListener(GameSignals.FIRE_TEACHER, Fire);
             AddSignalListener(GameSignals.SCHEDULE_ENTRIES_UPDATED, _ => TakeOnSchedules());
             AddSignalListener(GameSignals.ASSIGN_DETENTION_FACILITATOR, AssignDetentionFacilitator);
-            AddSignalListener(GameSignals.DAY_CHANGED, _ => RememberHour(GameQueries.GET_HOUR.Execute()));
+            AddSignalListener(GameSignals.DAY_CHANGED, _ => OnDayChanged());
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             GameSignals.FIRE_TEACHER_IN_DEPARTMENT.AddListener(FireInDepartment);
 
@@ -198,6 +198,18 @@ namespace Game
                     return;
                 }
             }
+        }
+
+        /// <summary>
+        /// A day of each training passes, and the teachers' schedules take the new day's hour.
+        /// </summary>
+        private void OnDayChanged()
+        {
+            foreach (Teacher teacher in Characters)
+            {
+                teacher.GetRequiredComponent<TeacherTraining>().AdvanceDay();
+            }
+            RememberHour(GameQueries.GET_HOUR.Execute());
         }
 
         private void OnHourChanged(HourChanged parameter)

@@ -14,7 +14,8 @@ namespace Game.Tests
     /// offices, at work through their day, fired and taken off the lot; the mass firing toggle;
     /// teachers hired from the hire panel's candidates and fired; the class schedule: the
     /// sections' timetables with their teachers by department, breaks that move, the teacher
-    /// switch rule, the classes without a teacher, and the teachers and students who follow it.
+    /// switch rule, the classes without a teacher, and the teachers and students who follow it;
+    /// learning in class; teacher training and its results.
     /// </summary>
     public class StaffTests : World
     {
@@ -313,7 +314,7 @@ namespace Game.Tests
             Dispatch(GameSignals.DEPARTMENT_SUBJECT_SELECTED, "Subject", "Math");
             Assert.Equal("Math", GameQueries.GET_CURRENT_SELECTED_DEPARTMENT.Execute());
             var card = TeacherAdminDepartmentManager.GetTeacherStaffInPoolWithTeacher(math.Id);
-            GameObject.Find("TeachesFreshmen").GetComponent<Toggle>().isOn = false;
+            GameObject.Find("StaffTeachesFreshmen").GetComponent<Toggle>().isOn = false;
             Engine.Frame();
             Assert.Equal("No teacher", Label("MathTeacher"));
             Assert.False(card.TeachesCurrentYear(1));
@@ -341,6 +342,115 @@ namespace Game.Tests
             Assert.Equal(0f, math % 2f);
             Assert.Equal(0f, Points(students[0], "Science"));
             Assert.All(Subject.ALL, subject => Assert.Equal(0f, Points(students[1], subject.textId)));
+        }
+
+        /// <summary>The next morning, as the clock starts it.</summary>
+        private static void NextDay()
+        {
+            GameSignals.DAY_CHANGED.Dispatch();
+            Engine.Frame();
+        }
+
+        private static Toggle ToggleNamed(string name) => GameObject.Find(name).GetComponent<Toggle>();
+
+        [Fact]
+        public void ASeminarTakesTheTeacherAwayForItsDaysAfterAWarningAndItsResultIsReviewed()
+        {
+            Execute("signal DESERIALIZATION_DONE");
+            BuildClassroom(150, 8, 2);
+            Teacher teacher = HireTeacher("Math");
+            Execute("signal START_SCHOOL_YEAR");
+            NextDay();
+            Execute($"train {teacher.gameObject.name}", "pointer click SeminarTab", "pointer click NextSubject", "pointer click IncreaseDays");
+            Assert.Equal(teacher.CharacterName, Label("TrainingName"));
+            Assert.Equal("Math", Label("TrainingSubject"));
+            Assert.Equal("2 days", Label("TrainingDuration"));
+            // Two days of five points, no room of the subject, a point for each ten it knows.
+            int knowledge = teacher.Abilities.GetAbility("Math").Points / 10;
+            Assert.Equal(new[] { "10", "+0", "+" + knowledge, (10 + knowledge).ToString() }, new[] { "BaseEffect", "ZoneBonus", "KnowledgeBonus", "TrainingEffect" }.Select(Label));
+            Assert.Equal("Train $1,000", Label("TrainLabel"));
+
+            // The teacher has a class: the training starts once the warning is confirmed.
+            List<string> started = Record(GameSignals.TEACHER_TRAINING_STARTED, GameSignals.TEACHER_TRAINING_REVIEWED);
+            int funds = Funds;
+            int points = teacher.Abilities.GetAbility("Math").Points;
+            Execute("pointer click Train");
+            Assert.Equal(teacher.CharacterName + "'s classes will have no teacher during the training.", Label("TrainingWarningMessage"));
+            Assert.Empty(started);
+            Execute("pointer click ConfirmTraining");
+            Assert.Equal(funds - 1000, Funds);
+            Assert.False(teacher.gameObject.activeSelf);
+            Assert.False(GameObject.Find("TeacherTraining"));
+            Engine.Frame();
+            Assert.Equal("No teacher", Label("MathTeacher"));
+
+            NextDay();
+            Assert.False(teacher.gameObject.activeSelf);
+            NextDay();
+            Assert.True(teacher.gameObject.activeSelf);
+            Assert.Equal(points + 10 + knowledge, teacher.Abilities.GetAbility("Math").Points);
+            Assert.Equal(teacher.CharacterName, Label("MathTeacher"));
+
+            // The notice opens the result; Continue marks it reviewed.
+            List<AchievementRequirementParams> achievements = Record(GameSignals.UPDATE_ACHIEVEMENT_REQUIREMENT);
+            Assert.Equal(teacher.CharacterName + " is back from training.", NotificationManager.Notifications.Last().text);
+            Execute("notification");
+            Assert.Equal("+" + (10 + knowledge), Label("PointsAddedMath"));
+            Assert.Equal("", Label("PointsAddedScience"));
+            Assert.True(ToggleNamed("ResultSeminar").isOn);
+            Assert.True(GameObject.Find("NoTraitChange"));
+            Execute("pointer click ContinueTrainingResults");
+            Assert.Equal(new[] { "TeacherTrainingStarted", "TeacherTrainingReviewed" }, started);
+            Assert.Equal("UseTeacherSeminar", achievements.Single().RequirementId);
+            Assert.True(teacher.GetComponent<TeacherTraining>().TrainingInstance.IsNone);
+        }
+
+        [Fact]
+        public void AReviewRaisesEverySubjectAndARandomTraitCanChangeButNotBeforeTheYearStarts()
+        {
+            UnityEngine.Random.InitState(3);
+            Execute("signal DESERIALIZATION_DONE");
+            Teacher teacher = HireTeacher("Math");
+            // In the build phase the train button stays off, even as the tabs change.
+            Execute($"train {teacher.gameObject.name}", "pointer click SeminarTab", "pointer click ReviewTab");
+            var train = GameObject.Find("Train").GetComponent<Button>();
+            Assert.False(train.interactable);
+            Assert.Equal("Teachers train once the school year has started.", train.GetComponent<PointerFollowingTooltipDispatcher>().Title);
+
+            Execute("signal START_SCHOOL_YEAR");
+            NextDay();
+            Assert.Equal("Train $200", Label("TrainLabel"));
+            Assert.Equal("2", Label("TrainingEffect"));
+            ToggleNamed("AddRandomTrait").isOn = true;
+            Assert.Equal("Train $1,200", Label("TrainLabel"));
+            int[] before = Subject.ALL.Select(subject => teacher.Abilities.GetAbility(subject.textId).Points).ToArray();
+            TeacherTrait trait = teacher.TraitData;
+            // Without classes it goes at once.
+            Execute("pointer click Train");
+            Assert.False(teacher.gameObject.activeSelf);
+            NextDay();
+
+            Assert.Equal(before.Select(points => points + 2), Subject.ALL.Select(subject => teacher.Abilities.GetAbility(subject.textId).Points));
+            TeacherTrainingResult result = teacher.GetComponent<TeacherTraining>().Result.MatchExplicit(new DelegateFuncOptionMatcher<TeacherTrainingResult, TeacherTrainingResult>(value => value));
+            Assert.Equal(Subject.ALL.Length, result.SubjectsResultMap.Count);
+            Execute("notification");
+            Assert.True(ToggleNamed("ResultReview").isOn);
+            switch (result.TraitResultType)
+            {
+                case TeacherTrainingTraitResultType.NO_CHANGE:
+                    Assert.Same(trait, teacher.TraitData);
+                    break;
+                case TeacherTrainingTraitResultType.POSITIVE_CHANGE:
+                    Assert.Same(result.Trait, teacher.TraitData);
+                    Assert.Equal("+", Label("TraitChangeSign"));
+                    Assert.Equal(result.Trait.Name, Label("ChangedTraitName"));
+                    break;
+                default:
+                    Assert.Same(TeacherTrait.NONE, teacher.TraitData);
+                    Assert.Same(trait, result.Trait);
+                    Assert.Equal("-", Label("TraitChangeSign"));
+                    break;
+            }
         }
 
         private static float Points(Student student, string subject) => student.SubjectLearning.Subjects.Single(learning => learning.Subject == subject).Points;
