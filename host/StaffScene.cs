@@ -77,6 +77,11 @@ namespace Host
             Scene.Add<LearningSystemData>(learning);
             Scene.Add<Unity.Entities.GameObjectEntity>(learning);
             learning.SetActive(true);
+            // The same for the teaching traits' system.
+            var traits = Scene.Create("TeachingTraitSystemData", root.transform);
+            Scene.Add<TeachingTraitSystemData>(traits);
+            Scene.Add<Unity.Entities.GameObjectEntity>(traits);
+            traits.SetActive(true);
 
             var teachers = Scene.Create("TeachersManager", root.transform);
             Scene.Add<TeachersManager>(teachers, "pool", Scene.Add<PrefabManager>(teachers, "prefabs", new[] { TeacherPrefab() }));

@@ -11,13 +11,29 @@ namespace Game
 
         private static readonly FloatGameVariable DELINQUENT_DISCIPLINE_PENALTY = new FloatGameVariable("DelinquentDisciplinePenalty");
 
-        private readonly float value;
+        private float value;
         private readonly Delinquency delinquency;
 
         public Discipline(float value, Delinquency delinquency)
         {
             this.value = value;
             this.delinquency = delinquency;
+        }
+
+        /// <summary>
+        /// Raises it, up to the most.
+        /// </summary>
+        public void Add(int points)
+        {
+            value = UnityEngine.Mathf.Clamp(value + points, 0f, MAX);
+        }
+
+        /// <summary>
+        /// Lowers it, down to none.
+        /// </summary>
+        public void Deduct(int points)
+        {
+            value = UnityEngine.Mathf.Clamp(value - points, 0f, MAX);
         }
 
         public float ComputedValue

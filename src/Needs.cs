@@ -18,6 +18,22 @@ namespace Game
         public string Name { get; }
 
         public float Value { get; private set; }
+
+        /// <summary>
+        /// Meets it more, up to full.
+        /// </summary>
+        public void Add(float amount)
+        {
+            Value = UnityEngine.Mathf.Clamp(Value + amount, 0f, FULL);
+        }
+
+        /// <summary>
+        /// Meets it less, down to nothing.
+        /// </summary>
+        public void Deduct(float amount)
+        {
+            Value = UnityEngine.Mathf.Clamp(Value - amount, 0f, FULL);
+        }
     }
 
     /// <summary>

@@ -1,11 +1,8 @@
 using Common;
 using CommonEcs;
 using Game.Achievements;
-using Game.Character;
 using Game.Gui;
-using Game.Health;
 using Game.Localization;
-using Game.Schedule;
 using RTC.Core.Extension;
 using Unity.Entities;
 using Unity.Profiling;

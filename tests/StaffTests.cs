@@ -321,15 +321,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StudentsAttendTheirClassesAndLearnAtEachTenMinuteMarkButTruantsDoNot()
+        public void StudentsAttendTheirClassesLearnAndFeelTheTeachersTraitAtEachTenMinuteMarkButTruantsDoNot()
         {
             UnityEngine.Random.InitState(7);
-            Execute("signal DESERIALIZATION_DONE");
+            Execute("signal DESERIALIZATION_DONE", "signal START_SCHOOL_YEAR");
             BuildClassroom(150, 8, 2);
-            HireTeacher("Math");
+            Teacher teacher = HireTeacher("Math");
+            teacher.TraitData = TeacherTrait.STRICT;
             Execute("AddStudents 1 2");
             Student[] students = Engine.FindObjectsOfType<Student>();
             students[1].Delinquency.SetType(DelinquencyType.TRUANT);
+            float[] discipline = students.Select(student => student.Discipline.ComputedValue).ToArray();
 
             RunUntilHour(9, 45);
             Assert.Equal("AttendClass", Action(students[0]));
@@ -342,6 +344,13 @@ namespace Game.Tests
             Assert.Equal(0f, math % 2f);
             Assert.Equal(0f, Points(students[0], "Science"));
             Assert.All(Subject.ALL, subject => Assert.Equal(0f, Points(students[1], subject.textId)));
+
+            // The strict teacher's trait, at the marks it acts, raised its student's discipline by
+            // two each time; the truant's stays.
+            float raised = students[0].Discipline.ComputedValue - discipline[0];
+            Assert.InRange(raised, 2f, 10f);
+            Assert.Equal(0f, raised % 2f);
+            Assert.Equal(discipline[1], students[1].Discipline.ComputedValue);
         }
 
         /// <summary>The next morning, as the clock starts it.</summary>

@@ -116,6 +116,20 @@ namespace Unity.Entities
         protected abstract void OnUpdate();
     }
 
+    /// <summary>Runs on the main thread, as ComponentSystem does, without its command buffer.</summary>
+    public abstract class SystemBase : ComponentSystemBase
+    {
+        public sealed override void Update()
+        {
+            if (Enabled && ShouldRunSystem())
+            {
+                OnUpdate();
+            }
+        }
+
+        protected abstract void OnUpdate();
+    }
+
     /// <summary>Its jobs run when scheduled, so the handle that OnUpdate returns is already complete.</summary>
     public abstract class JobComponentSystem : ComponentSystemBase
     {
