@@ -64,9 +64,8 @@ namespace Host
         /// drafted keeps wandering on the court. Out of such a period the sign-up fails, and the
         /// student has nothing to do.
         /// </summary>
-        public static GoapDomain StudentDomain(string inClassGoal)
+        public static GoapDomain AddStudentActions(GoapDomain domain, string inClassGoal)
         {
-            var domain = new GoapDomain();
             domain.AddConditionResolver(PLAYER_REGISTERED, new IsBasketballPlayerRegistered());
             domain.AddConditionResolver(DRAFTED, new IsDraftedToPlayBasketball());
             domain.AddConditionResolver(READY_TO_PLAY, new IsReadyToPlayBasketball());

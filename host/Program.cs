@@ -159,6 +159,27 @@ namespace Host
                 case "select":
                     Select(argument);
                     break;
+                case "fire":
+                    Fire(argument);
+                    break;
+                case "train":
+                    Character trainee = GameObject.Find(argument)?.GetComponent<Character>();
+                    if (trainee == null || trainee.GetComponent<Teacher>() == null)
+                    {
+                        Debug.Log("No teacher to train: " + argument);
+                        break;
+                    }
+                    Dispatch(GameSignals.OPEN_TEACHER_TRAINING, "Teacher", trainee.GetComponent<Teacher>());
+                    break;
+                case "notification":
+                    var notifications = NotificationManager.Notifications;
+                    if (notifications.Count == 0 || notifications[notifications.Count - 1].focusResolver == null)
+                    {
+                        Debug.Log("No notification to click");
+                        break;
+                    }
+                    notifications[notifications.Count - 1].focusResolver.Focus();
+                    break;
                 case "mode":
                     string[] modeWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     GameSignals.CHANGE_POINTER_BEHAVIOUR.ClearParameters();
@@ -193,7 +214,8 @@ namespace Host
                     var students = Common.Query.QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents");
                     foreach (Student student in students.ListEntries)
                     {
-                        student.Schedule.Add(periodZone, int.Parse(periodWords[1]), int.Parse(periodWords[2]), periodWords[0]);
+                        student.Schedule.Add(new ScheduleEntry { SpecialZone = periodZone, TimeFrom = int.Parse(periodWords[1]), TimeTo = int.Parse(periodWords[2]), SubjectId = periodWords[0] });
+                        student.Schedule.Sort();
                     }
                     break;
                 case "query":
@@ -328,6 +350,26 @@ namespace Host
             {
                 Dispatch(GameSignals.OPEN_STUDENT_PROFILE, "Student", student);
             }
+        }
+
+        /// <summary>
+        /// The staff context panel's fire button (the panel is not in the first commit): the fire
+        /// signal of the staff member's kind, with its object.
+        /// </summary>
+        private static void Fire(string name)
+        {
+            GameObject staff = GameObject.Find(name);
+            Signal fire = staff == null ? null
+                : staff.GetComponent<Accountant>() != null ? GameSignals.FIRE_ACCOUNTANT
+                : staff.GetComponent<Lawyer>() != null ? GameSignals.FIRE_LAWYER
+                : staff.GetComponent<Teacher>() != null ? GameSignals.FIRE_TEACHER
+                : null;
+            if (fire == null)
+            {
+                Debug.Log("No staff member to fire: " + name);
+                return;
+            }
+            Dispatch(fire, "CharacterObject", staff);
         }
 
         private static void Click(string target)

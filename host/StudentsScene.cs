@@ -38,10 +38,10 @@ namespace Host
         public static readonly string[] FEMALE_BODY_SETS = { "FemaleBody1" };
 
         /// <summary>
-        /// The students' goal. Their domain has the basketball games' actions (a period at a
-        /// court), and before it they ride the school bus when they have a stop
-        /// (VehiclesScene.AddSchoolBusRiderActions); their other AI comes with the areas that move
-        /// them.
+        /// The students' goal: to attend their classes (area I's domain, `StaffScene.StudentDomain`),
+        /// with the basketball games' actions (a period at a court), and before it they ride the
+        /// school bus when they have a stop (VehiclesScene.AddSchoolBusRiderActions); their other
+        /// doings come with the areas that move them.
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
 
@@ -93,7 +93,7 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.StudentDomain(STUDENT_GOAL));
+            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL));
             var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
@@ -106,6 +106,8 @@ namespace Host
             Scene.Add<SchoolBusRider>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             BasketballScene.AddPlayer(prefab);
+            // An entity of the world, for the learning system.
+            Scene.Add<Unity.Entities.GameObjectEntity>(prefab);
             return prefab;
         }
 

@@ -34,6 +34,7 @@ namespace Game
         {
             moving = false;
             StopHandsAnimation();
+            Gender = Gender.NONE;
         }
 
         public Vector3 WorldPosition => transform.position;
@@ -73,7 +74,7 @@ namespace Game
             HandsAnimation = null;
         }
 
-        public Gender Gender { get; set; }
+        public Gender Gender { get; set; } = Gender.NONE;
 
         /// <summary>
         /// The name as it is stored: a term of the translations, or the name the player typed.
@@ -82,6 +83,14 @@ namespace Game
         public string CharacterName { get; set; }
 
         public string LocalizedName => LocalizationCenter.GetTranslation(CharacterName);
+
+        /// <summary>
+        /// Gives it a random first name of its gender and a random last name.
+        /// </summary>
+        public void GenerateName()
+        {
+            CharacterName = CharacterNames.PickFirstName(Gender) + " " + CharacterNames.PickLastName();
+        }
 
         /// <summary>
         /// What it is doing: the action that its agent runs ("Actions/" and it is the action's

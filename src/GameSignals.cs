@@ -515,6 +515,44 @@ namespace Game
         public static readonly Signal AMBULANCE_LEFT = new Signal("AmbulanceLeft");
         public static readonly TypedSignal<YearLevelStudentCountChanged> YEAR_LEVEL_STUDENT_COUNT_CHANGED = new TypedSignal<YearLevelStudentCountChanged>();
 
+        // Staff and teachers
+        public static readonly Signal FIRE_ACCOUNTANT = new Signal("FireAccountant");
+        public static readonly Signal FIRE_LAWYER = new Signal("FireLawyer");
+        public static readonly TypedSignal<int> REMOVE_RANDOM_ACCOUNTANTS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_LAWYERS = new TypedSignal<int>();
+        public static readonly Signal ASSIGN_OFFICE_OCCUPANT_ID = new Signal("AssignOfficeOccupantId");
+        public static readonly Signal ASSIGN_OFFICE_AT_TILE = new Signal("AssignOfficeAtTile");
+        public static readonly Signal STAFF_ADDED = new Signal("StaffAdded");
+        public static readonly Signal SELECT_AVAILABLE_TEACHER = new Signal("SelectAvailableTeacher");
+        public static readonly Signal REFRESH_HIRE_TEACHER_PANEL = new Signal("RefreshHireTeacherPanel");
+        public static readonly Signal SELECT_TEACHER_ADMIN_POOL_TAB = new Signal("SelectTeacherAdminPoolTab");
+        public static readonly Signal TEACHER_POOL_OPENED = new Signal("TeacherPoolOpened");
+        public static readonly Signal LOCK_BUILD_SELECTOR = new Signal("LockBuildSelector");
+        public static readonly Signal UNLOCK_BUILD_SELECTOR = new Signal("UnlockBuildSelector");
+        public static readonly Signal OPEN_GAME_OVER_SCREEN = new Signal("OpenGameOverScreen");
+        public static readonly Signal SET_TEACHER_FOR_HIRE = new Signal("SetTeacherForHire");
+        public static readonly Signal GENERATE_TEACHERS_FOR_HIRE = new Signal("GenerateTeachersForHire");
+        public static readonly Signal GENERATE_NEW_TEACHERS_FOR_HIRE = new Signal("GenerateNewTeachersForHire");
+        public static readonly Signal FIRE_TEACHER = new Signal("FireTeacher");
+        public static readonly Signal UPDATE_SCHEDULE = new Signal("UpdateSchedule");
+        public static readonly Signal CHECK_EMPTY_SCHEDULE_SLOT = new Signal("CheckEmptyScheduleSlot");
+        public static readonly Signal NOTIFY_EMPTY_SCHEDULE_SLOT = new Signal("NotifyEmptyScheduleSlot");
+        public static readonly Signal CLEAR_TEACHER_SCHEDULE_SET = new Signal("ClearTeacherScheduleSet");
+        public static readonly Signal SCHEDULE_ENTRIES_UPDATED = new Signal("ScheduleEntriesUpdated");
+        public static readonly Signal UPDATE_TEACHER_SCHEDULE_DISPLAY = new Signal("UpdateTeacherScheduleDisplay");
+        public static readonly Signal OPEN_SCHEDULE_PANEL = new Signal("OpenSchedulePanel");
+        public static readonly Signal CLOSE_SCHEDULE_PANEL = new Signal("CloseSchedulePanel");
+        public static readonly TypedSignal<int> POST_OPEN_SCHEDULE_PANEL = new TypedSignal<int>();
+        public static readonly TypedSignal<MoveSubject> MOVE_SUBJECT = new TypedSignal<MoveSubject>();
+        public static readonly TypedSignal<TeacherSwitch> TEACHER_SWITCH = new TypedSignal<TeacherSwitch>();
+        public static readonly Signal OPEN_TEACHER_TRAINING = new Signal("OpenTeacherTraining");
+        public static readonly Signal START_TEACHER_TRAINING = new Signal("StartTeacherTraining");
+        public static readonly Signal TEACHER_TRAINING_STARTED = new Signal("TeacherTrainingStarted");
+        public static readonly Signal SEMINAR_TAB_SELECTED = new Signal("SeminarTabSelected");
+        public static readonly Signal OPEN_TRAINING_RESULTS = new Signal("OpenTrainingResults");
+        public static readonly Signal CLOSE_TRAINING_RESULTS = new Signal("CloseTrainingResults");
+        public static readonly Signal TEACHER_TRAINING_REVIEWED = new Signal("TeacherTrainingReviewed");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

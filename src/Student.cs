@@ -34,6 +34,7 @@ namespace Game
         private Delinquency delinquency;
         private StudentLeavingComponent leavingComponent;
         private SchoolBusRider schoolBusRider;
+        private ThoughtBubbleHandler thoughtBubbleHandler;
         private StudentSlot slot;
 
         private void Awake()
@@ -47,6 +48,7 @@ namespace Game
             delinquency = GetRequiredComponent<Delinquency>();
             leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
             schoolBusRider = GetRequiredComponent<SchoolBusRider>();
+            thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
         }
 
         public override void ResetStates()
@@ -90,6 +92,34 @@ namespace Game
         public int ClassroomZoneId { get; private set; } = NO_CLASSROOM;
 
         public Character Character => character;
+
+        public ThoughtBubbleHandler ThoughtBubbleHandler => thoughtBubbleHandler;
+
+        /// <summary>
+        /// Whether it has a seat in a classroom.
+        /// </summary>
+        public bool HasClass => ClassroomZoneId != NO_CLASSROOM;
+
+        /// <summary>
+        /// Whether it is unhappy with something: its least satisfied need is at or below its
+        /// threshold.
+        /// </summary>
+        public bool ShouldShowUnhappyThought
+        {
+            get
+            {
+                SatisfactionNeed lowest = Satisfaction.LowestNeed;
+                return lowest.Value <= lowest.Threshold;
+            }
+        }
+
+        /// <summary>
+        /// Thinks of what it is least satisfied with.
+        /// </summary>
+        public void ShowUnhappyThought()
+        {
+            thoughtBubbleHandler.Show(SatisfactionNeedType.Convert(Satisfaction.LowestNeed.EnumId).StringId, false);
+        }
 
         public CharacterView View => view;
 

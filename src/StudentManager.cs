@@ -12,7 +12,9 @@ namespace Game
     /// school sends students away (EXPEL_RANDOM_NUMBER_OF_STUDENTS,
     /// FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE) and makes delinquents of them (SET_DELINQUENTS);
     /// a student who has left goes home at the end of the day and is taken off the lot. A
-    /// classroom lets its students go with CLEAR_STUDENT_SLOT. It answers the student counts, the
+    /// classroom lets its students go with CLEAR_STUDENT_SLOT. Each student follows its classroom's
+    /// timetable, taken on as the schedule makes the timetables (SCHEDULE_ENTRIES_UPDATED) and as
+    /// it takes a seat, and is told the hour. It answers the student counts, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
     /// next year; SCHOOL_POPULATION_CHANGED tells when students come or leave. As the hours pass,
     /// the students' schedules come to each hour's entries and the change is told (SCHEDULE_CHANGED).
@@ -27,6 +29,13 @@ namespace Game
         private static readonly FloatGameVariable STUDENT_MULTIPLIER_LEVEL_3 = new FloatGameVariable("StudentMultiplierLevel3");
 
         private static StudentManager INSTANCE;
+
+        private static readonly FloatGameVariable LEARNING_POINTS_PER_DAY = new FloatGameVariable("LearningPointsPerDay");
+
+        /// <summary>
+        /// What a student learns of its classes in a day at most.
+        /// </summary>
+        public static float LearningPointsPerDay => LEARNING_POINTS_PER_DAY.Value;
 
         [SerializeField]
         private PrefabManager objectPool;
@@ -94,6 +103,9 @@ namespace Game
             GameSignals.SET_DELINQUENTS.AddListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.AddListener(ClearStudentSlot);
             AddSignalListener(GameSignals.DAY_CHANGED, OnDayChanged);
+            AddSignalListener(GameSignals.SCHEDULE_ENTRIES_UPDATED, _ => TakeOnSchedules());
+            GameSignals.STUDENT_ASSIGNED.AddListener(OnStudentSeatChanged);
+            GameSignals.STUDENT_UNASSIGNED.AddListener(OnStudentSeatChanged);
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, _ => GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged()));
         }
@@ -106,6 +118,8 @@ namespace Game
             GameSignals.FLAG_RANDOM_NUMBER_OF_STUDENTS_TO_LEAVE.RemoveListener(FlagRandomStudentsToLeave);
             GameSignals.SET_DELINQUENTS.RemoveListener(SetDelinquents);
             GameSignals.CLEAR_STUDENT_SLOT.RemoveListener(ClearStudentSlot);
+            GameSignals.STUDENT_ASSIGNED.RemoveListener(OnStudentSeatChanged);
+            GameSignals.STUDENT_UNASSIGNED.RemoveListener(OnStudentSeatChanged);
             GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
             if (INSTANCE == this)
             {
@@ -332,6 +346,41 @@ namespace Game
         private void ClearStudentSlot(ClearStudentSlot parameter)
         {
             allStudents.Find(parameter.studentId)?.ClearClassroomSlot();
+        }
+
+        /// <summary>
+        /// Each student follows its classroom's timetable as the schedule has made it.
+        /// </summary>
+        private void TakeOnSchedules()
+        {
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                TakeOnSchedule(GetCharacterByIndex(i));
+            }
+        }
+
+        /// <summary>
+        /// A student who took a seat follows its classroom's timetable; one without a seat, none.
+        /// </summary>
+        private void OnStudentSeatChanged(StudentAssignedParameter parameter)
+        {
+            Student student = allStudents.Find(parameter.id);
+            if (student != null)
+            {
+                TakeOnSchedule(student);
+            }
+        }
+
+        private static void TakeOnSchedule(Student student)
+        {
+            if (student.ClassroomZoneId == Student.NO_CLASSROOM)
+            {
+                student.Schedule.Clear();
+                return;
+            }
+            GetClassroomSchedule.INSTANCE.ClassroomId = student.ClassroomZoneId;
+            student.Schedule.TakeOn(QueryManager.Query<GetClassroomSchedule, ScheduleSet>(GetClassroomSchedule.INSTANCE));
+            student.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
         }
 
         /// <summary>

@@ -1,16 +1,19 @@
 using System.Collections.Generic;
 using Common;
+using Common.Query;
 
 namespace Game
 {
     /// <summary>
-    /// The school's daily expenses that change from day to day, such as the bank loan payment.
+    /// The school's daily expenses that change from day to day, such as the bank loan payment and
+    /// the staff's and teachers' pay (a day's share of each one's yearly salary).
     /// Answers GET_DAILY_CASHFLOW and books the expenses when a new day starts, then dispatches
     /// CASHFLOW_PROCESSED.
     /// </summary>
     public class VariableCashflowManager : SignalHandlerAcademiaComponent
     {
         private const string BANK_LOAN = "BankLoan";
+        private const string STAFF_SALARIES = "StaffSalaries";
 
         private readonly Dictionary<string, int> dailyExpenses = new Dictionary<string, int>();
 
@@ -20,6 +23,7 @@ namespace Game
             GameQueries.GET_DAILY_CASHFLOW.RegisterProvider(a => DailyCashflow);
             GameSignals.UPDATE_LOAN_EXPENSE.AddListener(UpdateLoanExpense);
             AddSignalListener(GameSignals.DAY_CHANGED, parameters => ProcessCashflow());
+            AddSignalListener(GameSignals.STAFF_ADDED, parameters => GameSignals.CASHFLOW_CHANGED.Dispatch());
         }
 
         protected override void OnDestroy()
@@ -32,12 +36,28 @@ namespace Game
         {
             get
             {
-                int cashflow = 0;
+                int cashflow = -StaffSalaries;
                 foreach (int expense in dailyExpenses.Values)
                 {
                     cashflow -= expense;
                 }
                 return cashflow;
+            }
+        }
+
+        /// <summary>
+        /// A day's pay of the office staff and of the teachers.
+        /// </summary>
+        private static int StaffSalaries
+        {
+            get
+            {
+                int salaries = StaffType.TotalDailySalaries;
+                foreach (Teacher teacher in QuerySystem.Query<IEnumerable<Teacher>>("GetAllTeachers"))
+                {
+                    salaries += teacher.DailySalary;
+                }
+                return salaries;
             }
         }
 
@@ -49,6 +69,11 @@ namespace Game
 
         private void ProcessCashflow()
         {
+            int staffSalaries = StaffSalaries;
+            if (staffSalaries != 0)
+            {
+                GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffSalaries, STAFF_SALARIES));
+            }
             foreach (KeyValuePair<string, int> expense in dailyExpenses)
             {
                 if (expense.Value != 0)

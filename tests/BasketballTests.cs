@@ -106,7 +106,7 @@ namespace Game.Tests
             go.SetActive(true);
             go.GetComponent<Character>().MoveSpeed = 1f;
             var schedule = go.GetComponent<Schedule>();
-            schedule.Add(TileUtils.ResolveTileGrid().GetTile(COURT_TILE.x, COURT_TILE.y).Zone, 6, 8, "PE");
+            schedule.Add(new ScheduleEntry { SpecialZone = TileUtils.ResolveTileGrid().GetTile(COURT_TILE.x, COURT_TILE.y).Zone, TimeFrom = 6, TimeTo = 8, SubjectId = "PE" });
             schedule.RememberTime(6);
             return go.GetComponent<BasketballReferee>();
         }
@@ -245,7 +245,7 @@ namespace Game.Tests
 
             students = AddStudents(1);
             Student leaving = students[3];
-            leaving.Schedule.Add(handler.Zone, 6, 8, "PE");
+            leaving.Schedule.Add(new ScheduleEntry { SpecialZone = handler.Zone, TimeFrom = 6, TimeTo = 8, SubjectId = "PE" });
             leaving.GetComponent<SatisfactionComponentDataWrapper>().SetDropoutFlag(true);
             Run(11f);
             // A student who will drop out sits the game out, and three are not enough: the draft
