@@ -508,7 +508,7 @@ namespace Host
 
         /// <summary>
         /// The delinquency report: the delinquents of each type, with the buttons that open their
-        /// group, and the pooled list of delinquent students with their portraits.
+        /// group, the detention counts (students in detention, detention rooms and their seats), and the pooled list of delinquent students with their portraits.
         /// </summary>
         private static GameObject DelinquencyReport(GameObject root)
         {
@@ -523,6 +523,10 @@ namespace Host
             {
                 Scene.Child<Button>(report, "OpenGroup" + type.Text).onClick.AddPersistentListener(display, "OpenDelinquencyGroup", type.Id);
             }
+            Scene.Add<DetentionDisplay>(report,
+                "detentionStudentsText", Scene.Child<Text>(report, "DetentionStudents"),
+                "seatsText", Scene.Child<Text>(report, "DetentionSeats"),
+                "roomsText", Scene.Child<Text>(report, "DetentionRooms"));
             var list = Scene.Create("DelinquentStudents", report.transform);
             list.SetActive(true);
             Scene.Add<DelinquentStudentsReportHandler>(report,

@@ -29,6 +29,22 @@ namespace Game
 
         public float Stat { get; private set; }
 
+        /// <summary>
+        /// The group the school has put this delinquent in (a DelinquencyGroupType id): unassigned
+        /// when it becomes a delinquent, until the delinquency group panel moves it.
+        /// </summary>
+        public int GroupTypeInt { get; private set; }
+
+        /// <summary>
+        /// Whether it is an active delinquent in the detention group.
+        /// </summary>
+        public bool SendToDetention => Active && GroupTypeInt == DelinquencyGroupType.DETENTION.Id;
+
+        public void SetGroupType(int groupTypeInt)
+        {
+            GroupTypeInt = DelinquencyGroupType.Convert(groupTypeInt).Id;
+        }
+
         public override void ResetStates()
         {
             Change(DelinquencyType.NONE);
@@ -61,6 +77,7 @@ namespace Game
             DelinquencyTypeInt = type.Id;
             Active = type != DelinquencyType.NONE;
             Stat = Active ? FULL_STAT : 0f;
+            GroupTypeInt = DelinquencyGroupType.UNASSIGNED.Id;
             typeObservers?.Invoke(DelinquencyTypeInt);
             activeObservers?.Invoke(Active);
         }

@@ -64,6 +64,41 @@ namespace Game
         }
 
         /// <summary>
+        /// Moves one delinquent of the type from one group to another (by DelinquencyGroupType
+        /// ids); nothing moves when that group holds none of the type.
+        /// </summary>
+        public void SetSingleDelinquencyGroupType(DelinquencyType type, int fromGroupTypeInt, int toGroupTypeInt)
+        {
+            MoveDelinquents(type, fromGroupTypeInt, toGroupTypeInt, 1);
+        }
+
+        /// <summary>
+        /// Moves every delinquent of the type in one group to another.
+        /// </summary>
+        public void SetAllDelinquencyGroupType(DelinquencyType type, int fromGroupTypeInt, int toGroupTypeInt)
+        {
+            MoveDelinquents(type, fromGroupTypeInt, toGroupTypeInt, int.MaxValue);
+        }
+
+        private static void MoveDelinquents(DelinquencyType type, int fromGroupTypeInt, int toGroupTypeInt, int limit)
+        {
+            int moved = 0;
+            foreach (Student student in AllStudents().ListEntries)
+            {
+                if (moved >= limit)
+                {
+                    return;
+                }
+                Delinquency delinquency = student.Delinquency;
+                if (IsDelinquent(student) && delinquency.Type == type && delinquency.GroupTypeInt == fromGroupTypeInt)
+                {
+                    delinquency.SetGroupType(toGroupTypeInt);
+                    moved++;
+                }
+            }
+        }
+
+        /// <summary>
         /// Adds each delinquent to the report's list (ADD_STUDENT_TO_DELINQUENT_LIST).
         /// </summary>
         public void UpdateDelinquentReport()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common;
 using Common.Query;
+using Common.Signal;
 using UnityEngine;
 using UnityEngine.UI;
 

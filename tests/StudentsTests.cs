@@ -410,5 +410,29 @@ namespace Game.Tests
             Assert.Single(groups);
             Assert.Equal(new[] { DelinquencyType.BULLY.Id }, types);
         }
+
+        [Fact]
+        public void TheDelinquencyReportCountsTheStudentsInDetentionAndTheDetentionRoomsSeats()
+        {
+            Classroom small = BuildClassroom(2, 2, 2);
+            Classroom large = BuildClassroom(10, 2, 3);
+            BuildClassroom(18, 2, 4);
+            small.IsDetentionRoom = true;
+            large.IsDetentionRoom = true;
+            Execute("AddStudents 1 1", "AddDelinquentStudents 1 3 2");
+            // Only delinquents moved into the detention group count; a bully left unassigned does not.
+            DelinquencyManager.Instance.SetSingleDelinquencyGroupType(DelinquencyType.BULLY, DelinquencyGroupType.UNASSIGNED.Id, DelinquencyGroupType.DETENTION.Id);
+            DelinquencyManager.Instance.SetSingleDelinquencyGroupType(DelinquencyType.BULLY, DelinquencyGroupType.UNASSIGNED.Id, DelinquencyGroupType.DETENTION.Id);
+            Execute("signal OPEN_DELINQUENCY_REPORT");
+            Assert.Equal("2", Label("DetentionStudents"));
+            Assert.Equal("2", Label("DetentionRooms"));
+            Assert.Equal("5", Label("DetentionSeats"));
+
+            // Counts are refreshed only when the report opens; moving them all back empties detention.
+            DelinquencyManager.Instance.SetAllDelinquencyGroupType(DelinquencyType.BULLY, DelinquencyGroupType.DETENTION.Id, DelinquencyGroupType.UNASSIGNED.Id);
+            Assert.Equal("2", Label("DetentionStudents"));
+            Execute("signal OPEN_DELINQUENCY_REPORT");
+            Assert.Equal("0", Label("DetentionStudents"));
+        }
     }
 }
