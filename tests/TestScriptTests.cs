@@ -239,5 +239,30 @@ namespace Game.Tests
             string[] frameLines = Output.Substring(before.Length).Split(Environment.NewLine);
             Assert.Equal(Enumerable.Range(0, 10).Select(i => i.ToString()), frameLines.Where(line => line.Length > 0));
         }
+    
+        // Outside services: Steam, a web form and a reactive value.
+
+        [Fact]
+        public void SteamTestLogsThePersonaNameOnceSteamIsUp()
+        {
+            string folder = Steamworks.LocalSteam.folder;
+            Steamworks.LocalSteam.folder = null;
+            var go = new GameObject("Steam");
+            var steamTest = go.AddComponent<SteamTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Assert.DoesNotContain("Steam name:", Output);
+            Assert.True(steamTest.enabled);
+
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PersonaName.txt"), "Principal Skinner\n");
+            Steamworks.LocalSteam.folder = folder;
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+            Assert.Contains("Steam name: Principal Skinner" + Environment.NewLine, Output);
+            Assert.Single(Output.Split(Environment.NewLine), line => line.StartsWith("Steam name:"));
+            Assert.False(steamTest.enabled);
+        }
     }
 }

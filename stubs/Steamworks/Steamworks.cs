@@ -1,7 +1,8 @@
 // Stand-in for Steamworks.NET and its SteamManager script. The Steam client runs on this machine as
 // a folder that the host sets (LocalSteam.folder; a temp folder in tests); without a folder Steam is
 // not running and the calls throw, as Steamworks.NET does when it is not initialized. Achievements
-// are kept in a file in that folder.
+// are kept in a file in that folder; the user's persona name in its PersonaName.txt (the machine's
+// user name when the file is missing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,16 @@ namespace Steamworks
                 throw new InvalidOperationException("Steamworks is not initialized.");
             }
             return Path.Combine(folder, name);
+        }
+    }
+
+    /// <summary>The signed-in user's profile.</summary>
+    public static class SteamFriends
+    {
+        public static string GetPersonaName()
+        {
+            string path = LocalSteam.PathOf("PersonaName.txt");
+            return File.Exists(path) ? File.ReadAllText(path).Trim() : Environment.UserName;
         }
     }
 
