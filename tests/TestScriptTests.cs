@@ -264,5 +264,43 @@ namespace Game.Tests
             Assert.Single(Output.Split(Environment.NewLine), line => line.StartsWith("Steam name:"));
             Assert.False(steamTest.enabled);
         }
+
+        [Fact]
+        public void PostRequestTestPostsItsFormToTheLocalServer()
+        {
+            using var server = new LocalServices.LocalServer();
+            server.Answer("POST", "/process", 200, "{}");
+            LocalServices.ServiceAddress.Local = server.Url;
+            new GameObject("Post").AddComponent<PostRequestTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+
+            Assert.Contains("Form sent successfully!" + Environment.NewLine, Output);
+            var request = Assert.Single(server.Requests);
+            Assert.Equal("POST", request.Method);
+            Assert.Equal("/process", request.Path);
+            Assert.StartsWith("multipart/form-data; boundary=", request.ContentType);
+            string boundary = request.ContentType.Substring("multipart/form-data; boundary=".Length);
+            Assert.StartsWith("--" + boundary + "\r\nContent-Disposition: form-data\r\n", request.Body);
+            Assert.Contains("\r\n\r\nselection=0\r\n--" + boundary + "--", request.Body);
+        }
+
+        [Fact]
+        public void PostRequestTestLogsTheErrorWithoutAServer()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            LocalServices.ServiceAddress.Local = "http://127.0.0.1:" + port + "/";
+            new GameObject("Post").AddComponent<PostRequestTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+
+            Assert.Contains("Cannot connect to destination host" + Environment.NewLine, Output);
+            Assert.DoesNotContain("Form sent successfully!", Output);
+        }
     }
 }

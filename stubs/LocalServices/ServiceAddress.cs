@@ -1,5 +1,6 @@
 // Not part of any outside library: the setting that points the web services the code calls (the
-// newsletter list, the survey, the analytics privacy page and user reporting) at this machine.
+// newsletter list, the survey, the analytics privacy page, user reporting and the form that
+// PostRequestTest posts) at this machine.
 // The request layers of the stand-ins (UnityWebRequest) and System.Net's WebRequest for http and
 // https send to ServiceAddress.Local, keeping the path and query; the host written in the code is
 // never contacted. The setting comes from the GAME_SERVICES_URL environment variable, else
@@ -25,14 +26,13 @@ namespace LocalServices
 
         public static string Local { get; set; } = Default;
 
-        /// <summary>The address of this machine that stands for the url: loopback urls stay as they are.</summary>
+        /// <summary>
+        /// The address of this machine that stands for the url: Local with the url's path and query.
+        /// A loopback url written in the code (a developer's own server) goes there too.
+        /// </summary>
         public static Uri Resolve(string url)
         {
             var uri = new Uri(url);
-            if (uri.IsLoopback)
-            {
-                return uri;
-            }
             return new Uri(new Uri(Local), uri.PathAndQuery);
         }
 

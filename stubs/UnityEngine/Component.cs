@@ -95,6 +95,8 @@ namespace UnityEngine
 
     public class YieldInstruction
     {
+        /// <summary>Not the engine's: a coroutine that yields this waits while it is true.</summary>
+        internal virtual bool pending => false;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

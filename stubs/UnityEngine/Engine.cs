@@ -389,6 +389,14 @@ namespace UnityEngine
             coroutines.RemoveAll(run => run.coroutine.done);
         }
 
+        private static IEnumerator WaitWhilePending(YieldInstruction instruction)
+        {
+            while (instruction.pending)
+            {
+                yield return null;
+            }
+        }
+
         private static void Step(CoroutineRun run)
         {
             run.waitingFor = null;
@@ -421,6 +429,9 @@ namespace UnityEngine
                         return;
                     case IEnumerator nested:
                         run.stack.Push(nested);
+                        continue;
+                    case YieldInstruction instruction when instruction.pending:
+                        run.stack.Push(WaitWhilePending(instruction));
                         continue;
                     default:
                         run.resumeFrame = Time.frameCount + 1;
