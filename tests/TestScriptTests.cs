@@ -302,5 +302,29 @@ namespace Game.Tests
             Assert.Contains("Cannot connect to destination host" + Environment.NewLine, Output);
             Assert.DoesNotContain("Form sent successfully!", Output);
         }
+
+        [Fact]
+        public void UniRxTestLogsTheHpAsClicksRaiseIt()
+        {
+            string[] HpLines() => Output.Split(Environment.NewLine).Where(line => line.StartsWith("HP:")).ToArray();
+            var go = Scene.Create("UniRx");
+            Scene.Add(go, "UniRxTest");
+            go.SetActive(true);
+            Assert.Equal(new[] { "HP: 0" }, HpLines());
+            Engine.Frame();
+
+            // A click counts when the button comes up.
+            for (int i = 0; i < 2; i++)
+            {
+                Input.Hold(KeyCode.Mouse0, true);
+                Engine.Frame();
+                Engine.Frame();
+                Assert.Equal(i + 1, HpLines().Length);
+                Input.Hold(KeyCode.Mouse0, false);
+                Engine.Frame();
+            }
+            Engine.Frame();
+            Assert.Equal(new[] { "HP: 0", "HP: 1", "HP: 2" }, HpLines());
+        }
     }
 }

@@ -11,6 +11,10 @@ namespace UniRx
         private readonly List<IObserver<T>> observers = new List<IObserver<T>>();
         private T value;
 
+        public ReactiveProperty() : this(default)
+        {
+        }
+
         public ReactiveProperty(T initialValue)
         {
             value = initialValue;
