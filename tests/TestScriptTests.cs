@@ -239,5 +239,92 @@ namespace Game.Tests
             string[] frameLines = Output.Substring(before.Length).Split(Environment.NewLine);
             Assert.Equal(Enumerable.Range(0, 10).Select(i => i.ToString()), frameLines.Where(line => line.Length > 0));
         }
+    
+        // Outside services: Steam, a web form and a reactive value.
+
+        [Fact]
+        public void SteamTestLogsThePersonaNameOnceSteamIsUp()
+        {
+            string folder = Steamworks.LocalSteam.folder;
+            Steamworks.LocalSteam.folder = null;
+            var go = new GameObject("Steam");
+            var steamTest = go.AddComponent<SteamTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Assert.DoesNotContain("Steam name:", Output);
+            Assert.True(steamTest.enabled);
+
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "PersonaName.txt"), "Principal Skinner\n");
+            Steamworks.LocalSteam.folder = folder;
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+            Assert.Contains("Steam name: Principal Skinner" + Environment.NewLine, Output);
+            Assert.Single(Output.Split(Environment.NewLine), line => line.StartsWith("Steam name:"));
+            Assert.False(steamTest.enabled);
+        }
+
+        [Fact]
+        public void PostRequestTestPostsItsFormToTheLocalServer()
+        {
+            using var server = new LocalServices.LocalServer();
+            server.Answer("POST", "/process", 200, "{}");
+            LocalServices.ServiceAddress.Local = server.Url;
+            new GameObject("Post").AddComponent<PostRequestTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+
+            Assert.Contains("Form sent successfully!" + Environment.NewLine, Output);
+            var request = Assert.Single(server.Requests);
+            Assert.Equal("POST", request.Method);
+            Assert.Equal("/process", request.Path);
+            Assert.StartsWith("multipart/form-data; boundary=", request.ContentType);
+            string boundary = request.ContentType.Substring("multipart/form-data; boundary=".Length);
+            Assert.StartsWith("--" + boundary + "\r\nContent-Disposition: form-data\r\n", request.Body);
+            Assert.Contains("\r\n\r\nselection=0\r\n--" + boundary + "--", request.Body);
+        }
+
+        [Fact]
+        public void PostRequestTestLogsTheErrorWithoutAServer()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            LocalServices.ServiceAddress.Local = "http://127.0.0.1:" + port + "/";
+            new GameObject("Post").AddComponent<PostRequestTest>();
+            Engine.Frame();
+            Engine.Frame();
+            Engine.Frame();
+
+            Assert.Contains("Cannot connect to destination host" + Environment.NewLine, Output);
+            Assert.DoesNotContain("Form sent successfully!", Output);
+        }
+
+        [Fact]
+        public void UniRxTestLogsTheHpAsClicksRaiseIt()
+        {
+            string[] HpLines() => Output.Split(Environment.NewLine).Where(line => line.StartsWith("HP:")).ToArray();
+            var go = Scene.Create("UniRx");
+            Scene.Add(go, "UniRxTest");
+            go.SetActive(true);
+            Assert.Equal(new[] { "HP: 0" }, HpLines());
+            Engine.Frame();
+
+            // A click counts when the button comes up.
+            for (int i = 0; i < 2; i++)
+            {
+                Input.Hold(KeyCode.Mouse0, true);
+                Engine.Frame();
+                Engine.Frame();
+                Assert.Equal(i + 1, HpLines().Length);
+                Input.Hold(KeyCode.Mouse0, false);
+                Engine.Frame();
+            }
+            Engine.Frame();
+            Assert.Equal(new[] { "HP: 0", "HP: 1", "HP: 2" }, HpLines());
+        }
     }
 }
