@@ -25,8 +25,7 @@ namespace Game
         protected override bool Resolve(GoapAgent agent)
         {
             base.Resolve(agent);
-            Tile tile = CachedComponent.transform.position.ResolveTile();
-            return CachedComponent.HasClassroom && tile?.Zone != null && tile.Zone.Id == CachedComponent.ClassroomZoneId;
+            return CachedComponent.HasClassroom && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId);
         }
     }
 
@@ -40,18 +39,12 @@ namespace Game
         public override GoapResult Start(GoapAgent agent)
         {
             base.Start(agent);
-            Classroom classroom = CachedComponent.HasClassroom ? ClassroomManager.GetClassroomWithZoneId(CachedComponent.ClassroomZoneId) : null;
-            if (classroom == null)
-            {
-                return GoapResult.Failed;
-            }
-            CachedComponent.Character.MoveTo(classroom.Zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
-            return GoapResult.INPROGRESS;
+            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClassroom, CachedComponent.ClassroomZoneId);
         }
 
         public override GoapResult Update(GoapAgent agent)
         {
-            return CachedComponent.Character.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+            return ClassroomWalk.Update(CachedComponent.Character);
         }
 
         public override void OnActionOwnerFinished(GoapAgent agent)
@@ -131,8 +124,7 @@ namespace Game
         protected override bool Resolve(GoapAgent agent)
         {
             base.Resolve(agent);
-            Tile tile = CachedComponent.transform.position.ResolveTile();
-            return CachedComponent.HasClass && tile?.Zone != null && tile.Zone.Id == CachedComponent.ClassroomZoneId;
+            return CachedComponent.HasClass && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId);
         }
     }
 
@@ -145,24 +137,50 @@ namespace Game
         public override GoapResult Start(GoapAgent agent)
         {
             base.Start(agent);
-            Classroom classroom = CachedComponent.HasClass ? ClassroomManager.GetClassroomWithZoneId(CachedComponent.ClassroomZoneId) : null;
-            if (classroom == null)
-            {
-                return GoapResult.Failed;
-            }
-            CachedComponent.Character.MoveTo(classroom.Zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
-            return GoapResult.INPROGRESS;
+            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClass, CachedComponent.ClassroomZoneId);
         }
 
         public override GoapResult Update(GoapAgent agent)
         {
-            return CachedComponent.Character.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
+            return ClassroomWalk.Update(CachedComponent.Character);
         }
 
         public override void OnActionOwnerFinished(GoapAgent agent)
         {
             base.OnActionOwnerFinished(agent);
             CachedComponent.Character.StopMoving();
+        }
+    }
+
+    /// <summary>
+    /// What the teachers' and the students' classroom actions share: whether a character stands in
+    /// its classroom's zone, and its walk to a random tile of that classroom.
+    /// </summary>
+    internal static class ClassroomWalk
+    {
+        public static bool StandsIn(UnityEngine.Component character, int classroomZoneId)
+        {
+            Tile tile = character.transform.position.ResolveTile();
+            return tile?.Zone != null && tile.Zone.Id == classroomZoneId;
+        }
+
+        /// <summary>
+        /// Fails when the character has no classroom, or its classroom has gone.
+        /// </summary>
+        public static GoapResult Start(Character character, bool hasClassroom, int classroomZoneId)
+        {
+            Classroom classroom = hasClassroom ? ClassroomManager.GetClassroomWithZoneId(classroomZoneId) : null;
+            if (classroom == null)
+            {
+                return GoapResult.Failed;
+            }
+            character.MoveTo(classroom.Zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
+            return GoapResult.INPROGRESS;
+        }
+
+        public static GoapResult Update(Character character)
+        {
+            return character.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
         }
     }
 }
