@@ -7,7 +7,7 @@ namespace Game
     /// Walks the character to the tile in target; fails when the tile is off the lot.
     /// </summary>
     [Group("Game.Character")]
-    public class MoveToTile : ComponentAction<Character>
+    public class MoveToTile : WalkAction
     {
         [EditorHint("Selection")]
         public NamedIntVector2 target { get; set; }
@@ -24,20 +24,6 @@ namespace Game
 
             CachedComponent.MoveTo(tile.Cell.bottomCenterWorldPosition);
             return GoapResult.INPROGRESS;
-        }
-
-        public override GoapResult Update(GoapAgent agent)
-        {
-            return CachedComponent.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
-        }
-
-        /// <summary>
-        /// A walk that its action no longer needs, such as one dropped for a new plan, stops.
-        /// </summary>
-        public override void OnActionOwnerFinished(GoapAgent agent)
-        {
-            base.OnActionOwnerFinished(agent);
-            CachedComponent.StopMoving();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Game
     /// no such zone.
     /// </summary>
     [Group("Game.Character")]
-    public class MoveToZoneTile : ComponentAction<Character>
+    public class MoveToZoneTile : WalkAction
     {
         [EditorHint("Selection")]
         public NamedString zoneType { get; set; }
@@ -38,20 +38,6 @@ namespace Game
             }
             CachedComponent.MoveTo(zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
             return GoapResult.INPROGRESS;
-        }
-
-        public override GoapResult Update(GoapAgent agent)
-        {
-            return CachedComponent.IsMoving ? GoapResult.INPROGRESS : GoapResult.SUCCESS;
-        }
-
-        /// <summary>
-        /// A walk that its action no longer needs, such as one dropped for a new plan, stops.
-        /// </summary>
-        public override void OnActionOwnerFinished(GoapAgent agent)
-        {
-            base.OnActionOwnerFinished(agent);
-            CachedComponent.StopMoving();
         }
     }
 }
