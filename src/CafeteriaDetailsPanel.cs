@@ -1,5 +1,6 @@
 using System;
 using Common;
+using Common.Signal;
 using UnityEngine;
 using UnityEngine.UI;
 

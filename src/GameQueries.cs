@@ -149,6 +149,10 @@ namespace Game
         public static readonly Query<object, int> GET_ACTUAL_RECYCLABLES_BAGS_VALUE = new Query<object, int>();
         public static readonly Query<object, int> GET_TOTAL_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_FOOD_DELIVERY_STOCK_COUNT = new Query<object, int>();
+        public static readonly Query<object, float> GET_INGREDIENTS_AVERAGE_COST = new Query<object, float>();
+        public static readonly Query<int, int> GET_KITCHEN_DAILY_USAGE = new Query<int, int>();
+        public static readonly Query<int, int> GET_CAFETERIA_DAILY_USAGE = new Query<int, int>();
+        public static readonly Query<object, GameObject> GET_FOOD_PROJECTILE = new Query<object, GameObject>();
         public static readonly Query<object, int> GET_SCHOOL_POPULATION = new Query<object, int>();
         public static readonly Query<object, bool> IS_SCHOOL_BUS_PARKED = new Query<object, bool>();
         public static readonly Query<object, bool> IS_SCHOOL_BUS_INSIDE_MAP = new Query<object, bool>();

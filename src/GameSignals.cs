@@ -499,6 +499,7 @@ namespace Game
         public static readonly Signal FOOD_DELIVERED = new Signal("FoodDelivered");
         public static readonly Signal GET_FOOD_DELIVERY_STOCK = new Signal("GetFoodDeliveryStock");
         public static readonly Signal ADD_CARRY_FOOD_DELIVERY_TASK = new Signal("AddCarryFoodDeliveryTask");
+        public static readonly Signal FOOD_QUALITY_CHANGED = new Signal("FoodQualityChanged");
         public static readonly Signal REFRIGERATOR_ADDED = new Signal("RefrigeratorAdded");
         public static readonly Signal REFRIGERATOR_REMOVED = new Signal("RefrigeratorRemoved");
         public static readonly TypedSignal<SchoolPopulationChanged> SCHOOL_POPULATION_CHANGED = new TypedSignal<SchoolPopulationChanged>();

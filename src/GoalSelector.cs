@@ -6,13 +6,18 @@ namespace Game
 {
     /// <summary>
     /// Gives a character's agent its goals, in the order the agent tries them: each goal is a
-    /// condition the character wants to make true. ClearAndReplan drops what the agent is doing
-    /// and has it plan for its goals again.
+    /// condition the character wants to make true. The options of its utility brain (if the scene
+    /// gives it one), each the id of a goal, come first as the brain ranks them, before the fixed
+    /// goals. ClearAndReplan ranks them again, drops what the agent is doing and has it plan for
+    /// its goals again.
     /// </summary>
     public class GoalSelector : MonoBehaviour
     {
         [SerializeField]
         private string[] goals;
+
+        [SerializeField]
+        private UtilityBrain.Brain brain;
 
         private GoapAgent agent;
 
@@ -32,6 +37,13 @@ namespace Game
         private void SelectGoals()
         {
             agent.ClearGoals();
+            if (brain != null)
+            {
+                foreach (UtilityBrain.Option option in brain.Rank(gameObject))
+                {
+                    agent.AddGoal(option.Id);
+                }
+            }
             foreach (string goal in goals)
             {
                 agent.AddGoal(goal);

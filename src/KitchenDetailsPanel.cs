@@ -31,7 +31,7 @@ namespace Game
         /// Starts as None so a ZoneName write before any open renames nothing. Each open replaces
         /// it with the zone from the signal.
         /// </summary>
-        Option<Zone> selectedZone = Option<Zone>.None();
+        Option<Zone> selectedZone = Option<Zone>.NONE;
 
         protected override void Awake()
         {

@@ -114,6 +114,39 @@ namespace Game
         }
 
         /// <summary>
+        /// Whether what it has the character do now is a meal of the curriculum (lunch).
+        /// </summary>
+        public bool IsCurrentScheduleMealTime()
+        {
+            ScheduleEntry entry = ResolveCurrentSchedule();
+            SubjectData subject = entry == null ? null : SubjectDataPool.GetSubjectData(entry.SubjectId);
+            return subject != null && subject.MealTime;
+        }
+
+        /// <summary>
+        /// The first entry of the day; null without entries.
+        /// </summary>
+        public ScheduleEntry FirstEntry => HasEntries ? entries[0] : null;
+
+        /// <summary>
+        /// The first entry held in a classroom; null when none is.
+        /// </summary>
+        public ScheduleEntry FirstClassroomEntry
+        {
+            get
+            {
+                for (int i = 0; i < entries.Count; i++)
+                {
+                    if (entries[i].ClassroomZoneId != ScheduleEntry.NO_CLASSROOM)
+                    {
+                        return entries[i];
+                    }
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Whether the hour it remembers is within its day: from the first entry's start to the
         /// last entry's end (the entries being in order).
         /// </summary>

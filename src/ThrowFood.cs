@@ -1,5 +1,6 @@
 using Common;
 using Common.Fsm;
+using Common.Fsm.Action;
 using GoapBrain;
 using UnityEngine;
 

@@ -90,6 +90,14 @@ namespace Game
         }
 
         /// <summary>
+        /// The tiles walked from a to b along the grid's rows and columns.
+        /// </summary>
+        public static int TravelDistance(IntVector2 a, IntVector2 b)
+        {
+            return System.Math.Abs(a.x - b.x) + System.Math.Abs(a.y - b.y);
+        }
+
+        /// <summary>
         /// NONE outside the lot.
         /// </summary>
         public static Option<Tile> ResolveTileAsOption(IntVector2 position)

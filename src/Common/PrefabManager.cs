@@ -12,6 +12,7 @@ public class PrefabManager : MonoBehaviour
     private GameObject[] prefabs;
 
     private readonly Dictionary<string, Stack<GameObject>> recycled = new Dictionary<string, Stack<GameObject>>();
+    private readonly HashSet<GameObject> active = new HashSet<GameObject>();
 
     public GameObject Request(string prefabName)
     {
@@ -19,6 +20,7 @@ public class PrefabManager : MonoBehaviour
         {
             GameObject reused = stack.Pop();
             reused.SetActive(true);
+            active.Add(reused);
             return reused;
         }
 
@@ -35,6 +37,7 @@ public class PrefabManager : MonoBehaviour
                     item.PrefabName = prefabName;
                 }
                 instance.SetActive(true);
+                active.Add(instance);
                 return instance;
             }
         }
@@ -53,8 +56,20 @@ public class PrefabManager : MonoBehaviour
         return instance;
     }
 
+    /// <summary>
+    /// Takes back every instance it has handed out that is not back yet.
+    /// </summary>
+    public void KillAllActiveItems()
+    {
+        foreach (GameObject instance in new List<GameObject>(active))
+        {
+            Recycle(instance);
+        }
+    }
+
     internal void Recycle(GameObject instance)
     {
+        active.Remove(instance);
         instance.SetActive(false);
         instance.transform.SetParent(transform);
         string prefabName = instance.GetComponent<SwarmItem>()?.PrefabName ?? instance.name;

@@ -109,6 +109,18 @@ namespace UnityEngine
             return qy * qx * qz;
         }
 
+        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
+
+        /// <summary>From a to b by t (clamped to 0..1), normalized, along the shorter way.</summary>
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float sign = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -1 : 1;
+            var q = new Quaternion(a.x + (sign * b.x - a.x) * t, a.y + (sign * b.y - a.y) * t, a.z + (sign * b.z - a.z) * t, a.w + (sign * b.w - a.w) * t);
+            float length = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
+        }
+
         /// <summary>The rotation by rhs, then by lhs.</summary>
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
