@@ -93,8 +93,8 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL));
-            var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
+            var domain = FoodScene.AddFoodFightActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL)));
+            var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, FoodScene.FOUGHT_FOOD, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
@@ -106,6 +106,7 @@ namespace Host
             Scene.Add<SchoolBusRider>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             BasketballScene.AddPlayer(prefab);
+            FoodScene.AddFoodFighter(prefab);
             // An entity of the world, for the learning system.
             Scene.Add<Unity.Entities.GameObjectEntity>(prefab);
             return prefab;

@@ -60,7 +60,7 @@ namespace Host
         /// required-object rows, the name field (bound to the panel's ZoneName, as the scene binds
         /// it) or a label.
         /// </summary>
-        private static GameObject Panel<T>(GameObject root, params string[] fields) where T : Component
+        internal static GameObject Panel<T>(GameObject root, params string[] fields) where T : Component
         {
             var panel = Scene.Create(typeof(T).Name, root.transform);
             Fields(panel, Scene.Add<T>(panel), fields);

@@ -59,7 +59,8 @@ namespace Host
                 ClassroomPanelPrefab(),
                 LinksAndStudentsPanelPrefab("CafeteriaZoneLinkPanel", ZoneAssignmentType.CLASSROOM_TO_CAFETERIA),
                 LinksAndStudentsPanelPrefab("CommonAreaZoneLinkPanel", ZoneAssignmentType.CLASSROOM_TO_COMMON_AREA),
-                LinksAndStudentsPanelPrefab("PrincipalZoneLinkPanel", ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE)));
+                LinksAndStudentsPanelPrefab("PrincipalZoneLinkPanel", ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE),
+                FoodScene.KitchenZoneLinkPanelPrefab()));
             panels.SetActive(true);
 
             // The HUD's "show all" toggle, shown while the link screen is open.
@@ -122,7 +123,7 @@ namespace Host
     
         /// <summary>
         /// The mini panel of a zone that classrooms link to: its links and the students of the
-        /// classrooms linked to it by that kind of link. The kitchen's panel is not in the build.
+        /// classrooms linked to it by that kind of link.
         /// </summary>
         private static GameObject LinksAndStudentsPanelPrefab(string name, ZoneAssignmentType classroomAssignmentType)
         {
