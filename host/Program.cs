@@ -214,7 +214,7 @@ namespace Host
                     var students = Common.Query.QuerySystem.Query<Common.ListDictionary<int, Student>>("GetAllStudents");
                     foreach (Student student in students.ListEntries)
                     {
-                        student.Schedule.Add(new ScheduleEntry { SpecialZone = periodZone, TimeFrom = int.Parse(periodWords[1]), TimeTo = int.Parse(periodWords[2]), SubjectId = periodWords[0] });
+                        student.Schedule.Add(new ScheduleEntry { SpecialZone = periodZone, ClassroomZoneId = periodZone.Type == ZoneType.CLASS.Id ? periodZone.Id : ScheduleEntry.NO_CLASSROOM, TimeFrom = int.Parse(periodWords[1]), TimeTo = int.Parse(periodWords[2]), SubjectId = periodWords[0] });
                         student.Schedule.Sort();
                     }
                     break;
