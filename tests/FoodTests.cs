@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Xml;
 using System.Linq;
 using Common;
 using Common.Query;
+using Common.Xml;
 using GoapBrain;
 using UnityEngine;
 using UnityEngine.UI;
@@ -191,6 +194,40 @@ namespace Game.Tests
             victim.Schedule.Clear();
             victim.GetComponent<GoalSelector>().ClearAndReplan();
             Assert.DoesNotContain(counterThrow, Get<List<ConditionId>>(agent, "goals"));
+        }
+
+        [Fact]
+        public void AKitchensFoodQualityIsSavedAndComesBackWithTheLoad()
+        {
+            Zone kitchen = CreateZone("KitchenZone", 10, 10, 13, 13);
+            KitchenZoneManager.GET_KITCHEN.Execute(kitchen).SetFoodQuality(FoodQuality.SUPERIOR);
+            var manager = Find<KitchenZoneManager>();
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("KitchenManager");
+                manager.Serialize(writer);
+                writer.WriteEndElement();
+            }
+
+            KitchenZoneManager.GET_KITCHEN.Execute(kitchen).SetFoodQuality(FoodQuality.BASIC);
+            manager.Deserialize(SimpleXmlReader.Read(text.ToString()).Children[0]);
+            Run("signal DESERIALIZATION_DONE");
+            Assert.Same(FoodQuality.SUPERIOR, KitchenZoneManager.GET_KITCHEN.Execute(kitchen).FoodQuality);
+        }
+
+        [Fact]
+        public void ALoneStudentAtLunchFindsNoVictimAndThrowsNothing()
+        {
+            CreateZone("ClassroomZone", 30, 10, 34, 14);
+            Run("object StudentChair 30 10");
+            Run("object OfficeTable 30 13");
+            Run("object Chalkboard 32 14");
+            Run("AddStudents 1 1");
+            Run("period Lunch 6 8 32 12");
+            Engine.RunFor(1);
+            Assert.False(Students()[0].GetComponent<FoodFightActorComponent>().HasVictim);
+            Assert.Equal(0, Find<FoodProjectilePool>().transform.childCount);
         }
     }
 }
