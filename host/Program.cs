@@ -32,6 +32,7 @@ namespace Host
     ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
     ///   rightdrag X1 Y1 X2 Y2      the same with the right button
     ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
+    ///   script NAME                adds the developer's test script of that name to the scene (path search, meshes)
     ///   period SUBJECT FROM TO X Y gives every student on the lot a period of the subject from hour FROM to TO,
     ///                              held in the zone on tile (X, Y): a class timetable's entry, as the class schedules will give it
     /// After each line the loop runs for a short while so that its effects play out.
@@ -217,6 +218,9 @@ namespace Host
                         student.Schedule.Add(new ScheduleEntry { SpecialZone = periodZone, TimeFrom = int.Parse(periodWords[1]), TimeTo = int.Parse(periodWords[2]), SubjectId = periodWords[0] });
                         student.Schedule.Sort();
                     }
+                    break;
+                case "script":
+                    DevScriptsScene.Add(argument);
                     break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);

@@ -19,7 +19,7 @@ namespace Game
     {
         private readonly SimpleList<GCHandle> gcHandles = new SimpleList<GCHandle>(8);
         private readonly SimpleList<JobHandle> jobHandles = new SimpleList<JobHandle>(8);
-        private readonly AStar<Tile> aStar = new AStar<Tile>();
+        private readonly ShadowStar.AStar.AStar<Tile> aStar = new ShadowStar.AStar.AStar<Tile>();
         private readonly AStarPath<Tile> path = new AStarPath<Tile>();
         private readonly Stopwatch watch = new Stopwatch();
         private readonly AStarResolution<Tile> resolution = new AStarResolution<Tile>();

@@ -60,6 +60,10 @@ namespace Game
             jps.Init(start.Handle, goal.Handle, TileHeuristicCostCalculator.GetInstance(),
                 StandardReachability.Instance, true);
             jps.Execute();
+
+            AStarPath<Tile> path = jps.Path;
+            Debug.Log($"Path is {(path.Reachable ? "reachable" : "unreachable")} with {path.PathCount} tiles. "
+                      + $"Search time: {stopwatch.ElapsedMilliseconds}.");
         }
 
         private void DoResolution(Tile start, Tile goal)

@@ -23,6 +23,10 @@ namespace Game
         public static readonly Signal RESTORE_TITLE_VIDEO = new Signal("RestoreTitleVideo");
         public static readonly Signal SHOW_TIME_SINCE_START = new Signal("ShowTimeSinceStart");
 
+        // Path search debug views (JumpPointSearchResolution)
+        public static readonly Signal START_JPE = new Signal("StartJpe");
+        public static readonly Signal PROCESSED_NODE = new Signal("ProcessedNode");
+
         // Developer console
         public static readonly Signal PRINT_STUDENTS = new Signal("PrintStudents");
         public static readonly Signal PRINT_SICK_STUDENTS = new Signal("PrintSickStudents");

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common;
 using Common.Math;
+using ShadowStar.AStar;
 
 namespace Game
 {
@@ -23,9 +24,15 @@ namespace Game
         {
             Position = new IntVector2(x, y);
             Cell = cell;
+            Handle = new NodeHandle<Tile>(this);
         }
 
         public IntVector2 Position { get; }
+
+        /// <summary>
+        /// The tile in the path searches' graph, joined to its four neighbours by the grid.
+        /// </summary>
+        public NodeHandle<Tile> Handle { get; }
 
         /// <summary>
         /// The tile's cell of the world grid: where it lies in the world.

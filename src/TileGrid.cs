@@ -28,6 +28,17 @@ namespace Game
                     tiles[x, y] = new Tile(x, y, WorldGrid.GetCell(x, y));
                 }
             }
+            foreach (Tile tile in tiles)
+            {
+                foreach ((int dx, int dy) in new[] { (1, 0), (-1, 0), (0, 1), (0, -1) })
+                {
+                    Tile neighbour = GetTile(tile.Position.x + dx, tile.Position.y + dy);
+                    if (neighbour != null)
+                    {
+                        tile.Handle.Neighbours.Add(neighbour.Handle);
+                    }
+                }
+            }
         }
 
         public int ColumnCount { get; }

@@ -41,6 +41,15 @@ namespace Common
             }
         }
 
+        /// <summary>The items, first to last.</summary>
+        public System.Collections.Generic.IEnumerator<T> GetEnumerator()
+        {
+            for (int i = 0; i < count; i++)
+            {
+                yield return buffer[i];
+            }
+        }
+
         public void Add(T item)
         {
             if (count == buffer.Length)

@@ -32,7 +32,7 @@ namespace Unity.Entities
             }
         }
 
-        internal void Clear()
+        public void Clear()
         {
             data.length = 0;
         }

@@ -101,6 +101,8 @@ namespace Unity.Entities
             Record(sortKey, (entityManager, entity) => entityManager.AddComponent(entity, type), e);
         }
 
+        public void DestroyEntity(Entity e) => DestroyEntity(0, e);
+
         private void DestroyEntity(int sortKey, Entity e)
         {
             Record(sortKey, (entityManager, entity) => entityManager.DestroyEntity(entity), e);

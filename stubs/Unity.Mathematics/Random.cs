@@ -23,6 +23,12 @@ namespace Unity.Mathematics
             return unit * (max - min) + min;
         }
 
+        /// <summary>A number from min (included) to max (excluded).</summary>
+        public int NextInt(int min, int max)
+        {
+            return min + (int)(NextState() % (uint)(max - min));
+        }
+
         private uint NextState()
         {
             uint current = state;

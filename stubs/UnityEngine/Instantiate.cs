@@ -13,6 +13,16 @@ namespace UnityEngine
     {
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
+        /// <summary>The copy at that world place and turn.</summary>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            T clone = Instantiate(original, null);
+            Transform cloneTransform = (clone as GameObject)?.transform ?? (clone as Component).transform;
+            cloneTransform.position = position;
+            cloneTransform.rotation = rotation;
+            return clone;
+        }
+
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;

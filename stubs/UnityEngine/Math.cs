@@ -56,6 +56,9 @@ namespace UnityEngine
 
         public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
 
+        /// <summary>Of length 1, or zero when the vector is too short to have a direction.</summary>
+        public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)

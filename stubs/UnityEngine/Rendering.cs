@@ -155,6 +155,7 @@ namespace UnityEngine
         private readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
         private readonly Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, Vector4> vectors = new Dictionary<int, Vector4>();
 
         public void SetFloat(int id, float value) => floats[id] = value;
         public float GetFloat(string name) => floats.TryGetValue(Shader.PropertyToID(name), out float value) ? value : 0f;
@@ -165,6 +166,8 @@ namespace UnityEngine
         public void SetTexture(int id, Texture texture) => textures[id] = texture;
         public void SetTexture(string name, Texture texture) => SetTexture(Shader.PropertyToID(name), texture);
         public Texture GetTexture(string name) => textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
+        public void SetVector(string name, Vector4 vector) => vectors[Shader.PropertyToID(name)] = vector;
+        public Vector4 GetVector(string name) => vectors.TryGetValue(Shader.PropertyToID(name), out Vector4 v) ? v : default;
     }
 
     /// <summary>The root of a drawn interface; its sorting order puts it above or below the others.</summary>
