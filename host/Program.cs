@@ -293,6 +293,10 @@ namespace Host
             {
                 Debug.Log(transform.gameObject.name + ": " + text.text);
             }
+            else if (transform.GetComponent<TMPro.TextMeshProUGUI>() is TMPro.TextMeshProUGUI label)
+            {
+                Debug.Log(transform.gameObject.name + ": " + label.text);
+            }
             else if (transform.GetComponent<InputField>() is InputField input)
             {
                 Debug.Log(transform.gameObject.name + ": " + input.text);

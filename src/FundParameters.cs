@@ -17,7 +17,7 @@ namespace Game
             MultipleEntries = false;
         }
 
-        public FundParameters(int amount, string itemId, string termId, object[] termParameters, bool multipleEntries)
+        public FundParameters(int amount, string itemId, string termId, object[] termParameters, bool multipleEntries = false)
         {
             this.amount = amount;
             this.itemId = itemId;

@@ -13,6 +13,16 @@ namespace Game
     {
         public static readonly Query<object, bool> IS_SCENE_TRANSITION_IDLE = new Query<object, bool>();
 
+        // Tile context: the character panels that hold it back, zone edit, the flags
+        public static readonly Query<object, bool> IS_GOON_CONTEXT_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_STAFF_CONTEXT_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_PRINCIPAL_CONTEXT_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_TEACHER_CONTEXT_OPENED = new Query<object, bool>();
+        public static readonly Query<object, bool> IS_ZONE_EDIT_MODE = new Query<object, bool>();
+        public static readonly Query<object, int> GET_SCHOOL_FLAG_ID = new Query<object, int>();
+        public static readonly Query<int, string> GET_CURRENT_FLAG_LOCALIZED_NAME = new Query<int, string>();
+        public static readonly Query<int, Sprite> GET_FLAG_SPRITE_FROM_ID = new Query<int, Sprite>();
+
         // Clock
         public static readonly Query<object, int> GET_MINUTES = new Query<object, int>();
         public static readonly Query<object, int> GET_HOUR = new Query<object, int>();

@@ -23,6 +23,19 @@ namespace Game
         public static readonly Signal RESTORE_TITLE_VIDEO = new Signal("RestoreTitleVideo");
         public static readonly Signal SHOW_TIME_SINCE_START = new Signal("ShowTimeSinceStart");
 
+        // Tile context (TileContextPanel, GridSelector) and object durability
+        public static readonly Signal OPEN_TILE_CONTEXT = new Signal("OpenTileContext");
+        public static readonly Signal CLOSE_TILE_CONTEXT = new Signal("CloseTileContext");
+        public static readonly Signal OPEN_FLAGS_PANEL = new Signal("OpenFlagsPanel");
+        public static readonly Signal OPEN_ACHIEVEMENTS_PANEL = new Signal("OpenAchievementsPanel");
+        public static readonly Signal DOOR_PERMISSION_CHANGED = new Signal("DoorPermissionChanged");
+        public static readonly TypedSignal<int> FLAGPOLE_UPDATED = new TypedSignal<int>();
+        public static readonly Signal CREATE_DISMANTLE_TASK_OBJECT = new Signal("CreateDismantleTaskObject");
+        public static readonly Signal PRIORITIZE_REPAIR_OBJECT = new Signal("PrioritizeRepairObject");
+        public static readonly Signal RESOLVE_DURABILITY_VIEW = new Signal("ResolveDurabilityView");
+        public static readonly Signal OPEN_POINTER_CONTEXT = new Signal("OpenPointerContext");
+        public static readonly Signal CLOSE_POINTER_CONTEXT = new Signal("ClosePointerContext");
+
         // Path search debug views (JumpPointSearchResolution)
         public static readonly Signal START_JPE = new Signal("StartJpe");
         public static readonly Signal PROCESSED_NODE = new Signal("ProcessedNode");

@@ -8,7 +8,7 @@ namespace Game
         public readonly string id;
         public readonly bool isUiSound;
 
-        public MusicIdParameter(string id, bool isUiSound)
+        public MusicIdParameter(string id, bool isUiSound = false)
         {
             this.id = id;
             this.isUiSound = isUiSound;

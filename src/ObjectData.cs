@@ -29,6 +29,21 @@ namespace Game
 
         public string Layer => TileData.TileLayer;
 
+        public string TileDataId => TileData.Id;
+
+        /// <summary>
+        /// True while it stands on the lot; its owner clears it when the object is taken off.
+        /// </summary>
+        public bool Active { get; set; } = true;
+
+        /// <summary>
+        /// Whether a repair of the object waits for the workers.
+        /// </summary>
+        public bool IsRepairMarker()
+        {
+            return GetComponent<Durability>()?.HasRepairTask == true;
+        }
+
         /// <summary>
         /// Whether it is the worker task that marks an object to be taken down (dismantled): a
         /// task whose data says so ("Dismantle"), rather than one that builds.
@@ -42,6 +57,11 @@ namespace Game
         {
             components.Add(component);
             component.ObjectData = this;
+        }
+
+        public Common.Option<T> GetComponentAsOption<T>() where T : ObjectDataClassAdapter
+        {
+            return Common.Option<T>.AsOption(GetComponent<T>());
         }
 
         /// <summary>

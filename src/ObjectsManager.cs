@@ -13,6 +13,8 @@ namespace Game
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
+        private static readonly FloatGameVariable SELL_PRICE_RATIO = new FloatGameVariable("ObjectSellPriceRatio");
+
         private readonly HashSet<ObjectData> objects = new HashSet<ObjectData>();
         private readonly Dictionary<string, int> counts = new Dictionary<string, int>();
         private readonly List<ObjectData> delayedRemovals = new List<ObjectData>();
@@ -27,6 +29,15 @@ namespace Game
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
             AddSignalListener(GameSignals.REMOVE_OBJECT, parameters => Remove((ObjectData)parameters.GetParameter("ObjectData")));
             AddSignalListener(GameSignals.DELAYED_REMOVE_OBJECT, parameters => delayedRemovals.Add((ObjectData)parameters.GetParameter("ObjectData")));
+        }
+
+        /// <summary>
+        /// What selling the object brings: its price as the school pays it times the game's sell
+        /// price ratio, rounded to whole dollars.
+        /// </summary>
+        public static int ResolveObjectPrice(ObjectData objectData)
+        {
+            return UnityEngine.Mathf.RoundToInt(objectData.TileData.GetModifiedPrice() * SELL_PRICE_RATIO.Value);
         }
 
         /// <summary>
@@ -91,6 +102,7 @@ namespace Game
                 return;
             }
             counts[objectData.TileData.Id]--;
+            objectData.Active = false;
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
             {

@@ -219,6 +219,7 @@ namespace Game
             // calls methods on current without a null check.
             current = modeMap["Nothing"];
             current.Start();
+            GameQueries.IS_ZONE_EDIT_MODE.RegisterProvider(_ => current == modeMap["ZoneEdit"]);
 
             // From here on, input is driven by InputProcessor calling DoInputProcess, not by this
             // component's own Update.

@@ -69,6 +69,30 @@ namespace Game
         public bool HasTaskItems => taskItems.Count > 0;
 
         /// <summary>
+        /// True when the object on the tile shows its own interface (its durability's notice).
+        /// </summary>
+        public bool HasObjectUi => GetItem(TileLayers.OBJECTS)?.ObjectData.GetComponent<Durability>()?.IsShown == true;
+
+        /// <summary>
+        /// The task item on the topmost layer (TileLayers.ORDERED_LAYERS); null when none waits.
+        /// </summary>
+        public TileItem GetTopTaskItem()
+        {
+            foreach (string layer in TileLayers.ORDERED_LAYERS)
+            {
+                if (taskItems.TryGetValue(layer, out TileItem item))
+                {
+                    return item;
+                }
+            }
+            foreach (TileItem item in taskItems.Values)
+            {
+                return item;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// True when a built object stands on the layer.
         /// </summary>
         public bool Contains(string layer)

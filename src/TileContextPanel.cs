@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Common;
 using Common.Query;
+using Common.Signal;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;
@@ -360,7 +361,7 @@ namespace Game
 			{
 				if (item.ObjectData.IsDismantleMarker())
 				{
-					itemLabel.text = $"{LocalizationCenter.GetTranslation("Dismantle")} {LocalizationCenter.GetTranslation(item.Data.ItemId)}";
+					itemLabel.text = $"{LocalizationCenter.GetTranslation("Dismantle")} {LocalizationCenter.GetTranslation(item.Data.Id)}";
 				}
 				else
 				{
@@ -373,7 +374,7 @@ namespace Game
 			}
 			else
 			{
-				itemLabel.text = LocalizationCenter.GetTranslation(item.Data.ItemId);
+				itemLabel.text = LocalizationCenter.GetTranslation(item.Data.Id);
 				string description = item.Data.LocalizedDescription;
 				descriptionLabel.text = description;
 				descriptionRoot.SetActive(!string.IsNullOrEmpty(description));
@@ -515,8 +516,8 @@ namespace Game
 					{
 						// The reused array carries the item id into the fund message without
 						// allocating a new array.
-						parameters[0] = itemData.ItemId;
-						GameSignals.ADD_FUNDS.Dispatch(new FundParameters(refundAmount, itemData.ItemId, "CancelledItem", parameters));
+						parameters[0] = itemData.Id;
+						GameSignals.ADD_FUNDS.Dispatch(new FundParameters(refundAmount, itemData.Id, "CancelledItem", parameters));
 					}
 
 					Signal removeObjectSignal = GameSignals.REMOVE_OBJECT;

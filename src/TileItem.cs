@@ -17,5 +17,10 @@ namespace Game
         public Tile Tile { get; }
 
         public TileItemStaticData Data => ObjectData.TileData;
+
+        public string Layer => Data.TileLayer;
+
+        /// <summary>Whether it waits to be built (or dismantled) by workers.</summary>
+        public bool IsTask => Data.WorkerTask;
     }
 }

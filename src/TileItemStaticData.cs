@@ -36,6 +36,7 @@ namespace Game
             BaseWaterCost = element.HasAttribute("waterCost") ? int.Parse(element.GetAttribute("waterCost")) : 0;
             CanSatisfyIndoor = element.GetAttribute("canSatisfyIndoor") == "true";
             Price = element.HasAttribute("price") ? int.Parse(element.GetAttribute("price")) : 0;
+            Durability = element.HasAttribute("durability") ? int.Parse(element.GetAttribute("durability")) : 0;
             Layout = new TileItemLayout();
             Layout.Resize(Width, Height);
             for (int x = 0; x < Width; x++)
@@ -83,6 +84,16 @@ namespace Game
         public bool HasPrice => Price > 0;
 
         /// <summary>
+        /// How much use the object takes before it breaks; 0 for one that does not wear.
+        /// </summary>
+        public int Durability { get; }
+
+        /// <summary>
+        /// The description's term is the id followed by "Description"; empty when it has none.
+        /// </summary>
+        public string LocalizedDescription => LocalizationCenter.HasTranslation(Id + "Description") ? LocalizationCenter.GetTranslation(Id + "Description") : string.Empty;
+
+        /// <summary>
         /// The tiles it covers facing down, each flagged as occupied.
         /// </summary>
         public TileItemLayout Layout { get; }
@@ -104,6 +115,15 @@ namespace Game
         public string GetProperty(string name)
         {
             return element.HasAttribute(name) ? element.GetAttribute(name) : null;
+        }
+
+        /// <summary>
+        /// The property read as true or false; the default when the item has no such property.
+        /// </summary>
+        public bool GetPropertyAsBool(string name, bool defaultValue)
+        {
+            string value = GetProperty(name);
+            return value == null ? defaultValue : bool.Parse(value);
         }
 
         /// <summary>

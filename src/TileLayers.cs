@@ -12,6 +12,11 @@ namespace Game
         public const string OBJECTS = "Objects";
         public const string ZONES = "Zones";
 
+        /// <summary>
+        /// The layers whose items a click on a tile finds, the topmost first.
+        /// </summary>
+        public static readonly string[] ORDERED_LAYERS = { "Dirt", "Items", OBJECTS, "MountedObjects", STRUCTURES, "Vegetation", "Floor" };
+
         public static bool CanBuild(string layer, Tile tile)
         {
             if (tile == null)

@@ -34,6 +34,8 @@ namespace Common
 
         public int CurrentIndex => currentIndex;
 
+        public T GetAt(int index) => items[index];
+
         public int OptionCount => items.Length;
 
         public void AddObserver(Action<int> observer)

@@ -105,6 +105,25 @@ namespace UnityEngine
 
         public Vector2 anchoredPosition { get; set; }
 
+        /// <summary>The anchored position with the depth of the local position.</summary>
+        public Vector3 anchoredPosition3D
+        {
+            get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z);
+            set
+            {
+                anchoredPosition = value;
+                localPosition = new Vector3(localPosition.x, localPosition.y, value.z);
+            }
+        }
+
+        /// <summary>The size, which the scene sets (anchors are not laid out).</summary>
+        public Vector2 sizeDelta { get; set; }
+
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        /// <summary>The rectangle around the pivot, in its own space.</summary>
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+
         /// <summary>Nothing is laid out, so the size has nothing to change.</summary>
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {

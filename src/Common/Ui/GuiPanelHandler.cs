@@ -5,7 +5,9 @@ namespace Common
 {
     /// <summary>
     /// Shows and hides a panel: its root object is active while the panel is open. A panel whose
-    /// open and close signals are named in the scene opens and closes on them.
+    /// open and close signals are named in the scene opens and closes on them, and one whose
+    /// query is named in the scene (such as IS_STAFF_CONTEXT_OPENED) answers it with whether it is
+    /// open.
     /// </summary>
     public class GuiPanelHandler : MonoBehaviour
     {
@@ -18,6 +20,9 @@ namespace Common
         [SerializeField]
         private string closeSignal;
 
+        [SerializeField]
+        private string openedQuery;
+
         private Signal.Signal open;
         private Signal.Signal close;
 
@@ -28,6 +33,11 @@ namespace Common
             {
                 open = Game.GameSignals.GetSignal(openSignal);
                 open.AddListener(OnOpenSignal);
+            }
+            if (!string.IsNullOrEmpty(openedQuery))
+            {
+                var query = (Query<object, bool>)typeof(Game.GameQueries).GetField(openedQuery).GetValue(null);
+                query.RegisterProvider(_ => Opened);
             }
             if (!string.IsNullOrEmpty(closeSignal))
             {
