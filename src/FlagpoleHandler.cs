@@ -69,7 +69,13 @@ namespace Game
             if (flagpole != null)
             {
                 flagpoles.Remove(flagpole);
-                currentFlagpole.Match(current => currentFlagpole = current == flagpole ? Option<Flagpole>.NONE : currentFlagpole);
+                currentFlagpole.Match(current =>
+                {
+                    if (current == flagpole)
+                    {
+                        currentFlagpole = Option<Flagpole>.NONE;
+                    }
+                });
             }
         }
 

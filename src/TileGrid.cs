@@ -13,6 +13,9 @@ namespace Game
     {
         private const float TILE_WORLD_SIZE = 1f;
 
+        /// <summary>The four tiles that a step reaches in the path searches' graph.</summary>
+        private static readonly (int, int)[] NEIGHBOUR_OFFSETS = { (1, 0), (-1, 0), (0, 1), (0, -1) };
+
         private readonly Tile[,] tiles;
 
         public TileGrid(int columnCount, int rowCount)
@@ -30,7 +33,7 @@ namespace Game
             }
             foreach (Tile tile in tiles)
             {
-                foreach ((int dx, int dy) in new[] { (1, 0), (-1, 0), (0, 1), (0, -1) })
+                foreach ((int dx, int dy) in NEIGHBOUR_OFFSETS)
                 {
                     Tile neighbour = GetTile(tile.Position.x + dx, tile.Position.y + dy);
                     if (neighbour != null)
