@@ -32,6 +32,7 @@ namespace Host
     ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
     ///   rightdrag X1 Y1 X2 Y2      the same with the right button
     ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
+    ///   script NAME                adds the developer's test script of that name to the scene (path search, meshes)
     ///   period SUBJECT FROM TO X Y gives every student on the lot a period of the subject from hour FROM to TO,
     ///                              held in the zone on tile (X, Y): a class timetable's entry, as the class schedules will give it
     /// After each line the loop runs for a short while so that its effects play out.
@@ -218,6 +219,9 @@ namespace Host
                         student.Schedule.Sort();
                     }
                     break;
+                case "script":
+                    DevScriptsScene.Add(argument);
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -288,6 +292,10 @@ namespace Host
             if (transform.GetComponent<Text>() is Text text)
             {
                 Debug.Log(transform.gameObject.name + ": " + text.text);
+            }
+            else if (transform.GetComponent<TMPro.TextMeshProUGUI>() is TMPro.TextMeshProUGUI label)
+            {
+                Debug.Log(transform.gameObject.name + ": " + label.text);
             }
             else if (transform.GetComponent<InputField>() is InputField input)
             {

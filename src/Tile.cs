@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common;
 using Common.Math;
+using ShadowStar.AStar;
 
 namespace Game
 {
@@ -23,9 +24,15 @@ namespace Game
         {
             Position = new IntVector2(x, y);
             Cell = cell;
+            Handle = new NodeHandle<Tile>(this);
         }
 
         public IntVector2 Position { get; }
+
+        /// <summary>
+        /// The tile in the path searches' graph, joined to its four neighbours by the grid.
+        /// </summary>
+        public NodeHandle<Tile> Handle { get; }
 
         /// <summary>
         /// The tile's cell of the world grid: where it lies in the world.
@@ -60,6 +67,30 @@ namespace Game
         /// True when an object waits to be built on any of its layers.
         /// </summary>
         public bool HasTaskItems => taskItems.Count > 0;
+
+        /// <summary>
+        /// True when the object on the tile shows its own interface (its durability's notice).
+        /// </summary>
+        public bool HasObjectUi => GetItem(TileLayers.OBJECTS)?.ObjectData.GetComponent<Durability>()?.IsShown == true;
+
+        /// <summary>
+        /// The task item on the topmost layer (TileLayers.ORDERED_LAYERS); null when none waits.
+        /// </summary>
+        public TileItem GetTopTaskItem()
+        {
+            foreach (string layer in TileLayers.ORDERED_LAYERS)
+            {
+                if (taskItems.TryGetValue(layer, out TileItem item))
+                {
+                    return item;
+                }
+            }
+            foreach (TileItem item in taskItems.Values)
+            {
+                return item;
+            }
+            return null;
+        }
 
         /// <summary>
         /// True when a built object stands on the layer.

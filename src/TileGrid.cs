@@ -13,6 +13,9 @@ namespace Game
     {
         private const float TILE_WORLD_SIZE = 1f;
 
+        /// <summary>The four tiles that a step reaches in the path searches' graph.</summary>
+        private static readonly (int, int)[] NEIGHBOUR_OFFSETS = { (1, 0), (-1, 0), (0, 1), (0, -1) };
+
         private readonly Tile[,] tiles;
 
         public TileGrid(int columnCount, int rowCount)
@@ -26,6 +29,17 @@ namespace Game
                 for (int y = 0; y < rowCount; y++)
                 {
                     tiles[x, y] = new Tile(x, y, WorldGrid.GetCell(x, y));
+                }
+            }
+            foreach (Tile tile in tiles)
+            {
+                foreach ((int dx, int dy) in NEIGHBOUR_OFFSETS)
+                {
+                    Tile neighbour = GetTile(tile.Position.x + dx, tile.Position.y + dy);
+                    if (neighbour != null)
+                    {
+                        tile.Handle.Neighbours.Add(neighbour.Handle);
+                    }
                 }
             }
         }
