@@ -60,7 +60,7 @@ namespace Host
         /// required-object rows, the name field (bound to the panel's ZoneName, as the scene binds
         /// it) or a label.
         /// </summary>
-        private static GameObject Panel<T>(GameObject root, params string[] fields) where T : Component
+        internal static GameObject Panel<T>(GameObject root, params string[] fields) where T : Component
         {
             var panel = Scene.Create(typeof(T).Name, root.transform);
             Fields(panel, Scene.Add<T>(panel), fields);
@@ -68,7 +68,7 @@ namespace Host
             return panel;
         }
 
-        private static void Fields(GameObject panel, Component component, params string[] fields)
+        internal static void Fields(GameObject panel, Component component, params string[] fields)
         {
             foreach (string field in fields)
             {

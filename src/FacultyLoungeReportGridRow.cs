@@ -1,5 +1,4 @@
 using Common.Query;
-using Game.Research;
 using UnityEngine;
 using UnityEngine.UI;
 

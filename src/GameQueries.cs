@@ -42,6 +42,12 @@ namespace Game
 
         // Students, staff and objects
         public static readonly Query<object, int> GET_STUDENT_COUNT = new Query<object, int>();
+        public static readonly Query<int, int> GET_SICK_COUNT_BY_YEAR_LEVEL = new Query<int, int>();
+        public static readonly Query<object, int> GET_TOTAL_SICK_COUNT = new Query<object, int>();
+        public static readonly Query<int, int> GET_CLINIC_DAILY_USAGE = new Query<int, int>();
+        public static readonly Query<int, int> GET_FACULTY_COFFEE_CHOICE = new Query<int, int>();
+        public static readonly Query<int, int> GET_STAFF_LOUNGE_COFFEE_CHOICE = new Query<int, int>();
+        public static readonly Query<object, int> GET_NURSE_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DELINQUENTS_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_REMOVABLE_TEACHER_COUNT = new Query<object, int>();
         public static readonly Query<string, int> GET_DEPARTMENT_POPULATION = new Query<string, int>();

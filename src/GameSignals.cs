@@ -510,6 +510,21 @@ namespace Game
         public static readonly TypedSignal<SchoolBusRowTextChangedParameter> SCHOOL_BUS_REPORTS_ROW_CHANGED = new TypedSignal<SchoolBusRowTextChangedParameter>();
         public static readonly TypedSignal<SchoolBusCosts> SCHOOL_BUS_COST_CHANGED = new TypedSignal<SchoolBusCosts>();
         public static readonly Signal NOTIFY_AMBULANCE_TO_ENTER_SCHOOL = new Signal("NotifyAmbulanceToEnterSchool");
+        // Health, the clinic, toilets and lounges
+        public static readonly TypedSignal<CharacterParameter> STUDENT_GOT_SICK = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<CharacterParameter> STUDENT_GOT_CURED = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<CharacterParameter> STUDENT_STARTED_RECOVERY_AT_HOME = new TypedSignal<CharacterParameter>();
+        public static readonly TypedSignal<GameOverParameter> CHECK_GAME_OVER_WARNING_CONDITIONS = new TypedSignal<GameOverParameter>();
+        public static readonly Signal OPEN_AMBULANCE_PANEL = new Signal("OpenAmbulancePanel");
+        public static readonly Signal CLOSE_AMBULANCE_PANEL = new Signal("CloseAmbulancePanel");
+        public static readonly Signal OPEN_CLINIC_REPORT = new Signal("OpenClinicReport");
+        public static readonly Signal CLOSE_CLINIC_REPORT = new Signal("CloseClinicReport");
+        public static readonly Signal OPEN_TOILET_REPORT = new Signal("OpenToiletReport");
+        public static readonly Signal OPEN_FACULTY_LOUNGE_REPORT = new Signal("OpenFacultyLoungeReport");
+        public static readonly Signal OPEN_STAFF_LOUNGE_REPORT = new Signal("OpenStaffLoungeReport");
+        public static readonly Signal TOGGLE_OFF_REPORTS_PANEL = new Signal("ToggleOffReportsPanel");
+        public static readonly Signal FIRE_NURSE = new Signal("FireNurse");
+        public static readonly Signal TOILET_OPTION_CHANGED = new Signal("ToiletOptionChanged");
         public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_AMBULANCE = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_AMBULANCE_LIST = new TypedSignal<CharacterParameter>();
         public static readonly Signal AMBULANCE_LEFT = new Signal("AmbulanceLeft");

@@ -20,6 +20,7 @@ namespace Game
 
         private readonly Dictionary<HealthDamageCause, HealthDamage> damages = new Dictionary<HealthDamageCause, HealthDamage>();
         private readonly List<IHealthObserver> observers = new List<IHealthObserver>();
+        private float baseValue = MAX;
 
         private void Awake()
         {
@@ -29,6 +30,9 @@ namespace Game
         public override void ResetStates()
         {
             IsSentToAmbulance = false;
+            IsSick = false;
+            RecoverAtHomeStarted = false;
+            baseValue = MAX;
             damages.Clear();
             foreach (HealthDamageCause cause in HealthDamageCause.ALL)
             {
@@ -63,7 +67,73 @@ namespace Game
             }
         }
 
-        public float InternalValue => UnityEngine.Mathf.Max(0f, MAX - TotalHealthDamage);
+        /// <summary>
+        /// What is left of its health: what it was set to (full at first) less the harm done.
+        /// </summary>
+        public float InternalValue
+        {
+            get => UnityEngine.Mathf.Max(0f, baseValue - TotalHealthDamage);
+            set => baseValue = value + TotalHealthDamage;
+        }
+
+        /// <summary>
+        /// Whether it went home to recover (its sickness is then counted at home).
+        /// </summary>
+        public bool RecoverAtHomeStarted { get; private set; }
+
+        /// <summary>
+        /// It falls sick once its health has run out.
+        /// </summary>
+        public void DoSicknessCheck()
+        {
+            if (!IsSick && InternalValue <= 0f)
+            {
+                SetSick(true);
+            }
+        }
+
+        /// <summary>
+        /// Makes it sick, if it is not yet, and tells that it got sick (STUDENT_GOT_SICK).
+        /// </summary>
+        public void TriggerSickness()
+        {
+            SetSick(true);
+            GameSignals.STUDENT_GOT_SICK.Dispatch(new CharacterParameter(gameObject));
+        }
+
+        /// <summary>
+        /// It goes home to recover there (STUDENT_STARTED_RECOVERY_AT_HOME).
+        /// </summary>
+        public void StartRecoveryAtHome()
+        {
+            RecoverAtHomeStarted = true;
+            GameSignals.STUDENT_STARTED_RECOVERY_AT_HOME.Dispatch(new CharacterParameter(gameObject));
+        }
+
+        /// <summary>
+        /// It gets well, with full health (STUDENT_GOT_CURED).
+        /// </summary>
+        public void Cure()
+        {
+            baseValue = MAX;
+            RecoverAtHomeStarted = false;
+            IsSentToAmbulance = false;
+            SetSick(false);
+            GameSignals.STUDENT_GOT_CURED.Dispatch(new CharacterParameter(gameObject));
+        }
+
+        private void SetSick(bool isSick)
+        {
+            if (IsSick == isSick)
+            {
+                return;
+            }
+            IsSick = isSick;
+            foreach (IHealthObserver observer in observers)
+            {
+                observer.IsSickChanged(isSick);
+            }
+        }
 
         /// <summary>
         /// Whether nothing is harming it, so that it can only mend.

@@ -28,7 +28,7 @@ namespace Game
 
         IOptionMatcher<Zone> onOpenMatcher;
 
-        Option<Zone> selectedZone = Option<Zone>.None();
+        Option<Zone> selectedZone = Option<Zone>.NONE;
 
         protected override void Awake()
         {

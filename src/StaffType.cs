@@ -13,7 +13,7 @@ namespace Game
         public static readonly StaffType WORKER = new StaffType("Worker");
         public static readonly StaffType COOK = new StaffType("Cook");
         public static readonly StaffType JANITOR = new StaffType("Janitor");
-        public static readonly StaffType NURSE = new StaffType("Nurse");
+        public static readonly StaffType NURSE = new StaffType("Nurse", GameQueries.GET_NURSE_COUNT);
         public static readonly StaffType PRINCIPAL = new StaffType("Principal", GameQueries.GET_PRINCIPAL_COUNT);
         public static readonly StaffType VICE_PRINCIPAL = new StaffType("VicePrincipal", GameQueries.GET_VICE_PRINCIPAL_COUNT);
         public static readonly StaffType MONITOR = new StaffType("Monitor");

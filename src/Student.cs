@@ -133,6 +133,8 @@ namespace Game
 
         public StudentLeavingComponent LeavingComponent => leavingComponent;
 
+        public bool IsLeavingOrLeft => leavingComponent.LeftSchool;
+
         public SchoolBusRider SchoolBusRider => schoolBusRider;
 
         public Needs Needs { get; private set; }

@@ -40,7 +40,7 @@ namespace Game
         [SerializeField]
         PointerFollowingTooltipDispatcher tooltipDispatcher;
 
-        Option<Zone> selectedZone = Option<Zone>.None();
+        Option<Zone> selectedZone = Option<Zone>.NONE;
 
         [SerializeField] ToiletReportGridRow toiletReportGridRow;
 

@@ -45,6 +45,13 @@ namespace Game
         /// </summary>
         public bool StaffOnly { get; set; }
 
+        /// <summary>
+        /// Who may use it (a toilet's gender), by the gender's index; anyone until it is set.
+        /// </summary>
+        public int GenderIndex { get; set; } = Gender.ANY.Index;
+
+        public Gender Gender => GenderIndex == Gender.MALE.Index ? Gender.MALE : GenderIndex == Gender.FEMALE.Index ? Gender.FEMALE : Gender.ANY;
+
         public bool RequirementsCompleted { get; private set; }
 
         public bool IsUsable => RequirementsCompleted;

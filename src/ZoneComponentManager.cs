@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Xml;
+using Common;
 using Common.Signal;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -15,6 +18,9 @@ namespace Game
     {
         [SerializeField]
         private string zoneType;
+
+        private static readonly InstanceWriter WRITER = new InstanceWriter(typeof(T));
+        private static readonly InstanceLoader LOADER = new InstanceLoader(typeof(T));
 
         private readonly List<T> components = new List<T>();
         private readonly List<T> loadedComponents = new List<T>();
@@ -105,6 +111,31 @@ namespace Game
                 Add(loaded, zone);
             }
             loadedComponents.Clear();
+        }
+
+        /// <summary>
+        /// Writes each part's saved properties in an element named after its type.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (T component in components)
+            {
+                WRITER.Write(writer, component);
+            }
+        }
+
+        /// <summary>
+        /// Reads the parts, which take their zones' places once the load is done.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            ClearLoadedComponents();
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                var component = new T();
+                LOADER.Load(child, component);
+                AddToLoadedComponents(component);
+            }
         }
 
         private void Add(T component, Zone zone)

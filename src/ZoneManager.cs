@@ -31,6 +31,7 @@ namespace Game
         private int nextId = 1;
         private bool staffOnlyCafeteria;
         private bool staffOnlyToilet;
+        private Gender toiletGender = Gender.ANY;
 
         protected override void Awake()
         {
@@ -45,6 +46,7 @@ namespace Game
             AddSignalListener(GameSignals.OBJECT_REMOVED, OnObjectRemoved);
             GameSignals.CHANGE_CAFETERIA_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyCafeteria);
             GameSignals.CHANGE_TOILET_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyToilet);
+            AddSignalListener(GameSignals.CHANGE_TOILET_AUTO_GENDER, parameters => toiletGender = (Gender)parameters.GetParameter(ParameterId.GENDER));
         }
 
         protected override void OnDestroy()
@@ -119,6 +121,10 @@ namespace Game
                 zone.AddComponent(new Office());
             }
             zone.StaffOnly = zoneType == ZoneType.CAFETERIA.Id ? staffOnlyCafeteria : zoneType == ZoneType.TOILET.Id && staffOnlyToilet;
+            if (zoneType == ZoneType.TOILET.Id)
+            {
+                zone.GenderIndex = toiletGender.Index;
+            }
             TileGrid grid = TileUtils.ResolveTileGrid();
             // The drag may run either way, so the rectangle is taken from its smaller corner.
             var zoneItem = new ObjectData(TileUtils.ResolveStaticData(zoneType), new IntVector2(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y)), ObjectOrientation.DOWN);

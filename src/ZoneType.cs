@@ -50,6 +50,8 @@ namespace Game
         /// </summary>
         public string LocalizedDescription => LocalizationCenter.GetTranslation(Id);
 
+        public string DescriptionId => Id;
+
         /// <summary>
         /// The kind of zone with the id: one named here, or any other kind that the zone data
         /// (Zones.xml) has, made when it is first asked for. Null for an id that no kind has.

@@ -64,6 +64,14 @@ namespace Common
             Notify();
         }
 
+        /// <summary>
+        /// Selects the item, which must be one of the items.
+        /// </summary>
+        public void Select(T item)
+        {
+            Select(Array.IndexOf(items, item));
+        }
+
         public void MoveToNext()
         {
             if (items.Length > 0)

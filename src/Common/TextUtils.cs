@@ -45,7 +45,7 @@ namespace Common
         /// <summary>
         /// 0.035 reads "3.5%".
         /// </summary>
-        public static string ToPercentText(float value)
+        public static string ToPercentText(this float value)
         {
             return value.ToString("0.##%", CultureInfo.InvariantCulture);
         }

@@ -83,6 +83,8 @@ namespace UnityEngine
             }
         }
 
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
