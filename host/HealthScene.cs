@@ -14,6 +14,15 @@ namespace Host
     /// </summary>
     public static class HealthScene
     {
+        /// <summary>The methods that the panels' and rows' buttons call, by the button's field.</summary>
+        private static readonly System.Collections.Generic.Dictionary<string, string> BUTTON_METHODS = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "previousMedicineButton", "PreviousMedicineQuality" },
+            { "nextMedicineButton", "NextMedicineQuality" },
+            { "previousButton", "PreviousToiletPaperQuality" },
+            { "nextButton", "NextToiletPaperQuality" },
+        };
+
         public static GameObject Load()
         {
             var root = Scene.Create("Health");
@@ -42,6 +51,8 @@ namespace Host
                 "costPerDayLabel", "poopStainsChanceValueLabel", "tooltipDispatcher", "previousButton", "nextButton", "disabledBackgrounds");
             var toiletRow = Scene.Create("ToiletRow", toilet.transform);
             Engine.SetField(toilet.GetComponent<ToiletDetailsPanel>(), "toiletReportGridRow", ToiletRow(toiletRow, true));
+            Button(toilet, toilet.GetComponent<ToiletDetailsPanel>(), "SelectNextGender");
+            Button(toilet, toilet.GetComponent<ToiletDetailsPanel>(), "SelectPreviousGender");
             toiletRow.SetActive(true);
             Panel<FacultyLoungeDetailsPanel>(root, "requiredObjectsHandler", "nameField", "electricityCostLabel", "waterCostLabel", "facultyLoungeSelectorHandler");
             Panel<StaffLoungeDetailsPanel>(root, "requiredObjectsHandler", "nameField", "electricityCostLabel", "waterCostLabel", "staffLoungeSelectorHandler");
@@ -170,7 +181,11 @@ namespace Host
             foreach (string field in fields)
             {
                 string name = char.ToUpper(field[0]) + field.Substring(1);
-                if (field.EndsWith("Button"))
+                if (BUTTON_METHODS.TryGetValue(field, out string method))
+                {
+                    Engine.SetField(component, field, Button(panel, component, method));
+                }
+                else if (field.EndsWith("Button"))
                 {
                     Engine.SetField(component, field, Scene.Child<Button>(panel, name));
                 }

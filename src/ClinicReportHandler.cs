@@ -51,14 +51,12 @@ namespace Game {
 			GameQueries.GET_CLINIC_DAILY_USAGE.RegisterProvider(zoneId => {
 				var zone = ZoneUtils.GetZoneWithId(ZoneType.Id, zoneId);
 
-				if (RowMap.Count == 0) {
-					// if ClinicReportHandler was not previously active, there may be uninitialized zone when sim day end,
-					// so we need to update first
+				if (RowMap.Count == 0 || !RowMap.ContainsKey(zone)) {
+					// if ClinicReportHandler was not previously active, or the clinic was made since it was
+					// last filled, there may be uninitialized zone when sim day end, so we need to update first
 					OnOpen(null);
 				}
 				
-				// Throws if the zone has no row yet, for instance one created after the report was
-				// last filled.
 				var row = RowMap[zone];
 				row.UpdateDisplay(GameQueries.GET_TOTAL_DAYS.Execute());
 				return row.DailyUsage;

@@ -108,5 +108,92 @@ namespace Game.Tests
             Assert.Equal("0", Get<InputField>(report, "ambulanceStudentsInput").text);
             Assert.False(Get<Button>(report, "callAmbulanceButton").interactable);
         }
+            [Fact]
+        public void ClinicShowsUsageSickCountAndMedicineLockedUntilResearchAndItsReportRow()
+        {
+            Execute("zone ClinicZone 10 10 13 13", "object ClinicBed 10 10", "object ClinicBed 11 10", "object MedicineCabinet 12 12", "AddStudents 1 1");
+            Zone clinic = Zone(10, 10);
+            Use(clinic, "ClinicBed", 2);
+            TypeUtils.Instantiate<StudentsWillGetSick>(new ClassData(typeof(StudentsWillGetSick).FullName, new NamedVariable[] { new NamedInt("sickCount", 1), new NamedString("customTextId", "") })).Apply();
+            var panel = Find<ClinicDetailsPanel>();
+            Execute("signal OPEN_CLINIC_DETAILS 11 11", "pointer click NextMedicineQuality");
+            Assert.Equal("4/day", Label(panel, "dailyUsageLabel"));
+            Assert.Equal("1", Label(panel, "sickStudentsLabel"));
+            Assert.Equal("Generic", Label(panel, "medicineQualitySelectionLabel"));
+            Execute("CompleteResearch \"MedicineOptions\"", "signal OPEN_CLINIC_DETAILS 11 11", "pointer click NextMedicineQuality");
+            Assert.Equal("$10/use", Label(panel, "costPerUseLabel"));
+            Assert.Equal(MedicineQuality.BRANDED.id, clinic.GetComponent<ClinicMedicine>().MedicineQualityId);
+
+            // The report: a row per clinic, its totals and the nurses' salaries; a clinic made
+            // after it was filled gets its row when its usage is asked.
+            Execute("signal HIRE_NURSE", "signal HIRE_NURSE", "signal FIRE_NURSE", "signal HIRE_NURSE", "zone ClinicZone 20 10 23 13", "object ClinicBed 20 10");
+            Assert.Equal(0, GameQueries.GET_CLINIC_DAILY_USAGE.Execute(Zone(20, 10).Id));
+            var report = Find<ClinicReportHandler>();
+            Execute("signal OPEN_CLINIC_REPORT");
+            Assert.Equal("3", Label(report, "totalClinicBed"));
+            Assert.Equal("1", Label(report, "totalCabinet"));
+            Assert.Equal("4", Label(report, "totalDailyUsage"));
+            Assert.Equal("$350/day", Label(report, "salaryCost"));
+            var rows = Get<System.Collections.Generic.List<ClinicReportGridRow>>(report, "RowList");
+            Assert.Equal(new[] { "Branded", "Generic" }, rows.Select(row => row.MedicineQualityName));
+        }
+
+        [Fact]
+        public void ToiletShowsGenderPaperCostAndStainsAndTellsOfAChange()
+        {
+            Execute("mode ToiletFemale ToiletZone", "drag 20 10 22 12", "object ToiletCubicle 20 10", "object ToiletCubicle 21 10", "object ToiletCubicle 22 10");
+            var panel = Find<ToiletDetailsPanel>();
+            var changes = Record(GameSignals.TOILET_OPTION_CHANGED);
+            Execute("signal OPEN_TOILET_DETAILS 21 11", "pointer click NextToiletPaperQuality");
+            Assert.Equal("Female", Label(panel, "genderLabel"));
+            Assert.Equal("Basic", Label(panel, "toiletPaperQualitySelectionLabel"));
+            Assert.Equal("$6/day", Label(panel, "costPerDayLabel"));
+            Assert.Equal("30%", Label(panel, "poopStainsChanceValueLabel"));
+            Execute("pointer click SelectNextGender", "CompleteResearch \"QualityToiletPaper\"", "signal OPEN_TOILET_DETAILS 21 11", "pointer click NextToiletPaperQuality");
+            Assert.Same(Gender.MALE, Zone(21, 11).Gender);
+            Assert.Equal("$12/day", Label(panel, "costPerDayLabel"));
+            Assert.Equal(ToiletPaperQuality.SOFT.id, Zone(21, 11).GetComponent<ToiletPaper>().ToiletPaperQualityId);
+            Assert.NotEmpty(changes);
+        }
+
+        [Fact]
+        public void LoungesShowCostsAndCoffeeAndTheReportCountsTheirObjects()
+        {
+            Execute("zone FacultyLoungeZone 10 10 13 13", "object CoffeeMachine 10 10", "object Sofa 12 12", "object Microwave 13 10",
+                "signal OPEN_FACULTY_LOUNGE_DETAILS 11 11", "pointer click SelectNext", "zone StaffLoungeZone 20 10 22 12", "signal OPEN_STAFF_LOUNGE_DETAILS 21 11");
+            var panel = Find<FacultyLoungeDetailsPanel>();
+            // The panel counts the required objects, the report every object.
+            Assert.Equal("$3/day", Label(panel, "electricityCostLabel"));
+            Assert.Equal("$1/day", Label(panel, "waterCostLabel"));
+            Assert.Equal(CoffeeChoice.BREWED.IntId, GameQueries.GET_FACULTY_COFFEE_CHOICE.Execute(Zone(11, 11).Id));
+            Assert.Equal(CoffeeChoice.INSTANT.IntId, GameQueries.GET_STAFF_LOUNGE_COFFEE_CHOICE.Execute(Zone(21, 11).Id));
+            Execute("signal OPEN_FACULTY_LOUNGE_REPORT");
+            var row = Find<FacultyLoungeReportHandler>().GetComponentInChildren<FacultyLoungeReportGridRow>();
+            Assert.Equal((1, 1, 0, 1), (row.CoffeeMachine, row.Sofa, row.Tv, row.Microwave));
+            Assert.Equal((5, 1), (row.ElectricityCost, row.WaterCost));
+            Assert.Same(CoffeeChoice.BREWED, row.CoffeeChoice);
+        }
+
+        [Fact]
+        public void ActivityHallShowsTodaysAndTomorrowsActivityAndOfficesTheirDelinquents()
+        {
+            Execute("zone ActivityHallZone 30 10 33 13", "signal OPEN_ACTIVITY_HALL_DETAILS 31 11", "AddStudents 1 2", "AddDelinquentStudents 1 1 1",
+                "zone OfficeZone 40 10 43 13", "signal OPEN_VICE_PRINCIPAL_ZONE_DETAILS 41 11");
+            var hall = Find<ActivityHallDetailsPanel>();
+            Assert.Equal(("Bake Sale", "No activity"), (Label(hall, "currentActivity"), Label(hall, "nextActivity")));
+            var office = Find<PrincipalZoneDetailsPanel>();
+            Assert.Equal(("Vice Principal's Office", "1"), (Label(office, "headerLabel"), Label(office, "delinquentStudents")));
+        }
+
+        [Fact]
+        public void ClinicDetailsRowFollowsItsZoneAndALoadClosesIt()
+        {
+            Execute("zone ClinicZone 10 10 14 14", "signal OPEN_CLINIC_DETAILS 11 11");
+            var handler = Find<ZoneDetailsHandler>();
+            Assert.Equal(TileUtils.ResolveTile(new IntVector2(12, 12)).Cell.centerWorldPosition, handler.transform.position);
+            var closes = Record(GameSignals.CLOSE_CLINIC_DETAILS);
+            Execute("signal DESERIALIZATION_STARTED");
+            Assert.NotEmpty(closes);
+        }
     }
 }
