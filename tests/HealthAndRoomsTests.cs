@@ -195,5 +195,41 @@ namespace Game.Tests
             Execute("signal DESERIALIZATION_STARTED");
             Assert.NotEmpty(closes);
         }
+
+        /// <summary>The manager's element, written as the persistence manager writes it.</summary>
+        private static string Save(AcademiaComponent manager)
+        {
+            var text = new System.IO.StringWriter();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("Save");
+                manager.Serialize(writer);
+                writer.WriteEndElement();
+            }
+            return text.ToString();
+        }
+
+        [Fact]
+        public void MedicinePaperCoffeeAndNursesComeBackWithALoad()
+        {
+            Execute("zone ClinicZone 10 10 13 13", "zone ToiletZone 20 10 22 12", "zone StaffLoungeZone 30 10 32 12", "signal HIRE_NURSE");
+            var medicine = Zone(10, 10).GetComponent<ClinicMedicine>();
+            var paper = Zone(20, 10).GetComponent<ToiletPaper>();
+            var coffee = Zone(30, 10).GetComponent<CoffeeZone>();
+            (medicine.MedicineQualityId, paper.ToiletPaperQualityId, coffee.CoffeeChoiceId) = (2, 1, 2);
+            AcademiaComponent[] managers = { Find<ClinicMedicineManager>(), Find<ToiletPaperManager>(), Find<CoffeeZonesManager>(), Find<NursesManager>() };
+            string[] saves = managers.Select(Save).ToArray();
+            (medicine.MedicineQualityId, paper.ToiletPaperQualityId, coffee.CoffeeChoiceId) = (0, 0, 0);
+            Execute("signal FIRE_NURSE");
+            for (int i = 0; i < managers.Length; i++)
+            {
+                managers[i].Deserialize(Common.Xml.SimpleXmlReader.Read(saves[i]).Children[0]);
+            }
+            Execute("signal DESERIALIZATION_DONE");
+            Assert.Equal(2, Zone(10, 10).GetComponent<ClinicMedicine>().MedicineQualityId);
+            Assert.Equal(1, Zone(20, 10).GetComponent<ToiletPaper>().ToiletPaperQualityId);
+            Assert.Equal(2, GameQueries.GET_STAFF_LOUNGE_COFFEE_CHOICE.Execute(Zone(30, 10).Id));
+            Assert.Equal(1, GameQueries.GET_NURSE_COUNT.Execute());
+        }
     }
 }
