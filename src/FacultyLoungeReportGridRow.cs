@@ -144,17 +144,18 @@ namespace Game
 
 		protected override void ComputeUsage(System.Collections.Generic.IReadOnlyList<ObjectData> objectData)
 		{
+			int electricityCost = 0;
+			int waterCost = 0;
 			for (int i = 0; i < objectData.Count; i++)
 			{
-				this.ElectricityCost += objectData[i].TileData.BaseElectricityCost;
-				this.WaterCost += objectData[i].TileData.BaseWaterCost;
+				electricityCost += objectData[i].TileData.BaseElectricityCost;
+				waterCost += objectData[i].TileData.BaseWaterCost;
 			}
 
-			// The daily modifier runs on the running total each time this is called, so costs
-			// already modified for earlier furniture types go through it again together with the
-			// new base costs.
-			this.ElectricityCost = UtilitiesCostUtils.GetModifiedElectricityCostPerDay(this.ElectricityCost);
-			this.WaterCost = UtilitiesCostUtils.GetModifiedWaterCostPerDay(this.WaterCost);
+			// The daily modifier applies to this furniture type's base costs only, which are then
+			// added to the running totals.
+			this.ElectricityCost += UtilitiesCostUtils.GetModifiedElectricityCostPerDay(electricityCost);
+			this.WaterCost += UtilitiesCostUtils.GetModifiedWaterCostPerDay(waterCost);
 		}
 	}
 }

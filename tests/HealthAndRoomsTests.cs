@@ -159,18 +159,20 @@ namespace Game.Tests
         [Fact]
         public void LoungesShowCostsAndCoffeeAndTheReportCountsTheirObjects()
         {
-            Execute("zone FacultyLoungeZone 10 10 13 13", "object CoffeeMachine 10 10", "object Sofa 12 12", "object Microwave 13 10",
+            // The first scenario doubles electricity costs and makes water's one and a half.
+            Execute("click ScenarioHandler.PlayScenario", "zone FacultyLoungeZone 10 10 13 13", "object CoffeeMachine 10 10", "object Sofa 12 12", "object Microwave 13 10",
                 "signal OPEN_FACULTY_LOUNGE_DETAILS 11 11", "pointer click SelectNext", "zone StaffLoungeZone 20 10 22 12", "signal OPEN_STAFF_LOUNGE_DETAILS 21 11");
             var panel = Find<FacultyLoungeDetailsPanel>();
             // The panel counts the required objects, the report every object.
-            Assert.Equal("$3/day", Label(panel, "electricityCostLabel"));
-            Assert.Equal("$1/day", Label(panel, "waterCostLabel"));
+            Assert.Equal("$6/day", Label(panel, "electricityCostLabel"));
+            Assert.Equal("$2/day", Label(panel, "waterCostLabel"));
             Assert.Equal(CoffeeChoice.BREWED.IntId, GameQueries.GET_FACULTY_COFFEE_CHOICE.Execute(Zone(11, 11).Id));
             Assert.Equal(CoffeeChoice.INSTANT.IntId, GameQueries.GET_STAFF_LOUNGE_COFFEE_CHOICE.Execute(Zone(21, 11).Id));
             Execute("signal OPEN_FACULTY_LOUNGE_REPORT");
             var row = Find<FacultyLoungeReportHandler>().GetComponentInChildren<FacultyLoungeReportGridRow>();
             Assert.Equal((1, 1, 0, 1), (row.CoffeeMachine, row.Sofa, row.Tv, row.Microwave));
-            Assert.Equal((5, 1), (row.ElectricityCost, row.WaterCost));
+            // Each kind's costs are modified once: the coffee machine's 6 and 2, the microwave's 4.
+            Assert.Equal((10, 2), (row.ElectricityCost, row.WaterCost));
             Assert.Same(CoffeeChoice.BREWED, row.CoffeeChoice);
         }
 
