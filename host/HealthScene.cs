@@ -64,6 +64,12 @@ namespace Host
             principal.SetActive(true);
 
             var clinicReport = Report<ClinicReportHandler>(root, "ClinicReportRoot", ClinicRowPrefab(false), "salaryCost", "totalCabinet", "totalClinicBed");
+            // The column headers sort the rows by their column (again: the other way).
+            string[] columns = { "Name", "Cabinet", "Bed", "DailyUsage", "MedicineQuality", "CostPerUse", "RecoveryEffect" };
+            for (int i = 0; i < columns.Length; i++)
+            {
+                Scene.Child<Button>(clinicReport.gameObject, "SortBy" + columns[i]).onClick.AddPersistentListener(clinicReport, "Sort", i);
+            }
             Report<ToiletReportHandler>(root, "ToiletReportRoot", ToiletRowPrefab());
             var loungeRow = LoungeRowPrefab();
             Report<FacultyLoungeReportHandler>(root, "FacultyLoungeReportHandler", loungeRow);

@@ -135,6 +135,9 @@ namespace Game.Tests
             Assert.Equal("4", Label(report, "totalDailyUsage"));
             Assert.Equal("$350/day", Label(report, "salaryCost"));
             var rows = Get<System.Collections.Generic.List<ClinicReportGridRow>>(report, "RowList");
+            Execute("pointer click SortByBed");
+            Assert.Equal(new[] { "Generic", "Branded" }, rows.Select(row => row.MedicineQualityName));
+            Execute("pointer click SortByBed");
             Assert.Equal(new[] { "Branded", "Generic" }, rows.Select(row => row.MedicineQualityName));
         }
 
