@@ -68,7 +68,7 @@ namespace Host
             return panel;
         }
 
-        private static void Fields(GameObject panel, Component component, params string[] fields)
+        internal static void Fields(GameObject panel, Component component, params string[] fields)
         {
             foreach (string field in fields)
             {
