@@ -59,9 +59,12 @@ namespace Host
             var browser = Scene.Create("EventsBrowser", root.transform);
             var list = Scene.Create("List", browser.transform);
             list.SetActive(true);
-            Scene.Add<GameEventsBrowserHandler>(browser,
+            var browserHandler = Scene.Add<GameEventsBrowserHandler>(browser,
                 "pool", Scene.Add<PrefabManager>(browser, "prefabs", new[] { EventToTestRowPrefab() }),
                 "scrollViewRoot", list.transform);
+            // Its search field filters the rows; the HUD's testing button opens it.
+            Scene.Child<InputField>(browser, "Search").onEndEdit.AddListener(text => browserHandler.SearchText = text);
+            Scene.Child<Button>(root, "EventsBrowserButton").onClick.AddListener(() => browser.SetActive(true));
             popup.SetActive(true);
             panel.SetActive(true);
             return root;
@@ -82,25 +85,26 @@ namespace Host
                     Option("ThankTheAlumni", 80, Costs(new PrestigeCost { amount = new NamedInt("amount", 2) }), Effects(new AddFunds { amount = new NamedInt("amount", 5000) })),
                     Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt("amount", 1) }))),
             };
+            events.AddRange(EventPiecesScene.Events());
             Engine.SetField(pool, "events", events);
             return pool;
         }
 
-        private static GameEvent.EventData Event(int intId, string id, bool recurring, List<GameEvent.Requirement> requirements, params GameEvent.OptionData[] options)
+        internal static GameEvent.EventData Event(int intId, string id, bool recurring, List<GameEvent.Requirement> requirements, params GameEvent.OptionData[] options)
         {
             return Data<GameEvent.EventData>("intId", intId, "id", id, "nameId", id, "descriptionId", id + "Description",
                 "recurring", recurring, "requirements", requirements, "options", new List<GameEvent.OptionData>(options));
         }
 
-        private static GameEvent.OptionData Option(string id, int trueOutcomeProbability, List<GameEvent.Cost> costs, List<GameEvent.Effect> effects)
+        internal static GameEvent.OptionData Option(string id, int trueOutcomeProbability, List<GameEvent.Cost> costs, List<GameEvent.Effect> effects)
         {
             return Data<GameEvent.OptionData>("descriptionId", id, "trueOutcomeProbability", trueOutcomeProbability,
                 "trueOutcomeTextId", id + "Success", "falseOutcomeTextId", id + "Failure", "costs", costs, "effects", effects);
         }
 
-        private static List<GameEvent.Cost> Costs(params GameEvent.Cost[] costs) => new List<GameEvent.Cost>(costs);
+        internal static List<GameEvent.Cost> Costs(params GameEvent.Cost[] costs) => new List<GameEvent.Cost>(costs);
 
-        private static List<GameEvent.Effect> Effects(params GameEvent.Effect[] effects) => new List<GameEvent.Effect>(effects);
+        internal static List<GameEvent.Effect> Effects(params GameEvent.Effect[] effects) => new List<GameEvent.Effect>(effects);
 
         /// <summary>An authored data object with its serialized fields set.</summary>
         private static T Data<T>(params object[] fields)

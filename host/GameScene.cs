@@ -161,6 +161,7 @@ namespace Host
                 go.SetActive(true);
             }
             StaffScene.LoadPanels().SetActive(true);
+            EventPiecesScene.Load();
         }
 
         /// <summary>A HUD toolbar, closed until the player opens it.</summary>

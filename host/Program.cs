@@ -24,7 +24,7 @@ namespace Host
     ///   zone TYPE X1 Y1 X2 Y2      a drag of the zone tool: creates a zone of that type over the tiles
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
-    ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
+    ///   show COMPONENT             prints the labels, fields and pictures of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
     ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
     ///   mode NAME [ITEM]           a HUD tool button: picks the pointer mode, with the item it places or zones
@@ -292,6 +292,14 @@ namespace Host
             else if (transform.GetComponent<InputField>() is InputField input)
             {
                 Debug.Log(transform.gameObject.name + ": " + input.text);
+            }
+            else if (transform.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
+            {
+                Debug.Log(transform.gameObject.name + ": " + image.sprite.name);
+            }
+            else if (transform.GetComponent<RawImage>() is RawImage rawImage && rawImage.enabled && rawImage.texture != null)
+            {
+                Debug.Log(transform.gameObject.name + ": " + rawImage.texture.name);
             }
             for (int i = 0; i < transform.childCount; i++)
             {

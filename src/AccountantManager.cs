@@ -42,7 +42,7 @@ namespace Game {
 		/// is the accountant registered and its salary charged.
 		/// </summary>
 		private void Hire(ISignalParameters parameters) {
-			Tile tile = parameters.GetParameter("Tile") as Tile;
+			Tile tile = parameters.GetParameter("Tile") as Tile ?? ZoneUtils.ResolveEntranceTile();
 
 			GameObject g = pool.Request(STAFF_PREFAB);
 			g.transform.position = tile.Cell.bottomCenterWorldPosition;

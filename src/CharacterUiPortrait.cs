@@ -39,6 +39,22 @@ namespace Game
             UpdatePart(face, view.FaceSet);
         }
 
+        /// <summary>
+        /// A generated character from its sprites' ids, facing down.
+        /// </summary>
+        public void UpdateDisplay(string faceSpriteId, string headSpriteId, string bodySpriteId)
+        {
+            body.sprite = CharacterSpritesManager.GetSprite(bodySpriteId);
+            if (head != null)
+            {
+                head.sprite = CharacterSpritesManager.GetSprite(headSpriteId);
+            }
+            if (face != null)
+            {
+                face.sprite = CharacterSpritesManager.GetSprite(faceSpriteId);
+            }
+        }
+
         private static void UpdatePart(Image image, CharacterSpriteSet set)
         {
             if (image != null)

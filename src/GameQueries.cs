@@ -51,6 +51,8 @@ namespace Game
         public static readonly Query<object, int> GET_ALMOST_BROKEN_OBJECTS_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DIRT_COUNT = new Query<object, int>();
         public static readonly Query<ObjectName, int> GET_OBJECT_COUNT = new Query<ObjectName, int>();
+        public static readonly Query<object, ReadOnlySimpleList<string>> GET_OBJECT_NAMES_WITH_DURABILITY = new Query<object, ReadOnlySimpleList<string>>();
+        public static readonly Query<object, string> GET_SPECIAL_PRINCIPAL_IMAGE_ID = new Query<object, string>();
         public static readonly Query<object, ReadOnlySimpleList<string>> GET_OBJECT_NAMES_WITH_ELECTRICITY_FINANCE = new Query<object, ReadOnlySimpleList<string>>();
         public static readonly Query<object, ReadOnlySimpleList<string>> GET_OBJECT_NAMES_WITH_WATER_FINANCE = new Query<object, ReadOnlySimpleList<string>>();
 

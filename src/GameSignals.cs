@@ -520,6 +520,14 @@ namespace Game
         public static readonly Signal FIRE_LAWYER = new Signal("FireLawyer");
         public static readonly TypedSignal<int> REMOVE_RANDOM_ACCOUNTANTS = new TypedSignal<int>();
         public static readonly TypedSignal<int> REMOVE_RANDOM_LAWYERS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_WORKERS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_COOKS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_JANITORS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_NURSES = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_MONITORS = new TypedSignal<int>();
+        public static readonly TypedSignal<int> REMOVE_RANDOM_COUNSELORS = new TypedSignal<int>();
+        public static readonly Signal RESOLVE_DURABILITY_VIEW = new Signal("ResolveDurabilityView");
+        public static readonly Signal APPLY_SPECIAL_PRINCIPAL_EFFECTS = new Signal("ApplySpecialPrincipalEffects");
         public static readonly Signal ASSIGN_OFFICE_OCCUPANT_ID = new Signal("AssignOfficeOccupantId");
         public static readonly Signal ASSIGN_OFFICE_AT_TILE = new Signal("AssignOfficeAtTile");
         public static readonly Signal STAFF_ADDED = new Signal("StaffAdded");

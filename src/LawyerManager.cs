@@ -39,7 +39,7 @@ namespace Game
 
         private void Hire(ISignalParameters parameters)
         {
-            var tile = parameters.GetParameter("Tile") as Tile;
+            var tile = parameters.GetParameter("Tile") as Tile ?? ZoneUtils.ResolveEntranceTile();
 
             GameObject characterObject = pool.Request(STAFF_PREFAB);
             characterObject.transform.position = tile.Cell.bottomCenterWorldPosition;

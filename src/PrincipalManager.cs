@@ -42,7 +42,7 @@ namespace Game
 
         private void Hire(ISignalParameters parameters)
         {
-            var tile = (Tile)parameters.GetParameter(ParameterId.TILE);
+            var tile = (Tile)parameters.GetParameter(ParameterId.TILE) ?? ZoneUtils.ResolveEntranceTile();
             if (principal == null)
             {
                 principal = Create(PRINCIPAL_PREFAB, tile, StaffType.PRINCIPAL);

@@ -1,4 +1,5 @@
 using Common;
+using Common.Signal;
 
 namespace Game
 {
@@ -6,20 +7,21 @@ namespace Game
     /// A kind of staff the school hires, by id, with what a year of such staff costs: the game
     /// variable "ID"YearlySalary (JanitorYearlySalary, ...), paid at the hire, and a day's share
     /// of it paid each day. The kinds whose owner is in the game count their staff through the
-    /// owner's query.
+    /// owner's query. Each kind is hired through its hire signal, and all but the principals are
+    /// removed at random, so many at a time, through its remove signal.
     /// </summary>
     public class StaffType
     {
-        public static readonly StaffType WORKER = new StaffType("Worker");
-        public static readonly StaffType COOK = new StaffType("Cook");
-        public static readonly StaffType JANITOR = new StaffType("Janitor");
-        public static readonly StaffType NURSE = new StaffType("Nurse");
-        public static readonly StaffType PRINCIPAL = new StaffType("Principal", GameQueries.GET_PRINCIPAL_COUNT);
-        public static readonly StaffType VICE_PRINCIPAL = new StaffType("VicePrincipal", GameQueries.GET_VICE_PRINCIPAL_COUNT);
-        public static readonly StaffType MONITOR = new StaffType("Monitor");
-        public static readonly StaffType COUNSELOR = new StaffType("Counselor");
-        public static readonly StaffType ACCOUNTANT = new StaffType("Accountant", GameQueries.GET_ACCOUNTANT_COUNT);
-        public static readonly StaffType LAWYER = new StaffType("Lawyer", GameQueries.GET_LAWYER_COUNT);
+        public static readonly StaffType WORKER = new StaffType("Worker", GameSignals.HIRE_WORKER, GameSignals.REMOVE_RANDOM_WORKERS);
+        public static readonly StaffType COOK = new StaffType("Cook", GameSignals.HIRE_COOK, GameSignals.REMOVE_RANDOM_COOKS);
+        public static readonly StaffType JANITOR = new StaffType("Janitor", GameSignals.HIRE_JANITOR, GameSignals.REMOVE_RANDOM_JANITORS);
+        public static readonly StaffType NURSE = new StaffType("Nurse", GameSignals.HIRE_NURSE, GameSignals.REMOVE_RANDOM_NURSES);
+        public static readonly StaffType PRINCIPAL = new StaffType("Principal", GameSignals.HIRE_PRINCIPAL, null, GameQueries.GET_PRINCIPAL_COUNT);
+        public static readonly StaffType VICE_PRINCIPAL = new StaffType("VicePrincipal", GameSignals.HIRE_PRINCIPAL, null, GameQueries.GET_VICE_PRINCIPAL_COUNT);
+        public static readonly StaffType MONITOR = new StaffType("Monitor", GameSignals.HIRE_MONITOR, GameSignals.REMOVE_RANDOM_MONITORS);
+        public static readonly StaffType COUNSELOR = new StaffType("Counselor", GameSignals.HIRE_COUNSELOR, GameSignals.REMOVE_RANDOM_COUNSELORS);
+        public static readonly StaffType ACCOUNTANT = new StaffType("Accountant", GameSignals.HIRE_ACCOUNTANT, GameSignals.REMOVE_RANDOM_ACCOUNTANTS, GameQueries.GET_ACCOUNTANT_COUNT);
+        public static readonly StaffType LAWYER = new StaffType("Lawyer", GameSignals.HIRE_LAWYER, GameSignals.REMOVE_RANDOM_LAWYERS, GameQueries.GET_LAWYER_COUNT);
 
         private static readonly StaffType[] ALL = { WORKER, COOK, JANITOR, NURSE, PRINCIPAL, VICE_PRINCIPAL, MONITOR, COUNSELOR, ACCOUNTANT, LAWYER };
 
@@ -28,14 +30,28 @@ namespace Game
         private readonly IntGameVariable yearlySalary;
         private readonly Query<object, int> countQuery;
 
-        private StaffType(string id, Query<object, int> countQuery = null)
+        private StaffType(string id, Signal hireSignal, TypedSignal<int> removeRandomSignal, Query<object, int> countQuery = null)
         {
             Id = id;
+            HireSignal = hireSignal;
+            RemoveRandomSignal = removeRandomSignal;
             yearlySalary = new IntGameVariable(id + "YearlySalary");
             this.countQuery = countQuery;
         }
 
         public string Id { get; }
+
+        /// <summary>
+        /// The id doubles as the term of the kind's name.
+        /// </summary>
+        public string LocalizedTypeName => LocalizationCenter.GetTranslation(Id);
+
+        public Signal HireSignal { get; }
+
+        /// <summary>
+        /// Carries how many to remove; null for the principals, who are not removed at random.
+        /// </summary>
+        public TypedSignal<int> RemoveRandomSignal { get; }
 
         public int ScaledYearlySalary => yearlySalary.Value;
 

@@ -49,6 +49,7 @@ namespace Game
             leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
             schoolBusRider = GetRequiredComponent<SchoolBusRider>();
             thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
+            SubjectLearning = GetRequiredComponent<SubjectLearning>();
         }
 
         public override void ResetStates()
@@ -73,7 +74,7 @@ namespace Game
             Needs = new Needs(needNames);
             Motivation = new Motivation(BASE_MOTIVATION.Value);
             Discipline = new Discipline(BASE_DISCIPLINE.Value, delinquency);
-            SubjectLearning = new SubjectLearning();
+            SubjectLearning.Clear();
             Satisfaction = new Satisfaction();
         }
 

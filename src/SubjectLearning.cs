@@ -17,7 +17,7 @@ namespace Game
         /// </summary>
         public string Subject { get; }
 
-        public float Points { get; private set; }
+        public float Points { get; set; }
 
         public void AddPoints(float points)
         {
@@ -26,18 +26,24 @@ namespace Game
     }
 
     /// <summary>
-    /// A student's learning in each subject of the school, none when it comes.
+    /// A student's learning in each subject of the school, none when it comes: a component of the
+    /// student character, so of its entity too.
     /// </summary>
-    public class SubjectLearning
+    public class SubjectLearning : UnityEngine.MonoBehaviour
     {
         private readonly List<SubjectLearningData> subjects = new List<SubjectLearningData>();
 
-        public SubjectLearning()
+        /// <summary>
+        /// Forgets every subject, as a student who comes to the school.
+        /// </summary>
+        public void Clear()
         {
+            subjects.Clear();
             foreach (Subject subject in Game.Subject.ALL)
             {
                 subjects.Add(new SubjectLearningData(subject.textId));
             }
+            IsInLearningBonusSpot = false;
         }
 
         public IReadOnlyList<SubjectLearningData> Subjects => subjects;
@@ -53,15 +59,23 @@ namespace Game
         /// </summary>
         public void AddPoints(string subjectId, float points)
         {
+            GetLearningData(subjectId).AddPoints(points);
+        }
+
+        /// <summary>
+        /// What it has learned of the subject (its text id); asserts for another id.
+        /// </summary>
+        public SubjectLearningData GetLearningData(string subjectId)
+        {
             foreach (SubjectLearningData subject in subjects)
             {
                 if (subject.Subject == subjectId)
                 {
-                    subject.AddPoints(points);
-                    return;
+                    return subject;
                 }
             }
             Common.Assertion.Assert(false, "Not a subject the students learn: " + subjectId);
+            return null;
         }
     }
 }

@@ -36,6 +36,7 @@ namespace Game
             BaseWaterCost = element.HasAttribute("waterCost") ? int.Parse(element.GetAttribute("waterCost")) : 0;
             CanSatisfyIndoor = element.GetAttribute("canSatisfyIndoor") == "true";
             Price = element.HasAttribute("price") ? int.Parse(element.GetAttribute("price")) : 0;
+            Durability = element.HasAttribute("durability") ? int.Parse(element.GetAttribute("durability")) : 0;
             Layout = new TileItemLayout();
             Layout.Resize(Width, Height);
             for (int x = 0; x < Width; x++)
@@ -81,6 +82,11 @@ namespace Game
         public int Price { get; }
 
         public bool HasPrice => Price > 0;
+
+        /// <summary>
+        /// How much wear a new one can take before it breaks; 0 for a kind that does not break.
+        /// </summary>
+        public int Durability { get; }
 
         /// <summary>
         /// The tiles it covers facing down, each flagged as occupied.

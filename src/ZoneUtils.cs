@@ -16,6 +16,18 @@ namespace Game
         }
 
         /// <summary>
+        /// Where staff hired without a tile (an event's hire) come in: a random tile of the first
+        /// enter/exit zone, else the lot's fallback tile, as the teacher hire panel does.
+        /// </summary>
+        public static Tile ResolveEntranceTile()
+        {
+            SimpleList<Zone> enterExitZones = GetZonesOfType(ZoneType.ENTER_EXIT.Id);
+            return enterExitZones == null || enterExitZones.Count == 0
+                ? TileUtils.ResolveTile(0, 6)
+                : TileUtils.ResolveTile(enterExitZones[0].GetRandomPosition());
+        }
+
+        /// <summary>
         /// The same list as an option, for callers that match on it; it may be empty.
         /// </summary>
         public static Option<SimpleList<Zone>> GetZonesOfTypeAsOption(string zoneType)

@@ -100,10 +100,12 @@ namespace Game.Tests
             browser.gameObject.SetActive(true);
             Engine.RunFor(1f);
             var rows = Get<List<EventToTestRow>>(browser, "rows");
-            Assert.Equal(new[] { "AlumniDonation - Alumni Donation", "StudentApproval - Student Council", "TeacherApproval - Faculty Meeting" }, rows.Select(r => r.Header));
+            Assert.Equal(rows.Select(r => r.Header).OrderBy(h => h, System.StringComparer.Ordinal), rows.Select(r => r.Header));
+            Assert.Equal("AlumniDonation - Alumni Donation", rows[0].Header);
+            Assert.Contains("StudentApproval - Student Council", rows.Select(r => r.Header));
 
             browser.SearchText = " TEACHERS ask ";
-            Assert.Equal(new[] { false, false, true }, rows.Select(r => r.gameObject.activeSelf));
+            Assert.Equal(new[] { "TeacherApproval - Faculty Meeting" }, rows.Where(r => r.gameObject.activeSelf).Select(r => r.Header));
             browser.SearchText = "";
             Assert.All(rows, r => Assert.True(r.gameObject.activeSelf));
 

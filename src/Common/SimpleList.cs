@@ -114,6 +114,8 @@ namespace Common
 
         public int Count => list.Count;
 
+        public bool IsEmpty => list.Count == 0;
+
         public T this[int index] => list[index];
     }
 }

@@ -18,6 +18,9 @@ namespace Unity.Entities
         /// <summary>A delegate over a component object (a GameObjectEntity's component).</summary>
         public delegate void F_C<T0>(T0 c0) where T0 : class;
 
+        /// <summary>A delegate over two component objects of one entity.</summary>
+        public delegate void F_CC<T0, T1>(T0 c0, T1 c1) where T0 : class where T1 : class;
+
         private readonly EntityManager entityManager;
         private readonly EntityQuery query;
 
@@ -39,6 +42,16 @@ namespace Unity.Entities
             foreach (T0 component in query.Collect(archetype => archetype.Column<T0>()))
             {
                 action(component);
+            }
+        }
+
+        public void ForEach<T0, T1>(F_CC<T0, T1> action) where T0 : class where T1 : class
+        {
+            T0[] first = query.Collect(archetype => archetype.Column<T0>());
+            T1[] second = query.Collect(archetype => archetype.Column<T1>());
+            for (int i = 0; i < first.Length; i++)
+            {
+                action(first[i], second[i]);
             }
         }
 

@@ -164,7 +164,13 @@ namespace UnityEngine
         }
 
         /// <summary>The first active object with the name.</summary>
-        internal static GameObject Find(string name) => gameObjects.Find(go => go.activeInHierarchy && go.name == name);
+        /// <summary>By name, or by a path of names ("Option2/Select") that ends at the object.</summary>
+        internal static GameObject Find(string name) => gameObjects.Find(go => go.activeInHierarchy && EndsPath(go.transform, name.Split('/'), name.Split('/').Length - 1));
+
+        private static bool EndsPath(Transform transform, string[] names, int index)
+        {
+            return index < 0 || (transform != null && transform.gameObject.name == names[index] && EndsPath(transform.parent, names, index - 1));
+        }
 
         internal static void Register(GameObject go) => gameObjects.Add(go);
 

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Xml;
+using Common;
+using Common.Signal;
+using Common.Xml;
+
+namespace Game
+{
+    /// <summary>
+    /// Owns the durability of the objects on the lot: each object placed whose kind has
+    /// durability gets its Durability, kept by the kind's id (its tile data id) until the object
+    /// is taken off. It answers the durable objects of a kind, the kinds that have durability and
+    /// how many objects are broken or almost broken, and keeps what durability each has with the
+    /// save.
+    /// </summary>
+    public class DurabilityManager : SignalHandlerAcademiaComponent
+    {
+        /// <summary>
+        /// The durable objects of the kind on the lot; nothing for a kind without durability.
+        /// </summary>
+        public static readonly Query<string, Maybe<ReadOnlySimpleList<Durability>>> GET_OBJECTS_WITH_DURABILITY = new Query<string, Maybe<ReadOnlySimpleList<Durability>>>();
+
+        private const string OBJECT = "Object";
+
+        private readonly Dictionary<string, SimpleList<Durability>> objectsByName = new Dictionary<string, SimpleList<Durability>>();
+
+        protected override void Awake()
+        {
+            base.Awake();
+            var names = new SimpleList<string>();
+            foreach (TileItemStaticData data in TileItemStaticData.All)
+            {
+                if (data.Durability > 0)
+                {
+                    names.Add(data.Id);
+                    objectsByName[data.Id] = new SimpleList<Durability>();
+                }
+            }
+            GET_OBJECTS_WITH_DURABILITY.RegisterProvider(name => objectsByName.TryGetValue(name, out SimpleList<Durability> list) ? new Maybe<ReadOnlySimpleList<Durability>>(list.AsReadOnly) : Maybe<ReadOnlySimpleList<Durability>>.Nothing);
+            GameQueries.GET_OBJECT_NAMES_WITH_DURABILITY.RegisterProvider(_ => names.AsReadOnly);
+            GameQueries.GET_BROKEN_OBJECTS_COUNT.RegisterProvider(_ => Count(DurabilityState.BROKEN));
+            GameQueries.GET_ALMOST_BROKEN_OBJECTS_COUNT.RegisterProvider(_ => Count(DurabilityState.ALMOST_BROKEN));
+            AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
+            AddSignalListener(GameSignals.OBJECT_REMOVED, OnObjectRemoved);
+        }
+
+        private void OnObjectAdded(ISignalParameters parameters)
+        {
+            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            if (objectsByName.TryGetValue(objectData.TileData.Id, out SimpleList<Durability> list))
+            {
+                var durability = new Durability(objectData.TileData.Durability);
+                objectData.AddComponent(durability);
+                list.Add(durability);
+            }
+        }
+
+        private void OnObjectRemoved(ISignalParameters parameters)
+        {
+            var objectData = (ObjectData)parameters.GetParameter("ObjectData");
+            Durability durability = objectData.GetComponent<Durability>();
+            if (durability != null)
+            {
+                objectsByName[objectData.TileData.Id].Remove(durability);
+            }
+        }
+
+        private int Count(DurabilityState state)
+        {
+            int count = 0;
+            foreach (SimpleList<Durability> list in objectsByName.Values)
+            {
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (list[i].BrokenState == state)
+                    {
+                        count++;
+                    }
+                }
+            }
+            return count;
+        }
+
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (KeyValuePair<string, SimpleList<Durability>> entry in objectsByName)
+            {
+                for (int i = 0; i < entry.Value.Count; i++)
+                {
+                    Durability durability = entry.Value[i];
+                    writer.WriteStartElement(OBJECT);
+                    writer.WriteAttributeString("Id", entry.Key);
+                    writer.WriteAttributeString("X", durability.ObjectData.MinPos.x.ToString());
+                    writer.WriteAttributeString("Y", durability.ObjectData.MinPos.y.ToString());
+                    writer.WriteAttributeString("Durability", durability.CurrentDurability.ToString());
+                    writer.WriteEndElement();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs after the objects are loaded; an entry whose object is not there is dropped.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                if (child.TagName != OBJECT || !objectsByName.TryGetValue(child.GetAttribute("Id"), out SimpleList<Durability> list))
+                {
+                    continue;
+                }
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (list[i].ObjectData.MinPos.x == child.GetAttributeAsInt("X") && list[i].ObjectData.MinPos.y == child.GetAttributeAsInt("Y"))
+                    {
+                        list[i].CurrentDurability = child.GetAttributeAsInt("Durability");
+                    }
+                }
+            }
+        }
+    }
+}
