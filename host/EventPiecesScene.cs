@@ -27,7 +27,7 @@ namespace Host
             var principals = Scene.Create("SpecialPrincipalHandler", root.transform);
             Scene.Add<SpecialPrincipalHandler>(principals, "principals", new[] {
                 Principal("Regular", null, "PrincipalMaleBody", "TeacherMaleHead", "GenericMaleFace"),
-                Principal("Strict", null, "PrincipalFemaleBody", null, null),
+                Principal("Strict", null, "PrincipalFemaleBodyDown", null, null),
                 Principal("Celebrity", "CelebrityPrincipal", null, null, null) });
             principals.SetActive(true);
 

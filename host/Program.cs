@@ -75,7 +75,9 @@ namespace Host
             Directory.CreateDirectory(persistentDataPath);
             // The local Steam client: its workshop items, installed content and achievements.
             Steamworks.LocalSteam.folder = Path.Combine(persistentDataPath, "Steam");
-            // The engine makes the default ECS world before the first scene loads.
+            // The engine loads the game's scripts, then makes the default ECS world from their
+            // systems before the first scene loads.
+            _ = typeof(GameSignals).Assembly;
             Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
         }
 
@@ -292,6 +294,10 @@ namespace Host
             else if (transform.GetComponent<InputField>() is InputField input)
             {
                 Debug.Log(transform.gameObject.name + ": " + input.text);
+            }
+            else if (transform.GetComponent<ColoredValueBar>() is ColoredValueBar bar)
+            {
+                Debug.Log(transform.gameObject.name + ": " + bar.Value.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + " of " + bar.MaxValue);
             }
             else if (transform.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
             {

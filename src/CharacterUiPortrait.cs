@@ -27,6 +27,8 @@ namespace Game
         public void UpdateDisplayAsUniqueCharacter(string bodySpriteId)
         {
             body.sprite = CharacterSpritesManager.GetSprite(bodySpriteId);
+            UpdatePart(head, null);
+            UpdatePart(face, null);
         }
 
         /// <summary>
