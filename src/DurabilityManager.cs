@@ -24,6 +24,12 @@ namespace Game
 
         private readonly Dictionary<string, SimpleList<Durability>> objectsByName = new Dictionary<string, SimpleList<Durability>>();
 
+        /// <summary>
+        /// The loaded durability of each object (by kind and lower corner) that is not placed
+        /// yet: the save is read before the objects are.
+        /// </summary>
+        private readonly Dictionary<string, int> loaded = new Dictionary<string, int>();
+
         protected override void Awake()
         {
             base.Awake();
@@ -52,6 +58,10 @@ namespace Game
                 var durability = new Durability(objectData.TileData.Durability);
                 objectData.AddComponent(durability);
                 list.Add(durability);
+                if (loaded.Remove(Key(objectData.TileData.Id, objectData.MinPos.x, objectData.MinPos.y), out int value))
+                {
+                    durability.CurrentDurability = value;
+                }
             }
         }
 
@@ -99,24 +109,20 @@ namespace Game
         }
 
         /// <summary>
-        /// Runs after the objects are loaded; an entry whose object is not there is dropped.
+        /// Runs before the objects are loaded: each keeps its durability as it is placed again.
         /// </summary>
         public override void Deserialize(SimpleXmlNode node)
         {
+            loaded.Clear();
             foreach (SimpleXmlNode child in node.Children)
             {
-                if (child.TagName != OBJECT || !objectsByName.TryGetValue(child.GetAttribute("Id"), out SimpleList<Durability> list))
+                if (child.TagName == OBJECT)
                 {
-                    continue;
-                }
-                for (int i = 0; i < list.Count; i++)
-                {
-                    if (list[i].ObjectData.MinPos.x == child.GetAttributeAsInt("X") && list[i].ObjectData.MinPos.y == child.GetAttributeAsInt("Y"))
-                    {
-                        list[i].CurrentDurability = child.GetAttributeAsInt("Durability");
-                    }
+                    loaded[Key(child.GetAttribute("Id"), child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y"))] = child.GetAttributeAsInt("Durability");
                 }
             }
         }
+
+        private static string Key(string id, int x, int y) => id + " " + x + " " + y;
     }
 }

@@ -134,19 +134,26 @@ namespace Game.Tests
         {
             PassSplash();
             Execute("object Fax 10 10", "object Fax 12 10");
-            var faxes = DurabilityManager.GET_OBJECTS_WITH_DURABILITY.Execute("Fax").Value;
-            faxes[1].ForceBreak();
+            DurabilityManager.GET_OBJECTS_WITH_DURABILITY.Execute("Fax").Value[1].ForceBreak();
             Execute("click SpecialPrincipalHandler.SelectNext");
             var durability = Find<DurabilityManager>();
             var principals = Find<SpecialPrincipalHandler>();
             string durabilitySave = Save(durability), principalSave = Save(principals);
-            faxes[1].CurrentDurability = 100;
             principals.SelectNext();
 
+            // A load reads the durability, then places the objects again.
+            foreach (var tile in new[] { TileUtils.ResolveTile(10, 10), TileUtils.ResolveTile(12, 10) })
+            {
+                GameSignals.REMOVE_OBJECT.ClearParameters();
+                GameSignals.REMOVE_OBJECT.AddParameter("ObjectData", tile.GetItem("Objects").ObjectData);
+                GameSignals.REMOVE_OBJECT.Dispatch();
+            }
+            Assert.Equal(0, GameQueries.GET_BROKEN_OBJECTS_COUNT.Execute());
             durability.Deserialize(SimpleXmlReader.Read(durabilitySave).Children[0]);
             principals.Deserialize(SimpleXmlReader.Read(principalSave).Children[0]);
+            Execute("object Fax 12 10", "object Fax 10 10");
             Assert.Equal(1, GameQueries.GET_BROKEN_OBJECTS_COUNT.Execute());
-            Assert.Equal(DurabilityState.BROKEN, faxes[1].BrokenState);
+            Assert.Equal(DurabilityState.BROKEN, TileUtils.ResolveTile(12, 10).GetItem("Objects").ObjectData.GetComponent<Durability>().BrokenState);
             Assert.Equal("Strict", GameQueriesSpecialPrincipal.GET_SPECIAL_PRINCIPAL_ITEM.Execute().PrincipalName);
             Assert.False(DurabilityManager.GET_OBJECTS_WITH_DURABILITY.Execute("Easel").HasValue);
         }
