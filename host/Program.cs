@@ -17,7 +17,7 @@ namespace Host
     ///   wait SECONDS               runs the player loop for that much game time
     ///   click COMPONENT.METHOD     a click on a button bound to that method
     ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
-    ///   pointer enter|exit|click OBJECT   the pointer entering, leaving or clicking the active object of that name
+    ///   pointer enter|exit|click OBJECT   the pointer entering, leaving or clicking the active object of that name (or path, Option2/Select)
     ///   signal NAME                a HUD click that dispatches that parameterless signal
     ///   signal NAME X Y            a click of the zone edit tool on tile (X, Y): NAME with the zone there
     ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
