@@ -17,14 +17,14 @@ namespace Host
     ///   wait SECONDS               runs the player loop for that much game time
     ///   click COMPONENT.METHOD     a click on a button bound to that method
     ///   press KEY_OR_ACTION        a key (KeyCode) or a Rewired action pressed for one frame
-    ///   pointer enter|exit|click OBJECT   the pointer entering, leaving or clicking the active object of that name
+    ///   pointer enter|exit|click OBJECT   the pointer entering, leaving or clicking the active object of that name (or path, Option2/Select)
     ///   signal NAME                a HUD click that dispatches that parameterless signal
     ///   signal NAME X Y            a click of the zone edit tool on tile (X, Y): NAME with the zone there
     ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
     ///   zone TYPE X1 Y1 X2 Y2      a drag of the zone tool: creates a zone of that type over the tiles
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
-    ///   show COMPONENT             prints the labels and fields of that component's panel (what the screen shows)
+    ///   show COMPONENT             prints the labels, fields and pictures of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
     ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
     ///   mode NAME [ITEM]           a HUD tool button: picks the pointer mode, with the item it places or zones
@@ -76,7 +76,9 @@ namespace Host
             Directory.CreateDirectory(persistentDataPath);
             // The local Steam client: its workshop items, installed content and achievements.
             Steamworks.LocalSteam.folder = Path.Combine(persistentDataPath, "Steam");
-            // The engine makes the default ECS world before the first scene loads.
+            // The engine loads the game's scripts, then makes the default ECS world from their
+            // systems before the first scene loads.
+            _ = typeof(GameSignals).Assembly;
             Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
         }
 
@@ -300,6 +302,18 @@ namespace Host
             else if (transform.GetComponent<InputField>() is InputField input)
             {
                 Debug.Log(transform.gameObject.name + ": " + input.text);
+            }
+            else if (transform.GetComponent<ColoredValueBar>() is ColoredValueBar bar)
+            {
+                Debug.Log(transform.gameObject.name + ": " + bar.Value.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + " of " + bar.MaxValue);
+            }
+            else if (transform.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
+            {
+                Debug.Log(transform.gameObject.name + ": " + image.sprite.name);
+            }
+            else if (transform.GetComponent<RawImage>() is RawImage rawImage && rawImage.enabled && rawImage.texture != null)
+            {
+                Debug.Log(transform.gameObject.name + ": " + rawImage.texture.name);
             }
             for (int i = 0; i < transform.childCount; i++)
             {
