@@ -34,6 +34,10 @@ namespace Host
             Scene.Add<SignalIntegrityHandler>(garbage);
             Fields(garbage, Scene.Add<GarbageZoneDetailsHandler>(garbage), "garbageBagsCount", "dumpstersCount", "nameInputField");
             garbage.SetActive(true);
+            var recycling = Scene.Create("RecyclingZoneDetailsHandler", root.transform);
+            Scene.Add<SignalIntegrityHandler>(recycling);
+            Fields(recycling, Scene.Add<RecyclingZoneDetailsHandler>(recycling), "requiredObjectsHandler", "recyclablesBagsCount", "recyclingBinsCount", "recyclablesValue", "nameField");
+            recycling.SetActive(true);
             Panel<LawyerOfficeDetailsPanel>(root, "requiredObjectsHandler", "electricityCostLabel");
             Panel<LibraryDetailsPanel>(root, "requiredObjectsHandler", "nameField");
             Panel<MusicRoomDetailsPanel>(root, "requiredObjectsHandler", "nameField");

@@ -178,5 +178,14 @@ namespace Game
         public static readonly Query<int, bool> IS_LUNCH_AT_HOUR = new Query<int, bool>();
         public static readonly Query<YearLevelAndHour, bool> IS_RECESS_AT_HOUR_FOR_YEAR_LEVEL = new Query<YearLevelAndHour, bool>();
         public static readonly Query<YearLevelAndHour, bool> IS_LUNCH_AT_HOUR_FOR_YEAR_LEVEL = new Query<YearLevelAndHour, bool>();
+
+        // Sanitation
+        public static readonly Query<object, int> GET_PEE_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_FECES_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_TRASH_BAG_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_CIGARETTE_BUTT_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_FOOD_WASTE_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_RECYCLABLES_BAGS_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_RECYCLABLES_BAGS_IN_ZONE_VALUE = new Query<object, int>();
     }
 }

@@ -553,6 +553,12 @@ namespace Game
         public static readonly Signal CLOSE_TRAINING_RESULTS = new Signal("CloseTrainingResults");
         public static readonly Signal TEACHER_TRAINING_REVIEWED = new Signal("TeacherTrainingReviewed");
 
+        // Sanitation
+        public static readonly Signal OPEN_SANITATION_REPORT = new Signal("OpenSanitationReport");
+        public static readonly Signal INSTANCE_ADDED = new Signal("InstanceAdded");
+        public static readonly Signal INSTANCE_REMOVED = new Signal("InstanceRemoved");
+        public static readonly Signal TOGGLE_OFF_REPORTS_PANEL = new Signal("ToggleOffReportsPanel");
+
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is
         /// named in the scene.

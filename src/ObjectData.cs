@@ -30,6 +30,11 @@ namespace Game
         public string Layer => TileData.TileLayer;
 
         /// <summary>
+        /// The object's view in the world, which ObjectsManager makes as the object is placed.
+        /// </summary>
+        public TileItemView View { get; set; }
+
+        /// <summary>
         /// Whether it is the worker task that marks an object to be taken down (dismantled): a
         /// task whose data says so ("Dismantle"), rather than one that builds.
         /// </summary>
@@ -57,6 +62,11 @@ namespace Game
                 }
             }
             return null;
+        }
+
+        public Common.Option<T> GetComponentAsOption<T>() where T : ObjectDataClassAdapter
+        {
+            return Common.Option<T>.AsOption(GetComponent<T>());
         }
     }
 }

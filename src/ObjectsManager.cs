@@ -64,6 +64,7 @@ namespace Game
                     tile?.SetItem(new TileItem(objectData, tile));
                 }
             }
+            objectData.View = TileItemView.Create(grid.GetTile(objectData.MinPos)?.GetItem(tileData.TileLayer), transform);
 
             Signal signal = GameSignals.OBJECT_ADDED;
             signal.ClearParameters();
@@ -91,6 +92,10 @@ namespace Game
                 return;
             }
             counts[objectData.TileData.Id]--;
+            if (objectData.View != null)
+            {
+                Destroy(objectData.View.gameObject);
+            }
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
             {

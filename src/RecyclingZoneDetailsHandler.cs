@@ -25,7 +25,7 @@ namespace Game
 
         IOptionMatcher<Zone> zoneDetailsMatcher;
 
-        Option<Zone> selectedZone = Option<Zone>.None();
+        Option<Zone> selectedZone = Option<Zone>.NONE;
 
         protected override void Awake()
         {

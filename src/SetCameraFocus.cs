@@ -11,6 +11,10 @@ namespace Game
         public readonly Vector3 position;
         public readonly Maybe<float> orthoSize;
 
+        public SetCameraFocus(Vector3 position) : this(position, Maybe<float>.Nothing)
+        {
+        }
+
         public SetCameraFocus(Vector3 position, Maybe<float> orthoSize)
         {
             this.position = position;

@@ -17,5 +17,7 @@ namespace Game
         public Tile Tile { get; }
 
         public TileItemStaticData Data => ObjectData.TileData;
+
+        public Common.Math.IntVector2 Position => Tile.Position;
     }
 }

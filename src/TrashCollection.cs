@@ -11,6 +11,8 @@ namespace Game
     /// GET_TRASH_BAG_FEE answers what the trash bags on the truck cost to take (TrashBagFee
     /// each) and GET_ACTUAL_RECYCLABLES_BAGS_VALUE what its recyclables sell for
     /// (RecyclablesBagValue each), until the truck leaves and the next load starts empty.
+    /// GET_RECYCLABLES_BAGS_COUNT and GET_RECYCLABLES_BAGS_IN_ZONE_VALUE answer the bags waiting in
+    /// the recycling zones and what they will sell for.
     /// </summary>
     public class TrashCollection : SignalHandlerAcademiaComponent
     {
@@ -31,6 +33,8 @@ namespace Game
             AddSignalListener(GameSignals.TRASH_TRUCK_LEFT, OnTruckLeft);
             GameQueries.GET_TRASH_BAG_FEE.RegisterProvider(_ => trashBagCount * TRASH_BAG_FEE.Value);
             GameQueries.GET_ACTUAL_RECYCLABLES_BAGS_VALUE.RegisterProvider(_ => recyclablesBagCount * RECYCLABLES_BAG_VALUE.Value);
+            GameQueries.GET_RECYCLABLES_BAGS_COUNT.RegisterProvider(_ => CountBags(ZoneType.RECYCLING_ZONE.Id, RECYCLABLES_BAG));
+            GameQueries.GET_RECYCLABLES_BAGS_IN_ZONE_VALUE.RegisterProvider(_ => CountBags(ZoneType.RECYCLING_ZONE.Id, RECYCLABLES_BAG) * RECYCLABLES_BAG_VALUE.Value);
         }
 
         private void OnCollectionStarted(ISignalParameters parameters)
@@ -43,6 +47,20 @@ namespace Game
         {
             trashBagCount = 0;
             recyclablesBagCount = 0;
+        }
+
+        /// <summary>
+        /// How many bags of the kind lie in the zones of the type, which the truck will take.
+        /// </summary>
+        private static int CountBags(string zoneType, string bagName)
+        {
+            int count = 0;
+            SimpleList<Zone> zones = ZoneUtils.GetZonesOfType(zoneType);
+            for (int i = 0; i < zones.Count; i++)
+            {
+                count += zones[i].GetObjects(bagName)?.Count ?? 0;
+            }
+            return count;
         }
 
         /// <summary>

@@ -326,9 +326,9 @@ namespace Game.Tests
             };
             foreach (ScenarioGoal goal in goals)
             {
-                // The students' and classrooms' owners answer for delinquents and class sizes: a
-                // school without students or classrooms meets those goals.
-                if (goal is DelinquentsLessThanOrEqual or MaximumClassSize or MinimumClassSize)
+                // The students', classrooms', dirt's and litter's owners answer for delinquents, class
+                // sizes, dirt and litter: a school without students, classrooms or mess meets those goals.
+                if (goal is DelinquentsLessThanOrEqual or MaximumClassSize or MinimumClassSize or DirtLessThanOrEqual or LitterLessThanOrEqual)
                 {
                     Assert.True(goal.IsMet);
                     continue;
