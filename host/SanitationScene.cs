@@ -43,7 +43,101 @@ namespace Host
                 "rootDisplay", debugRoot,
                 "label", Scene.Child<Text>(debugRoot, "Label"));
             pointerDebug.SetActive(true);
+            ClassroomsReport(root).SetActive(true);
             return root;
+        }
+
+        private static readonly string[] SUBJECTS = { "Math", "Science", "History", "Language", "Art", "Pe" };
+
+        /// <summary>
+        /// The classrooms report: a header button for each of its sorts, a pooled row for each
+        /// classroom, the empty row and the averages footer.
+        /// </summary>
+        private static GameObject ClassroomsReport(GameObject root)
+        {
+            var report = Scene.Create("ClassroomsReport", root.transform);
+            var grid = Scene.Create("Grid", report.transform);
+            grid.SetActive(true);
+            var empty = Scene.Child<Text>(grid, "EmptyRow");
+            empty.text = "No classrooms";
+            var footer = Scene.Create("Footer", grid.transform);
+            footer.SetActive(true);
+            var icons = new Sprite[4];
+            for (int i = 0; i < icons.Length; i++)
+            {
+                icons[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            }
+            var fields = new object[]
+            {
+                "viewRoot", report, "gridContentRoot", (RectTransform)grid.transform,
+                "emptyRow", (RectTransform)empty.transform, "footerRow", (RectTransform)footer.transform,
+                "pool", Scene.Add<PrefabManager>(report, "prefabs", new[] { ClassroomRowPrefab() }), "yearIcons", icons,
+                "averageClassSizeLabel", Scene.Child<Text>(footer, "AverageClassSize"),
+                "averageSeatsLabel", Scene.Child<Text>(footer, "AverageSeats"),
+                "averageTeachingBonusLabel", Scene.Child<Text>(footer, "AverageTeachingBonus"),
+                "totalDetentionLabel", Scene.Child<Text>(footer, "TotalDetention"),
+            };
+            foreach (string subject in SUBJECTS)
+            {
+                fields = Append(fields, "average" + subject + "Label", AbilityDisplay(footer, "Average" + subject));
+            }
+            var handler = Scene.Add<ClassroomsReportHandler>(report, fields);
+            string[] sorts = { "YearLevel", "ClassName", "ClassSize", "TeachingBonus", "Math", "Science", "History", "Language", "Art", "Pe", "Detention" };
+            for (int i = 0; i < sorts.Length; i++)
+            {
+                Scene.Child<Button>(report, "SortBy" + sorts[i]).onClick.AddPersistentListener(handler, "Sort", i);
+            }
+            return report;
+        }
+
+        private static ClassroomReportTeacherAbilityDisplay AbilityDisplay(GameObject parent, string name)
+        {
+            var display = Scene.Create(name, parent.transform);
+            var values = Scene.Create("Values", display.transform);
+            values.SetActive(true);
+            var component = Scene.Add<ClassroomReportTeacherAbilityDisplay>(display,
+                "valuesRoot", values,
+                "noTeacherLabel", Scene.Child<Text>(display, name + "NoTeacher"),
+                "original", Scene.Child<Text>(values, name + "Original"),
+                "modified", Scene.Child<Text>(values, name + "Modified"));
+            display.SetActive(true);
+            return component;
+        }
+
+        /// <summary>
+        /// A classroom's row: year icon, name field, size, seats, teaching bonus, the teacher's
+        /// ability per subject, the detention toggle with its lock and tooltip, and the focus and
+        /// transfer buttons.
+        /// </summary>
+        private static GameObject ClassroomRowPrefab()
+        {
+            var prefab = Scene.Create("ClassroomReportGridRow");
+            prefab.AddComponent<SwarmItem>();
+            var transfer = Scene.Child<Button>(prefab, "Transfer");
+            var lockObject = Scene.Create("DetentionLock", prefab.transform);
+            var fields = new object[]
+            {
+                "yearIcon", Scene.Child<Image>(prefab, "YearIcon"),
+                "classNameField", Scene.Child<InputField>(prefab, "ClassName"),
+                "classSizeLabel", Scene.Child<Text>(prefab, "ClassSize"),
+                "seatsLabel", Scene.Child<Text>(prefab, "Seats"),
+                "teachingBonusLabel", Scene.Child<Text>(prefab, "TeachingBonus"),
+                "detentionToggle", Scene.Child<Toggle>(prefab, "Detention"),
+                "detentionLock", lockObject,
+                "detentionTooltipDispatcher", Scene.Add<PointerFollowingTooltipDispatcher>(lockObject, "titleTermId", "Detention", "bodyTermId", "ClassroomReport/DetentionLocked"),
+                "transferButtonLockItem", transfer.gameObject.AddComponent<UiLockItem>(),
+                "transferButtonHighlightItem", transfer.gameObject.AddComponent<UiHighlightItem>(),
+            };
+            foreach (string subject in SUBJECTS)
+            {
+                fields = Append(fields, char.ToLower(subject[0]) + subject.Substring(1) + "AbilityDisplay", AbilityDisplay(prefab, subject));
+            }
+            var row = Scene.Add<ClassroomReportGridRow>(prefab, fields);
+            Scene.Child<Button>(prefab, "Focus").onClick.AddPersistentListener(row, "FocusClassroom");
+            transfer.onClick.AddPersistentListener(row, "OpenTransferClassroom");
+            ((InputField)fields[3]).onEndEdit.AddPersistentListener(row, "ClassName");
+            ((Toggle)fields[11]).onValueChanged.AddPersistentListener(row, "ToggleDetention");
+            return prefab;
         }
 
         private static object[] Append(object[] fields, string name, object value)

@@ -321,6 +321,8 @@ namespace Game
             }
         }
 
+        public Option<Classroom> Classroom => classroom;
+
         public int CachedClassSize
         {
             get => cachedClassSize;

@@ -122,6 +122,66 @@ namespace Game.Tests
             Assert.Equal("Bins", zone.Name);
         }
 
+        private static void Execute(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Host.Program.Execute(line);
+            }
+        }
+
+        private static Classroom BuildClassroom(int x, int y, int chairs)
+        {
+            Execute($"zone ClassroomZone {x} {y} {x + 5} {y + 5}");
+            for (int i = 0; i < chairs; i++)
+            {
+                Execute($"object StudentChair {x + i} {y}");
+            }
+            Execute($"object OfficeTable {x} {y + 3}", $"object Chalkboard {x} {y + 5}");
+            return ClassroomManager.GetClassroomWithZoneId(TileUtils.ResolveTile(x, y).Zone.Id);
+        }
+
+        /// <summary>Each shown row as "name size seats math", top to bottom.</summary>
+        private static string[] ClassroomRows()
+        {
+            var grid = Get<RectTransform>(Find<ClassroomsReportHandler>(), "gridContentRoot");
+            return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<ClassroomReportGridRow>())
+                .Where(row => row != null && row.gameObject.activeSelf)
+                .Select(row => $"{Get<InputField>(row, "classNameField").text} {Get<Text>(row, "classSizeLabel").text} {Get<Text>(row, "seatsLabel").text} {row.GetModifiedAbility("Math")}").ToArray();
+        }
+
+        [Fact]
+        public void ClassroomsReportSortsItsRowsKeepsThemCurrentAndAveragesThemInItsFooter()
+        {
+            Execute("signal DESERIALIZATION_DONE");
+            Classroom big = BuildClassroom(150, 8, 3);
+            Classroom small = BuildClassroom(150, 20, 1);
+            Execute("mode OpenHireTeacher", "pointer click HireSelectedTeacher");
+            Teacher teacher = Find<Teacher>();
+            teacher.AssignedDepartment = "Math";
+            Execute("AddStudents 1 4", "signal UPDATE_SCHEDULE", "wait 0.1", "signal OPEN_CLASSROOM_REPORT");
+
+            var report = Find<ClassroomsReportHandler>();
+            int ability = teacher.Abilities.GetAbility("Math").PointWithBonus;
+            Assert.Equal(new[] { $"{big.Name} 3 3 {ability + big.TeachingBonus}", $"{small.Name} 1 1 {ability + small.TeachingBonus}" }, ClassroomRows());
+            Assert.Equal(("2", "2"), (Label(report, "averageClassSizeLabel"), Label(report, "averageSeatsLabel")));
+            Assert.Equal(Mathf.RoundToInt((2 * ability + big.TeachingBonus + small.TeachingBonus) / 2f), Get<ClassroomReportTeacherAbilityDisplay>(report, "averageMathLabel").ModifiedValue);
+            Assert.False(Get<ClassroomReportTeacherAbilityDisplay>(report, "averageArtLabel").HasTeacher);
+
+            // The class size's column sorts ascending, and a second click turns it over.
+            report.Sort(2);
+            Assert.StartsWith(small.Name, ClassroomRows()[0]);
+            report.Sort(2);
+            Assert.StartsWith(big.Name, ClassroomRows()[0]);
+
+            // The row's detention toggle counts in the footer; a removed classroom's row goes.
+            Engine.FindObjectsOfType<ClassroomReportGridRow>().First(row => row.Classroom.IsSome).ToggleDetention = true;
+            Assert.Equal("1", Label(report, "totalDetentionLabel"));
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(big.ZoneId, ZoneType.CLASS.Id));
+            Assert.Single(ClassroomRows());
+            Assert.Equal("1", Label(report, "averageSeatsLabel"));
+        }
+
         /// <summary>
         /// A level raises the dirt to the level's value and never lowers it, an amount adds to it,
         /// overwrite replaces it; the dirt and the containers' content are saved and loaded.

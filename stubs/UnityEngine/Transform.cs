@@ -74,6 +74,15 @@ namespace UnityEngine
             }
         }
 
+        public void SetAsFirstSibling()
+        {
+            if (parentTransform != null)
+            {
+                parentTransform.children.Remove(this);
+                parentTransform.children.Insert(0, this);
+            }
+        }
+
         public void SetAsLastSibling()
         {
             if (parentTransform != null)
