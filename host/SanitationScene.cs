@@ -37,14 +37,86 @@ namespace Host
             report.SetActive(true);
 
             var pointerDebug = Scene.Create("PointerDebug", root.transform);
-            var debugRoot = Scene.Create("Root", pointerDebug.transform);
+            var debugRoot = Scene.Create("PointerDebugRoot", pointerDebug.transform);
             Scene.Add<PointerDebugDisplay>(pointerDebug,
                 "referenceCameraName", BuildingScene.WORLD_CAMERA,
                 "rootDisplay", debugRoot,
-                "label", Scene.Child<Text>(debugRoot, "Label"));
+                "label", Scene.Child<Text>(debugRoot, "PointerDebugLabel"));
             pointerDebug.SetActive(true);
             ClassroomsReport(root).SetActive(true);
+            EvaluationReportCard(root);
             return root;
+        }
+
+        /// <summary>The leagues of the ranking, best first, with the lowest rank each holds.</summary>
+        public static readonly (string name, int lowestRank)[] LEAGUES = { ("Gold", 10), ("Silver", 25), ("Bronze", 50) };
+
+        /// <summary>
+        /// The ranking with its leagues and the rival school, the evaluation's owner, the year-end
+        /// evaluation's colours, and the report card, which opens on OPEN_GAMEPLAY_EVALUATION_PANEL.
+        /// </summary>
+        private static void EvaluationReportCard(GameObject root)
+        {
+            var ranking = Scene.Create("SchoolRankingHandler", root.transform);
+            var leagues = new LeagueEntry[LEAGUES.Length];
+            for (int i = 0; i < leagues.Length; i++)
+            {
+                leagues[i] = new LeagueEntry();
+                Engine.SetField(leagues[i], "leagueName", LEAGUES[i].name);
+                Engine.SetField(leagues[i], "lowestRank", LEAGUES[i].lowestRank);
+                Engine.SetField(leagues[i], "leagueIcon", Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)));
+            }
+            var rankHandler = Scene.Add<SchoolRankHandler>(ranking, "leagues", leagues);
+            var rival = Scene.Add<RivalSchoolManager>(ranking);
+            ranking.SetActive(true);
+            var evaluation = Scene.Create("MainHUDEvaluationManager", root.transform);
+            var evaluationHandler = Scene.Add<EvaluationPanelHandler>(evaluation);
+            evaluation.SetActive(true);
+            var yearEnd = Scene.Create("YearEndEvaluationPanel", root.transform);
+            var yearEndHandler = Scene.Add<YearEndEvaluationPanelHandler>(yearEnd);
+            yearEnd.SetActive(true);
+
+            var card = Scene.Create("EvaluationReportCard", root.transform);
+            var frame = Scene.Create("Frame", card.transform);
+            var panel = Scene.Add<GuiPanelHandler>(card, "root", frame, "openSignal", GameSignals.OPEN_GAMEPLAY_EVALUATION_PANEL.Name);
+            var close = Scene.Child<Button>(frame, "CloseReportCard");
+            close.onClick.AddPersistentListener(panel, "Close");
+            var fields = new object[]
+            {
+                "leagueImage", Scene.Child<Image>(frame, "LeagueIcon"), "closeButton", close,
+                "evaluationPanelHandler", evaluationHandler, "yearEndEvaluationPanelHandler", yearEndHandler,
+                "schoolRankHandler", rankHandler, "rivalSchoolManager", rival,
+            };
+            foreach (string label in new[] { "schoolName", "schoolMotto", "passingRateGrade", "cleanlinessGrade", "delinquencyGrade", "graduatePedigreeGrade", "finalGrade", "league", "schoolRank", "rankChange", "rivalRank", "interestedStudents" })
+            {
+                fields = Append(fields, label, Scene.Child<Text>(frame, char.ToUpper(label[0]) + label.Substring(1)));
+            }
+            var levels = new YearLevelResultDisplay[YearLevel.ALL.Length];
+            for (int i = 0; i < levels.Length; i++)
+            {
+                levels[i] = ResultDisplay(frame, YearLevel.ALL[i].Level.ToString());
+            }
+            var subjects = new OverallStudentSubjectDisplay[Subject.ALL.Length];
+            for (int i = 0; i < subjects.Length; i++)
+            {
+                var subject = Scene.Create("Subject" + (i + 1), frame.transform);
+                subjects[i] = Scene.Add<OverallStudentSubjectDisplay>(subject,
+                    "nameLabel", Scene.Child<Text>(subject, "Subject" + (i + 1) + "Name"),
+                    "valueLabel", Scene.Child<Text>(subject, "Subject" + (i + 1) + "Result"));
+            }
+            fields = Append(Append(Append(fields, "yearLevelResultDisplays", levels), "totalResultsDisplay", ResultDisplay(frame, "Total")), "subjectDisplays", subjects);
+            Scene.Add<GameplayEvaluationReportCard>(card, fields);
+            card.SetActive(true);
+        }
+
+        private static YearLevelResultDisplay ResultDisplay(GameObject frame, string name)
+        {
+            var display = Scene.Create("Results" + name, frame.transform);
+            display.SetActive(true);
+            return Scene.Add<YearLevelResultDisplay>(display,
+                "passedLabel", Scene.Child<Text>(display, "Passed" + name),
+                "failedLabel", Scene.Child<Text>(display, "Failed" + name),
+                "leftLabel", Scene.Child<Text>(display, "Left" + name));
         }
 
         private static readonly string[] SUBJECTS = { "Math", "Science", "History", "Language", "Art", "Pe" };
@@ -113,16 +185,16 @@ namespace Host
         {
             var prefab = Scene.Create("ClassroomReportGridRow");
             prefab.AddComponent<SwarmItem>();
-            var transfer = Scene.Child<Button>(prefab, "Transfer");
-            var lockObject = Scene.Create("DetentionLock", prefab.transform);
+            var transfer = Scene.Child<Button>(prefab, "ReportTransfer");
+            var lockObject = Scene.Create("ReportDetentionLock", prefab.transform);
             var fields = new object[]
             {
-                "yearIcon", Scene.Child<Image>(prefab, "YearIcon"),
-                "classNameField", Scene.Child<InputField>(prefab, "ClassName"),
-                "classSizeLabel", Scene.Child<Text>(prefab, "ClassSize"),
-                "seatsLabel", Scene.Child<Text>(prefab, "Seats"),
-                "teachingBonusLabel", Scene.Child<Text>(prefab, "TeachingBonus"),
-                "detentionToggle", Scene.Child<Toggle>(prefab, "Detention"),
+                "yearIcon", Scene.Child<Image>(prefab, "ReportYearIcon"),
+                "classNameField", Scene.Child<InputField>(prefab, "ReportClassName"),
+                "classSizeLabel", Scene.Child<Text>(prefab, "ReportClassSize"),
+                "seatsLabel", Scene.Child<Text>(prefab, "ReportSeats"),
+                "teachingBonusLabel", Scene.Child<Text>(prefab, "ReportTeachingBonus"),
+                "detentionToggle", Scene.Child<Toggle>(prefab, "ReportDetention"),
                 "detentionLock", lockObject,
                 "detentionTooltipDispatcher", Scene.Add<PointerFollowingTooltipDispatcher>(lockObject, "titleTermId", "Detention", "bodyTermId", "ClassroomReport/DetentionLocked"),
                 "transferButtonLockItem", transfer.gameObject.AddComponent<UiLockItem>(),
@@ -130,10 +202,10 @@ namespace Host
             };
             foreach (string subject in SUBJECTS)
             {
-                fields = Append(fields, char.ToLower(subject[0]) + subject.Substring(1) + "AbilityDisplay", AbilityDisplay(prefab, subject));
+                fields = Append(fields, char.ToLower(subject[0]) + subject.Substring(1) + "AbilityDisplay", AbilityDisplay(prefab, "Report" + subject));
             }
             var row = Scene.Add<ClassroomReportGridRow>(prefab, fields);
-            Scene.Child<Button>(prefab, "Focus").onClick.AddPersistentListener(row, "FocusClassroom");
+            Scene.Child<Button>(prefab, "ReportFocus").onClick.AddPersistentListener(row, "FocusClassroom");
             transfer.onClick.AddPersistentListener(row, "OpenTransferClassroom");
             ((InputField)fields[3]).onEndEdit.AddPersistentListener(row, "ClassName");
             ((Toggle)fields[11]).onValueChanged.AddPersistentListener(row, "ToggleDetention");
@@ -161,10 +233,10 @@ namespace Host
         {
             var prefab = Scene.Create(typeof(T).Name);
             prefab.AddComponent<SwarmItem>();
-            var bar = Scene.Child<ColoredValueBar>(prefab, "FreeSpace");
-            Engine.SetField(bar, "fill", Scene.Child<Image>(bar.gameObject, "Fill"));
-            var row = Scene.Add<T>(prefab, "progressBar", bar, "objectName", Scene.Child<Text>(prefab, "Position"));
-            Scene.Child<Button>(prefab, "Focus").onClick.AddPersistentListener(row, "FocusObject");
+            var bar = Scene.Child<ColoredValueBar>(prefab, "TrashFreeSpace");
+            Engine.SetField(bar, "fill", Scene.Child<Image>(bar.gameObject, "TrashFreeSpaceFill"));
+            var row = Scene.Add<T>(prefab, "progressBar", bar, "objectName", Scene.Child<Text>(prefab, "TrashPosition"));
+            Scene.Child<Button>(prefab, "FocusTrash").onClick.AddPersistentListener(row, "FocusObject");
             return prefab;
         }
     }

@@ -558,6 +558,8 @@ namespace Game
         public static readonly Signal INSTANCE_ADDED = new Signal("InstanceAdded");
         public static readonly Signal INSTANCE_REMOVED = new Signal("InstanceRemoved");
         public static readonly Signal TOGGLE_OFF_REPORTS_PANEL = new Signal("ToggleOffReportsPanel");
+        public static readonly Signal OPEN_GAMEPLAY_EVALUATION_PANEL = new Signal("OpenGameplayEvaluationPanel");
+        public static readonly Signal OPEN_GAMEPLAY_EVALUATION_PANEL_HIDE_CLOSE_BUTTON = new Signal("OpenGameplayEvaluationPanelHideCloseButton");
 
         /// <summary>
         /// The signal of that name (as its constructor names it), for components whose signal is

@@ -20,5 +20,12 @@ namespace Game
         /// The pet body data id of the school's pet, as chosen for a new game; empty until then.
         /// </summary>
         public string PetDataId { get; set; }
+
+        /// <summary>
+        /// The school's name and motto, as the player names the school; empty until then.
+        /// </summary>
+        public string Name { get; set; } = "";
+
+        public string Motto { get; set; } = "";
     }
 }

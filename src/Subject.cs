@@ -5,20 +5,26 @@ namespace Game
     /// </summary>
     public class Subject
     {
-        public static readonly Subject LANGUAGE = new Subject("Language");
-        public static readonly Subject MATH = new Subject("Math");
-        public static readonly Subject SCIENCE = new Subject("Science");
-        public static readonly Subject ART = new Subject("Art");
-        public static readonly Subject HISTORY = new Subject("History");
-        public static readonly Subject PE = new Subject("PE");
+        public static readonly Subject LANGUAGE = new Subject("Language", 1);
+        public static readonly Subject MATH = new Subject("Math", 2);
+        public static readonly Subject SCIENCE = new Subject("Science", 3);
+        public static readonly Subject ART = new Subject("Art", 4);
+        public static readonly Subject HISTORY = new Subject("History", 5);
+        public static readonly Subject PE = new Subject("PE", 6);
 
         public static readonly Subject[] ALL = { LANGUAGE, MATH, SCIENCE, ART, HISTORY, PE };
 
         public readonly string textId;
 
-        private Subject(string textId)
+        /// <summary>
+        /// The subject's number, from 1 in the order of ALL.
+        /// </summary>
+        public readonly int intId;
+
+        private Subject(string textId, int intId)
         {
             this.textId = textId;
+            this.intId = intId;
         }
 
         /// <summary>

@@ -139,17 +139,18 @@ namespace Game.Tests
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 4) }, Points(population, "Staff"));
             Assert.Equal(140, Graph(population).yAxis.AxisMaxValue);
 
-            // Ranks plot upside down, a better rank higher; the tooltip reads the rank back.
+            // Ranks plot upside down, a better rank higher; the tooltip reads the rank back. The
+            // year's ranks and exam results are the evaluation's, at the year's end: a school
+            // without students ranks 25th, its rival 41st, and scores nothing.
             var rank = Find<RankGraphHandler>();
-            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 964) }, Points(rank, "Player"));
-            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 974) }, Points(rank, "Rival"));
+            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 976) }, Points(rank, "Player"));
+            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 960) }, Points(rank, "Rival"));
             Assert.Equal(1000, Graph(rank).yAxis.AxisMaxValue);
-            Assert.Equal("Your School Year 1: 37", Graph(rank).PointerEnter(Series(rank, "Player"), 1));
+            Assert.Equal("Your School Year 1: 25", Graph(rank).PointerEnter(Series(rank, "Player"), 1));
 
             var exams = Find<ExamResultsGraphHandler>();
-            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 80) }, Points(exams, "Math"));
-            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 88) }, Points(exams, "PE"));
-            Assert.Equal("Physical Education Year 1: 88", Graph(exams).PointerEnter(Series(exams, "PE"), 1));
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0) }, Points(exams, "Math"));
+            Assert.Equal("Physical Education Year 1: 0", Graph(exams).PointerEnter(Series(exams, "PE"), 1));
         }
 
         [Fact]
@@ -172,8 +173,8 @@ namespace Game.Tests
 
             Load(timeline, "TimelineHandler", save);
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 50500) }, Points(funds, "Funds"));
-            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 964) }, Points(rank, "Player"));
-            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 72.25f) }, Points(exams, "Language"));
+            Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 976) }, Points(rank, "Player"));
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0) }, Points(exams, "Language"));
             // The loaded years replace those of the game: the population graph had no figures
             // but its year-zero point when it was saved.
             Assert.Equal(new[] { new Vector2(0, 0) }, Points(Find<PopulationGraphHandler>(), "Students"));

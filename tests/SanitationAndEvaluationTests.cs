@@ -182,6 +182,69 @@ namespace Game.Tests
             Assert.Equal("1", Label(report, "averageSeatsLabel"));
         }
 
+        private static string CardLabel(string name) => Get<Text>(Find<GameplayEvaluationReportCard>(), name).text;
+
+        [Fact]
+        public void ReportCardShowsTheYearEndGradesRanksResultsAndSubjects()
+        {
+            PassSplash();
+            BuildClassroom(150, 8, 2);
+            Execute("AddStudents 1 2", "signal OPEN_GAMEPLAY_EVALUATION_PANEL");
+            Assert.Equal(("N/A", "<color=#FCB911FF>50</color>/50", "40", "Bronze League"),
+                (CardLabel("finalGrade"), CardLabel("schoolRank"), CardLabel("rivalRank"), CardLabel("league")));
+
+            // One student passes at the passing score exactly, the other fails; a dirty tile.
+            Student[] students = Engine.FindObjectsOfType<Student>();
+            foreach (Subject subject in Subject.ALL)
+            {
+                students[0].SubjectLearning.AddPoints(subject.textId, 50);
+                students[1].SubjectLearning.AddPoints(subject.textId, 10);
+            }
+            AddDirt(5, 5, Maybe<int>.Nothing, new Maybe<int>(1));
+            var ranks = Record(GameSignals.SCHOOL_AND_RIVAL_RANKS_COMPUTED);
+            Execute("signal START_SCHOOL_YEAR", "wait 4");
+            // Each next day waits for the transition before it to end.
+            for (int day = 0; day < 60 && GameQueries.GET_YEAR.Execute() == 1; day++)
+            {
+                Execute("signal TRANSITION_TO_NEXT_DAY", "wait 4");
+            }
+            Assert.Equal((2, 1), (GameQueries.GET_YEAR.Execute(), GameQueries.GET_DAY.Execute()));
+
+            // Overall (50 cleanliness + 100 delinquency + 50 passing + 0 pedigree) / 4 = 50 points:
+            // 24 schools have more, so the school ranks 25th (the silver league's last), 25 up.
+            Execute("signal OPEN_GAMEPLAY_EVALUATION_PANEL_HIDE_CLOSE_BUTTON");
+            Assert.Equal(new[] { "F", "F", "A", "F", "F" }, new[] { "passingRateGrade", "cleanlinessGrade", "delinquencyGrade", "graduatePedigreeGrade", "finalGrade" }.Select(CardLabel));
+            Assert.Equal(("<color=#FCB911FF>25</color>/50", "+25", "41", "Silver League"),
+                (CardLabel("schoolRank"), CardLabel("rankChange"), CardLabel("rivalRank"), CardLabel("league")));
+            Assert.Equal((25, 41), (ranks.Single().PlayerRank, ranks.Single().RivalRank));
+            var card = Find<GameplayEvaluationReportCard>();
+            var freshmen = Get<YearLevelResultDisplay[]>(card, "yearLevelResultDisplays")[0];
+            var total = Get<YearLevelResultDisplay>(card, "totalResultsDisplay");
+            Assert.Equal(new[] { "1", "1", "0", "1", "1", "0" }, new[] { freshmen, total }
+                .SelectMany(display => new[] { "passedLabel", "failedLabel", "leftLabel" }.Select(label => Get<Text>(display, label).text)));
+            Assert.Equal("30%", Get<Text>(Get<OverallStudentSubjectDisplay[]>(card, "subjectDisplays")[Subject.MATH.intId - 1], "valueLabel").text);
+            Assert.False(Get<Button>(card, "closeButton").gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// A tie keeps the player's school above the other; the leagues hold the ranks down to
+        /// their lowest; a grade's letter starts at its lowest points.
+        /// </summary>
+        [Fact]
+        public void RankingTiesLeaguesAndGradeRanges()
+        {
+            var ranking = Find<SchoolRankHandler>();
+            ranking.UpdateRanks(98);
+            Assert.Equal((1, 2), (GameQueries.GET_PLAYER_SCHOOL_RANK.Execute(), ranking.OtherSchools[0].Rank));
+            ranking.UpdateRanks(97);
+            Assert.Equal((2, 1, 3), (GameQueries.GET_PLAYER_SCHOOL_RANK.Execute(), ranking.OtherSchools[0].Rank, ranking.OtherSchools[1].Rank));
+            Assert.Equal((0, 1, 2), (ranking.GetLeagueIndex(10), ranking.GetLeagueIndex(11), ranking.GetLeagueIndex(26)));
+            Assert.Equal((90, 60, 0), (GameQueries.GET_OVERALL_GRADE_MIN_RANGE.Execute("A"), GameQueries.GET_OVERALL_GRADE_MIN_RANGE.Execute("D"), GameQueries.GET_OVERALL_GRADE_MIN_RANGE.Execute("F")));
+            // No students and no mess: clean and orderly, but no exams passed yet.
+            Assert.Equal(("A", "A", "F"), (GameQueries.GET_CLEANLINESS_LETTER_GRADE.Execute(), GameQueries.GET_DELINQUENCY_LETTER_GRADE.Execute(), GameQueries.GET_PASSING_RATE_LETTER_GRADE.Execute()));
+            Assert.Equal(50, GameQueries.GET_OVERALL_GRADE_POINTS.Execute());
+        }
+
         /// <summary>
         /// A level raises the dirt to the level's value and never lowers it, an amount adds to it,
         /// overwrite replaces it; the dirt and the containers' content are saved and loaded.

@@ -333,6 +333,13 @@ namespace Game.Tests
                     Assert.True(goal.IsMet);
                     continue;
                 }
+                // The evaluation's and the ranking's owners answer for the grade and the rank: a
+                // new school starts last, with no exams passed.
+                if (goal is OverallEvaluationGrade or RankReached)
+                {
+                    Assert.False(goal.IsMet);
+                    continue;
+                }
                 Assert.Throws<AssertionException>(() => goal.IsMet);
             }
             Assert.Equal(new[]

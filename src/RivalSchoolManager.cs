@@ -1,0 +1,28 @@
+using Common;
+
+namespace Game
+{
+    /// <summary>
+    /// The rival school: the school of the ranking beside it (SchoolRankHandler) that starts ten
+    /// places ahead of the player's. It answers GET_RIVAL_SCHOOL_RANK.
+    /// </summary>
+    public class RivalSchoolManager : AcademiaComponent
+    {
+        private static readonly IntGameVariable NUMBER_OF_OTHER_SCHOOLS = new IntGameVariable("NumberOfOtherSchools");
+        private const int RIVAL_LEAD = 10;
+
+        private SchoolRankHandler ranking;
+
+        /// <summary>
+        /// The player's school starts last, so the rival is the school that starts at that rank
+        /// less the lead.
+        /// </summary>
+        public SchoolRankEntry RivalSchool => ranking.OtherSchools[System.Math.Max(0, NUMBER_OF_OTHER_SCHOOLS.Value - RIVAL_LEAD)];
+
+        private void Awake()
+        {
+            ranking = GetRequiredComponent<SchoolRankHandler>();
+            GameQueries.GET_RIVAL_SCHOOL_RANK.RegisterProvider(_ => RivalSchool.Rank);
+        }
+    }
+}
