@@ -224,6 +224,19 @@ namespace Game.Tests
                 .SelectMany(display => new[] { "passedLabel", "failedLabel", "leftLabel" }.Select(label => Get<Text>(display, label).text)));
             Assert.Equal("30%", Get<Text>(Get<OverallStudentSubjectDisplay[]>(card, "subjectDisplays")[Subject.MATH.intId - 1], "valueLabel").text);
             Assert.False(Get<Button>(card, "closeButton").gameObject.activeSelf);
+
+            // The evaluation and the ranking are saved and loaded with the game.
+            var evaluation = Find<EvaluationPanelHandler>();
+            SimpleXmlNode savedEvaluation = Save(evaluation);
+            SimpleXmlNode savedRanking = Save(Find<SchoolRankHandler>());
+            Find<SchoolRankHandler>().UpdateRanks(0);
+            evaluation.EvaluationData.SchoolRank = 50;
+            evaluation.EvaluationData.GetYearLevelResultsData(0).PassCount = 0;
+            evaluation.Deserialize(savedEvaluation);
+            Find<SchoolRankHandler>().Deserialize(savedRanking);
+            Assert.Equal((25, 25, 1, 30, "F"), (GameQueries.GET_PLAYER_SCHOOL_RANK.Execute(), evaluation.EvaluationData.SchoolRank,
+                evaluation.EvaluationData.GetYearLevelResultsData(0).PassCount, evaluation.EvaluationData.GetSubjectResult(Subject.MATH.intId),
+                GameQueries.GET_PASSING_RATE_LETTER_GRADE.Execute()));
         }
 
         /// <summary>
