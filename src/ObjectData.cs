@@ -45,6 +45,11 @@ namespace Game
         }
 
         /// <summary>
+        /// The object's view in the world, which ObjectsManager makes as the object is placed.
+        /// </summary>
+        public TileItemView View { get; set; }
+
+        /// <summary>
         /// Whether it is the worker task that marks an object to be taken down (dismantled): a
         /// task whose data says so ("Dismantle"), rather than one that builds.
         /// </summary>

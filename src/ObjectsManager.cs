@@ -75,6 +75,7 @@ namespace Game
                     tile?.SetItem(new TileItem(objectData, tile));
                 }
             }
+            objectData.View = TileItemView.Create(grid.GetTile(objectData.MinPos)?.GetItem(tileData.TileLayer), transform);
 
             Signal signal = GameSignals.OBJECT_ADDED;
             signal.ClearParameters();
@@ -103,6 +104,10 @@ namespace Game
             }
             counts[objectData.TileData.Id]--;
             objectData.Active = false;
+            if (objectData.View != null)
+            {
+                Destroy(objectData.View.gameObject);
+            }
             TileGrid grid = TileUtils.Grid;
             for (int x = objectData.MinPos.x; x <= objectData.MaxPos.x; x++)
             {

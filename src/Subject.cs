@@ -6,23 +6,26 @@ namespace Game
     /// </summary>
     public class Subject
     {
-        public static readonly Subject LANGUAGE = new Subject(0, "Language");
-        public static readonly Subject MATH = new Subject(1, "Math");
-        public static readonly Subject SCIENCE = new Subject(2, "Science");
-        public static readonly Subject ART = new Subject(3, "Art");
-        public static readonly Subject HISTORY = new Subject(4, "History");
-        public static readonly Subject PE = new Subject(5, "PE");
+        public static readonly Subject LANGUAGE = new Subject("Language", 1);
+        public static readonly Subject MATH = new Subject("Math", 2);
+        public static readonly Subject SCIENCE = new Subject("Science", 3);
+        public static readonly Subject ART = new Subject("Art", 4);
+        public static readonly Subject HISTORY = new Subject("History", 5);
+        public static readonly Subject PE = new Subject("PE", 6);
 
         public static readonly Subject[] ALL = { LANGUAGE, MATH, SCIENCE, ART, HISTORY, PE };
 
-        public readonly int intId;
-
         public readonly string textId;
 
-        private Subject(int intId, string textId)
+        /// <summary>
+        /// The subject's number, from 1 in the order of ALL.
+        /// </summary>
+        public readonly int intId;
+
+        private Subject(string textId, int intId)
         {
-            this.intId = intId;
             this.textId = textId;
+            this.intId = intId;
         }
 
         /// <summary>
@@ -30,8 +33,8 @@ namespace Game
         /// </summary>
         public static Subject Convert(int intId)
         {
-            Common.Assertion.Assert(intId >= 0 && intId < ALL.Length, "Unknown subject: " + intId);
-            return ALL[intId];
+            Common.Assertion.Assert(intId >= 1 && intId <= ALL.Length, "Unknown subject: " + intId);
+            return ALL[intId - 1];
         }
 
         /// <summary>

@@ -22,5 +22,6 @@ namespace Game
 
         /// <summary>Whether it waits to be built (or dismantled) by workers.</summary>
         public bool IsTask => Data.WorkerTask;
+        public Common.Math.IntVector2 Position => Tile.Position;
     }
 }

@@ -326,11 +326,18 @@ namespace Game.Tests
             };
             foreach (ScenarioGoal goal in goals)
             {
-                // The students' and classrooms' owners answer for delinquents and class sizes: a
-                // school without students or classrooms meets those goals.
-                if (goal is DelinquentsLessThanOrEqual or MaximumClassSize or MinimumClassSize)
+                // The students', classrooms', dirt's and litter's owners answer for delinquents, class
+                // sizes, dirt and litter: a school without students, classrooms or mess meets those goals.
+                if (goal is DelinquentsLessThanOrEqual or MaximumClassSize or MinimumClassSize or DirtLessThanOrEqual or LitterLessThanOrEqual)
                 {
                     Assert.True(goal.IsMet);
+                    continue;
+                }
+                // The evaluation's and the ranking's owners answer for the grade and the rank: a
+                // new school starts last, with no exams passed.
+                if (goal is OverallEvaluationGrade or RankReached)
+                {
+                    Assert.False(goal.IsMet);
                     continue;
                 }
                 Assert.Throws<AssertionException>(() => goal.IsMet);

@@ -74,6 +74,15 @@ namespace UnityEngine
             }
         }
 
+        public void SetAsFirstSibling()
+        {
+            if (parentTransform != null)
+            {
+                parentTransform.children.Remove(this);
+                parentTransform.children.Insert(0, this);
+            }
+        }
+
         public void SetAsLastSibling()
         {
             if (parentTransform != null)
@@ -82,8 +91,6 @@ namespace UnityEngine
                 parentTransform.children.Add(this);
             }
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
 
