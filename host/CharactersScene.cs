@@ -110,6 +110,7 @@ namespace Host
             prefab.AddComponent<SwarmItem>();
             Scene.Add<CharacterView>(prefab, "body", Scene.Child<SpriteRenderer>(prefab, "Body"));
             Scene.Add<Character>(prefab);
+            BodiesScene.AddBody(prefab);
             var bubble = Scene.Create("ThoughtBubble", prefab.transform);
             Scene.Add<ThoughtBubbleHandler>(prefab,
                 "bubble", bubble,

@@ -330,10 +330,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A click on a character: the pointer goes over it, which shows its name and action in the
-        /// selected character's display, and the pet's context panel is asked to open with it, as
-        /// the character selection handler does for a click on a character. A student's profile
-        /// opens, as the student's context panel (not in the first commit) opens it.
+        /// A click on a character: the pointer goes over it, which the character selection handler
+        /// shows (the selected character's display), and its click asks the staff's, goon's, pet's
+        /// and teacher's context panels to open with it. A student's profile opens, as the
+        /// student's context panel (not in the first commit) opens it.
         /// </summary>
         private static void Select(string name)
         {
@@ -343,12 +343,19 @@ namespace Host
                 Debug.Log("No character to select: " + name);
                 return;
             }
-            Input.mousePosition = Engine.FindObjectOfType<Camera>().WorldToScreenPoint(character.WorldPosition);
-            Engine.FindObjectOfType<SelectedCharacterDisplay>()?.UpdateDisplay(character);
-            Dispatch(GameSignals.OPEN_PET_CONTEXT_PANEL, "CharacterObject", character.gameObject);
+            // The character selection handler hovers it, and the click opens its context panel.
+            Input.mousePosition = Common.UnityUtils.GetRequiredComponent<Camera>(BuildingScene.WORLD_CAMERA).WorldToScreenPoint(character.CenterPosition);
+            Engine.Frame();
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
             if (character.GetComponent<Student>() is Student student)
             {
                 Dispatch(GameSignals.OPEN_STUDENT_PROFILE, "Student", student);
+            }
+            else if (character.GetComponent<Teacher>() != null)
+            {
+                // The teacher's context panel (not in the first commit) tells that it opened.
+                Dispatch(GameSignals.TEACHER_CONTEXT_OPENED, "CharacterObject", character.gameObject);
             }
         }
 

@@ -129,11 +129,11 @@ namespace Host
                 .AddPrecondition("InOffice", false)
                 .AddEffect("InOffice", true)
                 .AddAtomAction(new MoveToOffice());
-            domain.AddAction("Work")
+            BodiesScene.EndDeskWork(BodiesScene.AddDeskWork(domain, domain.AddAction("Work")
                 .AddPrecondition("IsWorkTime", true)
                 .AddPrecondition("InOffice", true)
-                .AddEffect(OFFICE_STAFF_GOAL, true)
-                .AddAtomAction(new StayWhileScheduled { activity = new NamedString("activity", "Work") });
+                .AddEffect(OFFICE_STAFF_GOAL, true))
+                .AddAtomAction(new StayWhileScheduled { activity = new NamedString("activity", "Work") }));
             domain.AddAction("HaveLunch")
                 .AddPrecondition("IsLunchTime", true)
                 .AddPrecondition("HasCafeteria", true)
@@ -175,7 +175,7 @@ namespace Host
         /// </summary>
         public static GoapDomain TeacherDomain()
         {
-            var domain = new GoapDomain();
+            var domain = BodiesScene.AddTeacherActions(new GoapDomain(), TEACHER_GOAL);
             domain.AddConditionResolver("HasClass", new HasClassNow());
             domain.AddConditionResolver("InClassroom", new IsInClassroom());
             domain.AddConditionResolver("IsLunchTime", new IsScheduledActivity { activity = new NamedString("activity", "Lunch") });
@@ -246,6 +246,7 @@ namespace Host
             Scene.Add<Schedule>(prefab);
             Scene.Add<TeacherAbilities>(prefab);
             Scene.Add<Teacher>(prefab);
+            Scene.Add<Staff>(prefab);
             Scene.Add<TeacherTraining>(prefab);
             return prefab;
         }

@@ -93,12 +93,13 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL));
+            var domain = BodiesScene.AddStudentActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL)), STUDENT_GOAL);
             var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));
             Scene.Add<Schedule>(prefab);
+            BodiesScene.AddStudent(prefab);
             Scene.Add<Health>(prefab);
             Scene.Add<Delinquency>(prefab);
             Scene.Add<CharacterTinter>(prefab);

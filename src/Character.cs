@@ -22,6 +22,8 @@ namespace Game
         private ObjectOrientation orientation = ObjectOrientation.DOWN;
         private Vector3 destination;
         private bool moving;
+        private Vector3 headEulerRotation;
+        private readonly System.Collections.Generic.Dictionary<string, CharacterSlot> rememberedSlots = new System.Collections.Generic.Dictionary<string, CharacterSlot>();
 
         private void Awake()
         {
@@ -33,11 +35,53 @@ namespace Game
         public override void ResetStates()
         {
             moving = false;
+            rememberedSlots.Clear();
             StopHandsAnimation();
             Gender = Gender.NONE;
         }
 
-        public Vector3 WorldPosition => transform.position;
+        public Vector3 WorldPosition
+        {
+            get => transform.position;
+            set => transform.position = value;
+        }
+
+        /// <summary>
+        /// Keeps the slot under the id, for a later action (MoveToRememberedSlot) to go to.
+        /// </summary>
+        public void RememberSlot(string slotId, CharacterSlot slot)
+        {
+            rememberedSlots[slotId] = slot;
+        }
+
+        /// <summary>
+        /// Null when no slot is kept under the id.
+        /// </summary>
+        public CharacterSlot GetRememberedSlot(string slotId)
+        {
+            return rememberedSlots.TryGetValue(slotId, out CharacterSlot slot) ? slot : null;
+        }
+
+        public void HideBody() => view.BodyVisible = false;
+
+        public void ShowBody() => view.BodyVisible = true;
+
+        public void HideShadow() => view.ShadowVisible = false;
+
+        public void ShowShadow() => view.ShadowVisible = true;
+
+        /// <summary>
+        /// The turn of its head (in degrees about each axis).
+        /// </summary>
+        public Vector3 HeadEulerRotation
+        {
+            get => headEulerRotation;
+            set
+            {
+                headEulerRotation = value;
+                view.HeadTransform.localRotation = Quaternion.Euler(value);
+            }
+        }
 
         /// <summary>
         /// Its middle in the world: where it holds what it carries, and what it throws from.

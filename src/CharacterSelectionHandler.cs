@@ -3,7 +3,7 @@ using Common.Query;
 using Common.Signal;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using static InputProcessor;
+using static Game.InputProcessor;
 
 namespace Game
 {

@@ -19,6 +19,12 @@ namespace Game
         [SerializeField]
         private SpriteRenderer face;
 
+        /// <summary>
+        /// The shadow under the character, if it has one.
+        /// </summary>
+        [SerializeField]
+        private SpriteRenderer shadow;
+
         private string bodySetId;
         private string headSetId;
         private string faceSetId;
@@ -158,6 +164,27 @@ namespace Game
         /// character drawn whole.
         /// </summary>
         public Transform HeadTransform => head != null ? head.transform : body.transform;
+
+        public bool BodyVisible
+        {
+            get => body.enabled;
+            set => body.enabled = value;
+        }
+
+        /// <summary>
+        /// False for a character without a shadow.
+        /// </summary>
+        public bool ShadowVisible
+        {
+            get => shadow != null && shadow.enabled;
+            set
+            {
+                if (shadow != null)
+                {
+                    shadow.enabled = value;
+                }
+            }
+        }
 
         /// <summary>
         /// The effect that plays over the character, if any.

@@ -318,6 +318,14 @@ namespace Game
         public static readonly Signal PREPARE_SCHOOL_DATA = new Signal("PrepareSchoolData");
         public static readonly Signal OPEN_PET_CONTEXT_PANEL = new Signal("OpenPetContextPanel");
         public static readonly Signal CLOSE_PET_CONTEXT_PANEL = new Signal("ClosePetContextPanel");
+        public static readonly Signal OPEN_STAFF_CONTEXT = new Signal("OpenStaffContext");
+        public static readonly Signal OPEN_GOON_CONTEXT_PANEL = new Signal("OpenGoonContextPanel");
+        public static readonly Signal OPEN_TEACHER_CONTEXT = new Signal("OpenTeacherContext");
+        public static readonly Signal TEACHER_CONTEXT_OPENED = new Signal("TeacherContextOpened");
+        public static readonly Signal CLOSE_TEACHER_CONTEXT = new Signal("CloseTeacherContext");
+        public static readonly Signal UI_HOVERED = new Signal("UiHovered");
+        public static readonly Signal MOVE_CAMERA = new Signal("MoveCamera");
+        public static readonly TypedSignal<GameOverStartedParameter> START_GAME_OVER_CUT_SCENE = new TypedSignal<GameOverStartedParameter>();
         public static readonly Signal CAT_SELECTED = new Signal("CatSelected");
         public static readonly Signal DOG_SELECTED = new Signal("DogSelected");
 

@@ -11,11 +11,13 @@ namespace Game
     public class ObjectData
     {
         private readonly List<ObjectDataClassAdapter> components = new List<ObjectDataClassAdapter>();
+        private readonly List<CharacterSlot> slots = new List<CharacterSlot>();
 
         public ObjectData(TileItemStaticData tileData, IntVector2 minPos, ObjectOrientation orientation)
         {
             TileData = tileData;
             MinPos = minPos;
+            Orientation = orientation;
             int width = orientation.SwapsSize ? tileData.Height : tileData.Width;
             int height = orientation.SwapsSize ? tileData.Width : tileData.Height;
             MaxPos = new IntVector2(minPos.x + width - 1, minPos.y + height - 1);
@@ -27,7 +29,34 @@ namespace Game
 
         public IntVector2 MaxPos { get; }
 
+        public ObjectOrientation Orientation { get; }
+
         public string Layer => TileData.TileLayer;
+
+        /// <summary>
+        /// True while it stands on the lot: from its placement until its removal.
+        /// </summary>
+        public bool Active { get; set; }
+
+        /// <summary>
+        /// Where it is drawn, once its view is made.
+        /// </summary>
+        public TileItemView View { get; set; }
+
+        /// <summary>
+        /// The tiles where characters stand to use it (CharacterSlotManager's).
+        /// </summary>
+        public IReadOnlyList<CharacterSlot> Slots => slots;
+
+        public void AddSlot(CharacterSlot slot)
+        {
+            slots.Add(slot);
+        }
+
+        public void ClearSlots()
+        {
+            slots.Clear();
+        }
 
         /// <summary>
         /// Whether it is the worker task that marks an object to be taken down (dismantled): a

@@ -35,6 +35,14 @@ namespace Game
         public bool SwapsSize => Index % 2 == 1;
 
         /// <summary>
+        /// The orientation of that index (DOWN, LEFT, UP, RIGHT from 0).
+        /// </summary>
+        public static ObjectOrientation Convert(int index)
+        {
+            return ALL[index];
+        }
+
+        /// <summary>
         /// Fills the layout with the item's layout turned to face that way: each quarter turn maps
         /// the tile (x, y) of a w by h layout to (h - 1 - y, x).
         /// </summary>

@@ -47,6 +47,19 @@ namespace Game
         public int OfficeZoneId => office == null ? NO_OFFICE : office.Id;
 
         /// <summary>
+        /// The first object of that name in its office; none without an office or such an object.
+        /// </summary>
+        public Option<ObjectData> GetObjectFromOffice(string objectName)
+        {
+            if (office == null)
+            {
+                return Option<ObjectData>.NONE;
+            }
+            System.Collections.Generic.IReadOnlyList<ObjectData> objects = office.GetObjects(objectName);
+            return objects == null || objects.Count == 0 ? Option<ObjectData>.NONE : Option<ObjectData>.Some(objects[0]);
+        }
+
+        /// <summary>
         /// It takes the office of the zone, which no one has.
         /// </summary>
         public void TakeOffice(Zone zone)

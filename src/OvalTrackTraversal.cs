@@ -1,6 +1,5 @@
 using Common;
 using Common.Math;
-using Grid;
 using UnityEngine;
 
 namespace Game

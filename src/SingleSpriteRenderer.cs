@@ -1,4 +1,5 @@
 using System.IO;
+using Common;
 using Common.Query;
 using UnityEngine;
 
@@ -15,7 +16,7 @@ namespace Game
 		/// </summary>
 		public override void Render(TileItem tileItem)
 		{
-			byte[] rawBytes = File.ReadAllBytes(ResolveStreamingPath(tileItem.Data.ItemId));
+			byte[] rawBytes = File.ReadAllBytes(ResolveStreamingPath(tileItem.Data.Id));
 			Texture2D sprite = new Texture2D(2, 2, TextureFormat.BGRA32, true);
 			sprite.LoadImage(rawBytes);
 			// The sprite is centre-pivoted at 768 pixels per world unit.

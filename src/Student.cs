@@ -51,6 +51,8 @@ namespace Game
             thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
         }
 
+        public Transform SelfTransform => transform;
+
         public override void ResetStates()
         {
             StudentId = 0;

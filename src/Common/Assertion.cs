@@ -49,5 +49,13 @@ namespace Common
                 throw new AssertionException((name ?? "String") + " should not be empty");
             }
         }
+
+        /// <summary>
+        /// Names the object that holds the text when it fails.
+        /// </summary>
+        public static void AssertNotEmpty(string text, UnityEngine.Object context)
+        {
+            AssertNotEmpty(text, "String of " + context.name);
+        }
     }
 }

@@ -69,7 +69,7 @@ namespace Common
             Value = value;
         }
 
-        public UnityEngine.Vector3 Value { get; }
+        public UnityEngine.Vector3 Value { get; set; }
     }
 
     /// <summary>

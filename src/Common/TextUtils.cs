@@ -61,6 +61,20 @@ namespace Common
         public static readonly UnityEngine.Vector3 ZERO = UnityEngine.Vector3.zero;
         public static readonly UnityEngine.Vector3 ONE = UnityEngine.Vector3.one;
 
+        public static float SqrDistance(UnityEngine.Vector2 a, UnityEngine.Vector2 b)
+        {
+            UnityEngine.Vector2 difference = a - b;
+            return difference.x * difference.x + difference.y * difference.y;
+        }
+
+        /// <summary>
+        /// The point on the x and y axes, at z 0.
+        /// </summary>
+        public static UnityEngine.Vector3 To3dXy(UnityEngine.Vector2 point)
+        {
+            return new UnityEngine.Vector3(point.x, point.y, 0f);
+        }
+
         /// <summary>
         /// A point of the box from min to max: each coordinate picked at random between the two.
         /// </summary>

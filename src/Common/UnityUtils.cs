@@ -22,6 +22,23 @@ namespace Common
             Assertion.AssertNotNull(gameObject, gameObjectName);
             return gameObject.GetRequiredComponent<T>();
         }
+
+        /// <summary>
+        /// The component on the transform's object or on the nearest of its parents that has one;
+        /// null when none has.
+        /// </summary>
+        public static T FindComponentThroughParent<T>(Transform transform) where T : Component
+        {
+            for (Transform current = transform; current != null; current = current.parent)
+            {
+                T component = current.GetComponent<T>();
+                if (component != null)
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
     }
 
     public static class ColorUtils

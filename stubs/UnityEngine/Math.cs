@@ -288,5 +288,16 @@ namespace UnityEngine
 
         /// <summary>A number from min to max, both included.</summary>
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
+
+        /// <summary>A point inside the circle of radius 1.</summary>
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double angle = Range(0f, 2f * (float)Math.PI);
+                float radius = Mathf.Sqrt(value);
+                return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
+            }
+        }
     }
 }

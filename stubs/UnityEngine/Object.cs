@@ -55,6 +55,13 @@ namespace UnityEngine
         {
             return new T { name = typeof(T).Name };
         }
+
+        public static ScriptableObject CreateInstance(System.Type type)
+        {
+            var instance = (ScriptableObject)System.Activator.CreateInstance(type, true);
+            instance.name = type.Name;
+            return instance;
+        }
     }
 
     /// <summary>A text file asset; the host or a test gives it its text.</summary>

@@ -11,6 +11,7 @@ namespace UnityEngine
     public enum TextureFormat
     {
         ARGB32 = 5,
+        BGRA32 = 14,
     }
 
     public enum TextureWrapMode
@@ -255,6 +256,16 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
+
+        /// <summary>Loop plays the clip again at its end, until it is stopped.</summary>
+        public WrapMode wrapMode { get; set; }
+    }
+
+    public enum WrapMode
+    {
+        Default = 0,
+        Once = 1,
+        Loop = 2
     }
 
     /// <summary>Plays its clip for the clip's length of game time.</summary>
@@ -272,7 +283,7 @@ namespace UnityEngine
             set => clipValue = value;
         }
 
-        public bool isPlaying => clip != null && Time.time < startTime + clip.length;
+        public bool isPlaying => clip != null && (clip.wrapMode == WrapMode.Loop ? startTime > float.NegativeInfinity : Time.time < startTime + clip.length);
 
         public bool Play()
         {
