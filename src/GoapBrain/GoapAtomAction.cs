@@ -39,9 +39,30 @@ namespace GoapBrain
         {
         }
 
+        /// <summary>
+        /// A new instance of the action, made by its constructor (so what the constructor builds,
+        /// such as a state machine over the instance, is the copy's own), with the settings of
+        /// this one: its public properties and fields, as the domain's data sets them.
+        /// </summary>
         internal GoapAtomAction Copy()
         {
-            return (GoapAtomAction)MemberwiseClone();
+            System.Type type = GetType();
+            var copy = (GoapAtomAction)System.Activator.CreateInstance(type, true);
+            foreach (System.Reflection.PropertyInfo property in type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (property.CanRead && property.CanWrite && property.GetSetMethod() != null && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(copy, property.GetValue(this));
+                }
+            }
+            foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (!field.IsInitOnly)
+                {
+                    field.SetValue(copy, field.GetValue(this));
+                }
+            }
+            return copy;
         }
     }
 
