@@ -74,12 +74,13 @@ namespace Host
         }
 
         /// <summary>
-        /// Adds a student's rides to its domain: with a stop, it walks to the stop and waits there;
+        /// Adds a student's rides to its domain: with a stop, it walks to its sign's slot and waits there;
         /// once the school bus is parked at the stop, it walks to the bus's door and boards. Each
         /// atom action of a walk stops short once the bus has passed the stop.
         /// </summary>
         public static GoapDomain AddSchoolBusRiderActions(GoapDomain domain)
         {
+            const string BUS_STOP_SLOT = "BusStopSlot";
             domain.AddConditionResolver("HasBusStop", new HasPreferredBusStop());
             domain.AddConditionResolver("AtBusStop", new IsAtPreferredBusStop());
             domain.AddConditionResolver("SchoolBusAtBusStop", new IsSchoolBusAtPreferredBusStop());
@@ -88,7 +89,8 @@ namespace Host
                 .AddPrecondition("AtBusStop", false)
                 .AddEffect("AtBusStop", true)
                 .AddAtomAction(new GetPreferredBusStopZone { result = new NamedInt(BUS_STOP_ZONE_ID, -1) })
-                .AddAtomAction(new MoveToBusStopZoneTile { zoneType = new NamedString("busStopZoneType", ZoneType.BUS_STOP.Id), zoneId = new NamedInt(BUS_STOP_ZONE_ID, -1) });
+                .AddAtomAction(new RememberBusStopSlot { slotId = new NamedString(BUS_STOP_SLOT, BUS_STOP_SLOT) })
+                .AddAtomAction(new MoveToRememberedSlotInBusStop { slotId = new NamedString(BUS_STOP_SLOT, BUS_STOP_SLOT) });
             domain.AddAction("WaitForSchoolBus")
                 .AddPrecondition("AtBusStop", true)
                 .AddPrecondition("SchoolBusAtBusStop", false)
