@@ -343,7 +343,10 @@ namespace Host
                 Debug.Log("No character to select: " + name);
                 return;
             }
-            // The character selection handler hovers it, and the click opens its context panel.
+            // The pointer comes from off the lot; the character selection handler hovers the
+            // character, and the click opens its context panel.
+            Input.mousePosition = new Vector3(-10000f, -10000f, 0f);
+            Engine.Frame();
             Input.mousePosition = Common.UnityUtils.GetRequiredComponent<Camera>(BuildingScene.WORLD_CAMERA).WorldToScreenPoint(character.CenterPosition);
             Engine.Frame();
             Input.Press(KeyCode.Mouse0);
