@@ -77,10 +77,11 @@ namespace Game.Tests
         }
 
         /// <summary>An accountant working in a usable office from (10, 10), its desk at (10, 10).</summary>
-        private static GameObject AccountantAtWork()
+        private static GameObject AccountantAtWork(params string[] more)
         {
             Execute("zone OfficeZone 10 10 14 14", "object AdminTable 10 10", "object Fax 12 10", "object FileCabinet 10 12", "mode HireAccountant", "drag 11 11 11 11", "mode Nothing");
             GameObject accountant = Named("Accountant");
+            Execute(more);
             RunUntilHour(7);
             Assert.Equal("Work", Action(accountant));
             return accountant;
@@ -102,22 +103,23 @@ namespace Game.Tests
         [Fact]
         public void TheDeskCountsItsUsesFromItsSlotAndTheNewDayResetsThem()
         {
-            GameObject accountant = AccountantAtWork();
+            // A lawyer in an office of its own works at its desk too.
+            GameObject accountant = AccountantAtWork("zone OfficeZone 20 10 24 14", "object AdminTable 20 10", "object Fax 22 10", "object FileCabinet 20 12", "mode HireLawyer", "drag 21 11 21 11", "mode Nothing");
+            Assert.Equal(2, Find<UseCountTrackerManager>().Instances.Count(counter => counter.UseCount == 1));
             // It works from the desk's slot, the tile behind it, which it remembers.
             CharacterSlot slot = CharacterSlotManager.GET_CHARACTER_SLOT_AT_TILE_POSITION.Execute(new Common.Math.IntVector2(10, 11));
             Assert.Same(slot, accountant.GetComponent<Character>().GetRememberedSlot(Host.BodiesScene.DESK_SLOT));
             Assert.Equal(new Common.Math.IntVector2(10, 11), TileUtils.ResolveTileGrid().ResolveTileAtWorld(accountant.transform.position).Position);
             UseCountTracker tracker = slot.GetEntry("AdminTable").ObjectData.GetComponent<UseCountTracker>();
             Assert.Equal(1, tracker.UseCount);
-            Assert.Same(tracker, Find<UseCountTrackerManager>().Instances.Single());
 
             GameSignals.DAY_CHANGED.Dispatch();
-            Assert.Equal(0, tracker.UseCount);
+            Assert.All(Find<UseCountTrackerManager>().Instances, counter => Assert.Equal(0, counter.UseCount));
 
             // A removed desk takes its slot with it.
             Remove(tracker.ObjectData);
             Assert.Null(CharacterSlotManager.GET_CHARACTER_SLOT_AT_TILE_POSITION.Execute(new Common.Math.IntVector2(10, 11)));
-            Assert.Empty(Find<UseCountTrackerManager>().Instances);
+            Assert.DoesNotContain(tracker, Find<UseCountTrackerManager>().Instances);
             Assert.False(tracker.ObjectData.Active);
         }
 

@@ -10,6 +10,8 @@ namespace GoapBrain
     /// </summary>
     public abstract class GoapAtomAction
     {
+        private static readonly System.Reflection.MethodInfo MEMBERWISE_CLONE = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
         public virtual GoapResult Start(GoapAgent agent)
         {
             return GoapResult.SUCCESS;
@@ -42,7 +44,8 @@ namespace GoapBrain
         /// <summary>
         /// A new instance of the action, made by its constructor (so what the constructor builds,
         /// such as a state machine over the instance, is the copy's own), with the settings of
-        /// this one: its public properties and fields, as the domain's data sets them.
+        /// this one: its public properties and fields, as the domain's data sets them, each named
+        /// value a copy of its own (an action may change its own, as IncrementUseCount does).
         /// </summary>
         internal GoapAtomAction Copy()
         {
@@ -52,7 +55,8 @@ namespace GoapBrain
             {
                 if (property.CanRead && property.CanWrite && property.GetSetMethod() != null && property.GetIndexParameters().Length == 0)
                 {
-                    property.SetValue(copy, property.GetValue(this));
+                    object value = property.GetValue(this);
+                    property.SetValue(copy, value is NamedVariable named ? MEMBERWISE_CLONE.Invoke(named, null) : value);
                 }
             }
             foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
