@@ -52,6 +52,8 @@ namespace Game
             SubjectLearning = GetRequiredComponent<SubjectLearning>();
         }
 
+        public Transform SelfTransform => transform;
+
         public override void ResetStates()
         {
             StudentId = 0;
