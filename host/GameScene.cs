@@ -157,7 +157,7 @@ namespace Host
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());
             GameObject students;
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), students = StudentsScene.Load(), BasketballScene.Load(), VehiclesScene.Load(), FoodScene.Load(), TileContextScene.Load(world.GetComponentInChildren<Camera>()), HealthScene.Load(), SanitationScene.Load(), BodiesScene.Load(world, students) })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), students = StudentsScene.Load(), BodiesScene.Load(world, students), BasketballScene.Load(), VehiclesScene.Load(), FoodScene.Load(), TileContextScene.Load(world.GetComponentInChildren<Camera>()), HealthScene.Load(), SanitationScene.Load() })
             {
                 go.SetActive(true);
             }
