@@ -156,7 +156,7 @@ namespace Host
 
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());
-            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load(), BasketballScene.Load(), VehiclesScene.Load() })
+            foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), StudentsScene.Load(), DelinquencyScene.Load(), BasketballScene.Load(), VehiclesScene.Load() })
             {
                 go.SetActive(true);
             }

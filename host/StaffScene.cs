@@ -19,7 +19,7 @@ namespace Host
     public static class StaffScene
     {
         /// <summary>The kinds of office staff, as their prefabs, views and staff types name them.</summary>
-        public static readonly string[] OFFICE_STAFF = { "Principal", "VicePrincipal", "Accountant", "Lawyer" };
+        public static readonly string[] OFFICE_STAFF = { "Principal", "VicePrincipal", "Accountant", "Lawyer", "Counselor" };
 
         public static readonly string[] GENDERS = { "Male", "Female" };
 
@@ -156,7 +156,7 @@ namespace Host
         /// An office staff character: a body with a head and a face, a schedule, an office, and the
         /// kind's own component.
         /// </summary>
-        private static GameObject OfficeStaffPrefab(string kind, GoapDomain domain, System.Type component)
+        public static GameObject OfficeStaffPrefab(string kind, GoapDomain domain, System.Type component)
         {
             var prefab = CharactersScene.CharacterPrefab(kind, domain, OFFICE_STAFF_GOAL);
             var view = prefab.GetComponent<CharacterView>();

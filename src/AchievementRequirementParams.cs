@@ -8,6 +8,7 @@ namespace Game
     public class AchievementRequirementParams
     {
         private readonly Dictionary<string, int> intParameters = new Dictionary<string, int>();
+        private readonly Dictionary<string, string> stringParameters = new Dictionary<string, string>();
 
         public AchievementRequirementParams(string requirementId)
         {
@@ -19,6 +20,11 @@ namespace Game
         public void AddIntParameter(string key, int value)
         {
             intParameters[key] = value;
+        }
+
+        public void AddStringParameter(string key, string value)
+        {
+            stringParameters[key] = value;
         }
     }
 }

@@ -23,6 +23,8 @@ namespace Game
         private Vector3 destination;
         private bool moving;
 
+        public CharacterView View => view;
+
         private void Awake()
         {
             view = GetRequiredComponent<CharacterView>();

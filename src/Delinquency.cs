@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 namespace Game
 {
@@ -30,8 +31,9 @@ namespace Game
         public float Stat { get; private set; }
 
         /// <summary>
-        /// The group the school has put this delinquent in (a DelinquencyGroupType id): unassigned
-        /// when it becomes a delinquent, until the delinquency group panel moves it.
+        /// The group the school has put this delinquent in (a DelinquencyGroupType id): its
+        /// type's default group when it becomes a delinquent (DelinquencyManager), until the
+        /// delinquency group panel moves it.
         /// </summary>
         public int GroupTypeInt { get; private set; }
 
@@ -43,6 +45,20 @@ namespace Game
         public void SetGroupType(int groupTypeInt)
         {
             GroupTypeInt = DelinquencyGroupType.Convert(groupTypeInt).Id;
+        }
+
+        /// <summary>
+        /// Wears its hold down (detention, counselling); a hold worn to nothing leaves the student
+        /// no longer a delinquent, and off the delinquents' report.
+        /// </summary>
+        public void WearDown(float amount)
+        {
+            Stat = Mathf.Max(0f, Stat - amount);
+            if (Stat <= 0f && Active)
+            {
+                Change(DelinquencyType.NONE);
+                GameSignals.REMOVE_STUDENT_FROM_DELINQUENT_LIST.Dispatch(new CharacterParameter(gameObject));
+            }
         }
 
         public override void ResetStates()
@@ -68,6 +84,7 @@ namespace Game
             Change(type);
             if (Active)
             {
+                DelinquencyManager.Instance.AssignDefaultGroup(this);
                 GameSignals.ADD_STUDENT_TO_DELINQUENT_LIST.Dispatch(new CharacterParameter(gameObject));
             }
         }

@@ -41,7 +41,7 @@ namespace Game
 		[SerializeField]
 		private Button[] assignButtons;
 
-		private DelinquencyType delinquencyType;
+		private DelinquencyType delinquencyType = DelinquencyType.NONE;
 
 		private int selectedRow;
 

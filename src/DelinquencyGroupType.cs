@@ -25,6 +25,8 @@ namespace Game
 
         public string Description { get; }
 
+        public string LocalizedDescription => LocalizationCenter.GetTranslation(Description);
+
         public static DelinquencyGroupType Convert(int id)
         {
             Assertion.Assert(id >= 0 && id < ALL.Length, "Unknown delinquency group " + id);

@@ -43,6 +43,10 @@ namespace Game
         // Students, staff and objects
         public static readonly Query<object, int> GET_STUDENT_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DELINQUENTS_COUNT = new Query<object, int>();
+        public static readonly Query<int, int> GET_DELINQUENTS_GROUP_COUNT = new Query<int, int>();
+        public static readonly Query<GetDelinquentGroupCountByDelinquentType, int> GET_DELINQUENTS_GROUP_COUNT_BY_TYPE = new Query<GetDelinquentGroupCountByDelinquentType, int>();
+        public static readonly Query<object, int> GET_DETENTION_SEAT_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_COUNSELOR_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_REMOVABLE_TEACHER_COUNT = new Query<object, int>();
         public static readonly Query<string, int> GET_DEPARTMENT_POPULATION = new Query<string, int>();
         public static readonly Query<string, float> GET_AVERAGE_LEARNING_POINTS = new Query<string, float>();

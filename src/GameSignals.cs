@@ -485,6 +485,10 @@ namespace Game
         public static readonly Signal OPEN_DELINQUENCY_GROUP = new Signal("OpenDelinquencyGroup");
         public static readonly TypedSignal<int> TOGGLE_DELINQUENCY_TYPE_IN_DELINQUENCY_GROUP = new TypedSignal<int>();
         public static readonly TypedSignal<int> SELECT_DELINQUENCY_TYPE = new TypedSignal<int>();
+        public static readonly Signal SELECT_DELINQUENCY_TYPE_WITH_UNASSIGNED = new Signal("SelectDelinquencyTypeWithUnassigned");
+        public static readonly Signal SELECT_DELINQUENCY_TYPE_WITH_COUNSELING_ASSIGNMENT = new Signal("SelectDelinquencyTypeWithCounselingAssignment");
+        public static readonly Signal MANAGED_CHARACTER_ADDED = new Signal("ManagedCharacterAdded");
+        public static readonly Signal MANAGED_CHARACTER_REMOVED = new Signal("ManagedCharacterRemoved");
         public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<CharacterParameter> REMOVE_STUDENT_FROM_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();
         public static readonly TypedSignal<int> ADD_HEALTH_DAMAGE_CAUSE_TO_REPORTS = new TypedSignal<int>();

@@ -417,9 +417,10 @@ namespace Game.Tests
             Classroom small = BuildClassroom(2, 2, 2);
             Classroom large = BuildClassroom(10, 2, 3);
             BuildClassroom(18, 2, 4);
+            // Without detention seats yet, the bullies stay unassigned.
+            Execute("AddStudents 1 1", "AddDelinquentStudents 1 3 2");
             small.IsDetentionRoom = true;
             large.IsDetentionRoom = true;
-            Execute("AddStudents 1 1", "AddDelinquentStudents 1 3 2");
             // Only delinquents moved into the detention group count; a bully left unassigned does not.
             DelinquencyManager.Instance.SetSingleDelinquencyGroupType(DelinquencyType.BULLY, DelinquencyGroupType.UNASSIGNED.Id, DelinquencyGroupType.DETENTION.Id);
             DelinquencyManager.Instance.SetSingleDelinquencyGroupType(DelinquencyType.BULLY, DelinquencyGroupType.UNASSIGNED.Id, DelinquencyGroupType.DETENTION.Id);

@@ -141,6 +141,17 @@ namespace UnityEngine.UI
 
         internal Toggle ActiveToggle => toggles.Find(t => t.isOn);
 
+        public bool AnyTogglesOn() => ActiveToggle != null;
+
+        /// <summary>Turns every toggle of the group off, when the group allows it.</summary>
+        public void SetAllTogglesOff()
+        {
+            foreach (var toggle in toggles.ToArray())
+            {
+                toggle.isOn = false;
+            }
+        }
+
         internal void NotifyToggleOn(Toggle toggle)
         {
             bool allow = allowSwitchOff;

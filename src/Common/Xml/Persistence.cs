@@ -160,22 +160,36 @@ namespace Common
             writer.WriteEndElement();
         }
 
+        /// <summary>
+        /// Plain values as attributes, then each saved object (Game.IAcademiaSerializable) in a
+        /// child element named after its property.
+        /// </summary>
         public void WriteProperties(XmlWriter writer, object instance)
         {
             foreach (PropertyInfo property in properties)
             {
                 object value = property.GetValue(instance);
-                if (value != null)
+                if (value != null && value is not Game.IAcademiaSerializable)
                 {
                     writer.WriteAttributeString(property.Name, Convert.ToString(value, CultureInfo.InvariantCulture));
+                }
+            }
+            foreach (PropertyInfo property in properties)
+            {
+                if (property.GetValue(instance) is Game.IAcademiaSerializable saved)
+                {
+                    writer.WriteStartElement(property.Name);
+                    saved.Serialize(writer);
+                    writer.WriteEndElement();
                 }
             }
         }
     }
 
     /// <summary>
-    /// Sets the [Persist] properties of an instance from the attributes of an element; a missing
-    /// attribute sets its property's default, or leaves it as it is when it has none.
+    /// Sets the [Persist] properties of an instance from the attributes of an element (a saved
+    /// object reads its child element); a missing attribute sets its property's default, or leaves
+    /// it as it is when it has none.
     /// </summary>
     public class InstanceLoader
     {
@@ -191,7 +205,15 @@ namespace Common
             foreach (PropertyInfo property in properties.Properties)
             {
                 var persist = property.GetCustomAttribute<PersistAttribute>(true);
-                if (node.HasAttribute(property.Name))
+                if (property.GetValue(instance) is Game.IAcademiaSerializable saved)
+                {
+                    SimpleXmlNode child = node.FindFirstNodeInChildren(property.Name);
+                    if (child != null)
+                    {
+                        saved.Deserialize(child);
+                    }
+                }
+                else if (node.HasAttribute(property.Name))
                 {
                     object value = Convert.ChangeType(node.GetAttribute(property.Name), property.PropertyType, CultureInfo.InvariantCulture);
                     property.SetValue(instance, value);

@@ -1,0 +1,117 @@
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Common.Xml;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Issue 11: the delinquency group panel, the counselors and their sessions.
+    /// </summary>
+    public class DelinquencyTests : World
+    {
+        public DelinquencyTests()
+        {
+            PassSplash();
+            Execute("signal NEW_GAME_LOADED");
+        }
+
+        private static void Execute(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Host.Program.Execute(line);
+            }
+        }
+
+        private static string Label(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+        /// <summary>Runs the clock that many game minutes, a minute a frame.</summary>
+        private static void RunMinutes(int minutes)
+        {
+            Time.fixedStep = 1f;
+            Engine.RunFor(minutes);
+            Time.fixedStep = Host.Program.STEP;
+        }
+
+        private static void HireCounselor()
+        {
+            Execute("zone OfficeZone 10 10 14 14", "object AdminTable 10 10", "object Fax 12 10", "object FileCabinet 10 12",
+                "mode HireCounselor", "drag 11 11 11 11");
+        }
+
+        [Fact]
+        public void TheGroupPanelMovesDelinquentsWithinTheDetentionSeatsAndSavesTheDefaultGroups()
+        {
+            Execute("CompleteResearch \"DetentionRooms\"", "zone ClassroomZone 20 20 25 25", "object StudentChair 20 20", "object StudentChair 21 20",
+                "object OfficeTable 20 23", "object Chalkboard 20 25", "signal OPEN_CLASSROOM_DETAILS 21 21", "pointer click DetentionToggle",
+                "AddDelinquentStudents 1 3 2", "pointer click OpenGroupBully");
+            // By default new bullies go to detention while its two seats last; the third waits.
+            Assert.Equal("2/2", Label("GroupDetentionSeats"));
+            Assert.Equal("1", Label("GroupUnassignedCount"));
+
+            Execute("pointer click GroupRowDetention", "pointer click MoveDelinquentsUp");
+            Assert.Equal("1/2", Label("GroupDetentionSeats"));
+            Assert.Equal("2", Label("GroupUnassignedCount"));
+            Execute("pointer click MoveAllDelinquentsDown");
+            Assert.Equal("2/2", Label("GroupDetentionSeats"));
+            Assert.Equal("1", Label("GroupUnassignedCount"));
+
+            // At eight the unassigned bully is reported; the notice opens the panel at its type.
+            RunMinutes(125);
+            Assert.Contains("not assigned", NotificationManager.Notifications.Last().text);
+
+            // The counselling default sends new bullies there, and survives a save and a load.
+            Execute("pointer click DefaultCounseling", "AddDelinquentStudents 1 1 2");
+            Assert.Equal(1, GameQueries.GET_DELINQUENTS_GROUP_COUNT.Execute(DelinquencyGroupType.COUNSELING.Id));
+            var handler = Find<DelinquencyGroupHandler>();
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("DelinquencyGroupHandler");
+                handler.Serialize(writer);
+                writer.WriteEndElement();
+            }
+            handler.DefaultAssignment.SetAssignment(DelinquencyType.BULLY, DelinquencyGroupType.DETENTION);
+            handler.Deserialize(SimpleXmlReader.Read(text.ToString()).Children[0]);
+            Assert.Equal(DelinquencyGroupType.COUNSELING, DelinquencyManager.GET_DEFAULT_DELINQUENCY_GROUP_TYPE.Execute(DelinquencyType.BULLY));
+        }
+
+        [Fact]
+        public void DelinquentsInCounsellingWithoutACounselorAreReportedAtSeven()
+        {
+            Execute("CompleteResearch \"Counseling\"", "AddDelinquentStudents 1 1 1", "pointer click OpenGroupRowdy",
+                "pointer click GroupRowCounseling", "pointer click MoveAllDelinquentsDown");
+            Assert.Equal("0", Label("GroupCounselorCount"));
+            RunMinutes(65);
+            Assert.Contains("no counselor", NotificationManager.Notifications.Last().text);
+        }
+
+        [Fact]
+        public void AHiredCounselorCounselsTheWaitingDelinquentsOneAtATime()
+        {
+            Execute("CompleteResearch \"Counseling\"");
+            HireCounselor();
+            Assert.Equal(1, GameQueries.GET_COUNSELOR_COUNT.Execute());
+            Execute("AddDelinquentStudents 1 2 1", "pointer click OpenGroupRowdy", "pointer click GroupRowCounseling", "pointer click MoveAllDelinquentsDown");
+            RunMinutes(5);
+            Execute("signal OPEN_DELINQUENCY_REPORT");
+            Assert.Equal("1", Label("DelinquencyReportSessionsCounselors"));
+            Assert.Equal("1", Label("DelinquencyReportSessionsWaiting"));
+
+            // The office's panel shows its costs and the delinquents.
+            Execute("mode ZoneEdit", "drag 11 11 11 11");
+            Assert.Equal("2", Label("OfficeDelinquentStudents"));
+            Assert.Equal("$2/day", Label("ElectricityCost"));
+
+            // A session wears the hold down until the student is no longer a delinquent; the next one follows.
+            RunMinutes(110);
+            Assert.Equal(1, GameQueries.GET_DELINQUENTS_COUNT.Execute());
+            Execute("signal OPEN_DELINQUENCY_REPORT");
+            Assert.Equal("0", Label("DelinquencyReportSessionsWaiting"));
+        }
+    }
+}
