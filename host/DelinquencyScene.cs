@@ -1,4 +1,6 @@
+using Common;
 using Game;
+using GoapBrain;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,7 +26,10 @@ namespace Host
             Scene.Add<CounselorManager>(counselors, "pool", Scene.Add<PrefabManager>(counselors, "prefabs",
                 new[] { StaffScene.OfficeStaffPrefab("Counselor", StaffScene.OfficeStaffDomain(), typeof(Counselor)) }));
             Scene.Add<CounsellingQueueHandler>(counselors);
-            foreach (var go in new[] { counselors, GroupPanel(root), Sessions(root, "DelinquencyReportSessions"), CounselorOffice(root) })
+            var ranking = Scene.Create("SchoolRankingHandler", root.transform);
+            Scene.Add<RivalSchoolManager>(ranking);
+            Scene.Add<GameOverCutSceneHandler>(ranking);
+            foreach (var go in new[] { counselors, GroupPanel(root), Sessions(root, "DelinquencyReportSessions"), CounselorOffice(root), ranking, SatisfactionReport(root) })
             {
                 go.SetActive(true);
             }
@@ -92,6 +97,59 @@ namespace Host
             Engine.SetField(handler, "rowsToggleGroup", toggleGroup);
             Engine.SetField(handler, "rows", rows);
             Engine.SetField(handler, "assignButtons", buttons);
+            return panel;
+        }
+
+        /// <summary>
+        /// The students' actions on their satisfaction, ahead of their other actions: a student
+        /// who will drop out does so (the prestige damage, the notice once), and an unhappy one
+        /// thinks of what it is least satisfied with outside class.
+        /// </summary>
+        public static GoapDomain SatisfactionActions()
+        {
+            var domain = new GoapDomain();
+            domain.AddConditionResolver("HasReachedMaxDropoutNotificationTimes", new HasReachedMaxDropoutNotificationTimes());
+            domain.AddConditionResolver("WillDropOut", new WillDropOut());
+            domain.AddConditionResolver("ShouldShowUnhappyThought", new ShouldShowUnhappyThought());
+            domain.AddAction("DropOut")
+                .AddPrecondition("HasReachedMaxDropoutNotificationTimes", false)
+                .AddPrecondition("WillDropOut", true)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new ApplyDropoutPrestigeDamage())
+                .AddAtomAction(new DispatchDropoutNotification());
+            var lowest = new NamedString("lowestSatisfaction", null);
+            domain.AddAction("ThinkUnhappy")
+                .AddPrecondition("IsClassTime", false)
+                .AddPrecondition("ShouldShowUnhappyThought", true)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new GetLowestSatisfactionNeedId { LowestSatisfaction = lowest })
+                .AddAtomAction(new ShowThought { Thought = lowest })
+                .AddAtomAction(new Idle { duration = new NamedFloat("duration", StaffScene.IDLE_DURATION) });
+            return domain;
+        }
+
+        /// <summary>
+        /// The satisfaction report: its happy, unhappy and dropout thoughts, a row for each that
+        /// some student has (its thought and how many have it).
+        /// </summary>
+        private static GameObject SatisfactionReport(GameObject root)
+        {
+            var panel = Scene.Create("SatisfactionReport", root.transform);
+            var row = Scene.Create("SatisfactionPanelEntry");
+            row.AddComponent<SwarmItem>();
+            Scene.Add<SatisfactionRowEntry>(row, "thought", Scene.Child<Text>(row, "Thought"), "needCount", Scene.Child<Text>(row, "NeedCount"));
+            var lists = new GameObject[3];
+            string[] names = { "HappyThoughts", "UnhappyThoughts", "DropoutThoughts" };
+            for (int i = 0; i < lists.Length; i++)
+            {
+                lists[i] = Scene.Create(names[i], panel.transform);
+                lists[i].SetActive(true);
+            }
+            Scene.Add<SatisfactionReportsHandler>(panel,
+                "happyStudentsContent", lists[0],
+                "unhappyStudentsContent", lists[1],
+                "droppedOutStudentsContent", lists[2],
+                "prefabManager", Scene.Add<PrefabManager>(panel, "prefabs", new[] { row }));
             return panel;
         }
 

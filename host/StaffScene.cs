@@ -209,9 +209,9 @@ namespace Host
         /// they are for a while. Outside school hours they have no plan (their other doings come
         /// with the areas that move them).
         /// </summary>
-        public static GoapDomain StudentDomain()
+        public static GoapDomain StudentDomain(GoapDomain domain = null)
         {
-            var domain = new GoapDomain();
+            domain ??= new GoapDomain();
             domain.AddConditionResolver("IsInSchool", new IsInSchoolHours());
             domain.AddConditionResolver("IsClassTime", new IsClassTime());
             domain.AddConditionResolver("HasSeat", new HasSeat());

@@ -93,7 +93,7 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL));
+            var domain = VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(DelinquencyScene.SatisfactionActions()), STUDENT_GOAL));
             var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));

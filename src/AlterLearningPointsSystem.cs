@@ -2,7 +2,6 @@ using Common;
 using CommonEcs;
 using Game;
 using Game.CharacterGlue;
-using Game.CharacterNeeds;
 using UnityEngine;
 using Unity.Entities;
 using Game.CoreGlue.Zone;

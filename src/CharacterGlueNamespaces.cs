@@ -1,9 +1,5 @@
-// The game's namespaces of character glue code and character needs. LearningSystem imports them,
-// but nothing that is built draws a type from them, so they are declared here and hold none yet.
+// The game's namespace of character glue code. LearningSystem imports it, but nothing that is
+// built draws a type from it, so it is declared here and holds none yet.
 namespace Game.CharacterGlue
-{
-}
-
-namespace Game.CharacterNeeds
 {
 }

@@ -47,6 +47,10 @@ namespace Game
         public static readonly Query<GetDelinquentGroupCountByDelinquentType, int> GET_DELINQUENTS_GROUP_COUNT_BY_TYPE = new Query<GetDelinquentGroupCountByDelinquentType, int>();
         public static readonly Query<object, int> GET_DETENTION_SEAT_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_COUNSELOR_COUNT = new Query<object, int>();
+        public static readonly Query<int, bool> IS_STUDENT_EXPELLED = new Query<int, bool>();
+        public static readonly Query<int, bool> IS_STUDENT_ID_FAVORITE = new Query<int, bool>();
+        public static readonly Query<object, string> GET_RIVAL_SCHOOL_NAME = new Query<object, string>();
+        public static readonly Query<object, bool> HAS_GAME_OVER_CUT_SCENE_STARTED = new Query<object, bool>();
         public static readonly Query<object, int> GET_REMOVABLE_TEACHER_COUNT = new Query<object, int>();
         public static readonly Query<string, int> GET_DEPARTMENT_POPULATION = new Query<string, int>();
         public static readonly Query<string, float> GET_AVERAGE_LEARNING_POINTS = new Query<string, float>();

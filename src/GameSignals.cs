@@ -487,6 +487,9 @@ namespace Game
         public static readonly TypedSignal<int> SELECT_DELINQUENCY_TYPE = new TypedSignal<int>();
         public static readonly Signal SELECT_DELINQUENCY_TYPE_WITH_UNASSIGNED = new Signal("SelectDelinquencyTypeWithUnassigned");
         public static readonly Signal SELECT_DELINQUENCY_TYPE_WITH_COUNSELING_ASSIGNMENT = new Signal("SelectDelinquencyTypeWithCounselingAssignment");
+        public static readonly TypedSignal<SatisfactionStudentReportsEntryParameter> ADD_SATISFACTION_TO_REPORTS = new TypedSignal<SatisfactionStudentReportsEntryParameter>();
+        public static readonly Signal OPEN_SATISFACTION_REPORT = new Signal("OpenSatisfactionReport");
+        public static readonly TypedSignal<StudentInfo> PROCESS_DROPOUT = new TypedSignal<StudentInfo>();
         public static readonly Signal MANAGED_CHARACTER_ADDED = new Signal("ManagedCharacterAdded");
         public static readonly Signal MANAGED_CHARACTER_REMOVED = new Signal("ManagedCharacterRemoved");
         public static readonly TypedSignal<CharacterParameter> ADD_STUDENT_TO_DELINQUENT_LIST = new TypedSignal<CharacterParameter>();

@@ -63,6 +63,22 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// The id of the cause that has done it the most harm (the first of them).
+        /// </summary>
+        public int GetHighestDamageCauseId()
+        {
+            HealthDamageCause highest = HealthDamageCause.ALL[0];
+            foreach (HealthDamageCause cause in HealthDamageCause.ALL)
+            {
+                if (damages[cause].Damage > damages[highest].Damage)
+                {
+                    highest = cause;
+                }
+            }
+            return highest.IntId;
+        }
+
         public float InternalValue => UnityEngine.Mathf.Max(0f, MAX - TotalHealthDamage);
 
         /// <summary>

@@ -22,6 +22,17 @@ namespace Game
 
         public int IntId { get; }
 
+        /// <summary>
+        /// The id of its satisfaction thoughts ("Satisfaction/Thought.Unhappy.HealthFood").
+        /// </summary>
+        public string SatisfactionString => "Health" + id;
+
+        public static HealthDamageCause Convert(int intId)
+        {
+            Common.Assertion.Assert(intId >= 0 && intId < ALL.Length, "Unknown health damage cause " + intId);
+            return ALL[intId];
+        }
+
         public string LocalizedName => LocalizationCenter.GetTranslation("HealthDamageCause." + id);
     }
 

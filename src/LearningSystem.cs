@@ -2,7 +2,6 @@ using System.Xml;
 using Common;
 using Common.Xml;
 using Game.CharacterGlue;
-using Game.CharacterNeeds;
 using Unity.Entities;
 using UnityEngine;
 using Zone = Game.Zone;

@@ -15,12 +15,12 @@ namespace Game
         [SerializeField]
         private ColoredValueBar bar;
 
-        private Need need;
+        private CharacterNeed need;
 
-        public void Init(Need need)
+        public void Init(CharacterNeed need)
         {
             this.need = need;
-            bar.MaxValue = Need.FULL;
+            bar.MaxValue = CharacterNeed.FULL;
             nameLabel.text = LocalizationCenter.GetTranslation(need.Name);
             bar.Value = need.Value;
         }

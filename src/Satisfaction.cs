@@ -34,6 +34,21 @@ namespace Game
             Assertion.Assert(id >= 0 && id < ALL.Length, "Unknown satisfaction need " + id);
             return ALL[id];
         }
+
+        /// <summary>
+        /// The type of the string id; null when none has it.
+        /// </summary>
+        public static SatisfactionNeedType Convert(string stringId)
+        {
+            foreach (SatisfactionNeedType type in ALL)
+            {
+                if (type.StringId == stringId)
+                {
+                    return type;
+                }
+            }
+            return null;
+        }
     }
 
     /// <summary>
@@ -56,47 +71,13 @@ namespace Game
         public float Value { get; private set; }
 
         public float Threshold { get; }
-    }
-
-    /// <summary>
-    /// A student's satisfaction with the school, one need for each kind, all full when the student
-    /// comes.
-    /// </summary>
-    public class Satisfaction
-    {
-        public const float FULL = 100f;
-
-        private static readonly FloatGameVariable UNHAPPY_THRESHOLD = new FloatGameVariable("UnhappySatisfactionThreshold");
-
-        private readonly List<SatisfactionNeed> needs = new List<SatisfactionNeed>();
-
-        public Satisfaction()
-        {
-            foreach (SatisfactionNeedType type in SatisfactionNeedType.ALL)
-            {
-                needs.Add(new SatisfactionNeed(type.Id, FULL, UNHAPPY_THRESHOLD.Value));
-            }
-        }
-
-        public IReadOnlyList<SatisfactionNeed> SatisfactionNeedsList => needs;
 
         /// <summary>
-        /// The need it is least satisfied with (the first of the lowest).
+        /// Changes it by the amount, within 0 and full.
         /// </summary>
-        public SatisfactionNeed LowestNeed
+        public void Add(float amount)
         {
-            get
-            {
-                SatisfactionNeed lowest = needs[0];
-                foreach (SatisfactionNeed need in needs)
-                {
-                    if (need.Value < lowest.Value)
-                    {
-                        lowest = need;
-                    }
-                }
-                return lowest;
-            }
+            Value = UnityEngine.Mathf.Clamp(Value + amount, 0f, SatisfactionComponentDataWrapper.FULL);
         }
     }
 }

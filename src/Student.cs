@@ -35,6 +35,7 @@ namespace Game
         private StudentLeavingComponent leavingComponent;
         private SchoolBusRider schoolBusRider;
         private ThoughtBubbleHandler thoughtBubbleHandler;
+        private SatisfactionComponentDataWrapper satisfaction;
         private StudentSlot slot;
 
         private void Awake()
@@ -49,6 +50,8 @@ namespace Game
             leavingComponent = GetRequiredComponent<StudentLeavingComponent>();
             schoolBusRider = GetRequiredComponent<SchoolBusRider>();
             thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
+            satisfaction = GetRequiredComponent<SatisfactionComponentDataWrapper>();
+            CameraFollowFocusResolver = new CameraFollowFocusResolver(character);
         }
 
         public override void ResetStates()
@@ -70,11 +73,10 @@ namespace Game
             YearLevel = yearLevel;
             traits[StudentTraitType.ACADEMIC] = academicTrait;
             traits[StudentTraitType.PERSONALITY] = personalityTrait;
-            Needs = new Needs(needNames);
+            Needs = new CharacterNeeds(needNames);
             Motivation = new Motivation(BASE_MOTIVATION.Value);
             Discipline = new Discipline(BASE_DISCIPLINE.Value, delinquency);
             SubjectLearning = new SubjectLearning();
-            Satisfaction = new Satisfaction();
         }
 
         public int StudentId { get; private set; }
@@ -135,7 +137,7 @@ namespace Game
 
         public SchoolBusRider SchoolBusRider => schoolBusRider;
 
-        public Needs Needs { get; private set; }
+        public CharacterNeeds Needs { get; private set; }
 
         public Motivation Motivation { get; private set; }
 
@@ -143,7 +145,12 @@ namespace Game
 
         public SubjectLearning SubjectLearning { get; private set; }
 
-        public Satisfaction Satisfaction { get; private set; }
+        public SatisfactionComponentDataWrapper Satisfaction => satisfaction;
+
+        /// <summary>
+        /// Focuses a notification about the student: the camera follows it.
+        /// </summary>
+        public INotificationFocusResolver CameraFollowFocusResolver { get; private set; }
 
         /// <summary>
         /// Drops what it is doing and plans again for its goals.

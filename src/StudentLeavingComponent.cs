@@ -10,10 +10,20 @@ namespace Game
 
         public LeaveType LeaveType { get; set; }
 
+        private static readonly Common.IntGameVariable MAX_LEAVING_NOTIFICATIONS = new Common.IntGameVariable("MaxLeavingNotificationDispatchTimes");
+
+        /// <summary>
+        /// How many times the player has been told that it is leaving.
+        /// </summary>
+        public int LeavingNotificationDispatchTimes { get; set; }
+
+        public bool MaxedOutLeavingNotificationDispatchTimes => LeavingNotificationDispatchTimes >= MAX_LEAVING_NOTIFICATIONS.Value;
+
         public override void ResetStates()
         {
             LeftSchool = false;
             LeaveType = LeaveType.NONE;
+            LeavingNotificationDispatchTimes = 0;
         }
     }
 }

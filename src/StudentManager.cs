@@ -96,6 +96,9 @@ namespace Game
             GameQueries.GET_YEAR_END_INTERESTED_STUDENTS_COUNT.RegisterProvider(_ => ComputeInterestedStudents());
             QueryManager.RegisterProvider<GetStudentWithId, Student>(request => allStudents.Find(request.StudentId));
             QuerySystem.RegisterResolver("GetAllStudents", _ => allStudents);
+            GameQueries.IS_STUDENT_EXPELLED.RegisterProvider(id => allStudents.Find(id)?.LeavingComponent.LeaveType == LeaveType.EXPEL);
+            GameSignals.PROCESS_DROPOUT.AddListener(ProcessDropout);
+            AddSignalListener(GameSignals.FORCE_DROPOUT_A_STUDENT, _ => ForceDropout());
 
             GameSignals.ADD_TRANSFEREE_STUDENTS.AddListener(AddTransfereeStudents);
             GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS.AddListener(ExpelRandomStudents);
@@ -121,6 +124,7 @@ namespace Game
             GameSignals.STUDENT_ASSIGNED.RemoveListener(OnStudentSeatChanged);
             GameSignals.STUDENT_UNASSIGNED.RemoveListener(OnStudentSeatChanged);
             GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
+            GameSignals.PROCESS_DROPOUT.RemoveListener(ProcessDropout);
             if (INSTANCE == this)
             {
                 INSTANCE = null;
@@ -294,6 +298,30 @@ namespace Game
             foreach (Student student in candidates)
             {
                 StudentUtils.LeaveSchool(student, parameter.shouldDispatchNotification, leaveType);
+            }
+            candidates.Clear();
+        }
+
+        /// <summary>
+        /// A dropout leaves the school, and counts among its year level's dropouts.
+        /// </summary>
+        private void ProcessDropout(StudentInfo info)
+        {
+            StudentUtils.LeaveSchool(allStudents.Find(info.studentId), false, LeaveType.SELECTED_DROP_OUT);
+        }
+
+        /// <summary>
+        /// A random student in school loses all its satisfaction with a random need and will drop
+        /// out over it (its agent does the dropping out).
+        /// </summary>
+        private void ForceDropout()
+        {
+            PickRandomStudents(1, Option<int>.NONE, false);
+            foreach (Student student in candidates)
+            {
+                student.Satisfaction.AddSatisfactionValueById(Random.Range(0, SatisfactionNeedType.ALL.Length), -SatisfactionComponentDataWrapper.FULL);
+                student.LeavingComponent.LeaveType = LeaveType.SELECTED_DROP_OUT;
+                student.ForceReplan();
             }
             candidates.Clear();
         }

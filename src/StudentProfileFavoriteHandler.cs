@@ -22,6 +22,14 @@ namespace Game
             Assertion.AssertNotNull(favoriteToggle);
         }
 
+        /// <summary>
+        /// Whether the player has marked the student with the id a favourite (IS_STUDENT_ID_FAVORITE).
+        /// </summary>
+        public bool IsFavoriteStudent(int studentId)
+        {
+            return favoriteStudentIds.Contains(studentId);
+        }
+
         public void Init(Student student)
         {
             this.student = student;

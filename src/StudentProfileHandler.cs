@@ -144,6 +144,7 @@ namespace Game
             Assertion.AssertNotNull(traitsDisplay);
 
             Assertion.AssertNotNull(studentProfileFavoriteHandler);
+            GameQueries.IS_STUDENT_ID_FAVORITE.RegisterProvider(studentProfileFavoriteHandler.IsFavoriteStudent);
 
             selectionIndicator.gameObject.Deactivate();
 
@@ -338,7 +339,7 @@ namespace Game
             for (int i = 0; i < needDisplays.Length; i++)
             {
                 StudentProfileNeedDisplayData needDisplay = needDisplays[i];
-                Need need = studentOnOpen.Needs.GetNeed(needDisplay.NeedName);
+                CharacterNeed need = studentOnOpen.Needs.GetNeed(needDisplay.NeedName);
 
                 Assertion.AssertNotNull(need);
                 needDisplay.Display.Init(need);

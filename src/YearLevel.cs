@@ -26,6 +26,8 @@ namespace Game
 
         public int Level { get; }
 
+        public string TextId => id;
+
         public string LocalizedDescription => LocalizationCenter.GetTranslation(id);
 
         /// <summary>

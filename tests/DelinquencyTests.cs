@@ -113,5 +113,42 @@ namespace Game.Tests
             Execute("signal OPEN_DELINQUENCY_REPORT");
             Assert.Equal("0", Label("DelinquencyReportSessionsWaiting"));
         }
+
+        /// <summary>The texts of the active rows of a satisfaction list.</summary>
+        private static string[] Rows(string list) => GameObject.Find(list).transform.Cast<Transform>().Select(child => child.GetComponent<SatisfactionRowEntry>())
+            .Where(row => row.gameObject.activeSelf).Select(row => Get<Text>(row, "thought").text + " " + row.Count).ToArray();
+
+        [Fact]
+        public void AForcedDropoutCostsPrestigeIsNotifiedAndCountedInTheSatisfactionReport()
+        {
+            Execute("AddStudents 1 4", "signal START_SCHOOL_YEAR");
+            RunMinutes(5);
+            int prestige = GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute();
+            Execute("signal DESERIALIZATION_DONE", "ForceDropOut");
+            RunMinutes(2);
+            Assert.Equal(prestige - 2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+            Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
+            Assert.Contains("dropped out", NotificationManager.Notifications.Last().text);
+            RunMinutes(60);
+            Execute("signal OPEN_SATISFACTION_REPORT");
+            Assert.Single(Rows("DropoutThoughts"));
+            Assert.Contains("Happy with hunger 3", Rows("HappyThoughts"));
+        }
+
+        [Fact]
+        public void UnmetNeedsMakeStudentsUnhappyAndOnlyTheDailyAllowanceDropsOut()
+        {
+            Execute("AddStudents 1 4", "signal START_SCHOOL_YEAR");
+            RunMinutes(5);
+            foreach (Student student in Engine.FindObjectsOfType<Student>())
+            {
+                student.Needs.GetNeedAt(SatisfactionNeedType.FUN.Id).Value = 0f;
+            }
+            RunMinutes(60 * 9);
+            Execute("signal DESERIALIZATION_DONE", "signal OPEN_SATISFACTION_REPORT");
+            // Four students, five in a hundred of them and one more may leave a day.
+            Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
+            Assert.Contains("Unhappy with fun 3", Rows("UnhappyThoughts"));
+        }
     }
 }

@@ -62,4 +62,21 @@ namespace GoapBrain
             return base.Start(agent);
         }
     }
+
+    /// <summary>
+    /// An action on a component that the agent's object may lack: CachedComponent is then null.
+    /// </summary>
+    public abstract class OptionalComponentAction<T> : GoapAtomAction where T : Component
+    {
+        protected T CachedComponent { get; private set; }
+
+        public override GoapResult Start(GoapAgent agent)
+        {
+            if (CachedComponent == null)
+            {
+                CachedComponent = agent.GetComponent<T>();
+            }
+            return base.Start(agent);
+        }
+    }
 }

@@ -5,11 +5,11 @@ namespace Game
     /// <summary>
     /// One of a student's needs, by name: how well it is met, from 0 to its full value.
     /// </summary>
-    public class Need
+    public class CharacterNeed
     {
         public const float FULL = 100f;
 
-        public Need(string name)
+        public CharacterNeed(string name)
         {
             Name = name;
             Value = FULL;
@@ -17,7 +17,7 @@ namespace Game
 
         public string Name { get; }
 
-        public float Value { get; private set; }
+        public float Value { get; set; }
 
         /// <summary>
         /// Meets it more, up to full.
@@ -39,24 +39,24 @@ namespace Game
     /// <summary>
     /// A student's needs, each met in full when the student comes to the school.
     /// </summary>
-    public class Needs
+    public class CharacterNeeds
     {
-        private readonly List<Need> needs = new List<Need>();
+        private readonly List<CharacterNeed> needs = new List<CharacterNeed>();
 
-        public Needs(IEnumerable<string> needNames)
+        public CharacterNeeds(IEnumerable<string> needNames)
         {
             foreach (string name in needNames)
             {
-                needs.Add(new Need(name));
+                needs.Add(new CharacterNeed(name));
             }
         }
 
         /// <summary>
         /// Null when the student has no need of the name.
         /// </summary>
-        public Need GetNeed(string name)
+        public CharacterNeed GetNeed(string name)
         {
-            foreach (Need need in needs)
+            foreach (CharacterNeed need in needs)
             {
                 if (need.Name == name)
                 {
@@ -64,6 +64,17 @@ namespace Game
                 }
             }
             return null;
+        }
+
+        public int Count => needs.Count;
+
+        /// <summary>
+        /// The need at the index, in the order of the names it was made with (those of the
+        /// satisfaction's needs: a SatisfactionNeedType id is its index).
+        /// </summary>
+        public CharacterNeed GetNeedAt(int index)
+        {
+            return needs[index];
         }
     }
 }
