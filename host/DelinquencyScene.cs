@@ -26,10 +26,12 @@ namespace Host
             Scene.Add<CounselorManager>(counselors, "pool", Scene.Add<PrefabManager>(counselors, "prefabs",
                 new[] { StaffScene.OfficeStaffPrefab("Counselor", StaffScene.OfficeStaffDomain(), typeof(Counselor)) }));
             Scene.Add<CounsellingQueueHandler>(counselors);
+            var relationships = Scene.Create("StudentRelationshipData", root.transform);
+            Scene.Add<StudentRelationshipData>(relationships);
             var ranking = Scene.Create("SchoolRankingHandler", root.transform);
             Scene.Add<RivalSchoolManager>(ranking);
             Scene.Add<GameOverCutSceneHandler>(ranking);
-            foreach (var go in new[] { counselors, GroupPanel(root), Sessions(root, "DelinquencyReportSessions"), CounselorOffice(root), ranking, SatisfactionReport(root) })
+            foreach (var go in new[] { counselors, GroupPanel(root), Sessions(root, "DelinquencyReportSessions"), CounselorOffice(root), relationships, ranking, SatisfactionReport(root) })
             {
                 go.SetActive(true);
             }
@@ -101,9 +103,10 @@ namespace Host
         }
 
         /// <summary>
-        /// The students' actions on their satisfaction, ahead of their other actions: a student
-        /// who will drop out does so (the prestige damage, the notice once), and an unhappy one
-        /// thinks of what it is least satisfied with outside class.
+        /// The students' actions on their satisfaction and relationships, ahead of their other
+        /// actions: a student who will drop out does so (the prestige damage, the notice once), one
+        /// who will confess its crush does so when both are free, and an unhappy one thinks of what
+        /// it is least satisfied with outside class.
         /// </summary>
         public static GoapDomain SatisfactionActions()
         {
@@ -111,12 +114,19 @@ namespace Host
             domain.AddConditionResolver("HasReachedMaxDropoutNotificationTimes", new HasReachedMaxDropoutNotificationTimes());
             domain.AddConditionResolver("WillDropOut", new WillDropOut());
             domain.AddConditionResolver("ShouldShowUnhappyThought", new ShouldShowUnhappyThought());
+            domain.AddConditionResolver("WillConfess", new WillConfessCrush());
+            domain.AddConditionResolver("CanPerformRelationshipActions", new CanPerformRelationshipActions());
             domain.AddAction("DropOut")
                 .AddPrecondition("HasReachedMaxDropoutNotificationTimes", false)
                 .AddPrecondition("WillDropOut", true)
                 .AddEffect(StudentsScene.STUDENT_GOAL, true)
                 .AddAtomAction(new ApplyDropoutPrestigeDamage())
                 .AddAtomAction(new DispatchDropoutNotification());
+            domain.AddAction("ConfessCrush")
+                .AddPrecondition("WillConfess", true)
+                .AddPrecondition("CanPerformRelationshipActions", true)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new ConfessCrush());
             var lowest = new NamedString("lowestSatisfaction", null);
             domain.AddAction("ThinkUnhappy")
                 .AddPrecondition("IsClassTime", false)

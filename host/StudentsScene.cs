@@ -104,6 +104,7 @@ namespace Host
             Scene.Add<CharacterTinter>(prefab);
             Scene.Add<StudentLeavingComponent>(prefab);
             Scene.Add<SchoolBusRider>(prefab);
+            Scene.Add<StudentRelationshipActorComponent>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             BasketballScene.AddPlayer(prefab);
             // An entity of the world, for the learning system.

@@ -25,6 +25,8 @@ namespace Game
 
         public CharacterView View => view;
 
+        public int GenderIndex => Gender.Index;
+
         private void Awake()
         {
             view = GetRequiredComponent<CharacterView>();

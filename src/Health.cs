@@ -29,6 +29,8 @@ namespace Game
         public override void ResetStates()
         {
             IsSentToAmbulance = false;
+            IsInClinic = false;
+            StayAtHomeAfterAmbulance = false;
             damages.Clear();
             foreach (HealthDamageCause cause in HealthDamageCause.ALL)
             {
@@ -44,6 +46,16 @@ namespace Game
         /// Whether it is on the list of the ambulance that was called for the sick.
         /// </summary>
         public bool IsSentToAmbulance { get; set; }
+
+        /// <summary>
+        /// Whether it is being treated at the clinic.
+        /// </summary>
+        public bool IsInClinic { get; set; }
+
+        /// <summary>
+        /// Whether it stays home to recover after the ambulance took it.
+        /// </summary>
+        public bool StayAtHomeAfterAmbulance { get; set; }
 
         public void AddObserver(IHealthObserver observer)
         {

@@ -36,6 +36,7 @@ namespace Game
         private SchoolBusRider schoolBusRider;
         private ThoughtBubbleHandler thoughtBubbleHandler;
         private SatisfactionComponentDataWrapper satisfaction;
+        private StudentRelationshipActorComponent relationshipActor;
         private StudentSlot slot;
 
         private void Awake()
@@ -51,6 +52,7 @@ namespace Game
             schoolBusRider = GetRequiredComponent<SchoolBusRider>();
             thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
             satisfaction = GetRequiredComponent<SatisfactionComponentDataWrapper>();
+            relationshipActor = GetRequiredComponent<StudentRelationshipActorComponent>();
             CameraFollowFocusResolver = new CameraFollowFocusResolver(character);
         }
 
@@ -146,6 +148,8 @@ namespace Game
         public SubjectLearning SubjectLearning { get; private set; }
 
         public SatisfactionComponentDataWrapper Satisfaction => satisfaction;
+
+        public StudentRelationshipActorComponent StudentRelationshipActor => relationshipActor;
 
         /// <summary>
         /// Focuses a notification about the student: the camera follows it.

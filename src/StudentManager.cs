@@ -95,6 +95,13 @@ namespace Game
             GameQueries.GET_DROPPED_OUT_SENIOR_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.SENIOR));
             GameQueries.GET_YEAR_END_INTERESTED_STUDENTS_COUNT.RegisterProvider(_ => ComputeInterestedStudents());
             QueryManager.RegisterProvider<GetStudentWithId, Student>(request => allStudents.Find(request.StudentId));
+            QueryManager.RegisterProvider<GetRandomAvailableStudent, Student>(_ =>
+            {
+                PickRandomStudents(1, Option<int>.NONE, false);
+                Student picked = candidates.Count > 0 ? candidates[0] : null;
+                candidates.Clear();
+                return picked;
+            });
             QuerySystem.RegisterResolver("GetAllStudents", _ => allStudents);
             GameQueries.IS_STUDENT_EXPELLED.RegisterProvider(id => allStudents.Find(id)?.LeavingComponent.LeaveType == LeaveType.EXPEL);
             GameSignals.PROCESS_DROPOUT.AddListener(ProcessDropout);

@@ -150,5 +150,30 @@ namespace Game.Tests
             Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
             Assert.Contains("Unhappy with fun 3", Rows("UnhappyThoughts"));
         }
+
+        [Fact]
+        public void StudentsGetCrushesConfessThemAndBecomeCouplesOrHeartbroken()
+        {
+            // Students in school all day, on a free period.
+            Execute("AddStudents 1 6", "signal START_SCHOOL_YEAR", "zone CommonAreaZone 30 30 34 34");
+            RunMinutes(5);
+            Execute("signal DESERIALIZATION_DONE");
+            RunMinutes(1);
+            Execute("period Recess 6 16 31 31");
+            var actors = Engine.FindObjectsOfType<StudentRelationshipActorComponent>();
+            RunMinutes(60);
+            // At most two crushes a day for the freshmen (one for each twenty of them, and the last slot).
+            Assert.InRange(actors.Count(actor => actor.Role == StudentRelationshipRole.CRUSH), 1, 2);
+            for (int day = 0; day < 3; day++)
+            {
+                Execute("signal TRANSITION_TO_NEXT_DAY");
+                RunMinutes(5);
+                Execute("period Recess 6 16 31 31");
+                RunMinutes(180);
+            }
+            Assert.Contains(actors, actor => actor.Role == StudentRelationshipRole.COUPLE || actor.Role == StudentRelationshipRole.HEART_BROKEN);
+            // A couple's partners know each other.
+            Assert.All(actors.Where(actor => actor.Role == StudentRelationshipRole.COUPLE), actor => Assert.Same(actor, actor.OtherParty.OtherParty));
+        }
     }
 }
