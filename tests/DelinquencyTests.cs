@@ -112,6 +112,10 @@ namespace Game.Tests
             Assert.Equal(1, GameQueries.GET_DELINQUENTS_COUNT.Execute());
             Execute("signal OPEN_DELINQUENCY_REPORT");
             Assert.Equal("0", Label("DelinquencyReportSessionsWaiting"));
+            RunMinutes(105);
+            Assert.Equal(0, GameQueries.GET_DELINQUENTS_COUNT.Execute());
+            Execute("signal OPEN_DELINQUENCY_REPORT");
+            Assert.Equal("No session", Label("SessionStudent"));
         }
 
         /// <summary>The texts of the active rows of a satisfaction list.</summary>
