@@ -19,7 +19,7 @@ namespace Host
     public static class StaffScene
     {
         /// <summary>The kinds of office staff, as their prefabs, views and staff types name them.</summary>
-        public static readonly string[] OFFICE_STAFF = { "Principal", "VicePrincipal", "Accountant", "Lawyer" };
+        public static readonly string[] OFFICE_STAFF = { "Principal", "VicePrincipal", "Accountant", "Lawyer", "Counselor" };
 
         public static readonly string[] GENDERS = { "Male", "Female" };
 
@@ -156,7 +156,7 @@ namespace Host
         /// An office staff character: a body with a head and a face, a schedule, an office, and the
         /// kind's own component.
         /// </summary>
-        private static GameObject OfficeStaffPrefab(string kind, GoapDomain domain, System.Type component)
+        public static GameObject OfficeStaffPrefab(string kind, GoapDomain domain, System.Type component)
         {
             var prefab = CharactersScene.CharacterPrefab(kind, domain, OFFICE_STAFF_GOAL);
             var view = prefab.GetComponent<CharacterView>();
@@ -209,9 +209,9 @@ namespace Host
         /// they are for a while. Outside school hours they have no plan (their other doings come
         /// with the areas that move them).
         /// </summary>
-        public static GoapDomain StudentDomain()
+        public static GoapDomain StudentDomain(GoapDomain domain = null)
         {
-            var domain = new GoapDomain();
+            domain ??= new GoapDomain();
             domain.AddConditionResolver("IsInSchool", new IsInSchoolHours());
             domain.AddConditionResolver("IsClassTime", new IsClassTime());
             domain.AddConditionResolver("HasSeat", new HasSeat());

@@ -93,7 +93,7 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(), STUDENT_GOAL))), STUDENT_GOAL);
+            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(DelinquencyScene.SatisfactionActions()), STUDENT_GOAL))), STUDENT_GOAL);
             var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, FoodScene.FOUGHT_FOOD, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
@@ -106,6 +106,7 @@ namespace Host
             Scene.Add<StudentLeavingComponent>(prefab);
             Scene.Add<SchoolBusRider>(prefab);
             prefab.AddComponent<SubjectLearning>();
+            Scene.Add<StudentRelationshipActorComponent>(prefab);
             Scene.Add<Student>(prefab, "needNames", NEEDS);
             BasketballScene.AddPlayer(prefab);
             FoodScene.AddFoodFighter(prefab);

@@ -32,7 +32,7 @@ namespace Game
             {
                 return;
             }
-            Need need = student.Needs.GetNeed(NeedType.Convert(request.needId).textId);
+            CharacterNeed need = student.Needs.GetNeed(NeedType.Convert(request.needId).textId);
             if (request.changeAmount >= 0)
             {
                 need.Add(request.changeAmount);

@@ -25,6 +25,10 @@ namespace Game
         private Vector3 headEulerRotation;
         private readonly System.Collections.Generic.Dictionary<string, CharacterSlot> rememberedSlots = new System.Collections.Generic.Dictionary<string, CharacterSlot>();
 
+        public CharacterView View => view;
+
+        public int GenderIndex => Gender.Index;
+
         private void Awake()
         {
             view = GetRequiredComponent<CharacterView>();

@@ -33,6 +33,8 @@ namespace Game
             IsSick = false;
             RecoverAtHomeStarted = false;
             baseValue = MAX;
+            IsInClinic = false;
+            StayAtHomeAfterAmbulance = false;
             damages.Clear();
             foreach (HealthDamageCause cause in HealthDamageCause.ALL)
             {
@@ -48,6 +50,16 @@ namespace Game
         /// Whether it is on the list of the ambulance that was called for the sick.
         /// </summary>
         public bool IsSentToAmbulance { get; set; }
+
+        /// <summary>
+        /// Whether it is being treated at the clinic.
+        /// </summary>
+        public bool IsInClinic { get; set; }
+
+        /// <summary>
+        /// Whether it stays home to recover after the ambulance took it.
+        /// </summary>
+        public bool StayAtHomeAfterAmbulance { get; set; }
 
         public void AddObserver(IHealthObserver observer)
         {
@@ -133,6 +145,22 @@ namespace Game
             {
                 observer.IsSickChanged(isSick);
             }
+        }
+
+        /// <summary>
+        /// The id of the cause that has done it the most harm (the first of them).
+        /// </summary>
+        public int GetHighestDamageCauseId()
+        {
+            HealthDamageCause highest = HealthDamageCause.ALL[0];
+            foreach (HealthDamageCause cause in HealthDamageCause.ALL)
+            {
+                if (damages[cause].Damage > damages[highest].Damage)
+                {
+                    highest = cause;
+                }
+            }
+            return highest.IntId;
         }
 
         /// <summary>

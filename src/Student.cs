@@ -35,6 +35,8 @@ namespace Game
         private StudentLeavingComponent leavingComponent;
         private SchoolBusRider schoolBusRider;
         private ThoughtBubbleHandler thoughtBubbleHandler;
+        private SatisfactionComponentDataWrapper satisfaction;
+        private StudentRelationshipActorComponent relationshipActor;
         private StudentSlot slot;
 
         private void Awake()
@@ -50,6 +52,9 @@ namespace Game
             schoolBusRider = GetRequiredComponent<SchoolBusRider>();
             thoughtBubbleHandler = GetRequiredComponent<ThoughtBubbleHandler>();
             SubjectLearning = GetRequiredComponent<SubjectLearning>();
+            satisfaction = GetRequiredComponent<SatisfactionComponentDataWrapper>();
+            relationshipActor = GetRequiredComponent<StudentRelationshipActorComponent>();
+            CameraFollowFocusResolver = new CameraFollowFocusResolver(character);
         }
 
         public Transform SelfTransform => transform;
@@ -73,11 +78,10 @@ namespace Game
             YearLevel = yearLevel;
             traits[StudentTraitType.ACADEMIC] = academicTrait;
             traits[StudentTraitType.PERSONALITY] = personalityTrait;
-            Needs = new Needs(needNames);
+            Needs = new CharacterNeeds(needNames);
             Motivation = new Motivation(BASE_MOTIVATION.Value);
             Discipline = new Discipline(BASE_DISCIPLINE.Value, delinquency);
             SubjectLearning.Clear();
-            Satisfaction = new Satisfaction();
         }
 
         public int StudentId { get; private set; }
@@ -140,7 +144,7 @@ namespace Game
 
         public SchoolBusRider SchoolBusRider => schoolBusRider;
 
-        public Needs Needs { get; private set; }
+        public CharacterNeeds Needs { get; private set; }
 
         public Motivation Motivation { get; private set; }
 
@@ -148,7 +152,14 @@ namespace Game
 
         public SubjectLearning SubjectLearning { get; private set; }
 
-        public Satisfaction Satisfaction { get; private set; }
+        public SatisfactionComponentDataWrapper Satisfaction => satisfaction;
+
+        public StudentRelationshipActorComponent StudentRelationshipActor => relationshipActor;
+
+        /// <summary>
+        /// Focuses a notification about the student: the camera follows it.
+        /// </summary>
+        public INotificationFocusResolver CameraFollowFocusResolver { get; private set; }
 
         /// <summary>
         /// Drops what it is doing and plans again for its goals.
