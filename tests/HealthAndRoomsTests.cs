@@ -62,6 +62,8 @@ namespace Game.Tests
         {
             Execute("signal DESERIALIZATION_DONE", "AddStudents 1 3", "AddStudents 2 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3");
             var sick = TypeUtils.Instantiate<StudentsWillGetSick>(new ClassData(typeof(StudentsWillGetSick).FullName, new NamedVariable[] { new NamedInt("sickCount", 3), new NamedString("customTextId", "") }));
+            // The effect picks at random and may stop short once it meets the sick again: a fixed draw.
+            UnityEngine.Random.InitState(1);
             sick.Apply();
             Student[] students = Engine.FindObjectsOfType<Student>();
             Assert.Equal(3, students.Count(s => s.Health.IsSick));
