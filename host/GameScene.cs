@@ -112,8 +112,9 @@ namespace Host
             Scene.Add<SchoolManager>(school, "funds", STARTING_FUNDS);
 
             var managers = Scene.Create("GameManagers");
-            Scene.Add<VariableCashflowManager>(managers);
-            Scene.Add<ResearchHandler>(managers);
+            // The save system fetches these two by their objects' names.
+            Scene.Add<VariableCashflowManager>(Scene.Create("VariableCashflowManager", managers.transform)).gameObject.SetActive(true);
+            Scene.Add<ResearchHandler>(Scene.Create("ResearchHandler", managers.transform)).gameObject.SetActive(true);
             Scene.Add<TuitionHandler>(managers);
             Scene.Add(managers, "LeanTweenCustomization");
 
@@ -161,6 +162,7 @@ namespace Host
                 go.SetActive(true);
             }
             StaffScene.LoadPanels().SetActive(true);
+            PersistenceScene.Load();
         }
 
         /// <summary>A HUD toolbar, closed until the player opens it.</summary>

@@ -8,9 +8,8 @@ namespace Host
 {
     /// <summary>
     /// The scenarios' part of the scene: the scenarios pool asset, the scenario selection screen
-    /// (the list of scenarios, the chosen one's map, description, goals and "Passed" stamp), the
-    /// scenario complete panel's keeper, and the save system's state that starting a scenario
-    /// reads (the saves folder, whether a save is loading).
+    /// (the list of scenarios, the chosen one's map, description, goals and "Passed" stamp), and the
+    /// scenario complete panel's keeper.
     /// </summary>
     public static class ScenarioScene
     {
@@ -27,8 +26,6 @@ namespace Host
         public static GameObject Load()
         {
             var root = Scene.Create("Scenarios");
-            var saveState = Scene.Create("SaveSystemState", root.transform);
-            Scene.Add<SaveSystemState>(saveState);
 
             var pool = ScenariosPool();
             var rows = Scene.Add<PrefabManager>(Scene.Create("ScenarioRows", root.transform), "prefabs", new[]
@@ -63,7 +60,7 @@ namespace Host
             var completePanel = Scene.Create("ScenarioCompletePanel", root.transform);
             Scene.Add<ScenarioCompletePanelHandler>(completePanel);
 
-            foreach (var go in new[] { saveState, list, goals, stampObject, screen, completePanel })
+            foreach (var go in new[] { list, goals, stampObject, screen, completePanel })
             {
                 go.SetActive(true);
             }

@@ -58,7 +58,7 @@ namespace Host
 
         public static GameObject LoadManagers()
         {
-            var root = Scene.Create("Staff");
+            var root = Scene.Create("OfficeManager");
             Scene.Add<OfficeManager>(root);
             var domain = OfficeStaffDomain();
 
@@ -73,7 +73,7 @@ namespace Host
 
             // The learning system's record of the ten-minute marks it has awarded, an entity of
             // the world.
-            var learning = Scene.Create("LearningSystemData", root.transform);
+            var learning = Scene.Create("LearningSystem", root.transform);
             Scene.Add<LearningSystemData>(learning);
             Scene.Add<Unity.Entities.GameObjectEntity>(learning);
             learning.SetActive(true);
@@ -85,7 +85,7 @@ namespace Host
 
             var teachers = Scene.Create("TeachersManager", root.transform);
             Scene.Add<TeachersManager>(teachers, "pool", Scene.Add<PrefabManager>(teachers, "prefabs", new[] { TeacherPrefab() }));
-            Scene.Add<TeachersPool>(teachers, "candidateCount", CANDIDATES);
+            Scene.Add<TeachersPool>(Scene.Create("TeachersPool", teachers.transform), "candidateCount", CANDIDATES).gameObject.SetActive(true);
             var teacherAdmin = Scene.Create("TeacherAdmin", teachers.transform);
             Scene.Add<TeacherAdminDepartmentManager>(teacherAdmin,
                 "pool", Scene.Add<PrefabManager>(teacherAdmin, "prefabs", new[] { TeacherStaffDisplayPrefab() }),

@@ -60,8 +60,10 @@ namespace Host
         {
             var root = Scene.Create("Students");
 
-            var managers = Scene.Create("StudentManagers", root.transform);
-            Scene.Add<ClassroomManager>(managers);
+            // The save system fetches the students', classrooms' and textures' managers by their
+            // objects' names.
+            var managers = Scene.Create("StudentManager", root.transform);
+            Scene.Add<ClassroomManager>(Scene.Create("ClassroomManager", managers.transform)).gameObject.SetActive(true);
             Scene.Add<StudentManager>(managers,
                 "objectPool", Scene.Add<PrefabManager>(managers, "prefabs", new[] { StudentPrefab() }),
                 "maleFirstNames", MALE_FIRST_NAMES,
@@ -74,7 +76,7 @@ namespace Host
                 "femaleBodySetIds", FEMALE_BODY_SETS,
                 "academicTraits", ACADEMIC_TRAITS,
                 "personalityTraits", PERSONALITY_TRAITS);
-            Scene.Add<PackedTextureManager>(managers);
+            Scene.Add<PackedTextureManager>(Scene.Create("PackedTextureManager", managers.transform)).gameObject.SetActive(true);
             Scene.Add<DelinquencyManager>(managers);
             Scene.Add<VisualEffectsManager>(managers, "pool", Scene.Add<PrefabManager>(managers, "prefabs", new[] { EffectPrefab("DelinquentSmokeEffect"), EffectPrefab("SicknessEffect") }));
 
@@ -129,7 +131,7 @@ namespace Host
         /// </summary>
         private static GameObject AdmissionsPanel(GameObject root)
         {
-            var panel = Scene.Create("AdmissionsPanel", root.transform);
+            var panel = Scene.Create("AdmissionsPanelRoot", root.transform);
             var frame = Scene.Create("Admissions", panel.transform);
             var rowsRoot = Scene.Create("AdmissionsRows", panel.transform);
             var rows = new AdmissionsRow[YEAR_LEVELS.Length];
@@ -413,7 +415,7 @@ namespace Host
                 "gameObjectNameLabel", Scene.Child<Text>(frame, "ObjectName"));
             nameField.onEndEdit.AddPersistentListener(profile, "UpdateStudentName");
 
-            var popup = Scene.Create("ExpelPopup", panel.transform);
+            var popup = Scene.Create("ExpelStudentHandler", panel.transform);
             var canvas = Scene.Add<Canvas>(popup);
             var raycaster = Scene.Add<GraphicRaycaster>(popup);
             canvas.enabled = false;

@@ -39,14 +39,14 @@ namespace Host
             Scene.Add<RefrigeratorManager>(Scene.Create("RefrigeratorManager", root.transform));
             Scene.Add<BusStopZoneManager>(Scene.Create("BusStopZoneManager", root.transform), "zoneType", ZoneType.BUS_STOP.Id);
 
-            var truck = Vehicle(root, "GarbageTruck", out Transform start, out Transform leave, out object[] parts);
+            var truck = Vehicle(root, "GarbageTruck", out Transform start, out Transform leave, out object[] parts, "TrashPickupTruck");
             Scene.Add(truck, "TrashPickup", Join(parts,
                 "startingPosition", start,
                 "leavePosition", leave,
                 "pickUpTarget", Target(truck, "PickUpTarget"),
                 "pickupTime", TRASH_PICKUP_HOUR));
 
-            var foodTruck = Vehicle(root, "FoodTruck", out start, out leave, out parts);
+            var foodTruck = Vehicle(root, "FoodTruck", out start, out leave, out parts, "FoodDeliveryTruck");
             Scene.Add(foodTruck, "FoodDelivery", Join(parts,
                 "startingPosition", start,
                 "leavePosition", leave,
@@ -151,13 +151,13 @@ namespace Host
         /// past the left edge, both on the road beside it; parts holds the serialized fields that
         /// every vehicle has: its body, wheels, smoke and sounds.
         /// </summary>
-        private static GameObject Vehicle(GameObject root, string name, out Transform start, out Transform leave, out object[] parts)
+        private static GameObject Vehicle(GameObject root, string name, out Transform start, out Transform leave, out object[] parts, string objectName = null)
         {
             start = Scene.Create(name + "Start", root.transform).transform;
             start.position = RoadPoint(GameScene.LOT_COLUMNS + 4);
             leave = Scene.Create(name + "Leave", root.transform).transform;
             leave.position = RoadPoint(-6);
-            var vehicle = Scene.Create(name, root.transform);
+            var vehicle = Scene.Create(objectName ?? name, root.transform);
             vehicle.transform.position = start.position;
 
             var body = Scene.Create("Body", vehicle.transform);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml;
 using Common;
 using Common.Xml;
@@ -37,6 +38,15 @@ namespace Game
 
         public virtual void Deserialize(SimpleXmlNode node)
         {
+        }
+
+        /// <summary>
+        /// The part of reading the component's element that is spread over frames; it runs after
+        /// Deserialize, and the next component's load waits for it to end.
+        /// </summary>
+        public virtual IEnumerator<float> DeserializeInMultipleFrames(SimpleXmlNode node)
+        {
+            yield break;
         }
     }
 }

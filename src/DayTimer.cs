@@ -1,5 +1,7 @@
+using System.Xml;
 using Common;
 using Common.Signal;
+using Common.Xml;
 using Common.Time;
 using UnityEngine;
 
@@ -164,6 +166,29 @@ namespace Game
             schoolStarted = true;
             day = 0;
             GameSignals.REQUEST_SCENE_TRANSITION.Dispatch(new TransitionParameter(GoToNextDay, GameSignals.SCHOOL_YEAR_STARTED.Dispatch, true));
+        }
+
+        /// <summary>
+        /// Saves the time of day, the day, the year and whether the school year has started.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            writer.WriteAttributeString("Minutes", minutes.ToString());
+            writer.WriteAttributeString("Hour", hour.ToString());
+            writer.WriteAttributeString("Day", day.ToString());
+            writer.WriteAttributeString("TotalDays", totalDays.ToString());
+            writer.WriteAttributeString("Year", year.ToString());
+            writer.WriteAttributeString("SchoolStarted", schoolStarted.ToString());
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            minutes = node.GetAttributeAsInt("Minutes");
+            hour = node.GetAttributeAsInt("Hour");
+            day = node.GetAttributeAsInt("Day");
+            totalDays = node.GetAttributeAsInt("TotalDays");
+            year = node.GetAttributeAsInt("Year");
+            schoolStarted = node.GetAttributeAsBool("SchoolStarted");
         }
     }
 }

@@ -98,6 +98,11 @@ namespace Game
         public static readonly Query<object, float> GET_SCENARIO_OBJECT_PRICE_MODIFIER = new Query<object, float>();
         public static readonly Query<object, float> GET_SCENARIO_TEACHER_SALARY_MODIFIER = new Query<object, float>();
         public static readonly Query<object, bool> IS_DESERIALIZING = new Query<object, bool>();
+        public static readonly Query<object, string> GET_LAST_SAVE_FILENAME = new Query<object, string>();
+        public static readonly Query<object, string> GET_LAST_SAVED_FILE_PATH = new Query<object, string>();
+        public static readonly Query<object, int> GET_LOADED_FILE_BUILD_NUMBER = new Query<object, int>();
+        public static readonly Query<object, bool> IS_WORKSHOP_SAVE_FILE = new Query<object, bool>();
+        public static readonly Query<object, string> GET_SCHOOL_NAME = new Query<object, string>();
         public static readonly Query<object, int> GET_LITTER_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS = new Query<object, int>();

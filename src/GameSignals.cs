@@ -114,6 +114,28 @@ namespace Game
         public static readonly Signal DESERIALIZATION_STARTED = new Signal("DeserializationStarted");
         public static readonly Signal DESERIALIZATION_DONE = new Signal("DeserializationDone");
         public static readonly Signal CLEAR_ALL = new Signal("ClearAll");
+        public static readonly Signal OPEN_SAVE_PANEL = new Signal("OpenSavePanel");
+        public static readonly Signal CLOSE_SAVE_PANEL = new Signal("CloseSavePanel");
+        public static readonly Signal DO_SAVE = new Signal("DoSave");
+        public static readonly Signal OPEN_LOAD_PANEL = new Signal("OpenLoadPanel");
+        public static readonly Signal OPEN_LOAD_PANEL_HIDE_BACK_BUTTON = new Signal("OpenLoadPanelHideBackButton");
+        public static readonly Signal CLOSE_LOAD_PANEL = new Signal("CloseLoadPanel");
+        public static readonly Signal SELECT_SAVE_SLOT = new Signal("SelectSaveSlot");
+        public static readonly Signal PROCESS_TEMP_SAVE = new Signal("ProcessTempSave");
+        public static readonly Signal QUICK_SAVE = new Signal("QuickSave");
+        public static readonly Signal CONTINUE_GAME = new Signal("ContinueGame");
+        public static readonly Signal LOAD_GAME_FILE_DONE = new Signal("LoadGameFileDone");
+        public static readonly Signal CLEAR_TILES = new Signal("ClearTiles");
+        public static readonly Signal CLOSE_LOADING_ANIMATION_SCREEN = new Signal("CloseLoadingAnimationScreen");
+        public static readonly Signal PAUSE_PLAYER_PROMPTS = new Signal("PausePlayerPrompts");
+        public static readonly Signal RESUME_PLAYER_PROMPTS = new Signal("ResumePlayerPrompts");
+        public static readonly Signal DISABLE_SOUND_EFFECTS = new Signal("DisableSoundEffects");
+        public static readonly Signal ENABLE_SOUND_EFFECTS = new Signal("EnableSoundEffects");
+        public static readonly Signal CLOSE_SETTINGS_PANEL = new Signal("CloseSettingsPanel");
+        public static readonly Signal PROCESS_LOADED_ACHIEVEMENTS = new Signal("ProcessLoadedAchievements");
+        public static readonly Signal OPEN_UPLOAD_MAP_PANEL = new Signal("OpenUploadMapPanel");
+        public static readonly Signal CLOSE_UPLOAD_MAP_PANEL = new Signal("CloseUploadMapPanel");
+        public static readonly TypedSignal<FilePathParameter> SET_LOADING_SAVE_FILE_NAME = new TypedSignal<FilePathParameter>();
 
         // Students and staff
         public static readonly TypedSignal<AddTransfereeStudents> ADD_TRANSFEREE_STUDENTS = new TypedSignal<AddTransfereeStudents>();

@@ -28,6 +28,12 @@ namespace Game
             return terms.TryGetValue(termId, out string translation) ? translation : termId;
         }
 
+        /// <summary>The term's text as the language file has it, or its id without one.</summary>
+        public static string GetRawTranslation(string termId)
+        {
+            return GetTranslation(termId);
+        }
+
         public static bool HasTranslation(string termId)
         {
             LoadEnglish();

@@ -16,6 +16,7 @@ namespace Game
         {
             TileData = tileData;
             MinPos = minPos;
+            Orientation = orientation;
             int width = orientation.SwapsSize ? tileData.Height : tileData.Width;
             int height = orientation.SwapsSize ? tileData.Width : tileData.Height;
             MaxPos = new IntVector2(minPos.x + width - 1, minPos.y + height - 1);
@@ -26,6 +27,8 @@ namespace Game
         public IntVector2 MinPos { get; }
 
         public IntVector2 MaxPos { get; }
+
+        public ObjectOrientation Orientation { get; }
 
         public string Layer => TileData.TileLayer;
 

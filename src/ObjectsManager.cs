@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Math;
 using Common.Signal;
+using Common.Xml;
 
 namespace Game
 {
@@ -104,6 +106,46 @@ namespace Game
             signal.ClearParameters();
             signal.AddParameter("ObjectData", objectData);
             signal.Dispatch();
+        }
+
+        /// <summary>
+        /// A load starts from an empty lot: the objects of the running game are taken off.
+        /// </summary>
+        public override void Load()
+        {
+            foreach (ObjectData objectData in new List<ObjectData>(objects))
+            {
+                Remove(objectData);
+            }
+        }
+
+        /// <summary>
+        /// Saves each object: its kind, its corner tile and the way it faces.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (ObjectData objectData in objects)
+            {
+                writer.WriteStartElement("Object");
+                writer.WriteAttributeString("Id", objectData.TileData.Id);
+                writer.WriteAttributeString("X", objectData.MinPos.x.ToString());
+                writer.WriteAttributeString("Y", objectData.MinPos.y.ToString());
+                writer.WriteAttributeString("Orientation", objectData.Orientation.Index.ToString());
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            Signal signal = GameSignals.FORCE_ADD_OBJECT;
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                signal.ClearParameters();
+                signal.AddParameter("TileItemStaticData", TileUtils.ResolveStaticData(child.GetAttribute("Id")));
+                signal.AddParameter(ParameterId.MIN_TILE_POSITION, new IntVector2(child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y")));
+                signal.AddParameter("Orientation", ObjectOrientation.ALL[child.GetAttributeAsInt("Orientation")]);
+                signal.Dispatch();
+            }
         }
     }
 }

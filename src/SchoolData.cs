@@ -20,5 +20,11 @@ namespace Game
         /// The pet body data id of the school's pet, as chosen for a new game; empty until then.
         /// </summary>
         public string PetDataId { get; set; }
+
+        /// <summary>
+        /// The school's name, which names its autosaves and quick saves; empty until the player
+        /// names it.
+        /// </summary>
+        public string Name { get; set; } = string.Empty;
     }
 }

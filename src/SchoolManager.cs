@@ -1,5 +1,7 @@
+using System.Xml;
 using Common;
 using Common.Query;
+using Common.Xml;
 using Common.Signal;
 using UnityEngine;
 
@@ -25,6 +27,7 @@ namespace Game
             GameQueries.IS_SANDBOX_MODE.RegisterProvider(a => schoolData.SandboxMode);
             GameQueries.GET_FUNDS.RegisterProvider(a => funds);
             GameQueries.GET_CURRENT_PRESTIGE_VALUE.RegisterProvider(a => prestige);
+            GameQueries.GET_SCHOOL_NAME.RegisterProvider(a => schoolData.Name);
 
             GameSignals.ADD_FUNDS.AddListener(AddFunds);
             GameSignals.USE_FUNDS.AddListener(UseFunds);
@@ -74,6 +77,28 @@ namespace Game
         private void SetPrestige(int value)
         {
             prestige = value;
+        }
+
+        /// <summary>
+        /// Saves the funds, the prestige and the school's data.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            writer.WriteAttributeString("Funds", funds.ToString());
+            writer.WriteAttributeString("Prestige", prestige.ToString());
+            writer.WriteAttributeString("Name", schoolData.Name);
+            writer.WriteAttributeString("SandboxMode", schoolData.SandboxMode.ToString());
+            writer.WriteAttributeString("PetDataId", schoolData.PetDataId ?? string.Empty);
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            funds = node.GetAttributeAsInt("Funds");
+            prestige = node.GetAttributeAsInt("Prestige");
+            schoolData.Name = node.GetAttribute("Name");
+            schoolData.SandboxMode = node.GetAttributeAsBool("SandboxMode");
+            string petDataId = node.GetAttribute("PetDataId");
+            schoolData.PetDataId = string.IsNullOrEmpty(petDataId) ? null : petDataId;
         }
 
         /// <summary>

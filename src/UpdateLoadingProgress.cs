@@ -10,5 +10,10 @@ namespace Game
             this.progress = progress;
             this.label = label;
         }
+
+        /// <summary>A label alone, for a step that has no progress of its own.</summary>
+        public UpdateLoadingProgress(string label) : this(0f, label)
+        {
+        }
     }
 }

@@ -5,6 +5,7 @@ using Common;
 using Common.Math;
 using Common.Query;
 using Common.Signal;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -112,27 +113,41 @@ namespace Game
             Assertion.Assert(staticData.ContainsKey(zoneType), "Unknown zone type " + zoneType);
             var min = (IntVector2)parameters.GetParameter(ParameterId.MIN_TILE_POSITION);
             var max = (IntVector2)parameters.GetParameter(ParameterId.MAX_TILE_POSITION);
-
-            var zone = new Zone(nextId++, staticData[zoneType]);
-            if (zoneType == ZoneType.OFFICE.Id)
-            {
-                zone.AddComponent(new Office());
-            }
-            zone.StaffOnly = zoneType == ZoneType.CAFETERIA.Id ? staffOnlyCafeteria : zoneType == ZoneType.TOILET.Id && staffOnlyToilet;
-            TileGrid grid = TileUtils.ResolveTileGrid();
+            var positions = new List<IntVector2>();
             // The drag may run either way, so the rectangle is taken from its smaller corner.
-            var zoneItem = new ObjectData(TileUtils.ResolveStaticData(zoneType), new IntVector2(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y)), ObjectOrientation.DOWN);
             for (int x = Mathf.Min(min.x, max.x); x <= Mathf.Max(min.x, max.x); x++)
             {
                 for (int y = Mathf.Min(min.y, max.y); y <= Mathf.Max(min.y, max.y); y++)
                 {
-                    Tile tile = grid.GetTile(x, y);
-                    if (tile != null && tile.Zone == null)
-                    {
-                        tile.Zone = zone;
-                        tile.SetItem(new TileItem(zoneItem, tile));
-                        zone.AddPosition(tile.Position);
-                    }
+                    positions.Add(new IntVector2(x, y));
+                }
+            }
+            bool staffOnly = zoneType == ZoneType.CAFETERIA.Id ? staffOnlyCafeteria : zoneType == ZoneType.TOILET.Id && staffOnlyToilet;
+            Create(nextId++, zoneType, positions, staffOnly, null);
+        }
+
+        /// <summary>
+        /// A zone over the free tiles of the positions (the first is its corner), with the lot's
+        /// objects that stand in it.
+        /// </summary>
+        private void Create(int id, string zoneType, List<IntVector2> positions, bool staffOnly, string name)
+        {
+            var zone = new Zone(id, staticData[zoneType]) { Name = name };
+            if (zoneType == ZoneType.OFFICE.Id)
+            {
+                zone.AddComponent(new Office());
+            }
+            zone.StaffOnly = staffOnly;
+            TileGrid grid = TileUtils.ResolveTileGrid();
+            var zoneItem = new ObjectData(TileUtils.ResolveStaticData(zoneType), positions[0], ObjectOrientation.DOWN);
+            foreach (IntVector2 position in positions)
+            {
+                Tile tile = grid.GetTile(position.x, position.y);
+                if (tile != null && tile.Zone == null)
+                {
+                    tile.Zone = zone;
+                    tile.SetItem(new TileItem(zoneItem, tile));
+                    zone.AddPosition(tile.Position);
                 }
             }
             foreach (ObjectData objectData in objects)
@@ -207,6 +222,70 @@ namespace Game
             signal.ClearParameters();
             signal.AddParameter("Zone", zone);
             signal.Dispatch();
+        }
+
+        /// <summary>
+        /// A load starts from a lot without zones: the zones of the running game are removed.
+        /// </summary>
+        public override void Load()
+        {
+            foreach (SimpleList<Zone> zones in zonesOfType.Values)
+            {
+                while (zones.Count > 0)
+                {
+                    RemoveZone(new ZoneDetailsParameter(zones[0].Id, zones[0].Type));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Saves the next zone id, the staff-only choices for new zones and each zone: its id,
+        /// type, name, whether it is for staff only and its tiles.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            writer.WriteAttributeString("NextId", nextId.ToString());
+            writer.WriteAttributeString("StaffOnlyCafeteria", staffOnlyCafeteria.ToString());
+            writer.WriteAttributeString("StaffOnlyToilet", staffOnlyToilet.ToString());
+            foreach (SimpleList<Zone> zones in zonesOfType.Values)
+            {
+                for (int i = 0; i < zones.Count; i++)
+                {
+                    Zone zone = zones[i];
+                    writer.WriteStartElement("Zone");
+                    writer.WriteAttributeString("Id", zone.Id.ToString());
+                    writer.WriteAttributeString("Type", zone.Type);
+                    writer.WriteAttributeString("StaffOnly", zone.StaffOnly.ToString());
+                    if (zone.Name != null)
+                    {
+                        writer.WriteAttributeString("Name", zone.Name);
+                    }
+                    var tiles = new List<string>();
+                    foreach (IntVector2 position in zone.Positions)
+                    {
+                        tiles.Add(position.x + " " + position.y);
+                    }
+                    writer.WriteAttributeString("Tiles", string.Join(";", tiles));
+                    writer.WriteEndElement();
+                }
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            staffOnlyCafeteria = node.GetAttributeAsBool("StaffOnlyCafeteria");
+            staffOnlyToilet = node.GetAttributeAsBool("StaffOnlyToilet");
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                var positions = new List<IntVector2>();
+                foreach (string tile in child.GetAttribute("Tiles").Split(';'))
+                {
+                    string[] xy = tile.Split(' ');
+                    positions.Add(new IntVector2(int.Parse(xy[0]), int.Parse(xy[1])));
+                }
+                Create(child.GetAttributeAsInt("Id"), child.GetAttribute("Type"), positions, child.GetAttributeAsBool("StaffOnly"), child.GetAttribute("Name"));
+            }
+            nextId = node.GetAttributeAsInt("NextId");
         }
     }
 }

@@ -249,14 +249,14 @@ namespace Game.Tests
 
             string name = StudentNamed("Student1").Character.LocalizedName;
             Execute("pointer click Expel");
-            Assert.True(GameObject.Find("ExpelPopup").GetComponent<Canvas>().enabled);
+            Assert.True(GameObject.Find("ExpelStudentHandler").GetComponent<Canvas>().enabled);
             Assert.Equal("-10", GameObject.Find("ExpelPenalty").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal($"Expel {name}? The school loses prestige.", Label("ExpelWarning"));
             Execute("pointer click ConfirmExpel");
             Assert.Contains($"Notification: {name} was expelled.", Output);
             Assert.Equal(40, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
             Assert.False(GameQueries.IS_STUDENT_PROFILE_OPENED.Execute());
-            Assert.False(GameObject.Find("ExpelPopup").GetComponent<Canvas>().enabled);
+            Assert.False(GameObject.Find("ExpelStudentHandler").GetComponent<Canvas>().enabled);
             Assert.Equal(1, GameQueries.GET_EXPELLED_STUDENTS_COUNT.Execute());
             Assert.Equal(1, GameQueries.GET_EXPELLED_FRESHMEN_COUNT.Execute());
             Assert.Equal(1, GameQueries.GET_STUDENT_COUNT.Execute());

@@ -49,7 +49,7 @@ namespace Game.Tests
 
         private static int ObjectCount(string name) => GameQueries.GET_OBJECT_COUNT.Execute(new ObjectName(name));
 
-        private static Transform Truck() => GameObject.Find("GarbageTruck").transform;
+        private static Transform Truck() => GameObject.Find("TrashPickupTruck").transform;
 
         [Fact]
         public void GarbageTruckComesAtItsHourTakesTheBagsChargesTheFeeAndSellsTheRecyclables()
@@ -123,7 +123,7 @@ namespace Game.Tests
             Assert.True(GameQueries.IS_TRASH_TRUCK_PARKED.Execute());
         }
 
-        private static Transform FoodTruck() => GameObject.Find("FoodTruck").transform;
+        private static Transform FoodTruck() => GameObject.Find("FoodDeliveryTruck").transform;
 
         /// <summary>A usable kitchen with refrigerators along its first row, as a loaded school has.</summary>
         private static void BuildKitchen(int refrigerators)

@@ -50,6 +50,33 @@ namespace Common
             return value.ToString("0.##%", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>Characters that no file name may hold on any system the game runs on.</summary>
+        private static readonly char[] INVALID_FILE_NAME_CHARACTERS = "<>:\"/\\|?*".ToCharArray();
+
+        /// <summary>The text without the characters that a file name may not hold.</summary>
+        public static string TrimInvalidFileNameCharacters(this string text)
+        {
+            var result = new System.Text.StringBuilder(text.Length);
+            foreach (char c in text)
+            {
+                if (c >= ' ' && Array.IndexOf(INVALID_FILE_NAME_CHARACTERS, c) < 0 && Array.IndexOf(System.IO.Path.GetInvalidFileNameChars(), c) < 0)
+                {
+                    result.Append(c);
+                }
+            }
+            return result.ToString();
+        }
+
+        public static string RemoveFileNameUnsafeCharacters(string text)
+        {
+            return TrimInvalidFileNameCharacters(text);
+        }
+
+        public static string FormatDateToCurrentCulture(DateTime date)
+        {
+            return date.ToString(System.Globalization.CultureInfo.CurrentCulture);
+        }
+
         public static string FormatWith(this string format, params object[] arguments)
         {
             return string.Format(format, arguments);

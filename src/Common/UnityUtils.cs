@@ -22,6 +22,13 @@ namespace Common
             Assertion.AssertNotNull(gameObject, gameObjectName);
             return gameObject.GetRequiredComponent<T>();
         }
+
+        /// <summary>The component of the named object; null when either is missing.</summary>
+        public static T GetComponent<T>(string gameObjectName) where T : Component
+        {
+            GameObject gameObject = GameObject.Find(gameObjectName);
+            return gameObject == null ? null : gameObject.GetComponent<T>();
+        }
     }
 
     public static class ColorUtils

@@ -18,7 +18,7 @@ namespace TorsaNex.Steam
     /// folder and uploading copies a content folder into Workshop, one file a frame, so both take
     /// time and report progress. Every call fails while Steam is not running.
     /// </summary>
-    public class SteamWorkshopMain : MonoBehaviour
+    public class SteamWorkshopMain : SteamMainBase<SteamWorkshopMain>
     {
         private const string INFO_FILE = "WorkshopItemInfo.xml";
         private const int ITEMS_PER_PAGE = 50;
@@ -26,25 +26,9 @@ namespace TorsaNex.Steam
         /// <summary>New items are numbered from here, as Steam's ids are today.</summary>
         private const ulong FIRST_ID = 3000000000;
 
-        private static SteamWorkshopMain instance;
-
         private readonly Dictionary<ulong, WorkshopItem> items = new Dictionary<ulong, WorkshopItem>();
         private readonly HashSet<ulong> subscribed = new HashSet<ulong>();
         private readonly List<Transfer> transfers = new List<Transfer>();
-
-        public static SteamWorkshopMain Instance
-        {
-            get
-            {
-                if (instance == null)
-                {
-                    instance = new GameObject("SteamWorkshopMain").AddComponent<SteamWorkshopMain>();
-                }
-                return instance;
-            }
-        }
-
-        public static bool IsInstanceSet => instance != null;
 
         /// <summary>Whether failures are also written to the log.</summary>
         public bool IsDebugLogEnabled { get; set; } = true;

@@ -71,6 +71,14 @@ namespace TorsaNex.Steam.Data
             this.publishedFileId = publishedFileId;
         }
 
+        /// <summary>An update of an installed item, from its installed files.</summary>
+        public WorkshopItemUpdate(WorkshopItem item) : this(item.SteamNative.m_nPublishedFileId)
+        {
+            Name = item.Name;
+            Description = item.Description;
+            ContentPath = item.InstalledLocalFolder;
+        }
+
         public string Name { get; set; }
         public string Description { get; set; }
         public string ContentPath { get; set; }
@@ -89,6 +97,11 @@ namespace TorsaNex.Steam.Data
         internal readonly string source;
 
         public WorkshopSortMode(EUGCQuery query, Enum source)
+        {
+            this.source = source.ToString();
+        }
+
+        public WorkshopSortMode(Enum source)
         {
             this.source = source.ToString();
         }

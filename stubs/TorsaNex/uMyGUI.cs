@@ -31,7 +31,7 @@ namespace TorsaNex.uMyGUI
             {
                 var go = new GameObject(popupName);
                 go.transform.SetParent(transform, false);
-                popup = popupName == "text" ? go.AddComponent<uMyGUI_PopupText>() : go.AddComponent<uMyGUI_PopupBase>();
+                popup = popupName == "text" ? go.AddComponent<uMyGUI_PopupText>() : popupName == "dropdown" ? go.AddComponent<uMyGUI_PopupDropdown>() : go.AddComponent<uMyGUI_PopupBase>();
                 popups[popupName] = popup;
             }
             popup.gameObject.SetActive(true);

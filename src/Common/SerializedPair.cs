@@ -1,0 +1,11 @@
+namespace Common
+{
+    /// <summary>
+    /// Two values kept together.
+    /// </summary>
+    public class SerializedPair<TFirst, TSecond>
+    {
+        public TFirst First;
+        public TSecond Second;
+    }
+}
