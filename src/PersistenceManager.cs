@@ -85,7 +85,7 @@ namespace Game
             if (!Directory.Exists(savesFolder))
                 Directory.CreateDirectory(savesFolder);
 
-            regularGameAutosave = new AutosaveHandler(REGULAR_GAME_AUTOSAVE_FORMAT);
+            regularGameAutosave = new AutosaveHandler(REGULAR_GAME_AUTOSAVE_FORMAT, (file) => !file.Name.Contains("Scenario"));
             // Scenario autosaves are told apart only by "Scenario" in the file name, which
             // SCENARIO_AUTOSAVE_FORMAT always includes.
             scenarioAutosave = new AutosaveHandler(SCENARIO_AUTOSAVE_FORMAT, (file) => file.Name.Contains("Scenario"));

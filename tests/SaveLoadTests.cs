@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Common.Signal;
+using Common.Xml;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Area E: saving through the save panel, loading through the load panel and Continue,
+    /// autosaves and quick saves, and the loader's rules.
+    /// </summary>
+    public class SaveLoadTests : World
+    {
+        public SaveLoadTests()
+        {
+            PassSplash();
+        }
+
+        private static string SavesFolder => Application.persistentDataPath + "/Saves";
+
+        private static void Execute(params string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                Host.Program.Execute(line);
+                Engine.RunFor(Host.Program.SECONDS_AFTER_LINE);
+            }
+        }
+
+        private static void Dispatch(Signal signal, params object[] parameters)
+        {
+            signal.ClearParameters();
+            for (int i = 0; i < parameters.Length; i += 2)
+            {
+                signal.AddParameter((string)parameters[i], parameters[i + 1]);
+            }
+            signal.Dispatch();
+        }
+
+        /// <summary>A save as the panel writes it, without its time stamp.</summary>
+        private static string Saved(string name) => Regex.Replace(File.ReadAllText(SavesFolder + "/" + name + ".xml"), "Timestamp=\"[^\"]*\"", string.Empty);
+
+        /// <summary>Runs the player loop until the load's transition has ended.</summary>
+        private static void RunLoad()
+        {
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            for (int i = 0; i < 3000 && done.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Single(done);
+        }
+
+        [Fact]
+        public void ThePanelSavesUnderTheTypedNameAndAsksBeforeOverwriting()
+        {
+            var confirmations = new List<Action>();
+            GameSignals.OPEN_CONFIRMATION_MODAL.AddListener(p => confirmations.Add((Action)p.GetParameter("Action")));
+            var saves = Record(GameSignals.PROCESS_SAVE);
+
+            Execute("signal OPEN_SAVE_PANEL", "type SavePanelHandler", "click SavePanelHandler.DoSave");
+            Assert.Empty(saves);
+
+            Execute("AddFunds 500", "type SavePanelHandler My:School?", "click SavePanelHandler.DoSave");
+            var root = SimpleXmlReader.Read(File.ReadAllText(SavesFolder + "/MySchool.xml")).FindFirstNodeInChildren("AcademiaSave");
+            Assert.Equal(BuildNumber.BuildNumberAsInt, root.GetAttributeAsInt("Build"));
+            Assert.True(root.HasAttribute("Timestamp"));
+            // One element per manager, in the order they were registered.
+            Assert.Equal(new[] { "ScenarioHandler", "PackedTextureManager", "SchoolManager", "AchievementsHandler", "ResearchHandler" }, root.Children.Take(5).Select(c => c.TagName));
+            Assert.Equal("50500", root.FindFirstNodeInChildren("SchoolManager").GetAttribute("Funds"));
+
+            Execute("AddFunds 500", "type SavePanelHandler MySchool", "click SavePanelHandler.DoSave");
+            Action overwrite = Assert.Single(confirmations);
+            Assert.Contains("50500", File.ReadAllText(SavesFolder + "/MySchool.xml"));
+            overwrite();
+            Assert.Contains("51000", File.ReadAllText(SavesFolder + "/MySchool.xml"));
+        }
+
+        [Fact]
+        public void ASchoolComesBackTheSameAfterALoadIntoAnotherGame()
+        {
+            Execute("AddFunds 500", "AddPrestige 30", "signal OPEN_BANK_LOAN", "signal APPLY_LOAN",
+                "zone ArtRoomZone 30 10 34 14", "object Easel 31 11",
+                "zone CafeteriaZone 10 10 12 12", "zone ClassroomZone 20 10 24 14",
+                "object StudentChair 21 11", "object StudentChair 22 11", "object OfficeTable 21 13", "object Chalkboard 23 13",
+                "AddStudents 1 2", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing", "wait 30");
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+            int funds = GameQueries.GET_FUNDS.Execute();
+            int hour = GameQueries.GET_HOUR.Execute();
+
+            LoadScene();
+            PassSplash();
+            var progress = Record(GameSignals.UPDATE_LOADING_PROGRESS);
+            // Saved again once every manager is restored, before the game plays on from there.
+            GameSignals.PROCESS_LOADED_ACHIEVEMENTS.AddListener(p => Dispatch(GameSignals.PROCESS_SAVE, "Name", "Loaded"));
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+
+            // The managers are restored in their order, one a step, up to the whole.
+            Assert.Equal(new[] { "LoadingTexts/ScenarioHandler...", "LoadingTexts/PackedTextureManager...", "LoadingTexts/SchoolManager..." }, progress.Take(3).Select(p => p.label));
+            Assert.Equal(1f, progress.Last().progress);
+            Assert.Equal(funds, GameQueries.GET_FUNDS.Execute());
+            Assert.Equal(hour, GameQueries.GET_HOUR.Execute());
+            Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
+            Assert.Equal(Saved("School"), Saved("Loaded"));
+        }
+
+        [Fact]
+        public void AnOldSaveIsRefusedAndLeavesTheGameAsItWas()
+        {
+            File.WriteAllText(SavesFolder + "/Old.xml", "<AcademiaSave Build=\"90\"><SchoolManager Funds=\"1\" Prestige=\"0\" /></AcademiaSave>");
+            var started = Record(GameSignals.DESERIALIZATION_STARTED);
+            Assert.Throws<SaveNoLongerSupportedException>(() => Dispatch(GameSignals.PROCESS_LOAD, "Name", "Old"));
+            Assert.Empty(started);
+            Assert.Equal(Host.GameScene.STARTING_FUNDS, GameQueries.GET_FUNDS.Execute());
+
+            // Through the panel the player is told so, back at the title screen.
+            var modals = new List<object>();
+            GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad", "wait 5");
+            Assert.Equal("SavesNoLongerSupported", Assert.Single(modals));
+            Assert.Empty(started);
+        }
+
+        [Fact]
+        public void AManagerThatFailsToLoadStopsTheLoadWithTheLoadersError()
+        {
+            File.WriteAllText(SavesFolder + "/Broken.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"many\" /></AcademiaSave>");
+            var done = Record(GameSignals.DESERIALIZATION_DONE, GameSignals.PLAY);
+            var modals = new List<object>();
+            GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad", "wait 5");
+            Assert.Equal("ErrorDuringLoading", Assert.Single(modals));
+            Assert.Empty(done);
+            Assert.True(GameQueries.IS_DESERIALIZING.Execute());
+        }
+
+        [Fact]
+        public void ContinueLoadsTheNewestSave()
+        {
+            var button = Get<Button>(Find<ContinueGameHandler>(), "continueGame");
+            var loads = Record(GameSignals.PROCESS_LOADED_ACHIEVEMENTS);
+            Execute("signal OPEN_TITLE_SCREEN", "click ContinueGameHandler.DoContinueGame", "wait 3");
+            Assert.False(button.interactable);
+            Assert.Empty(loads);
+
+            Execute("AddFunds 100");
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "Older");
+            File.SetLastWriteTime(SavesFolder + "/Older.xml", DateTime.Now.AddHours(-1));
+            Execute("AddFunds 100");
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "Newer");
+            Execute("AddFunds 100", "signal OPEN_TITLE_SCREEN");
+            Assert.True(button.interactable);
+            Execute("click ContinueGameHandler.DoContinueGame");
+            RunLoad();
+            Assert.Equal(Host.GameScene.STARTING_FUNDS + 200, GameQueries.GET_FUNDS.Execute());
+        }
+
+        [Fact]
+        public void AutosavesAndQuickSavesKeepTheirNewestFilesEachSetApart()
+        {
+            Dispatch(GameSignals.QUICK_SAVE);
+            Assert.True(File.Exists(SavesFolder + "/QUICKSAVE  Y1 D1.xml"));
+            // Three older autosaves: the oldest goes when the count is reached.
+            for (int day = 1; day <= 3; day++)
+            {
+                File.WriteAllText(SavesFolder + $"/AUTOSAVE  Y0 D{day}.xml", "<AcademiaSave Build=\"91\" />");
+                File.SetLastWriteTime(SavesFolder + $"/AUTOSAVE  Y0 D{day}.xml", DateTime.Now.AddDays(day - 10));
+            }
+            File.WriteAllText(SavesFolder + "/AUTOSAVE Scenario  Y0 D1.xml", "<AcademiaSave Build=\"91\" />");
+            Dispatch(GameSignals.AUTO_SAVE);
+            Dispatch(GameSignals.AUTO_SAVE);
+            var names = Directory.GetFiles(SavesFolder, "AUTOSAVE*").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n);
+            Assert.Equal(new[] { "AUTOSAVE  Y0 D1", "AUTOSAVE  Y0 D3", "AUTOSAVE  Y1 D1", "AUTOSAVE Scenario  Y0 D1" }, names);
+        }
+    }
+}
