@@ -62,19 +62,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Plays the chosen scenario and, as the save system's loader will when it hears
-        /// LOAD_GAME_FILE, runs the scenario's actions around the load of its map.
+        /// Plays the chosen scenario: the save system's loader loads its map and runs the
+        /// scenario's actions around the load, to the end of its transition.
         /// </summary>
         private static void PlayAndLoad()
         {
-            var loads = Record(GameSignals.LOAD_GAME_FILE);
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
             Host.Program.Execute("click ScenarioHandler.PlayScenario");
-            LoadingParameter load = Assert.Single(loads);
-            load.TransitionAction();
-            load.BeginAction();
-            GameSignals.DESERIALIZATION_STARTED.Dispatch();
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
-            load.FinishAction();
+            for (int i = 0; i < 3000 && done.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Single(done);
         }
 
         private static List<GameObject> ActiveChildren(Transform parent)

@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -371,16 +372,27 @@ namespace Game.Tests
         private static string LessonLabel(GameObject lesson) => Get<Text>(lesson.GetComponent<TutorialLessonEntry>(), "label").text;
 
         [Fact]
-        public void PlayWithoutTheTutorialsSaveFileShowsTheErrorInAModal()
+        public void PlayLoadsTheTutorialsSaveAndStartsItOrShowsTheMissingFilesError()
         {
             Engine.Frame();
             var modal = new List<string>();
             GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modal.Add(p.GetParameter("HeaderText") + ": " + p.GetParameter("BodyText")));
             var loads = Record(GameSignals.LOAD_GAME_FILE);
+            string assets = Application.streamingAssetsPath;
+            Application.streamingAssetsPath = Path.Combine(Application.persistentDataPath, "NoAssets");
             Host.Program.Execute("click TutorialMenuHandler.Play");
+            Application.streamingAssetsPath = assets;
             Assert.StartsWith("Error: Could not find", Assert.Single(modal));
             Assert.EndsWith(".xml'.", modal[0]);
             Assert.Empty(loads);
+
+            var started = Record(GameSignals.START_TUTORIAL, GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            Host.Program.Execute("click TutorialMenuHandler.Play");
+            for (int i = 0; i < 3000 && started.Count < 2; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Equal(new[] { "StartTutorial", "LoadGameFileDoneAfterTransition" }, started);
         }
 
         [Fact]
@@ -397,6 +409,11 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("VelbeNix.Academia.ShowBuildingFlow"));
 
             var canvas = Get<Canvas>(handler, "canvas");
+            GameSignals.PROCESS_SAVE.ClearParameters();
+            GameSignals.PROCESS_SAVE.AddParameter("Name", "School");
+            GameSignals.PROCESS_SAVE.Dispatch();
+            GameSignals.PROCESS_LOAD.ClearParameters();
+            GameSignals.PROCESS_LOAD.AddParameter("Name", "School");
             GameSignals.PROCESS_LOAD.Dispatch();
             Assert.Equal(2, canvas.sortingOrder);
             GameSignals.OPEN_TITLE_SCREEN.Dispatch();
