@@ -77,6 +77,16 @@ namespace Game
         public Gender Gender { get; set; } = Gender.NONE;
 
         /// <summary>
+        /// The gender as it is saved: its id.
+        /// </summary>
+        [Persist]
+        public string GenderId
+        {
+            get => Gender.Id;
+            set => Gender = value == Gender.NONE.Id ? Gender.NONE : Gender.Convert(value);
+        }
+
+        /// <summary>
         /// The name as it is stored: a term of the translations, or the name the player typed.
         /// </summary>
         [Persist]

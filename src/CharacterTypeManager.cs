@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml;
 using UnityEngine;
 
 namespace Game
@@ -43,6 +44,18 @@ namespace Game
                 T character = characters[Random.Range(0, characters.Count)];
                 characters.Remove(character);
                 (character as Common.IRecyclable)?.Recycle();
+            }
+        }
+
+        /// <summary>
+        /// Saves each character, which writes its own element, named after its kind, for the
+        /// kind's manager to read back.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (T character in characters)
+            {
+                character.Serialize(writer);
             }
         }
 

@@ -347,7 +347,7 @@ namespace Game
 		public override void Serialize(System.Xml.XmlWriter writer)
 		{
 			base.Serialize(writer);
-			WRITER.Write(writer, this);
+			WRITER.WriteProperties(writer, this);
 		}
 
 		public override void Deserialize(SimpleXmlNode node)

@@ -89,7 +89,10 @@ namespace Game.Tests
                 "zone ArtRoomZone 30 10 34 14", "object Easel 31 11",
                 "zone CafeteriaZone 10 10 12 12", "zone ClassroomZone 20 10 24 14",
                 "object StudentChair 21 11", "object StudentChair 22 11", "object OfficeTable 21 13", "object Chalkboard 23 13",
-                "AddStudents 1 2", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing", "wait 30");
+                "AddStudents 1 2", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing",
+                "zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
+                "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
+                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing", "wait 30");
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
             int hour = GameQueries.GET_HOUR.Execute();
@@ -108,6 +111,7 @@ namespace Game.Tests
             Assert.Equal(funds, GameQueries.GET_FUNDS.Execute());
             Assert.Equal(hour, GameQueries.GET_HOUR.Execute());
             Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
+            Assert.Equal((1, 1), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
 
