@@ -44,7 +44,7 @@ namespace Host
             Scene.Add<CharacterSpritesManager>(sprites, "spriteSets", SpriteSets(), "sprites", Scene.Add<SpriteDictionary>(sprites, "sprites", SpriteSetSprites()));
 
             var dataPool = PetBodyDataPool();
-            var pets = Scene.Create("PetsManager", root.transform);
+            var pets = Scene.Create("PetsRoot", root.transform);
             Scene.Add<PetsManager>(pets,
                 "objectPool", Scene.Add<PrefabManager>(pets, "prefabs", new[] { PetPrefab() }),
                 "dataPool", dataPool);

@@ -21,7 +21,7 @@ namespace Host
         public static GameObject Load()
         {
             var pool = EventsPool();
-            var root = Scene.Create("GameEvents");
+            var root = Scene.Create("GameEventsRoot");
             var icons = Scene.Add<SpriteDictionary>(Scene.Create("EventIcons", root.transform), "sprites", new[] { Icon(EventIconIds.FUNDS), Icon(EventIconIds.PRESTIGE) });
             var rows = Scene.Add<PrefabManager>(Scene.Create("EventRows", root.transform), "prefabs", new[] { Row<EventCostDisplay>(icons), Row<EventEffectDisplay>(icons) });
             rows.gameObject.SetActive(true);

@@ -548,7 +548,8 @@ namespace Host
                 tabs[i] = Scene.Child<Toggle>(frame, "ScheduleTab" + level);
                 tabs[i].group = group;
 
-                var year = Scene.Create("Schedule" + level, panel.transform);
+                // The save system fetches each year's handler by this name.
+                var year = Scene.Create("ScheduleHandler" + (i + 1), panel.transform);
                 var sections = ActiveChild(year, "Sections" + level);
                 var endBorder = ActiveChild(sections, "EndBorder" + level);
                 var ruleSwitch = Scene.Create("RuleSwitch" + level, year.transform);

@@ -43,7 +43,7 @@ namespace Host
 
             var footprints = Scene.Create("Footprints", root.transform);
             Scene.Add<FootprintsHandler>(footprints);
-            var unpavedGround = Scene.Create("UnpavedGround", root.transform);
+            var unpavedGround = Scene.Create("UnpavedGroundHandler", root.transform);
             Scene.Add<UnpavedGroundHandler>(unpavedGround);
 
             var theme = Scene.Create("GameTheme", root.transform);

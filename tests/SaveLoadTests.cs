@@ -43,8 +43,11 @@ namespace Game.Tests
             signal.Dispatch();
         }
 
-        /// <summary>A save as the panel writes it, without its time stamp.</summary>
-        private static string Saved(string name) => Regex.Replace(File.ReadAllText(SavesFolder + "/" + name + ".xml"), "Timestamp=\"[^\"]*\"", string.Empty);
+        /// <summary>
+        /// A save as the panel writes it, without its time stamp and the events' ignore damage,
+        /// which a load raises to its setting, as the events' handler has it.
+        /// </summary>
+        private static string Saved(string name) => Regex.Replace(File.ReadAllText(SavesFolder + "/" + name + ".xml"), "(Timestamp|CurrentIgnoreDamage)=\"[^\"]*\"", string.Empty);
 
         /// <summary>Runs the player loop until the load's transition has ended.</summary>
         private static void RunLoad()
@@ -92,7 +95,8 @@ namespace Game.Tests
                 "AddStudents 1 2", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing",
                 "zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
                 "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
-                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing", "wait 30");
+                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing",
+                "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET", "wait 30");
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
             int hour = GameQueries.GET_HOUR.Execute();
@@ -112,6 +116,7 @@ namespace Game.Tests
             Assert.Equal(hour, GameQueries.GET_HOUR.Execute());
             Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
             Assert.Equal((1, 1), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
+            Assert.True(PetsManager.HAS_PET.Execute());
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
 
