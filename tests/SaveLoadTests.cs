@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Common;
 using Common.Signal;
 using Common.Xml;
 using UnityEngine;
@@ -187,6 +188,39 @@ namespace Game.Tests
             Dispatch(GameSignals.AUTO_SAVE);
             var names = Directory.GetFiles(SavesFolder, "AUTOSAVE*").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n);
             Assert.Equal(new[] { "AUTOSAVE  Y0 D1", "AUTOSAVE  Y0 D3", "AUTOSAVE  Y1 D1", "AUTOSAVE Scenario  Y0 D1" }, names);
+        }
+
+        [Fact]
+        public void AnUploadedSchoolIsInstalledListedAndLoadedAsAWorkshopSave()
+        {
+            Execute("AddFunds 300");
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "Campus");
+            Execute("signal OPEN_UPLOAD_MAP_PANEL", "click UploadMapHandler.OnUploadButtonClick", "wait 1");
+            string item = Assert.Single(Directory.GetDirectories(Path.Combine(Steamworks.LocalSteam.folder, "Workshop")));
+            Assert.True(File.Exists(Path.Combine(item, "Campus.xml")));
+            Assert.Contains("<string>School</string>", File.ReadAllText(Path.Combine(item, "WorkshopItemInfo.xml")));
+
+            LoadScene();
+            PassSplash();
+            GameSignals.OPEN_SCHOOLS_BROWSER.Dispatch();
+            var schools = Get<List<TorsaNex.Steam.Data.WorkshopItem>>(Find<CustomTagModsBrowserPanel>().GetComponent<TorsaNex.Steam.UI.SteamWorkshopUIBrowse>(), "items");
+            TorsaNex.Steam.SteamWorkshopMain.Instance.Subscribe(Assert.Single(schools), null);
+            Engine.RunFor(0.5f);
+            Find<SubscribedModsManager>().RefreshWithPopup();
+            var entry = Get<List<ModEntry>>(Find<SubscribedModsPanelHandler>(), "entries")[0];
+            Get<Toggle>(entry, "loadToggle").isOn = true;
+            GameSignals.INSTALL_MODS.Dispatch();
+            Engine.RunFor(1f);
+
+            var installed = Find<InstalledSchoolHandler>();
+            var rows = Get<Transform>(installed, "itemRoot");
+            Assert.Equal(1, rows.childCount);
+            var row = rows.GetChild(0).GetComponent<Toggle>();
+            row.isOn = true;
+            installed.DoLoad();
+            RunLoad();
+            Assert.Equal(Host.GameScene.STARTING_FUNDS + 300, GameQueries.GET_FUNDS.Execute());
+            Assert.True(GameQueries.IS_WORKSHOP_SAVE_FILE.Execute());
         }
     }
 }
