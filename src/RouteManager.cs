@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Math;
 using Common.Query;
 using Common.Signal;
+using Common.Xml;
 using ShadowStar.AStar;
 using UnityEngine;
 
@@ -223,6 +225,54 @@ namespace Game
             while (legPath.HasMorePath())
             {
                 walk.Add(legPath.NextPath().Position);
+            }
+        }
+
+        /// <summary>The kinds of route, by the index they are saved under.</summary>
+        private static readonly RouteType[] ROUTE_TYPES = { RouteType.JANITOR, RouteType.MONITOR, RouteType.WORKER };
+
+        /// <summary>
+        /// A load starts without routes: the running game's are dropped.
+        /// </summary>
+        public override void Load()
+        {
+            routes.Clear();
+            OpenRoute = null;
+        }
+
+        /// <summary>
+        /// Saves each closed route: its kind, whether it loops and its waypoints.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (Route route in routes)
+            {
+                var waypoints = new List<string>();
+                for (int i = 0; i < route.WaypointCount; i++)
+                {
+                    waypoints.Add(route.GetWaypoint(i).x + " " + route.GetWaypoint(i).y);
+                }
+                writer.WriteStartElement("Route");
+                writer.WriteAttributeString("Type", System.Array.IndexOf(ROUTE_TYPES, route.Type).ToString());
+                writer.WriteAttributeString("Looping", route.Looping.ToString());
+                writer.WriteAttributeString("Waypoints", string.Join(";", waypoints));
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                var route = new Route(ROUTE_TYPES[child.GetAttributeAsInt("Type")]);
+                foreach (string waypoint in child.GetAttribute("Waypoints").Split(';'))
+                {
+                    string[] xy = waypoint.Split(' ');
+                    route.AddWaypoint(new IntVector2(int.Parse(xy[0]), int.Parse(xy[1])));
+                }
+                route.Close(child.GetAttributeAsBool("Looping"));
+                RebuildPath(route);
+                routes.Add(route);
             }
         }
     }

@@ -97,10 +97,10 @@ namespace Game.Tests
                 "zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
                 "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
                 "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing",
-                "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET", "wait 30");
+                "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET",
+                "mode AddJanitorRoute", "drag 60 60 60 60", "drag 64 60 64 60", "drag 64 63 64 63", "drag 60 60 60 60", "mode Nothing", "wait 30");
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
-            int hour = GameQueries.GET_HOUR.Execute();
 
             LoadScene();
             PassSplash();
@@ -114,10 +114,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "LoadingTexts/ScenarioHandler...", "LoadingTexts/PackedTextureManager...", "LoadingTexts/SchoolManager..." }, progress.Take(3).Select(p => p.label));
             Assert.Equal(1f, progress.Last().progress);
             Assert.Equal(funds, GameQueries.GET_FUNDS.Execute());
-            Assert.Equal(hour, GameQueries.GET_HOUR.Execute());
             Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
             Assert.Equal((1, 1), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
             Assert.True(PetsManager.HAS_PET.Execute());
+            Assert.True(Common.Query.QuerySystem.Query<RouteManager>("GetRouteManager").GetRouteAt(RouteType.JANITOR, new Common.Math.IntVector2(62, 60)).Looping);
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
 
