@@ -134,6 +134,12 @@ namespace Game
         /// <summary>
         /// A generated character's parts, by their sets' ids.
         /// </summary>
+        public string FaceSetId => faceSetId;
+
+        public string HeadSetId => headSetId;
+
+        public string BodySetId => bodySetId;
+
         public void SetParts(string faceSetId, string headSetId, string bodySetId)
         {
             Assertion.Assert(head != null && face != null, "The view draws no head or face");

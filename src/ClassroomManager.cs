@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Signal;
+using Common.Xml;
 
 namespace Game
 {
@@ -18,6 +20,10 @@ namespace Game
 
         private readonly List<Classroom> classrooms = new List<Classroom>();
         private readonly List<int> unseatedStudentIds = new List<int>();
+        /// <summary>
+        /// The loaded year level of each classroom, by its zone's id, until its zone is made again.
+        /// </summary>
+        private readonly Dictionary<int, int> loadedYearLevels = new Dictionary<int, int>();
 
         protected override void Awake()
         {
@@ -86,6 +92,10 @@ namespace Game
             }
 
             var classroom = new Classroom(zone);
+            if (loadedYearLevels.Remove(zone.Id, out int yearLevel))
+            {
+                classroom.YearLevel = yearLevel;
+            }
             classrooms.Add(classroom);
             // The classroom is the part that makes the zone a classroom, as an office zone's Office.
             zone.AddComponent(classroom);
@@ -137,6 +147,30 @@ namespace Game
             signal.ClearParameters();
             signal.AddParameter("Classroom", classroom);
             signal.Dispatch();
+        }
+
+        /// <summary>
+        /// Saves the year level of each classroom, by its zone's id. The zones load after the
+        /// classrooms, so each classroom takes its level when its zone is made again.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (Classroom classroom in classrooms)
+            {
+                writer.WriteStartElement("Classroom");
+                writer.WriteAttributeString("ZoneId", classroom.ZoneId.ToString());
+                writer.WriteAttributeString("YearLevel", classroom.YearLevel.ToString());
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            loadedYearLevels.Clear();
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                loadedYearLevels[child.GetAttributeAsInt("ZoneId")] = child.GetAttributeAsInt("YearLevel");
+            }
         }
     }
 }

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Query;
 using Common.Signal;
+using Common.Xml;
+using Game.Traits;
 using UnityEngine;
 
 namespace Game
@@ -205,23 +208,33 @@ namespace Game
 
         private Student Create(int yearLevel, Vector3 position)
         {
+            Gender gender = Random.Range(0, 2) == 0 ? Gender.MALE : Gender.FEMALE;
+            bool male = gender == Gender.MALE;
+            return Create(idGenerator.Generate(), yearLevel, position, gender, Random.Range(0.45f, 0.55f),
+                PickFrom(male ? maleFirstNames : femaleFirstNames) + " " + PickFrom(lastNames),
+                new[] { PickFrom(faceSetIds), PickFrom(male ? maleHeadSetIds : femaleHeadSetIds), PickFrom(male ? maleBodySetIds : femaleBodySetIds) },
+                PickFrom(academicTraits), PickFrom(personalityTraits));
+        }
+
+        /// <summary>
+        /// A student of the pool with what it is: its id, level, place, gender, speed, name, parts
+        /// (face, head and body sets) and traits.
+        /// </summary>
+        private Student Create(int studentId, int yearLevel, Vector3 position, Gender gender, float moveSpeed, string name, string[] parts, string academicTrait, string personalityTrait)
+        {
             GameObject go = objectPool.Request(STUDENT_PREFAB);
             ResetCommonComponents(go);
-            int studentId = idGenerator.Generate();
             go.name = STUDENT_PREFAB + studentId;
             go.transform.position = position;
 
-            Gender gender = Random.Range(0, 2) == 0 ? Gender.MALE : Gender.FEMALE;
-            bool male = gender == Gender.MALE;
             var character = go.GetRequiredComponent<Character>();
             character.Gender = gender;
-            character.MoveSpeed = Random.Range(0.45f, 0.55f);
-            character.CharacterName = PickFrom(male ? maleFirstNames : femaleFirstNames) + " " + PickFrom(lastNames);
-            go.GetRequiredComponent<CharacterView>().SetParts(PickFrom(faceSetIds),
-                PickFrom(male ? maleHeadSetIds : femaleHeadSetIds), PickFrom(male ? maleBodySetIds : femaleBodySetIds));
+            character.MoveSpeed = moveSpeed;
+            character.CharacterName = name;
+            go.GetRequiredComponent<CharacterView>().SetParts(parts[0], parts[1], parts[2]);
 
             var student = go.GetRequiredComponent<Student>();
-            student.Init(studentId, yearLevel, PickFrom(academicTraits), PickFrom(personalityTraits));
+            student.Init(studentId, yearLevel, academicTrait, personalityTrait);
             student.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
             Add(student);
             allStudents.Add(studentId, student);
@@ -398,6 +411,78 @@ namespace Game
                     student.gameObject.GetRequiredComponent<SwarmItem>().Recycle();
                 }
             }
+        }
+
+        /// <summary>
+        /// A load starts without students: the running game's are taken off the lot.
+        /// </summary>
+        public override void Load()
+        {
+            for (int i = CharacterCount - 1; i >= 0; i--)
+            {
+                Student student = GetCharacterByIndex(i);
+                student.ReleaseClassroomSlot();
+                Remove(student);
+                allStudents.Remove(student.StudentId);
+                student.gameObject.GetRequiredComponent<SwarmItem>().Recycle();
+            }
+        }
+
+        /// <summary>
+        /// Saves each student: its id, level, place, what it is like (gender, speed, name, parts,
+        /// traits), its delinquency and its classroom.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                Student student = GetCharacterByIndex(i);
+                var view = student.GetComponent<CharacterView>();
+                Vector3 position = student.transform.position;
+                writer.WriteStartElement(STUDENT_PREFAB);
+                writer.WriteAttributeString("Id", student.StudentId.ToString());
+                writer.WriteAttributeString("YearLevel", student.YearLevel.ToString());
+                writer.WriteAttributeString("X", position.x.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", position.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Gender", student.Character.Gender.Id);
+                writer.WriteAttributeString("MoveSpeed", student.Character.MoveSpeed.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Name", student.Character.CharacterName);
+                writer.WriteAttributeString("Parts", view.FaceSetId + ";" + view.HeadSetId + ";" + view.BodySetId);
+                writer.WriteAttributeString("AcademicTrait", student.GetStudentTrait(StudentTraitType.ACADEMIC));
+                writer.WriteAttributeString("PersonalityTrait", student.GetStudentTrait(StudentTraitType.PERSONALITY));
+                writer.WriteAttributeString("Delinquency", student.Delinquency.Active ? student.Delinquency.DelinquencyTypeInt.ToString() : string.Empty);
+                writer.WriteAttributeString("Classroom", student.ClassroomZoneId.ToString());
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                int studentId = child.GetAttributeAsInt("Id");
+                idGenerator.SaveGenerated(studentId);
+                Student student = Create(studentId, child.GetAttributeAsInt("YearLevel"),
+                    new Vector3(child.GetAttributeAsFloat("X"), child.GetAttributeAsFloat("Y")), Gender.Convert(child.GetAttribute("Gender")),
+                    child.GetAttributeAsFloat("MoveSpeed"), child.GetAttribute("Name"), child.GetAttribute("Parts").Split(';'),
+                    child.GetAttribute("AcademicTrait"), child.GetAttribute("PersonalityTrait"));
+                if (!string.IsNullOrEmpty(child.GetAttribute("Delinquency")))
+                {
+                    student.Delinquency.SetType(DelinquencyType.Convert(child.GetAttributeAsInt("Delinquency")));
+                }
+                Classroom classroom = ClassroomManager.GetClassroomWithZoneId(child.GetAttributeAsInt("Classroom"));
+                if (classroom == null)
+                {
+                    student.ClearClassroomSlot();
+                    continue;
+                }
+                classroom.GetEmptySlot().Match(slot =>
+                {
+                    slot.Reserve(studentId);
+                    student.AssignClass(classroom, slot);
+                });
+            }
+            GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged());
         }
     }
 }

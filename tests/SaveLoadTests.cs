@@ -117,6 +117,7 @@ namespace Game.Tests
             Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
             Assert.Equal((1, 1), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
             Assert.True(PetsManager.HAS_PET.Execute());
+            Assert.Equal(2, ClassroomManager.GetClassroomWithZoneId(3).ClassSize);
             Assert.True(Common.Query.QuerySystem.Query<RouteManager>("GetRouteManager").GetRouteAt(RouteType.JANITOR, new Common.Math.IntVector2(62, 60)).Looping);
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
