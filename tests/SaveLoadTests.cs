@@ -153,6 +153,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMissingFileShowsTheLoadersError()
+        {
+            var modals = new List<object>();
+            GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
+            GameSignals.LOAD_GAME_FILE.Dispatch(new LoadingParameter(SavesFolder + "/Gone.xml", null, null, null));
+            Execute("wait 5");
+            Assert.Equal("ErrorDuringLoading", Assert.Single(modals));
+            Assert.Equal(Host.GameScene.STARTING_FUNDS, GameQueries.GET_FUNDS.Execute());
+        }
+
+        [Fact]
         public void ContinueLoadsTheNewestSave()
         {
             var button = Get<Button>(Find<ContinueGameHandler>(), "continueGame");
