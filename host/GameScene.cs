@@ -78,6 +78,7 @@ namespace Host
             LoadModsAndLanguages();
             LoadGame();
             LoadAchievements();
+            PersistenceScene.Load();
         }
 
         private static GameObject LoadLightMap()
@@ -162,7 +163,6 @@ namespace Host
                 go.SetActive(true);
             }
             StaffScene.LoadPanels().SetActive(true);
-            PersistenceScene.Load();
         }
 
         /// <summary>A HUD toolbar, closed until the player opens it.</summary>
