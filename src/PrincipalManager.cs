@@ -1,5 +1,8 @@
+using System.Globalization;
+using System.Xml;
 using Common;
 using Common.Signal;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -56,17 +59,36 @@ namespace Game
 
         private Principal Create(string prefab, Tile tile, StaffType staffType)
         {
+            Principal created = Create(prefab, tile, tile.Cell.bottomCenterWorldPosition, Random.Range(0.45f, 0.65f), Gender.ResolveRandomGender(), null);
+            GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffType.ScaledYearlySalary, prefab));
+            GameSignals.STAFF_ADDED.Dispatch();
+            return created;
+        }
+
+        /// <summary>
+        /// A principal of the prefab at the position, with the office at the tile (none without
+        /// one); a new one's name is made up.
+        /// </summary>
+        private Principal Create(string prefab, Tile tile, Vector3 position, float moveSpeed, Gender gender, string name)
+        {
             GameObject go = pool.Request(prefab);
-            go.transform.position = tile.Cell.bottomCenterWorldPosition;
+            go.transform.position = position;
             foreach (AcademiaComponent component in go.GetComponents<AcademiaComponent>())
             {
                 component.ResetStates();
             }
 
             var character = go.GetRequiredComponent<Character>();
-            character.MoveSpeed = Random.Range(0.45f, 0.65f);
-            character.Gender = Gender.ResolveRandomGender();
-            character.GenerateName();
+            character.MoveSpeed = moveSpeed;
+            character.Gender = gender;
+            if (name == null)
+            {
+                character.GenerateName();
+            }
+            else
+            {
+                character.CharacterName = name;
+            }
 
             var view = go.GetRequiredComponent<CharacterView>();
             view.Unique = false;
@@ -86,10 +108,10 @@ namespace Game
             schedule.RememberTime(GameQueries.GET_HOUR.Execute());
 
             Dispatch(GameSignals.ASSIGN_OFFICE_OCCUPANT_ID, principalComponent.OfficeOccupant, null);
-            Dispatch(GameSignals.ASSIGN_OFFICE_AT_TILE, principalComponent.OfficeOccupant, tile);
-
-            GameSignals.USE_FUNDS.Dispatch(new FundParameters(staffType.ScaledYearlySalary, prefab));
-            GameSignals.STAFF_ADDED.Dispatch();
+            if (tile != null)
+            {
+                Dispatch(GameSignals.ASSIGN_OFFICE_AT_TILE, principalComponent.OfficeOccupant, tile);
+            }
             return principalComponent;
         }
 
@@ -113,6 +135,73 @@ namespace Game
         {
             principal?.Schedule.RememberTime(hour);
             vicePrincipal?.Schedule.RememberTime(hour);
+        }
+
+        /// <summary>
+        /// A load starts without principals: the running game's leave their offices and the lot.
+        /// </summary>
+        public override void Load()
+        {
+            foreach (Principal staff in new[] { principal, vicePrincipal })
+            {
+                if (staff != null)
+                {
+                    staff.OfficeOccupant.GiveUpOffice();
+                    staff.gameObject.GetRequiredComponent<SwarmItem>().Recycle();
+                }
+            }
+            principal = null;
+            vicePrincipal = null;
+        }
+
+        /// <summary>
+        /// Saves the principal and the vice principal: where each stands, its speed, gender and
+        /// name, and its office.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            Write(writer, PRINCIPAL_PREFAB, principal);
+            Write(writer, VICE_PRINCIPAL_PREFAB, vicePrincipal);
+        }
+
+        private static void Write(XmlWriter writer, string prefab, Principal staff)
+        {
+            if (staff == null)
+            {
+                return;
+            }
+            Character character = staff.GetComponent<Character>();
+            writer.WriteStartElement(prefab);
+            writer.WriteAttributeString("X", staff.transform.position.x.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Y", staff.transform.position.y.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("MoveSpeed", character.MoveSpeed.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Gender", character.Gender.Id);
+            writer.WriteAttributeString("Name", character.CharacterName);
+            writer.WriteAttributeString("Office", staff.OfficeOccupant.OfficeZoneId.ToString());
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// The principals come back where they stood, each in its office; nothing is paid again.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                Zone office = ZoneUtils.GetZoneWithId(ZoneType.OFFICE.Id, child.GetAttributeAsInt("Office"));
+                Tile tile = office == null ? null : office.Positions[0].ResolveTile();
+                Principal loaded = Create(child.TagName, tile, new Vector3(child.GetAttributeAsFloat("X"), child.GetAttributeAsFloat("Y")),
+                    child.GetAttributeAsFloat("MoveSpeed"), Gender.Convert(child.GetAttribute("Gender")), child.GetAttribute("Name"));
+                if (child.TagName == PRINCIPAL_PREFAB)
+                {
+                    principal = loaded;
+                    GameSignals.PRINCIPAL_HIRED.Dispatch();
+                }
+                else
+                {
+                    vicePrincipal = loaded;
+                }
+            }
         }
     }
 }
