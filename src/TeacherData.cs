@@ -42,6 +42,14 @@ namespace Game
         public IReadOnlyList<TeacherAbility> Abilities => abilities;
 
         /// <summary>
+        /// Its points in a subject, as a saved teacher had them.
+        /// </summary>
+        public void AddAbility(TeacherAbility ability)
+        {
+            abilities.Add(ability);
+        }
+
+        /// <summary>
         /// Whether it is drawn with its body set alone.
         /// </summary>
         public bool IsUnique { get; set; }

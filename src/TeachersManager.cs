@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
 using Common;
 using Common.Query;
 using Common.Signal;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -93,13 +96,25 @@ namespace Game
             TeacherData data = teacherForHire.MatchExplicit(new DelegateFuncOptionMatcher<TeacherData, TeacherData>(value => value));
             teacherForHire = Option<TeacherData>.NONE;
             var tile = (Tile)parameters.GetParameter("Tile");
+            Create(idGenerator.Generate(), data, tile.Cell.bottomCenterWorldPosition, Random.Range(0.45f, 0.65f));
+            TeachersPool.RemoveAvailable(data);
 
+            GameSignals.USE_FUNDS.Dispatch(new FundParameters(data.ScaledYearlySalary, "HireTeacher"));
+            GameSignals.STAFF_ADDED.Dispatch();
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+        }
+
+        /// <summary>
+        /// A teacher of the pool with its id, what it is (the data), its place and its speed.
+        /// </summary>
+        private Teacher Create(int id, TeacherData data, Vector3 position, float moveSpeed)
+        {
             GameObject go = pool.Request(TEACHER_PREFAB);
-            go.transform.position = tile.Cell.bottomCenterWorldPosition;
+            go.transform.position = position;
             ResetCommonComponents(go);
 
             var character = go.GetRequiredComponent<Character>();
-            character.MoveSpeed = Random.Range(0.45f, 0.65f);
+            character.MoveSpeed = moveSpeed;
             character.Gender = data.Gender;
             character.CharacterName = data.FullName;
             var view = go.GetRequiredComponent<CharacterView>();
@@ -113,16 +128,11 @@ namespace Game
             }
 
             var teacher = go.GetRequiredComponent<Teacher>();
-            int id = idGenerator.Generate();
             go.name = TEACHER_PREFAB + id;
             teacher.Init(id, data);
             teacher.Schedule.RememberTime(GameQueries.GET_HOUR.Execute());
             Add(teacher);
-            TeachersPool.RemoveAvailable(data);
-
-            GameSignals.USE_FUNDS.Dispatch(new FundParameters(data.ScaledYearlySalary, "HireTeacher"));
-            GameSignals.STAFF_ADDED.Dispatch();
-            GameSignals.UPDATE_SCHEDULE.Dispatch();
+            return teacher;
         }
 
         private void Fire(ISignalParameters parameters)
@@ -223,6 +233,81 @@ namespace Game
             {
                 teacher.Schedule.RememberTime(hour);
             }
+        }
+
+        /// <summary>
+        /// A load starts without teachers: the running game's leave the lot.
+        /// </summary>
+        public override void Load()
+        {
+            while (CharacterCount > 0)
+            {
+                FireTeacher(GetCharacterByIndex(0));
+            }
+        }
+
+        /// <summary>
+        /// Saves each teacher: its id, place, speed, names, gender, looks, degree, trait, points
+        /// in each subject and department.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (Teacher teacher in Characters)
+            {
+                TeacherData data = teacher.Data;
+                var abilities = new List<string>();
+                foreach (TeacherAbility ability in teacher.Abilities)
+                {
+                    abilities.Add(ability.SubjectId + ":" + ability.Points);
+                }
+                writer.WriteStartElement(TEACHER_PREFAB);
+                writer.WriteAttributeString("Id", teacher.Id.ToString());
+                writer.WriteAttributeString("X", teacher.transform.position.x.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Y", teacher.transform.position.y.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("MoveSpeed", teacher.Character.MoveSpeed.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("Name", data.Name ?? string.Empty);
+                writer.WriteAttributeString("FirstName", data.FirstName ?? string.Empty);
+                writer.WriteAttributeString("LastName", data.LastName ?? string.Empty);
+                writer.WriteAttributeString("Gender", data.Gender.Id);
+                writer.WriteAttributeString("IsUnique", data.IsUnique.ToString());
+                writer.WriteAttributeString("Parts", data.FaceId + ";" + data.HeadId + ";" + data.BodyId);
+                writer.WriteAttributeString("Degree", data.Degree.IntValue.ToString());
+                writer.WriteAttributeString("Trait", ((int)data.Trait.TraitType).ToString());
+                writer.WriteAttributeString("Abilities", string.Join(";", abilities));
+                writer.WriteAttributeString("Department", teacher.AssignedDepartment);
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                string[] parts = child.GetAttribute("Parts").Split(';');
+                var data = new TeacherData
+                {
+                    Name = child.GetAttribute("Name") == string.Empty ? null : child.GetAttribute("Name"),
+                    FirstName = child.GetAttribute("FirstName"),
+                    LastName = child.GetAttribute("LastName"),
+                    Gender = Gender.Convert(child.GetAttribute("Gender")),
+                    IsUnique = child.GetAttributeAsBool("IsUnique"),
+                    FaceId = parts[0],
+                    HeadId = parts[1],
+                    BodyId = parts[2],
+                    Degree = TeacherDegree.Convert(child.GetAttributeAsInt("Degree")),
+                    Trait = TeacherTrait.Convert((TeacherTrait.Type)child.GetAttributeAsInt("Trait")),
+                };
+                foreach (string ability in child.GetAttribute("Abilities").Split(';'))
+                {
+                    string[] subjectAndPoints = ability.Split(':');
+                    data.AddAbility(new TeacherAbility(subjectAndPoints[0], int.Parse(subjectAndPoints[1]), data.Degree));
+                }
+                int id = child.GetAttributeAsInt("Id");
+                idGenerator.SaveGenerated(id);
+                Teacher teacher = Create(id, data, new Vector3(child.GetAttributeAsFloat("X"), child.GetAttributeAsFloat("Y")), child.GetAttributeAsFloat("MoveSpeed"));
+                teacher.AssignedDepartment = child.GetAttribute("Department");
+            }
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
         }
     }
 }

@@ -98,12 +98,15 @@ namespace Game.Tests
                 "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
                 "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11",
                 "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode HirePrincipal", "drag 71 11 71 11", "mode Nothing",
+                "mode OpenHireTeacher", "pointer click HireSelectedTeacher",
                 "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET",
                 "mode AddJanitorRoute", "drag 60 60 60 60", "drag 64 60 64 60", "drag 64 63 64 63", "drag 60 60 60 60", "mode Nothing", "wait 30");
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
             int principalsOffice = GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.Execute();
             Assert.NotEqual(OfficeOccupant.NO_OFFICE, principalsOffice);
+            int teachers = GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute();
+            Assert.NotEqual(0, teachers);
 
             LoadScene();
             PassSplash();
@@ -121,6 +124,7 @@ namespace Game.Tests
             Assert.Equal((1, 1), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
             Assert.True(PetsManager.HAS_PET.Execute());
             Assert.Equal(principalsOffice, GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.Execute());
+            Assert.Equal(teachers, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
             Assert.Equal(2, ClassroomManager.GetClassroomWithZoneId(3).ClassSize);
             Assert.True(Common.Query.QuerySystem.Query<RouteManager>("GetRouteManager").GetRouteAt(RouteType.JANITOR, new Common.Math.IntVector2(62, 60)).Looping);
             Assert.Equal(Saved("School"), Saved("Loaded"));
