@@ -189,20 +189,19 @@ namespace Game.Tests
             Assert.Equal(File.ReadAllText(Path.Combine(assets, "BaseGame/Scenario/SaveTemplates/SmallLot.xml")), File.ReadAllText(load.Path));
             Assert.True(GameQueries.IS_SCENARIO_GAME.Execute());
 
-            load.TransitionAction();
-            Assert.Equal(new[] { "CloseScenariosScreen" }, signals);
-            load.BeginAction();
-            Assert.Equal(900, GameQueries.GET_TUITION.Execute(1));
-            Assert.Equal(1200, GameQueries.GET_TUITION.Execute(4));
-            Assert.Equal(new[] { true }, todoMode);
             // The map's own record of the scenario does not replace the one being started.
-            GameSignals.DESERIALIZATION_STARTED.Dispatch();
-            Handler.Deserialize(SimpleXmlReader.Read("<ScenarioHandler LoadedScenario=\"ProfitableSchool\" CompletedPanelShown=\"True\" />").FindFirstNodeInChildren("ScenarioHandler"));
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            File.WriteAllText(load.Path, "<AcademiaSave Build=\"91\"><ScenarioHandler LoadedScenario=\"ProfitableSchool\" CompletedPanelShown=\"True\" /></AcademiaSave>");
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE);
+            while (done.Count == 0)
+            {
+                Engine.Frame();
+            }
             Assert.Equal(Host.ScenarioScene.PAY_THE_BANK, Handler.LoadedScenario);
             Assert.False(Handler.CompletedPanelShown);
-
-            load.FinishAction();
+            Assert.Equal(900, GameQueries.GET_TUITION.Execute(1));
+            Assert.Equal(1200, GameQueries.GET_TUITION.Execute(4));
+            // The loader takes any earlier scenario's overrides back before the scenario's begin.
+            Assert.Equal(new[] { false, true }, todoMode);
             Assert.Equal(20000, GameQueries.GET_FUNDS.Execute());
             Assert.Equal(20, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
             Assert.Equal(10000, GameQueries.GET_REMAINING_UNPAID_LOAN_AMOUNT.Execute());
@@ -210,7 +209,9 @@ namespace Game.Tests
             Assert.False(ResearchUtils.IsLocked("Library"));
             Assert.True(ResearchUtils.IsLocked("ReducePrestigeLoss"));
             Assert.False(schoolData.SandboxMode);
-            Assert.Equal(new[] { "CloseScenariosScreen", "ToggleOnTodoPanel", "Play" }, signals);
+            // The screen closes behind the fade, the scenario's finish turns the to-do panel on
+            // and plays, and so does the loader.
+            Assert.Equal(new[] { "CloseScenariosScreen", "ToggleOnTodoPanel", "Play", "Play" }, signals);
             // The first save, under the scenario's name, follows once the school has settled.
             Assert.Empty(saves);
             Engine.RunFor(0.6f);
@@ -219,7 +220,7 @@ namespace Game.Tests
             // Loading another school takes the scenario's overrides back.
             GameSignals.REVERT_SCENARIO_OVERRIDES.Dispatch();
             Assert.Equal(1000, GameQueries.GET_TUITION.Execute(1));
-            Assert.Equal(new[] { true, false }, todoMode);
+            Assert.Equal(new[] { false, true, false }, todoMode);
         }
 
         [Fact]
