@@ -78,6 +78,7 @@ namespace Host
             LoadModsAndLanguages();
             LoadGame();
             LoadAchievements();
+            PersistenceScene.Load();
         }
 
         private static GameObject LoadLightMap()
@@ -112,8 +113,9 @@ namespace Host
             Scene.Add<SchoolManager>(school, "funds", STARTING_FUNDS);
 
             var managers = Scene.Create("GameManagers");
-            Scene.Add<VariableCashflowManager>(managers);
-            Scene.Add<ResearchHandler>(managers);
+            // The save system fetches these two by their objects' names.
+            Scene.Add<VariableCashflowManager>(Scene.Create("VariableCashflowManager", managers.transform)).gameObject.SetActive(true);
+            Scene.Add<ResearchHandler>(Scene.Create("ResearchHandler", managers.transform)).gameObject.SetActive(true);
             Scene.Add<TuitionHandler>(managers);
             Scene.Add(managers, "LeanTweenCustomization");
 
