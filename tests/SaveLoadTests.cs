@@ -76,7 +76,7 @@ namespace Game.Tests
             Assert.Equal(BuildNumber.BuildNumberAsInt, root.GetAttributeAsInt("Build"));
             Assert.True(root.HasAttribute("Timestamp"));
             // One element per manager, in the order they were registered.
-            Assert.Equal(new[] { "ScenarioHandler", "PackedTextureManager", "SchoolManager", "AchievementsHandler", "ResearchHandler" }, root.Children.Take(5).Select(c => c.TagName));
+            Assert.Equal(new[] { "ScenarioHandler", "PackedTextureManager", "SchoolManager", "AchievementsHandler", "FlagpoleHandler", "ResearchHandler" }, root.Children.Take(6).Select(c => c.TagName));
             Assert.Equal("50500", root.FindFirstNodeInChildren("SchoolManager").GetAttribute("Funds"));
 
             Execute("AddFunds 500", "type SavePanelHandler MySchool", "click SavePanelHandler.DoSave");
