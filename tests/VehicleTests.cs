@@ -231,6 +231,11 @@ namespace Game.Tests
             Student[] riders = Students().Where(student => student.SchoolBusRider.HasPreferredBusStop).ToArray();
             Assert.Equal(2, riders.Length);
             Assert.Equal(2, GameQueries.GET_NUMBER_OF_STUDENTS_IN_BUS_STOP.Execute(stop.Id));
+            // A walk that does not hang on each student's random speed (a slow one misses the bus).
+            foreach (Student rider in riders)
+            {
+                rider.Character.MoveSpeed = 1f;
+            }
 
             for (int minute = 0; minute < 60 && left.Count == 0; minute++)
             {
