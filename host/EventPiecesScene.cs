@@ -19,6 +19,7 @@ namespace Host
         public const int CAMPUS_FAIR = 204;
         public const int POWER_SURGE = 205;
         public const int SCHOOL_VISIT = 206;
+        public const int FLU_SEASON = 207;
 
         public static GameObject Load()
         {
@@ -112,6 +113,8 @@ namespace Host
                     new HasMaleStudent()),
                 WithRequirements(EventsScene.Option("MathDemonstration", 100, EventsScene.Costs(), EventsScene.Effects(new AddPrestige { amount = Int("amount", 1) })),
                     new HasTeacherWithKnowledgeGreaterThanOrEqual { subject = Text("subject", "Math"), valueToCompare = Int("valueToCompare", 1) }));
+            yield return EventsScene.Event(FLU_SEASON, "FluSeason", true, hasStudents,
+                EventsScene.Option("SkipTheFluShots", 100, EventsScene.Costs(), EventsScene.Effects(new StudentsWillGetSick { sickCount = Int("sickCount", 3), customTextId = Text("customTextId", "") })));
         }
 
         private static GameEvent.OptionData WithRequirements(GameEvent.OptionData option, params GameEvent.Requirement[] requirements)

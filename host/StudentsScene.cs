@@ -40,7 +40,8 @@ namespace Host
         /// <summary>
         /// The students' goal: to attend their classes (area I's domain, `StaffScene.StudentDomain`),
         /// with the basketball games' actions (a period at a court), and before it they ride the
-        /// school bus when they have a stop (VehiclesScene.AddSchoolBusRiderActions); their other
+        /// school bus when they have a stop (VehiclesScene.AddSchoolBusRiderActions) and the ambulance
+        /// they were sent to (VehiclesScene.AddAmbulanceRiderActions); their other
         /// doings come with the areas that move them.
         /// </summary>
         public const string STUDENT_GOAL = "InClass";
@@ -95,8 +96,8 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(DelinquencyScene.SatisfactionActions()), STUDENT_GOAL))), STUDENT_GOAL);
-            var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, FoodScene.FOUGHT_FOOD, STUDENT_GOAL);
+            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddAmbulanceRiderActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(DelinquencyScene.SatisfactionActions()), STUDENT_GOAL)))), STUDENT_GOAL);
+            var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_AMBULANCE, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, FoodScene.FOUGHT_FOOD, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));
             Engine.SetField(view, "face", Scene.Child<SpriteRenderer>(prefab, "Face"));

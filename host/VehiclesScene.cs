@@ -29,6 +29,9 @@ namespace Host
         public const string RODE_SCHOOL_BUS = "RodeSchoolBus";
         public const string WAITED_FOR_SCHOOL_BUS = "WaitedForSchoolBus";
 
+        /// <summary>The sick students' goal before their others: to be taken by the ambulance they were sent to.</summary>
+        public const string RODE_AMBULANCE = "RodeAmbulance";
+
         private const string BUS_STOP_ZONE_ID = "busStopZoneId";
         private const string SCHOOL_BUS_TILE = "schoolBusTile";
 
@@ -103,6 +106,23 @@ namespace Host
                 .AddAtomAction(new GetSchoolBusEntryTile { result = new NamedIntVector2(SCHOOL_BUS_TILE, null) })
                 .AddAtomAction(new MoveToSchoolBus { target = new NamedIntVector2(SCHOOL_BUS_TILE, null) })
                 .AddAtomAction(new BoardSchoolBus());
+            return domain;
+        }
+
+        /// <summary>
+        /// Adds a sick student's ride: once the ambulance that it was sent to is parked, it walks
+        /// to it and boards.
+        /// </summary>
+        public static GoapDomain AddAmbulanceRiderActions(GoapDomain domain)
+        {
+            const string AMBULANCE_TILE = "ambulanceTile";
+            domain.AddConditionResolver("AmbulanceWaitsForIt", new IsAmbulanceWaitingForIt());
+            domain.AddAction("BoardAmbulance")
+                .AddPrecondition("AmbulanceWaitsForIt", true)
+                .AddEffect(RODE_AMBULANCE, true)
+                .AddAtomAction(new GetAmbulanceEntryTile { result = new NamedIntVector2(AMBULANCE_TILE, null) })
+                .AddAtomAction(new MoveToTile { target = new NamedIntVector2(AMBULANCE_TILE, null) })
+                .AddAtomAction(new BoardAmbulance());
             return domain;
         }
 

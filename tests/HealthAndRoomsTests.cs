@@ -60,17 +60,17 @@ namespace Game.Tests
         [Fact]
         public void SickStudentsAreCountedAndTheAmbulanceTakesThoseItWasPaidFor()
         {
-            Execute("signal DESERIALIZATION_DONE", "AddStudents 1 3", "AddStudents 2 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3");
-            var sick = TypeUtils.Instantiate<StudentsWillGetSick>(new ClassData(typeof(StudentsWillGetSick).FullName, new NamedVariable[] { new NamedInt("sickCount", 3), new NamedString("customTextId", "") }));
+            Execute("signal DESERIALIZATION_DONE", "AddStudents 1 3", "AddStudents 2 1", "wait 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3",
+                "pointer click EventsBrowserButton", "wait 1", "type GameEventsBrowserHandler FluSeason", "pointer click Open");
             // The effect picks at random and may stop short once it meets the sick again: a fixed draw.
             UnityEngine.Random.InitState(1);
-            sick.Apply();
+            Execute("pointer click Option1/Select", "wait 3");
             Student[] students = Engine.FindObjectsOfType<Student>();
             Assert.Equal(3, students.Count(s => s.Health.IsSick));
             Assert.Equal(3, GameQueries.GET_TOTAL_SICK_COUNT.Execute());
             Assert.Equal(3, GameQueries.GET_SICK_COUNT_BY_YEAR_LEVEL.Execute(1) + GameQueries.GET_SICK_COUNT_BY_YEAR_LEVEL.Execute(2));
             // Nobody is left to fall sick but the fourth.
-            sick.Apply();
+            Execute("pointer click Open", "pointer click Option1/Select", "wait 3");
             Assert.Equal(4, GameQueries.GET_TOTAL_SICK_COUNT.Execute());
 
             var report = Find<SickStudentsReportHandler>();
@@ -90,11 +90,12 @@ namespace Game.Tests
             Engine.RunFor(6f);
             Assert.True(GameQueries.IS_AMBULANCE_PARKED.Execute());
 
-            // One recovers at home, another is cured.
-            students[0].Health.StartRecoveryAtHome();
-            students[1].Health.Cure();
-            Assert.Equal("1", Label(report, "sickAtHomeCount"));
-            Assert.Equal("2", Label(report, "sickInSchoolCount"));
+            // It takes them home to recover there and leaves; one of them is cured.
+            Engine.RunFor(5f);
+            Assert.False(GameQueries.IS_AMBULANCE_PARKED.Execute());
+            Assert.Equal("3", Label(report, "sickAtHomeCount"));
+            Assert.Equal("1", Label(report, "sickInSchoolCount"));
+            students.First(s => s.Health.StayAtHomeAfterAmbulance).Health.Cure();
             Assert.Equal(3, GameQueries.GET_TOTAL_SICK_COUNT.Execute());
         }
 
