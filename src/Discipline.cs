@@ -36,6 +36,15 @@ namespace Game
             value = UnityEngine.Mathf.Clamp(value - points, 0f, MAX);
         }
 
+        /// <summary>
+        /// Its own value, before a delinquent's penalty (what a save keeps).
+        /// </summary>
+        public float Value
+        {
+            get => value;
+            set => this.value = value;
+        }
+
         public float ComputedValue
         {
             get

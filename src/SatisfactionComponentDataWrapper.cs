@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
 using Common;
+using Common.Xml;
 
 namespace Game
 {
@@ -114,6 +117,33 @@ namespace Game
             }
             DropoutHour = !WillDropOut ? 0 : DropoutHour > 0 ? DropoutHour : parameter.hour;
             Report();
+        }
+
+        /// <summary>
+        /// Saves each need's satisfaction and its standing on dropping out, as attributes of the
+        /// student's element.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            var values = new List<string>();
+            foreach (SatisfactionNeed need in needs)
+            {
+                values.Add(need.Value.ToString(CultureInfo.InvariantCulture));
+            }
+            writer.WriteAttributeString("Satisfaction", string.Join(";", values));
+            writer.WriteAttributeString("DroppedOut", DroppedOut.ToString());
+            writer.WriteAttributeString("DropoutHour", DropoutHour.ToString());
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            string[] values = node.GetAttribute("Satisfaction").Split(';');
+            for (int i = 0; i < needs.Count; i++)
+            {
+                needs[i] = new SatisfactionNeed(needs[i].EnumId, float.Parse(values[i], CultureInfo.InvariantCulture), needs[i].Threshold);
+            }
+            DroppedOut = node.GetAttributeAsBool("DroppedOut");
+            DropoutHour = node.GetAttributeAsInt("DropoutHour");
         }
 
         /// <summary>

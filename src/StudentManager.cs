@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Common;
 using Common.Query;
@@ -465,7 +466,8 @@ namespace Game
 
         /// <summary>
         /// Saves each student: its id, level, place, what it is like (gender, speed, name, parts,
-        /// traits), its delinquency and its classroom.
+        /// traits), its delinquency, its classroom, its needs, discipline and learning (points of
+        /// each subject), its satisfaction and its part in the relationships.
         /// </summary>
         public override void Serialize(XmlWriter writer)
         {
@@ -487,6 +489,21 @@ namespace Game
                 writer.WriteAttributeString("PersonalityTrait", student.GetStudentTrait(StudentTraitType.PERSONALITY));
                 writer.WriteAttributeString("Delinquency", student.Delinquency.Active ? student.Delinquency.DelinquencyTypeInt.ToString() : string.Empty);
                 writer.WriteAttributeString("Classroom", student.ClassroomZoneId.ToString());
+                var needs = new List<string>();
+                for (int n = 0; n < student.Needs.Count; n++)
+                {
+                    needs.Add(student.Needs.GetNeedAt(n).Value.ToString(CultureInfo.InvariantCulture));
+                }
+                writer.WriteAttributeString("Needs", string.Join(";", needs));
+                writer.WriteAttributeString("Discipline", student.Discipline.Value.ToString(CultureInfo.InvariantCulture));
+                var learning = new List<string>();
+                foreach (SubjectLearningData subject in student.SubjectLearning.Subjects)
+                {
+                    learning.Add(subject.Subject + ":" + subject.Points.ToString(CultureInfo.InvariantCulture));
+                }
+                writer.WriteAttributeString("Learning", string.Join(";", learning));
+                student.Satisfaction.Serialize(writer);
+                student.StudentRelationshipActor.Serialize(writer);
                 writer.WriteEndElement();
             }
         }
@@ -505,6 +522,19 @@ namespace Game
                 {
                     student.Delinquency.SetType(DelinquencyType.Convert(child.GetAttributeAsInt("Delinquency")));
                 }
+                string[] needs = child.GetAttribute("Needs").Split(';');
+                for (int n = 0; n < needs.Length; n++)
+                {
+                    student.Needs.GetNeedAt(n).Value = float.Parse(needs[n], CultureInfo.InvariantCulture);
+                }
+                student.Discipline.Value = child.GetAttributeAsFloat("Discipline");
+                foreach (string learning in child.GetAttribute("Learning").Split(';'))
+                {
+                    string[] subjectAndPoints = learning.Split(':');
+                    student.SubjectLearning.GetLearningData(subjectAndPoints[0]).Points = float.Parse(subjectAndPoints[1], CultureInfo.InvariantCulture);
+                }
+                student.Satisfaction.Deserialize(child);
+                student.StudentRelationshipActor.Deserialize(child);
                 Classroom classroom = ClassroomManager.GetClassroomWithZoneId(child.GetAttributeAsInt("Classroom"));
                 if (classroom == null)
                 {
@@ -516,6 +546,12 @@ namespace Game
                     slot.Reserve(studentId);
                     student.AssignClass(classroom, slot);
                 });
+            }
+            // The other parties are found once every student is back.
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                StudentRelationshipActorComponent actor = GetCharacterByIndex(i).StudentRelationshipActor;
+                actor.LinkLoadedOtherParty(allStudents.Find(actor.OtherPartyId));
             }
             GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged());
         }

@@ -1,4 +1,6 @@
+using System.Xml;
 using Common;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -108,6 +110,37 @@ namespace Game
         public void HealHeartBroken()
         {
             Role = StudentRelationshipRole.LOVESTRUCK;
+        }
+
+        /// <summary>
+        /// Saves its role, the other party's id, whether it will confess and its orientation, as
+        /// attributes of the student's element.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            writer.WriteAttributeString("Relationship", ((int)Role).ToString());
+            writer.WriteAttributeString("OtherParty", OtherPartyId.ToString());
+            writer.WriteAttributeString("WillConfess", WillConfess.ToString());
+            writer.WriteAttributeString("Orientation", ((int)SexualOrientation).ToString());
+        }
+
+        /// <summary>
+        /// The other party is known by its id until every student is back (LinkLoadedOtherParty).
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            Role = (StudentRelationshipRole)node.GetAttributeAsInt("Relationship");
+            OtherPartyId = node.GetAttributeAsInt("OtherParty");
+            WillConfess = node.GetAttributeAsBool("WillConfess");
+            SexualOrientation = (SexualOrientation)node.GetAttributeAsInt("Orientation");
+        }
+
+        /// <summary>
+        /// After a load: the other party of the saved id (null when there is none).
+        /// </summary>
+        public void LinkLoadedOtherParty(Student other)
+        {
+            OtherParty = other == null ? null : other.StudentRelationshipActor;
         }
 
         private void Link(StudentRelationshipActorComponent other)

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -75,6 +77,61 @@ namespace Game
         {
             TrainingInstance = Option<TeacherTrainingInstance>.NONE;
             Result = Option<TeacherTrainingResult>.NONE;
+        }
+
+        /// <summary>
+        /// Saves its training (kind, days, random trait, seminar's subject, effect and days left)
+        /// and its result not yet reviewed (the trait's change, the trait and each subject's
+        /// points), as attributes of the teacher's element; empty when it has none.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            string training = string.Empty;
+            TrainingInstance.Match(instance => training = string.Join(";", instance.Type.Id, instance.DurationInDays, instance.AddRandomTrait,
+                instance.Subject?.textId, instance.TotalEffect, daysLeft));
+            string result = string.Empty;
+            Result.Match(value =>
+            {
+                var gained = new List<string>();
+                foreach (KeyValuePair<Subject, int> entry in value.SubjectsResultMap)
+                {
+                    gained.Add(entry.Key.textId + ":" + entry.Value);
+                }
+                result = string.Join(";", (int)value.TraitResultType, (int)value.Trait.TraitType, string.Join(",", gained));
+            });
+            writer.WriteAttributeString("Training", training);
+            writer.WriteAttributeString("TrainingResult", result);
+        }
+
+        /// <summary>
+        /// A teacher loaded in training is away again for the days it had left.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            string[] training = node.GetAttribute("Training").Split(';');
+            if (training.Length > 1)
+            {
+                int duration = int.Parse(training[1]);
+                bool addRandomTrait = bool.Parse(training[2]);
+                int effect = int.Parse(training[4]);
+                TrainingInstance = Option<TeacherTrainingInstance>.Some(TeacherTrainingType.Convert(byte.Parse(training[0])) == TeacherTrainingType.REVIEW
+                    ? TeacherTrainingInstance.Review(duration, addRandomTrait, effect)
+                    : TeacherTrainingInstance.Seminar(duration, addRandomTrait, Subject.Convert(training[3]), effect));
+                daysLeft = int.Parse(training[5]);
+            }
+            string[] result = node.GetAttribute("TrainingResult").Split(';');
+            if (result.Length > 1)
+            {
+                var gained = new Dictionary<Subject, int>();
+                foreach (string subjectAndPoints in result[2].Split(',', System.StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] pair = subjectAndPoints.Split(':');
+                    gained[Subject.Convert(pair[0])] = int.Parse(pair[1]);
+                }
+                Result = Option<TeacherTrainingResult>.Some(new TeacherTrainingResult(gained, (TeacherTrainingTraitResultType)int.Parse(result[0]),
+                    TeacherTrait.Convert((TeacherTrait.Type)int.Parse(result[1]))));
+            }
+            gameObject.SetActive(!IsTraining);
         }
 
         private TeacherTrainingResult Finish(TeacherTrainingInstance instance)

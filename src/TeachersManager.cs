@@ -247,8 +247,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Saves each teacher: its id, place, speed, names, gender, looks, degree, trait, points
-        /// in each subject and department.
+        /// Saves each teacher: its id, place, speed, names, gender, looks, degree, trait (as its
+        /// training left it), points in each subject, department and training.
         /// </summary>
         public override void Serialize(XmlWriter writer)
         {
@@ -272,9 +272,10 @@ namespace Game
                 writer.WriteAttributeString("IsUnique", data.IsUnique.ToString());
                 writer.WriteAttributeString("Parts", data.FaceId + ";" + data.HeadId + ";" + data.BodyId);
                 writer.WriteAttributeString("Degree", data.Degree.IntValue.ToString());
-                writer.WriteAttributeString("Trait", ((int)data.Trait.TraitType).ToString());
+                writer.WriteAttributeString("Trait", ((int)teacher.Trait).ToString());
                 writer.WriteAttributeString("Abilities", string.Join(";", abilities));
                 writer.WriteAttributeString("Department", teacher.AssignedDepartment);
+                teacher.GetRequiredComponent<TeacherTraining>().Serialize(writer);
                 writer.WriteEndElement();
             }
         }
@@ -306,6 +307,7 @@ namespace Game
                 idGenerator.SaveGenerated(id);
                 Teacher teacher = Create(id, data, new Vector3(child.GetAttributeAsFloat("X"), child.GetAttributeAsFloat("Y")), child.GetAttributeAsFloat("MoveSpeed"));
                 teacher.AssignedDepartment = child.GetAttribute("Department");
+                teacher.GetRequiredComponent<TeacherTraining>().Deserialize(child);
             }
             GameSignals.UPDATE_SCHEDULE.Dispatch();
         }

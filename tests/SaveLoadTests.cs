@@ -101,6 +101,14 @@ namespace Game.Tests
                 "mode OpenHireTeacher", "pointer click HireSelectedTeacher",
                 "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET",
                 "mode AddJanitorRoute", "drag 60 60 60 60", "drag 64 60 64 60", "drag 64 63 64 63", "drag 60 60 60 60", "mode Nothing", "wait 30");
+            // A student's needs, learning and satisfaction changed, two students a couple, a teacher away training.
+            var students = Common.Query.QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents");
+            (Student student, int studentId, int partnerId) = (students.GetAt(0), students.GetAt(0).StudentId, students.GetAt(1).StudentId);
+            student.Needs.GetNeedAt(0).Value = 12.5f;
+            student.SubjectLearning.AddPoints(Subject.MATH.textId, 3.25f);
+            student.Satisfaction.AddSatisfactionValueById(1, -40.5f);
+            StudentRelationshipActorComponent.SetRelationship(student.StudentRelationshipActor, students.GetAt(1).StudentRelationshipActor);
+            Common.Query.QuerySystem.Query<IReadOnlyList<Teacher>>("GetAllTeachers")[0].GetRequiredComponent<TeacherTraining>().StartTraining(TeacherTrainingInstance.Seminar(3, true, Subject.MATH, 12));
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
             int principalsOffice = GameQueries.GET_PRINCIPAL_OFFICE_ZONE_ID.Execute();
@@ -127,6 +135,9 @@ namespace Game.Tests
             Assert.Equal(teachers, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
             Assert.Equal(2, ClassroomManager.GetClassroomWithZoneId(3).ClassSize);
             Assert.True(Common.Query.QuerySystem.Query<RouteManager>("GetRouteManager").GetRouteAt(RouteType.JANITOR, new Common.Math.IntVector2(62, 60)).Looping);
+            Student loaded = Common.Query.QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents").Find(studentId);
+            Assert.Equal((12.5f, 3.25f, partnerId, false), (loaded.Needs.GetNeedAt(0).Value, loaded.SubjectLearning.GetLearningData(Subject.MATH.textId).Points,
+                loaded.StudentRelationshipActor.OtherParty.Student.StudentId, Common.Query.QuerySystem.Query<IReadOnlyList<Teacher>>("GetAllTeachers")[0].gameObject.activeSelf));
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
 
