@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
+using Common.Xml;
 
 namespace Game
 {
@@ -167,5 +170,50 @@ namespace Game
         /// Whether nothing is harming it, so that it can only mend.
         /// </summary>
         public bool Increasing => TotalHealthDamage == 0;
+
+        /// <summary>
+        /// Saves the harm of each cause, what its health was set to, whether it is sick and home
+        /// to recover, and its part with the ambulance, as attributes of the student's element.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            var values = new List<string>();
+            foreach (HealthDamageCause cause in HealthDamageCause.ALL)
+            {
+                values.Add(damages[cause].Damage.ToString());
+            }
+            writer.WriteAttributeString("HealthDamages", string.Join(";", values));
+            writer.WriteAttributeString("HealthBase", baseValue.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("Sick", IsSick.ToString());
+            writer.WriteAttributeString("RecoveringAtHome", RecoverAtHomeStarted.ToString());
+            writer.WriteAttributeString("SentToAmbulance", IsSentToAmbulance.ToString());
+            writer.WriteAttributeString("StayAtHomeAfterAmbulance", StayAtHomeAfterAmbulance.ToString());
+        }
+
+        /// <summary>
+        /// A sick student falls sick again and goes home again as it did in the game, so that
+        /// those who count the sick (STUDENT_GOT_SICK, STUDENT_STARTED_RECOVERY_AT_HOME) count it.
+        /// The ambulance keeps no list through a load, so only one it has taken stays sent to it;
+        /// one still waiting for it can be sent again.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            string[] values = node.GetAttribute("HealthDamages").Split(';');
+            foreach (HealthDamageCause cause in HealthDamageCause.ALL)
+            {
+                damages[cause].Damage = int.Parse(values[cause.IntId]);
+            }
+            baseValue = node.GetAttributeAsFloat("HealthBase");
+            StayAtHomeAfterAmbulance = node.GetAttributeAsBool("StayAtHomeAfterAmbulance");
+            IsSentToAmbulance = node.GetAttributeAsBool("SentToAmbulance") && StayAtHomeAfterAmbulance;
+            if (node.GetAttributeAsBool("Sick"))
+            {
+                TriggerSickness();
+            }
+            if (node.GetAttributeAsBool("RecoveringAtHome"))
+            {
+                StartRecoveryAtHome();
+            }
+        }
     }
 }

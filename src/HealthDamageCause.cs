@@ -41,6 +41,6 @@ namespace Game
     /// </summary>
     public class HealthDamage
     {
-        public int Damage { get; private set; }
+        public int Damage { get; set; }
     }
 }

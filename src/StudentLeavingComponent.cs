@@ -1,3 +1,6 @@
+using System.Xml;
+using Common.Xml;
+
 namespace Game
 {
     /// <summary>
@@ -24,6 +27,31 @@ namespace Game
             LeftSchool = false;
             LeaveType = LeaveType.NONE;
             LeavingNotificationDispatchTimes = 0;
+        }
+
+        /// <summary>
+        /// Saves whether it has left, why (or why it will) and how often the player was told, as
+        /// attributes of the student's element.
+        /// </summary>
+        public override void Serialize(XmlWriter writer)
+        {
+            writer.WriteAttributeString("LeftSchool", LeftSchool.ToString());
+            writer.WriteAttributeString("LeaveType", ((int)LeaveType).ToString());
+            writer.WriteAttributeString("LeavingNotifications", LeavingNotificationDispatchTimes.ToString());
+        }
+
+        /// <summary>
+        /// A student who had left leaves again as in the game (StudentUtils.LeaveSchool, without
+        /// the notification), so that those who count the leaving hear of it.
+        /// </summary>
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            LeaveType = (LeaveType)node.GetAttributeAsInt("LeaveType");
+            LeavingNotificationDispatchTimes = node.GetAttributeAsInt("LeavingNotifications");
+            if (node.GetAttributeAsBool("LeftSchool"))
+            {
+                StudentUtils.LeaveSchool(GetComponent<Student>(), false, LeaveType);
+            }
         }
     }
 }

@@ -467,7 +467,8 @@ namespace Game
         /// <summary>
         /// Saves each student: its id, level, place, what it is like (gender, speed, name, parts,
         /// traits), its delinquency, its classroom, its needs, discipline and learning (points of
-        /// each subject), its satisfaction and its part in the relationships.
+        /// each subject), its satisfaction, its part in the relationships, its health and its
+        /// leaving.
         /// </summary>
         public override void Serialize(XmlWriter writer)
         {
@@ -504,6 +505,8 @@ namespace Game
                 writer.WriteAttributeString("Learning", string.Join(";", learning));
                 student.Satisfaction.Serialize(writer);
                 student.StudentRelationshipActor.Serialize(writer);
+                student.Health.Serialize(writer);
+                student.LeavingComponent.Serialize(writer);
                 writer.WriteEndElement();
             }
         }
@@ -539,13 +542,18 @@ namespace Game
                 if (classroom == null)
                 {
                     student.ClearClassroomSlot();
-                    continue;
                 }
-                classroom.GetEmptySlot().Match(slot =>
+                else
                 {
-                    slot.Reserve(studentId);
-                    student.AssignClass(classroom, slot);
-                });
+                    classroom.GetEmptySlot().Match(slot =>
+                    {
+                        slot.Reserve(studentId);
+                        student.AssignClass(classroom, slot);
+                    });
+                }
+                // Once seated: a student who had left gives its seat up again.
+                student.Health.Deserialize(child);
+                student.LeavingComponent.Deserialize(child);
             }
             // The other parties are found once every student is back.
             for (int i = 0; i < CharacterCount; i++)

@@ -93,7 +93,7 @@ namespace Game.Tests
                 "zone ArtRoomZone 30 10 34 14", "object Easel 31 11",
                 "zone CafeteriaZone 10 10 12 12", "zone ClassroomZone 20 10 24 14",
                 "object StudentChair 21 11", "object StudentChair 22 11", "object OfficeTable 21 13", "object Chalkboard 23 13",
-                "AddStudents 1 2", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing",
+                "AddStudents 1 3", "mode CafeteriaToClassroomLink", "drag 22 12 22 12", "mode Nothing",
                 "zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
                 "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
                 "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11",
@@ -101,13 +101,16 @@ namespace Game.Tests
                 "mode OpenHireTeacher", "pointer click HireSelectedTeacher",
                 "zone GarbageZone 60 10 61 11", "signal CREATE_RANDOM_PET",
                 "mode AddJanitorRoute", "drag 60 60 60 60", "drag 64 60 64 60", "drag 64 63 64 63", "drag 60 60 60 60", "mode Nothing", "wait 30");
-            // A student's needs, learning and satisfaction changed, two students a couple, a teacher away training.
+            // A student's needs, learning and satisfaction changed, it sick at home, two students a couple, the third expelled, a teacher away training.
             var students = Common.Query.QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents");
             (Student student, int studentId, int partnerId) = (students.GetAt(0), students.GetAt(0).StudentId, students.GetAt(1).StudentId);
             student.Needs.GetNeedAt(0).Value = 12.5f;
             student.SubjectLearning.AddPoints(Subject.MATH.textId, 3.25f);
             student.Satisfaction.AddSatisfactionValueById(1, -40.5f);
             StudentRelationshipActorComponent.SetRelationship(student.StudentRelationshipActor, students.GetAt(1).StudentRelationshipActor);
+            student.Health.TriggerSickness();
+            student.Health.StartRecoveryAtHome();
+            StudentUtils.LeaveSchool(students.GetAt(2), false, LeaveType.EXPEL);
             Common.Query.QuerySystem.Query<IReadOnlyList<Teacher>>("GetAllTeachers")[0].GetRequiredComponent<TeacherTraining>().StartTraining(TeacherTrainingInstance.Seminar(3, true, Subject.MATH, 12));
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
             int funds = GameQueries.GET_FUNDS.Execute();
@@ -138,6 +141,8 @@ namespace Game.Tests
             Student loaded = Common.Query.QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents").Find(studentId);
             Assert.Equal((12.5f, 3.25f, partnerId, false), (loaded.Needs.GetNeedAt(0).Value, loaded.SubjectLearning.GetLearningData(Subject.MATH.textId).Points,
                 loaded.StudentRelationshipActor.OtherParty.Student.StudentId, Common.Query.QuerySystem.Query<IReadOnlyList<Teacher>>("GetAllTeachers")[0].gameObject.activeSelf));
+            Assert.Equal((true, 1, 1, 2, 1, 0), (loaded.Health.RecoverAtHomeStarted, GameQueries.GET_TOTAL_SICK_COUNT.Execute(), GameQueries.GET_SICK_COUNT_BY_YEAR_LEVEL.Execute(1),
+                GameQueries.GET_STUDENT_COUNT.Execute(), GameQueries.GET_EXPELLED_FRESHMEN_COUNT.Execute(), GameQueries.GET_TOTAL_UNASSIGNED_STUDENTS_COUNT.Execute()));
             Assert.Equal(Saved("School"), Saved("Loaded"));
         }
 
