@@ -158,6 +158,8 @@ namespace Host
 
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());
+            // The bodies' part (the objects' views) wakes right after the students', before the
+            // trash containers' owners, which tell of a new container with its object's view.
             GameObject students;
             foreach (var go in new[] { tiles, dayTimer, school, managers, zones, objects, staff, LoadBank(), emergencyLoan, hud, LoadLightMap(), EventsScene.Load(), TutorialScene.Load(), world, ReportsScene.Load(), ZoneDetailsScene.Load(), ScenarioScene.Load(), characters, BuildingScene.Load(world), ZoneLinksScene.Load(), students = StudentsScene.Load(), BodiesScene.Load(world, students), BasketballScene.Load(), VehiclesScene.Load(), FoodScene.Load(), TileContextScene.Load(world.GetComponentInChildren<Camera>()), HealthScene.Load(), SanitationScene.Load(), DelinquencyScene.Load() })
             {

@@ -1,5 +1,5 @@
 using Common;
-using GoapBrain;
+using UnityEngine;
 
 namespace Game
 {
@@ -8,20 +8,8 @@ namespace Game
     /// into result; fails while it is off the lot.
     /// </summary>
     [Group("Game.Health")]
-    public class GetAmbulanceEntryTile : GoapAtomAction
+    public class GetAmbulanceEntryTile : GetEntryTile
     {
-        [EditorHint("Selection")]
-        public NamedIntVector2 result { get; set; }
-
-        public override GoapResult Start(GoapAgent agent)
-        {
-            Tile tile = GameQueries.GET_AMBULANCE_ENTRY_POSITION.Execute().ResolveTile();
-            if (tile == null)
-            {
-                return GoapResult.Failed;
-            }
-            result.Value = tile.Position;
-            return GoapResult.SUCCESS;
-        }
+        protected override Query<object, Vector3> EntryPosition => GameQueries.GET_AMBULANCE_ENTRY_POSITION;
     }
 }

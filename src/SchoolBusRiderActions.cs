@@ -29,21 +29,9 @@ namespace Game
     /// while the door is off the lot.
     /// </summary>
     [Group("Game.SchoolBus")]
-    public class GetSchoolBusEntryTile : GoapAtomAction
+    public class GetSchoolBusEntryTile : GetEntryTile
     {
-        [EditorHint("Selection")]
-        public NamedIntVector2 result { get; set; }
-
-        public override GoapResult Start(GoapAgent agent)
-        {
-            Tile tile = GameQueries.GET_BUS_STOP_ENTRY_POSITION.Execute().ResolveTile();
-            if (tile == null)
-            {
-                return GoapResult.Failed;
-            }
-            result.Value = tile.Position;
-            return GoapResult.SUCCESS;
-        }
+        protected override Query<object, UnityEngine.Vector3> EntryPosition => GameQueries.GET_BUS_STOP_ENTRY_POSITION;
     }
 
     /// <summary>
