@@ -54,7 +54,6 @@ namespace Game
         private void OnObjectAdded(ISignalParameters parameters)
         {
             var objectData = (ObjectData)parameters.GetParameter("ObjectData");
-            objectData.Active = true;
             if (objectData.Layer == "Zones")
             {
                 return;
@@ -80,7 +79,6 @@ namespace Game
         private void OnObjectRemoved(ISignalParameters parameters)
         {
             var objectData = (ObjectData)parameters.GetParameter("ObjectData");
-            objectData.Active = false;
             if (objectData.View == null)
             {
                 return;
