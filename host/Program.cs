@@ -32,6 +32,7 @@ namespace Host
     ///   drag X1 Y1 X2 Y2           a left-button drag from tile (X1, Y1) to (X2, Y2); a click when both are the same
     ///   rightdrag X1 Y1 X2 Y2      the same with the right button
     ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
+    ///   slide OBJECT VALUE         drags the active slider of that name to the value (within its ends)
     ///   script NAME                adds the developer's test script of that name to the scene (path search, meshes)
     ///   period SUBJECT FROM TO X Y gives every student on the lot a period of the subject from hour FROM to TO,
     ///                              held in the zone on tile (X, Y): a class timetable's entry, as the class schedules will give it
@@ -220,6 +221,16 @@ namespace Host
                         student.Schedule.Add(new ScheduleEntry { SpecialZone = periodZone, ClassroomZoneId = periodZone.Type == ZoneType.CLASS.Id ? periodZone.Id : ScheduleEntry.NO_CLASSROOM, TimeFrom = int.Parse(periodWords[1]), TimeTo = int.Parse(periodWords[2]), SubjectId = periodWords[0] });
                         student.Schedule.Sort();
                     }
+                    break;
+                case "slide":
+                    string[] slideWords = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Slider slider = GameObject.Find(slideWords[0])?.GetComponent<Slider>();
+                    if (slider == null)
+                    {
+                        Debug.Log("No slider " + slideWords[0]);
+                        break;
+                    }
+                    slider.value = float.Parse(slideWords[1], System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case "script":
                     DevScriptsScene.Add(argument);

@@ -26,5 +26,15 @@ namespace Game
         {
             stringParameters[key] = value;
         }
+
+        public int GetIntParameter(string key)
+        {
+            return intParameters.TryGetValue(key, out int value) ? value : 0;
+        }
+
+        public string GetStringParameter(string key)
+        {
+            return stringParameters.TryGetValue(key, out string value) ? value : null;
+        }
     }
 }

@@ -404,5 +404,72 @@ namespace Game.Tests
             Assert.DoesNotContain("Item Uploaded", Output);
             Assert.True(Get<Button>(handler, "uploadButton").interactable);
         }
-    }
+    
+        // Achievements: earned from their requirements, kept in PlayerPrefs, unlocked on Steam.
+
+        private static string[] SteamAchievements() => File.ReadAllLines(Path.Combine(LocalSteam.folder, "Achievements.txt"));
+
+        [Fact]
+        public void LoanPaidOffAndPetRenamedAreEarnedKeptAndUnlockedOnSteam()
+        {
+            PassSplash();
+            NewGame();
+            foreach (string line in new[] { "signal OPEN_BANK_LOAN", "signal APPLY_LOAN", "signal OPEN_BANK_LOAN", "slide PaySlider 11000", "signal PAY_LOAN" })
+            {
+                Host.Program.Execute(line);
+            }
+            Pet pet = null;
+            PetsManager.GET_PET.Execute().Match(found => pet = found);
+            Host.Program.Execute("select " + pet.name);
+            Host.Program.Execute("type PetContextPanel Rex");
+            Host.Program.Execute("PrintAllAchievements");
+
+            Assert.Contains("MakeALoan: 1/1 (done)", Output);
+            Assert.Contains("PaidALoan: 1/1 (done)", Output);
+            Assert.Contains("ChangeCharacterName: 1/1 (done)", Output);
+            Assert.Contains("GoodCredit: 10000/50000" + Environment.NewLine, Output);
+            Assert.Equal(new[] { "MakeALoan", "PaidALoan", "ChangeCharacterName" }, SteamAchievements());
+
+            // Another start reads the progress back; the console sets and resets one.
+            LoadScene();
+            Host.Program.Execute("SetAchievement \"IgnoreEvent\" 1");
+            Host.Program.Execute("ResetSingleAchievement \"PaidALoan\"");
+            Host.Program.Execute("PrintFinishedAchievementsCount");
+            Host.Program.Execute("IsAchievementDone \"PaidALoan\"");
+            Host.Program.Execute("IsAchievementDone \"Unknown\"");
+            Assert.Contains("Finished achievements: 3", Output);
+            Assert.Contains("PaidALoan done: True", Output);
+            Assert.Contains("Unknown done: False", Output);
+            Assert.Equal(new[] { "MakeALoan", "PaidALoan", "ChangeCharacterName", "IgnoreEvent" }, SteamAchievements());
+        }
+
+        [Fact]
+        public void RequirementParametersCountOnlyTheNamedValuesAndTheTutorialCountsNone()
+        {
+            void Counseling(string type, int count)
+            {
+                var requirement = new AchievementRequirementParams("DelinquencyGroupRequirement");
+                requirement.AddIntParameter("DelinquentsGroupCount", count);
+                requirement.AddStringParameter("DelinquentsGroupType", type);
+                GameSignals.UPDATE_ACHIEVEMENT_REQUIREMENT.Dispatch(requirement);
+            }
+
+            Counseling("Detention", 9);
+            Counseling("Counseling", 4);
+            Counseling("Counseling", 2);
+            GameSignals.SET_ALLOW_ACHIEVEMENTS.Dispatch(false);
+            Counseling("Counseling", 5);
+            RTConsole.Instance.Execute("PrintAchievementProgress \"DelinquencyGroupRequirement\"");
+            Assert.Contains("DelinquencyGroupRequirement: 4/5" + Environment.NewLine, Output);
+
+            GameSignals.SET_ALLOW_ACHIEVEMENTS.Dispatch(true);
+            Counseling("Counseling", 5);
+            Assert.Contains("Achievement earned: DelinquencyGroupRequirement", Output);
+
+            RTConsole.Instance.Execute("DeleteAchievements");
+            LoadScene();
+            RTConsole.Instance.Execute("PrintAchievementProgress \"DelinquencyGroupRequirement\"");
+            Assert.Contains("DelinquencyGroupRequirement: 0/5" + Environment.NewLine, Output);
+        }
+}
 }

@@ -49,6 +49,12 @@ namespace UnityEngine
             Save();
         }
 
+        public static void DeleteKey(string key)
+        {
+            Values.Remove(key);
+            Save();
+        }
+
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
