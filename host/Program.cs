@@ -46,6 +46,15 @@ namespace Host
         public static int Main(string[] args)
         {
             Setup(AppContext.BaseDirectory, Path.Combine(AppContext.BaseDirectory, "PersistentData"));
+            // The web services that the code calls: the local server at GAME_SERVICES_URL when that
+            // address is on this machine and free (else whatever serves it there).
+            using var services = LocalServices.LocalServer.TryStart(LocalServices.ServiceAddress.Local);
+            if (services != null)
+            {
+                services.Answer("POST", "/api/userreporting/ingest", 200, "{}");
+                services.Answer("POST", "/process", 200, "{}");
+                services.Received += request => Console.WriteLine("Local services: " + request.Method + " " + request.Path + " (" + request.Body.Length + " characters)");
+            }
             GameScene.Load();
             // The splash, its fade out and the loading screen's fade in.
             Engine.RunFor(GameScene.SPLASH_DURATION + 4f);

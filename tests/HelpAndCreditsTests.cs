@@ -284,5 +284,43 @@ namespace Game.Tests
             Assert.Equal(("/answers/v1/?format=json", "application/json"), (posted.Path, posted.ContentType));
             Assert.Equal("{\"question\":\"v1\",\"choice\":3,\"user_id\":\"uuid-1\"}", posted.Body);
         }
-    }
+    
+        /// <summary>Runs the host with GAME_SERVICES_URL at the url, opens the bug form and sends it.</summary>
+        private static string SendBugReportFromTheHost(string url)
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet", typeof(Host.Program).Assembly.Location)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                Environment = { ["GAME_SERVICES_URL"] = url },
+            };
+            using var process = System.Diagnostics.Process.Start(start);
+            process.StandardInput.WriteLine("click HudUserReportHandler.DoOpenBugForm");
+            process.StandardInput.WriteLine("click UserReportHandler.SendReport");
+            process.StandardInput.Close();
+            string printed = process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(30000));
+            return printed;
+        }
+
+        [Fact]
+        public void HostServesTheLocalServicesAtTheirAddressUnlessItIsTaken()
+        {
+            string free;
+            using (var probe = new LocalServer())
+            {
+                free = probe.Url;
+            }
+            string printed = SendBugReportFromTheHost(free);
+            Assert.Contains("Local services: POST /api/userreporting/ingest", printed);
+            Assert.Contains("User report sent", printed);
+
+            using var server = new LocalServer();
+            server.Answer("POST", "/api/userreporting/ingest", 200, "{}");
+            printed = SendBugReportFromTheHost(server.Url);
+            Assert.DoesNotContain("Local services:", printed);
+            Assert.Contains("User report sent", printed);
+            Assert.Equal("/api/userreporting/ingest", Assert.Single(server.Requests).Path);
+        }
+}
 }

@@ -1,7 +1,8 @@
 // Not part of any outside library: the local replacement of the web services the code calls. A
 // small HTTP server on a free loopback port that answers each method and path as it is told
-// (404 otherwise) and keeps every request it gets. A test starts it and points
-// ServiceAddress.Local at its Url.
+// (404 otherwise) and keeps every request it gets. A test starts it on a free port and points
+// ServiceAddress.Local at its Url; the host starts it at ServiceAddress.Local when that address is
+// on this machine and free (TryStart).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,19 +19,49 @@ namespace LocalServices
         private readonly Dictionary<string, (int status, string body)> answers = new Dictionary<string, (int, string)>();
         private readonly List<Request> requests = new List<Request>();
 
-        public LocalServer()
+        public LocalServer() : this(FreeLoopbackUrl())
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
+        }
+
+        private LocalServer(string url)
+        {
+            Url = url;
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
+        /// <summary>The server at the url's address; null when that is not on this machine or is taken.</summary>
+        public static LocalServer TryStart(string url)
+        {
+            var uri = new Uri(url);
+            if (!uri.IsLoopback)
+            {
+                return null;
+            }
+            try
+            {
+                return new LocalServer(uri.GetLeftPart(UriPartial.Authority) + "/");
+            }
+            catch (Exception e) when (e is HttpListenerException or SocketException)
+            {
+                return null;
+            }
+        }
+
+        private static string FreeLoopbackUrl()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://127.0.0.1:" + port + "/";
+        }
+
         public string Url { get; }
+
+        /// <summary>Told of each request as it comes in (on the server's thread).</summary>
+        public event Action<Request> Received;
 
         /// <summary>The requests received so far, in order.</summary>
         public List<Request> Requests
@@ -88,6 +119,7 @@ namespace LocalServices
                 {
                     requests.Add(request);
                 }
+                Received?.Invoke(request);
                 byte[] bytes = Encoding.UTF8.GetBytes(answer.body);
                 context.Response.StatusCode = answer.status;
                 context.Response.ContentType = "application/json";
