@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using Common;
 using Game;
 using Unity.Entities;
@@ -6,21 +8,57 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The developer's test scripts of the path search and the meshes, which a developer drops
-    /// into the scene to try them: the host line "script NAME" adds the one of that name, with its
-    /// serialized fields set as the developer sets them.
+    /// The developer's in-game test and benchmark scripts (path search, meshes, coroutines, Steam,
+    /// web forms, ...), which a developer drops into the scene to try them: the host line "script
+    /// NAME" adds the one of that name, with its serialized fields set as the developer sets them.
     /// </summary>
     public static class DevScriptsScene
     {
+        /// <summary>The scripts whose serialized fields keep the values written in them.</summary>
+        private static readonly HashSet<string> WITHOUT_FIELDS = new HashSet<string>
+        {
+            "AStarOnClick", "AStarBenchmark", "BlockFrameAStarTest", "ConditionIdTest", "DataLocalityTest", "ExecuteInEditModeTest",
+            "HashSetGarbageTest", "IntVector2HashCodeTest", "ManagedCodeInJob", "MecNestedCoroutineTest", "MecTest", "PlanetTest",
+            "PostRequestTest", "QueryManagerTestProvider", "QueryManagerTestRequestor", "SteamTest", "StringTest", "StructListTest",
+            "StructOptionSpeedTest", "TestConsoleCommandsInstaller", "TestCoroutineRecursion", "TestLoadAssembly", "UniRxTest",
+            "UnmanagedMemoryTest", "UnmanagedMemoryCleaner", "ValueTypeTest", "Vector2HashcodeTest", "XmlInnerTextTest",
+        };
+
         public static void Add(string name)
         {
             var go = Scene.Create(name);
             switch (name)
             {
-                case "AStarOnClick":
-                case "AStarBenchmark":
-                case "BlockFrameAStarTest":
+                case var _ when WITHOUT_FIELDS.Contains(name):
                     Scene.Add(go, name);
+                    break;
+                case "BezierTest":
+                    // The curve's four points on a unit square, and the agent that runs along it.
+                    Vector3[] points = { new Vector3(0f, 0f), new Vector3(0f, 1f), new Vector3(1f, 1f), new Vector3(1f, 0f) };
+                    var fields = new List<object>();
+                    for (int i = 0; i < points.Length; i++)
+                    {
+                        var point = Child(go, "Point" + (i + 1)).transform;
+                        point.position = points[i];
+                        fields.Add("t" + (i + 1));
+                        fields.Add(point);
+                    }
+                    fields.Add("agent");
+                    fields.Add(Child(go, "Agent").transform);
+                    Scene.Add(go, name, fields.ToArray());
+                    break;
+                case "StaticBatchingTest":
+                    Scene.Add(go, name, "target", Child(go, "StaticObjects"));
+                    break;
+                case "XmlCommentTest":
+                    string xml = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "BaseGame/Test/XmlCommentTest.xml"));
+                    Scene.Add(go, name, "xmlFile", new TextAsset(xml));
+                    break;
+                case "ToggleActiveOnKey":
+                    // Space flips a shown and a hidden object.
+                    var hidden = Child(go, "Hidden");
+                    hidden.SetActive(false);
+                    Scene.Add(go, name, "targets", new[] { Child(go, "Shown"), hidden });
                     break;
                 case "WaitAStarResultTest":
                     Scene.Add(go, name, "searchPerFrame", 1);
@@ -65,6 +103,14 @@ namespace Host
                     return;
             }
             go.SetActive(true);
+        }
+
+        /// <summary>An active empty object under the parent.</summary>
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = Scene.Create(name, parent.transform);
+            child.SetActive(true);
+            return child;
         }
 
         /// <summary>An inactive object to copy or to move about (blank art).</summary>

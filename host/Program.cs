@@ -33,7 +33,7 @@ namespace Host
     ///   rightdrag X1 Y1 X2 Y2      the same with the right button
     ///   scroll AMOUNT              turns the mouse wheel for a frame (positive zooms in)
     ///   slide OBJECT VALUE         drags the active slider of that name to the value (within its ends)
-    ///   script NAME                adds the developer's test script of that name to the scene (path search, meshes)
+    ///   script NAME                adds the developer's in-game test or benchmark script of that name to the scene
     ///   period SUBJECT FROM TO X Y gives every student on the lot a period of the subject from hour FROM to TO,
     ///                              held in the zone on tile (X, Y): a class timetable's entry, as the class schedules will give it
     /// After each line the loop runs for a short while so that its effects play out.

@@ -326,5 +326,38 @@ namespace Game.Tests
             Engine.Frame();
             Assert.Equal(new[] { "HP: 0", "HP: 1", "HP: 2" }, HpLines());
         }
-    }
+    
+        [Fact]
+        public void ScriptLineAddsEachScriptWithItsFieldsAndItRunsInTheLoop()
+        {
+            using var server = new LocalServices.LocalServer();
+            server.Answer("POST", "/process", 200, "{}");
+            LocalServices.ServiceAddress.Local = server.Url;
+            string[] names = { "MecTest", "UniRxTest", "PostRequestTest", "SteamTest", "BezierTest", "StaticBatchingTest", "XmlCommentTest", "ToggleActiveOnKey" };
+            string errors = CaptureErrors(() =>
+            {
+                foreach (string name in names)
+                {
+                    Host.Program.Execute("script " + name);
+                }
+                Engine.RunFor(0.5f);
+                Host.Program.Execute("drag 20 30 20 30");
+                Host.Program.Execute("press Space");
+                Engine.RunFor(0.5f);
+            });
+
+            Assert.Equal("", errors);
+            Assert.DoesNotContain("No such script", Output);
+            Assert.NotNull(Get<Action<int>>(Find<MecTest>(), "cachedProcess"));
+            Assert.Contains("HP: 1" + Environment.NewLine, Output);
+            Assert.Contains("Form sent successfully!", Output);
+            Assert.Equal("/process", Assert.Single(server.Requests).Path);
+            Assert.Contains("Steam name: ", Output);
+            Assert.Contains(string.Join(Environment.NewLine, "Root", "Child", "Grandchild", "Other"), Output);
+            Assert.DoesNotContain("Among the children", Output);
+            Assert.NotEqual(Vector3.zero, GameObject.Find("BezierTest/Agent").transform.position);
+            Assert.False(GameObject.Find("ToggleActiveOnKey/Shown") != null);
+            Assert.True(GameObject.Find("ToggleActiveOnKey/Hidden") != null);
+        }
+}
 }
