@@ -138,9 +138,10 @@ namespace Game
                     Find(parameter.AchievementIdToChange, achievement => SetProgress(achievement, 0));
                     break;
                 case "CompleteAllAchievements":
+                    // Those done before are unlocked on Steam too, in case Steam lost them.
                     foreach (Achievement achievement in achievements)
                     {
-                        SetProgress(achievement, achievement.target);
+                        SetProgress(achievement, Mathf.Max(achievement.progress, achievement.target));
                         GameSignals.STEAM_ACHIEVEMENT_SIGNAL.Dispatch(new AchievementConsoleParameter(achievement.id, 1));
                     }
                     break;
