@@ -4,8 +4,8 @@ using Common;
 namespace Game
 {
     /// <summary>
-    /// Creates the two basketball stand sprites when the parent view is ready and removes them
-    /// before it is recycled.
+    /// Creates the two basketball stand sprites, each with its stand view's quad, when the parent
+    /// view is ready and removes them before it is recycled.
     /// </summary>
     public class BasketballCourtView : AcademiaComponent, IObjectSpriteViewObserver
     {
@@ -29,6 +29,7 @@ namespace Game
             {
                 stands[i].Prepare("BasketballStand");
                 stands[i].CreateSpriteEntity();
+                stands[i].GetComponent<BasketballStandView>().Init();
             }
         }
 
@@ -37,6 +38,7 @@ namespace Game
             for (var i = 0; i < stands.Length; i++)
             {
                 stands[i].DestroySpriteEntity();
+                stands[i].GetComponent<BasketballStandView>().Recycle();
             }
         }
 

@@ -265,9 +265,8 @@ namespace Game.Tests
         {
             Execute("zone CourtZone 1 1 7 5", "object BasketballCourt 4 3");
             Assert.Equal(2, SpriteEntities("BasketballStand"));
-            var stand = Find<BasketballStandView>();
-            stand.Init();
-            var quad = Unity.Entities.World.DefaultGameObjectInjectionWorld.EntityManager.GetComponentData<CommonEcs.LayeredSprite>(stand.GetComponent<SpriteHandleWrapper>().SpriteEntity);
+            var handle = Find<BasketballStandView>().GetComponent<SpriteHandleWrapper>();
+            var quad = Unity.Entities.World.DefaultGameObjectInjectionWorld.EntityManager.GetComponentData<CommonEcs.LayeredSprite>(handle.SpriteEntity);
             Assert.Equal(new Vector2(0f, 0f), quad.uvMin);
             Assert.Equal(new Vector2(1f, 1f), quad.uvMax);
             Assert.Equal(2f * TileUtils.Grid.TileWorldWidth, quad.width);
@@ -275,6 +274,7 @@ namespace Game.Tests
             ObjectData court = TileUtils.ResolveTile(4, 3).Zone.GetObjects("BasketballCourt")[0];
             Remove(court);
             Assert.Equal(0, SpriteEntities("BasketballStand"));
+            Assert.Equal(Unity.Entities.Entity.Null, handle.SpriteEntity);
             Assert.False(court.Active);
         }
 
