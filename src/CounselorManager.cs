@@ -7,9 +7,10 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// The school's counselors: it hires one into the office zone at the clicked tile
-    /// (HIRE_COUNSELOR), pays its yearly salary, follows its day's schedule, counts them
-    /// (GET_COUNSELOR_COUNT) and tells the panels of each one added (MANAGED_CHARACTER_ADDED).
+    /// The school's counselors: it hires one into the office zone at the clicked tile, or at the
+    /// entrance when no tile is given (HIRE_COUNSELOR), pays its yearly salary, follows its day's
+    /// schedule, counts them (GET_COUNSELOR_COUNT), removes so many at random
+    /// (REMOVE_RANDOM_COUNSELORS) and tells the panels of each one added (MANAGED_CHARACTER_ADDED).
     /// </summary>
     public class CounselorManager : CharacterTypeManager<Counselor>
     {
@@ -27,12 +28,14 @@ namespace Game
             AddSignalListener(GameSignals.DAY_CHANGED, _ => RememberHour(6));
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             GameQueries.GET_COUNSELOR_COUNT.RegisterProvider(_ => CharacterCount);
+            GameSignals.REMOVE_RANDOM_COUNSELORS.AddListener(RemoveRandom);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
             GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
+            GameSignals.REMOVE_RANDOM_COUNSELORS.RemoveListener(RemoveRandom);
         }
 
         /// <summary>
@@ -52,7 +55,7 @@ namespace Game
 
         private void Hire(ISignalParameters parameters)
         {
-            Tile tile = parameters.GetParameter("Tile") as Tile;
+            Tile tile = parameters.GetParameter("Tile") as Tile ?? ZoneUtils.ResolveEntranceTile();
             Counselor counselor = Request();
             counselor.transform.position = tile.Cell.bottomCenterWorldPosition;
             Character character = counselor.Character;

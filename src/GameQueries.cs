@@ -58,6 +58,10 @@ namespace Game
         public static readonly Query<int, int> GET_FACULTY_COFFEE_CHOICE = new Query<int, int>();
         public static readonly Query<int, int> GET_STAFF_LOUNGE_COFFEE_CHOICE = new Query<int, int>();
         public static readonly Query<object, int> GET_NURSE_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_WORKER_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_COOK_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_JANITOR_COUNT = new Query<object, int>();
+        public static readonly Query<object, int> GET_MONITOR_COUNT = new Query<object, int>();
         public static readonly Query<object, int> GET_DELINQUENTS_COUNT = new Query<object, int>();
         public static readonly Query<int, int> GET_DELINQUENTS_GROUP_COUNT = new Query<int, int>();
         public static readonly Query<GetDelinquentGroupCountByDelinquentType, int> GET_DELINQUENTS_GROUP_COUNT_BY_TYPE = new Query<GetDelinquentGroupCountByDelinquentType, int>();

@@ -1,7 +1,8 @@
 namespace Game
 {
-    /// <summary>A manager that PersistenceManager saves under its key; no file of the game gives it state yet.</summary>
-    public class JanitorsManager : AcademiaComponent
+    /// <summary>The school's janitors, hired by count (HIRE_JANITOR, from the hire tool or an event).</summary>
+    public class JanitorsManager : StaffCountManager
     {
+        protected override StaffType StaffType => StaffType.JANITOR;
     }
 }

@@ -12,8 +12,7 @@ namespace Game
         public int FoodQualityId { get; set; } = FoodQuality.BASIC.IntId;
 
         /// <summary>
-        /// The cooks assigned to the kitchen. CooksManager's cooks assign themselves; none is
-        /// hired in the build yet.
+        /// The cooks assigned to the kitchen: CooksManager counts those hired on its tiles.
         /// </summary>
         [Persist]
         public int StaffCount { get; set; }

@@ -1,7 +1,8 @@
 namespace Game
 {
-    /// <summary>A manager that PersistenceManager saves under its key; no file of the game gives it state yet.</summary>
-    public class MonitorsManager : AcademiaComponent
+    /// <summary>The school's monitors, hired by count (HIRE_MONITOR, from the hire tool or an event).</summary>
+    public class MonitorsManager : StaffCountManager
     {
+        protected override StaffType StaffType => StaffType.MONITOR;
     }
 }

@@ -12,14 +12,14 @@ namespace Game
     /// </summary>
     public class StaffType
     {
-        public static readonly StaffType WORKER = new StaffType("Worker", GameSignals.HIRE_WORKER, GameSignals.REMOVE_RANDOM_WORKERS);
-        public static readonly StaffType COOK = new StaffType("Cook", GameSignals.HIRE_COOK, GameSignals.REMOVE_RANDOM_COOKS);
-        public static readonly StaffType JANITOR = new StaffType("Janitor", GameSignals.HIRE_JANITOR, GameSignals.REMOVE_RANDOM_JANITORS);
+        public static readonly StaffType WORKER = new StaffType("Worker", GameSignals.HIRE_WORKER, GameSignals.REMOVE_RANDOM_WORKERS, GameQueries.GET_WORKER_COUNT);
+        public static readonly StaffType COOK = new StaffType("Cook", GameSignals.HIRE_COOK, GameSignals.REMOVE_RANDOM_COOKS, GameQueries.GET_COOK_COUNT);
+        public static readonly StaffType JANITOR = new StaffType("Janitor", GameSignals.HIRE_JANITOR, GameSignals.REMOVE_RANDOM_JANITORS, GameQueries.GET_JANITOR_COUNT);
         public static readonly StaffType NURSE = new StaffType("Nurse", GameSignals.HIRE_NURSE, GameSignals.REMOVE_RANDOM_NURSES, GameQueries.GET_NURSE_COUNT);
         public static readonly StaffType PRINCIPAL = new StaffType("Principal", GameSignals.HIRE_PRINCIPAL, null, GameQueries.GET_PRINCIPAL_COUNT);
         public static readonly StaffType VICE_PRINCIPAL = new StaffType("VicePrincipal", GameSignals.HIRE_PRINCIPAL, null, GameQueries.GET_VICE_PRINCIPAL_COUNT);
-        public static readonly StaffType MONITOR = new StaffType("Monitor", GameSignals.HIRE_MONITOR, GameSignals.REMOVE_RANDOM_MONITORS);
-        public static readonly StaffType COUNSELOR = new StaffType("Counselor", GameSignals.HIRE_COUNSELOR, GameSignals.REMOVE_RANDOM_COUNSELORS);
+        public static readonly StaffType MONITOR = new StaffType("Monitor", GameSignals.HIRE_MONITOR, GameSignals.REMOVE_RANDOM_MONITORS, GameQueries.GET_MONITOR_COUNT);
+        public static readonly StaffType COUNSELOR = new StaffType("Counselor", GameSignals.HIRE_COUNSELOR, GameSignals.REMOVE_RANDOM_COUNSELORS, GameQueries.GET_COUNSELOR_COUNT);
         public static readonly StaffType ACCOUNTANT = new StaffType("Accountant", GameSignals.HIRE_ACCOUNTANT, GameSignals.REMOVE_RANDOM_ACCOUNTANTS, GameQueries.GET_ACCOUNTANT_COUNT);
         public static readonly StaffType LAWYER = new StaffType("Lawyer", GameSignals.HIRE_LAWYER, GameSignals.REMOVE_RANDOM_LAWYERS, GameQueries.GET_LAWYER_COUNT);
 
@@ -47,6 +47,12 @@ namespace Game
         public string LocalizedTypeName => LocalizationCenter.GetTranslation(Id);
 
         public Signal HireSignal { get; }
+
+        /// <summary>
+        /// How many of them the school has, answered by their owner; null for the kinds that no
+        /// one counts.
+        /// </summary>
+        public Query<object, int> CountQuery => countQuery;
 
         /// <summary>
         /// Carries how many to remove; null for the principals, who are not removed at random.

@@ -1,7 +1,8 @@
 namespace Game
 {
-    /// <summary>A manager that PersistenceManager saves under its key; no file of the game gives it state yet.</summary>
-    public class WorkersManager : AcademiaComponent
+    /// <summary>The school's workers, hired by count (HIRE_WORKER, from the hire tool or an event).</summary>
+    public class WorkersManager : StaffCountManager
     {
+        protected override StaffType StaffType => StaffType.WORKER;
     }
 }

@@ -542,5 +542,57 @@ namespace Game.Tests
             Assert.False(GameQueries.IS_MASS_FIRING_ENABLED.Execute());
             Assert.True(GameObject.Find("MassFiringLock"));
         }
+
+        private static void RemoveAtRandom(string staffTypeId, int count)
+        {
+            new RemoveStaff { staffTypeId = new NamedString("staffTypeId", staffTypeId), removeCount = new NamedInt("removeCount", count) }.Apply();
+        }
+
+        [Fact]
+        public void WorkersCooksJanitorsAndMonitorsAreHiredByTheirToolsPaidDailyAndACookHiredInAKitchenWorksThere()
+        {
+            NewGame();
+            Execute("zone KitchenZone 10 10 13 13", "object Refrigerator 10 10", "zone CafeteriaZone 20 10 24 14");
+            int funds = Funds;
+            int cashflow = GameQueries.GET_DAILY_CASHFLOW.Execute();
+            Hire("HireCook", 11, 11);
+            Hire("HireCook", 30, 30);
+            Hire("HireWorker", 30, 30);
+            Hire("HireJanitor", 30, 30);
+            Hire("HireMonitor", 30, 30);
+            Assert.Equal(funds - 2 * 5000 - 6000 - 4000 - 4500, Funds);
+            Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { StaffType.COOK.Count, StaffType.WORKER.Count, StaffType.JANITOR.Count, StaffType.MONITOR.Count });
+            int salaries = 2 * StaffType.COOK.DailySalary + StaffType.WORKER.DailySalary + StaffType.JANITOR.DailySalary + StaffType.MONITOR.DailySalary;
+            Assert.Equal(cashflow - salaries, GameQueries.GET_DAILY_CASHFLOW.Execute());
+
+            // The kitchen's link panel counts the cook hired in it.
+            Execute("mode KitchenToCafeteriaLink", "drag 22 12 22 12");
+            Assert.Equal("1", Label("Cooks"));
+
+            // Both cooks taken off at random: the kitchen's with them.
+            RemoveAtRandom("Cook", 3);
+            Assert.Equal(0, StaffType.COOK.Count);
+            Assert.Equal(0, KitchenZoneManager.GET_KITCHEN.Execute(Tile(10, 10).Zone).StaffCount);
+        }
+
+        [Fact]
+        public void AnEventHiresCounselorsAtTheEntranceWhoAreCountedAndRemovedAtRandomAsNursesAre()
+        {
+            NewGame();
+            Execute("zone EnterExitZone 150 5 155 8");
+            new HireStaffCost { staffTypeId = new NamedString("staffTypeId", "Counselor"), hireCount = new NamedInt("hireCount", 2) }.Pay();
+            Counselor[] counselors = Engine.FindObjectsOfType<Counselor>();
+            Assert.Equal(2, counselors.Length);
+            Assert.All(counselors, counselor => Assert.Equal(ZoneType.ENTER_EXIT.Id, ZoneOf(counselor).Type));
+            Assert.Equal(2, StaffType.COUNSELOR.Count);
+
+            Hire("HireNurse", 30, 30);
+            Hire("HireNurse", 30, 30);
+            RemoveAtRandom("Counselor", 1);
+            RemoveAtRandom("Nurse", 1);
+            Assert.Equal(1, GameQueries.GET_COUNSELOR_COUNT.Execute());
+            Assert.Single(Engine.FindObjectsOfType<Counselor>());
+            Assert.Equal(1, StaffType.NURSE.Count);
+        }
     }
 }
