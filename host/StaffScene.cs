@@ -170,7 +170,8 @@ namespace Host
 
         /// <summary>
         /// The teachers' domain: while their schedule has them teach a class they go to its
-        /// classroom and teach it until it ends; at lunch they go to a cafeteria, if the lot has
+        /// classroom (or the special room where it is held; at an oval track they instruct) and
+        /// teach it until it ends; at lunch they go to a cafeteria, if the lot has
         /// one, until lunch ends; otherwise they stay where they are for a while.
         /// </summary>
         public static GoapDomain TeacherDomain()
@@ -205,7 +206,8 @@ namespace Host
 
         /// <summary>
         /// The students' domain: in school hours, while their schedule has them at a class, they
-        /// go to their classroom and attend it until it ends; between classes they stay where
+        /// go to their classroom (or the special room where the class is held) and attend it until
+        /// it ends; between classes they stay where
         /// they are for a while. Outside school hours they have no plan (their other doings come
         /// with the areas that move them).
         /// </summary>
@@ -216,15 +218,24 @@ namespace Host
             domain.AddConditionResolver("IsClassTime", new IsClassTime());
             domain.AddConditionResolver("HasSeat", new HasSeat());
             domain.AddConditionResolver("InClassroom", new IsInOwnClassroom());
+            // A class at a court, an oval track or a pool is taken by their own actions
+            // (BasketballScene's, and BodiesScene's, which resolve the last two).
+            domain.AddConditionResolver("IsCourtPeriod", new IsScheduledAtZoneType { zoneType = new NamedString("zoneType", ZoneType.COURT.Id) });
             domain.AddAction("GoToClass")
                 .AddPrecondition("IsClassTime", true)
                 .AddPrecondition("HasSeat", true)
+                .AddPrecondition("IsCourtPeriod", false)
+                .AddPrecondition("IsOvalTrackPeriod", false)
+                .AddPrecondition("IsPoolPeriod", false)
                 .AddPrecondition("InClassroom", false)
                 .AddEffect("InClassroom", true)
                 .AddAtomAction(new MoveToOwnClassroom());
             domain.AddAction("AttendClass")
                 .AddPrecondition("IsClassTime", true)
                 .AddPrecondition("HasSeat", true)
+                .AddPrecondition("IsCourtPeriod", false)
+                .AddPrecondition("IsOvalTrackPeriod", false)
+                .AddPrecondition("IsPoolPeriod", false)
                 .AddPrecondition("InClassroom", true)
                 .AddEffect(StudentsScene.STUDENT_GOAL, true)
                 .AddAtomAction(new StayForCurrentEntry());

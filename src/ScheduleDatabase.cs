@@ -118,6 +118,8 @@ namespace Game
             AddSignalListener(GameSignals.DAY_CHANGED, OnNewDay);
             AddSignalListener(GameSignals.START_SCHOOL_YEAR, OnNewDay);
             AddSignalListener(GameSignals.CLEAR_ALL, OnClearAll);
+            AddSignalListener(GameSignals.ZONE_REQUIREMENTS_CHECKED, _ => AssignSpecialZones());
+            AddSignalListener(GameSignals.ZONE_REMOVED, _ => AssignSpecialZones());
         }
 
         private void OnClearAll(ISignalParameters parameters)
@@ -180,8 +182,30 @@ namespace Game
                 schedules[i].RefreshAllDisplay(previousYearsSections);
             }
 
+            AssignSpecialZones();
             GameSignals.SCHEDULE_ENTRIES_UPDATED.Dispatch();
             GameSignals.UPDATE_TEACHER_SCHEDULE_DISPLAY.Dispatch();
+        }
+
+        /// <summary>
+        /// Each class of a subject that a special room serves is held in such a usable room, the
+        /// sections taking the rooms in turn, for its students and teacher alike; in its classroom
+        /// when the school has none.
+        /// </summary>
+        private void AssignSpecialZones()
+        {
+            int section = 0;
+            foreach (var schedule in schedules)
+            {
+                foreach (var display in schedule.Sections.Values)
+                {
+                    foreach (var cell in display.CellDisplay)
+                    {
+                        cell.ScheduleData.SpecialZone = SpecialRooms.ResolveZone(cell.ScheduleData.SubjectId, section);
+                    }
+                    section++;
+                }
+            }
         }
 
         private void OnNewDay(ISignalParameters parameters)

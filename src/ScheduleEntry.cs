@@ -52,7 +52,7 @@ namespace Game
 
         /// <summary>
         /// The special room where the class is held instead of its classroom (a science lab, say);
-        /// null for none. The special rooms' classes are not made yet, so none is set.
+        /// null for none. ScheduleDatabase sets it on the timetables' entries (SpecialRooms).
         /// </summary>
         public Zone SpecialZone { get; set; }
 

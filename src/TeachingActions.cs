@@ -17,7 +17,7 @@ namespace Game
     }
 
     /// <summary>
-    /// Whether the teacher stands in the classroom of its class now.
+    /// Whether the teacher stands in the classroom (or special room) of its class now.
     /// </summary>
     [Group("Game.Teacher")]
     public class IsInClassroom : ComponentConditionResolver<Teacher>
@@ -25,13 +25,13 @@ namespace Game
         protected override bool Resolve(GoapAgent agent)
         {
             base.Resolve(agent);
-            return CachedComponent.HasClassroom && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId);
+            return CachedComponent.HasClassroom && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId, CachedComponent.Schedule);
         }
     }
 
     /// <summary>
-    /// Walks the teacher to a random tile of the classroom of its class now; fails when it has
-    /// no class.
+    /// Walks the teacher to a random tile of the classroom (or special room) of its class now;
+    /// fails when it has no class.
     /// </summary>
     [Group("Game.Teacher")]
     public class MoveToClassroom : ComponentAction<Teacher>
@@ -39,7 +39,7 @@ namespace Game
         public override GoapResult Start(GoapAgent agent)
         {
             base.Start(agent);
-            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClassroom, CachedComponent.ClassroomZoneId);
+            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClassroom, CachedComponent.ClassroomZoneId, CachedComponent.Schedule);
         }
 
         public override GoapResult Update(GoapAgent agent)
@@ -116,7 +116,7 @@ namespace Game
     }
 
     /// <summary>
-    /// Whether the student stands in its classroom.
+    /// Whether the student stands in its classroom (or the special room of its class now).
     /// </summary>
     [Group("Game.Student")]
     public class IsInOwnClassroom : ComponentConditionResolver<Student>
@@ -124,12 +124,13 @@ namespace Game
         protected override bool Resolve(GoapAgent agent)
         {
             base.Resolve(agent);
-            return CachedComponent.HasClass && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId);
+            return CachedComponent.HasClass && ClassroomWalk.StandsIn(CachedComponent, CachedComponent.ClassroomZoneId, CachedComponent.Schedule);
         }
     }
 
     /// <summary>
-    /// Walks the student to a random tile of its classroom; fails when it has no seat.
+    /// Walks the student to a random tile of its classroom (or the special room of its class now);
+    /// fails when it has no seat.
     /// </summary>
     [Group("Game.Student")]
     public class MoveToOwnClassroom : ComponentAction<Student>
@@ -137,7 +138,7 @@ namespace Game
         public override GoapResult Start(GoapAgent agent)
         {
             base.Start(agent);
-            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClass, CachedComponent.ClassroomZoneId);
+            return ClassroomWalk.Start(CachedComponent.Character, CachedComponent.HasClass, CachedComponent.ClassroomZoneId, CachedComponent.Schedule);
         }
 
         public override GoapResult Update(GoapAgent agent)
@@ -154,27 +155,30 @@ namespace Game
 
     /// <summary>
     /// What the teachers' and the students' classroom actions share: whether a character stands in
-    /// its classroom's zone, and its walk to a random tile of that classroom.
+    /// the zone where its class is held now (the special room of its schedule's entry when it has
+    /// one, else its classroom), and its walk to a random tile of that zone.
     /// </summary>
     internal static class ClassroomWalk
     {
-        public static bool StandsIn(UnityEngine.Component character, int classroomZoneId)
+        public static bool StandsIn(UnityEngine.Component character, int classroomZoneId, Schedule schedule)
         {
             Tile tile = character.transform.position.ResolveTile();
-            return tile?.Zone != null && tile.Zone.Id == classroomZoneId;
+            Zone specialZone = schedule.ResolveCurrentSchedule()?.SpecialZone;
+            return tile?.Zone != null && (specialZone == null ? tile.Zone.Id == classroomZoneId : tile.Zone == specialZone);
         }
 
         /// <summary>
         /// Fails when the character has no classroom, or its classroom has gone.
         /// </summary>
-        public static GoapResult Start(Character character, bool hasClassroom, int classroomZoneId)
+        public static GoapResult Start(Character character, bool hasClassroom, int classroomZoneId, Schedule schedule)
         {
             Classroom classroom = hasClassroom ? ClassroomManager.GetClassroomWithZoneId(classroomZoneId) : null;
             if (classroom == null)
             {
                 return GoapResult.Failed;
             }
-            character.MoveTo(classroom.Zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
+            Zone zone = schedule.ResolveCurrentSchedule()?.SpecialZone ?? classroom.Zone;
+            character.MoveTo(zone.GetRandomPosition().ResolveTile().Cell.bottomCenterWorldPosition);
             return GoapResult.INPROGRESS;
         }
 

@@ -594,5 +594,44 @@ namespace Game.Tests
             Assert.Single(Engine.FindObjectsOfType<Counselor>());
             Assert.Equal(1, StaffType.NURSE.Count);
         }
+
+        [Fact]
+        public void ClassesOfASubjectThatASpecialRoomServesAreHeldThereTheSectionsTakingTheRoomsInTurn()
+        {
+            NewGame();
+            Classroom first = BuildClassroom(150, 8, 2);
+            Classroom second = BuildClassroom(150, 20, 2);
+            Teacher teacher = HireTeacher("PE");
+            Execute("AddStudents 1 4",
+                "zone CourtZone 130 8 136 12", "object BasketballCourt 133 10", "object DrinkingFountain 130 8",
+                "zone OvalTrackZone 120 20 128 28", "object OvalTrack 124 24", "object DrinkingFountain 120 20");
+            Engine.Frame();
+            Zone court = Tile(130, 8).Zone;
+            Zone track = Tile(120, 20).Zone;
+            ScheduleEntry PE(Classroom classroom) => Entries(Engine.FindObjectsOfType<Student>().First(student => student.ClassroomZoneId == classroom.ZoneId).Schedule).Single(entry => entry.SubjectId == "PE");
+            Student[] StudentsOf(Classroom classroom) => Engine.FindObjectsOfType<Student>().Where(student => student.ClassroomZoneId == classroom.ZoneId).ToArray();
+
+            // The first section has PE at the court, the second at the oval track; the other
+            // subjects stay in their classrooms.
+            Assert.Same(court, PE(first).SpecialZone);
+            Assert.Same(track, PE(second).SpecialZone);
+            Assert.All(Entries(StudentsOf(first)[0].Schedule).Where(entry => entry.SubjectId != "PE"), entry => Assert.Null(entry.SpecialZone));
+
+            // At the first section's PE its students play basketball at the court, and their
+            // teacher is there with them.
+            RunUntilHour(PE(first).TimeFrom, 40);
+            Assert.All(StudentsOf(first), student => Assert.Same(court, ZoneOf(student)));
+            Assert.All(StudentsOf(first), student => Assert.Contains("Basketball", Action(student)));
+            Assert.Same(court, ZoneOf(teacher));
+
+            // At the second's, its teacher instructs at the track where its students jog.
+            RunUntilHour(PE(second).TimeFrom, 40);
+            Assert.Equal("InstructAtOvalTrack", Action(teacher));
+            Assert.All(StudentsOf(second), student => Assert.Equal("JogAtOvalTrack", Action(student)));
+
+            // Without the track both sections take the court.
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(track.Id, track.Type));
+            Assert.Same(court, PE(second).SpecialZone);
+        }
     }
 }
