@@ -604,18 +604,27 @@ namespace Game.Tests
             Teacher teacher = HireTeacher("PE");
             Execute("AddStudents 1 4",
                 "zone CourtZone 130 8 136 12", "object BasketballCourt 133 10", "object DrinkingFountain 130 8",
-                "zone OvalTrackZone 120 20 128 28", "object OvalTrack 124 24", "object DrinkingFountain 120 20");
+                "zone OvalTrackZone 120 20 128 28", "object OvalTrack 124 24", "object DrinkingFountain 120 20",
+                "zone ArtRoomZone 142 8 146 12", "object Easel 142 8", "object Easel 144 8");
             Engine.Frame();
             Zone court = Tile(130, 8).Zone;
             Zone track = Tile(120, 20).Zone;
-            ScheduleEntry PE(Classroom classroom) => Entries(Engine.FindObjectsOfType<Student>().First(student => student.ClassroomZoneId == classroom.ZoneId).Schedule).Single(entry => entry.SubjectId == "PE");
+            Zone artRoom = Tile(142, 8).Zone;
+            ScheduleEntry Entry(Classroom classroom, string subject) => Entries(Engine.FindObjectsOfType<Student>().First(student => student.ClassroomZoneId == classroom.ZoneId).Schedule).Single(entry => entry.SubjectId == subject);
+            ScheduleEntry PE(Classroom classroom) => Entry(classroom, "PE");
             Student[] StudentsOf(Classroom classroom) => Engine.FindObjectsOfType<Student>().Where(student => student.ClassroomZoneId == classroom.ZoneId).ToArray();
 
-            // The first section has PE at the court, the second at the oval track; the other
-            // subjects stay in their classrooms.
+            // The first section has PE at the court, the second at the oval track, both Art in
+            // the art room; the other subjects stay in their classrooms.
             Assert.Same(court, PE(first).SpecialZone);
             Assert.Same(track, PE(second).SpecialZone);
-            Assert.All(Entries(StudentsOf(first)[0].Schedule).Where(entry => entry.SubjectId != "PE"), entry => Assert.Null(entry.SpecialZone));
+            Assert.Same(artRoom, Entry(second, "Art").SpecialZone);
+            Assert.All(Entries(StudentsOf(first)[0].Schedule).Where(entry => entry.SubjectId != "PE" && entry.SubjectId != "Art"), entry => Assert.Null(entry.SpecialZone));
+
+            // At Art the students attend it in the art room.
+            RunUntilHour(Entry(first, "Art").TimeFrom, 40);
+            Assert.All(StudentsOf(first), student => Assert.Same(artRoom, ZoneOf(student)));
+            Assert.All(StudentsOf(first), student => Assert.Equal("AttendClass", Action(student)));
 
             // At the first section's PE its students play basketball at the court, and their
             // teacher is there with them.
