@@ -542,5 +542,105 @@ namespace Game.Tests
             Assert.False(GameQueries.IS_MASS_FIRING_ENABLED.Execute());
             Assert.True(GameObject.Find("MassFiringLock"));
         }
+
+        private static void RemoveAtRandom(string staffTypeId, int count)
+        {
+            new RemoveStaff { staffTypeId = new NamedString("staffTypeId", staffTypeId), removeCount = new NamedInt("removeCount", count) }.Apply();
+        }
+
+        [Fact]
+        public void WorkersCooksJanitorsAndMonitorsAreHiredByTheirToolsPaidDailyAndACookHiredInAKitchenWorksThere()
+        {
+            NewGame();
+            Execute("zone KitchenZone 10 10 13 13", "object Refrigerator 10 10", "zone CafeteriaZone 20 10 24 14");
+            int funds = Funds;
+            int cashflow = GameQueries.GET_DAILY_CASHFLOW.Execute();
+            Hire("HireCook", 11, 11);
+            Hire("HireCook", 30, 30);
+            Hire("HireWorker", 30, 30);
+            Hire("HireJanitor", 30, 30);
+            Hire("HireMonitor", 30, 30);
+            Assert.Equal(funds - 2 * 5000 - 6000 - 4000 - 4500, Funds);
+            Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { StaffType.COOK.Count, StaffType.WORKER.Count, StaffType.JANITOR.Count, StaffType.MONITOR.Count });
+            int salaries = 2 * StaffType.COOK.DailySalary + StaffType.WORKER.DailySalary + StaffType.JANITOR.DailySalary + StaffType.MONITOR.DailySalary;
+            Assert.Equal(cashflow - salaries, GameQueries.GET_DAILY_CASHFLOW.Execute());
+
+            // The kitchen's link panel counts the cook hired in it.
+            Execute("mode KitchenToCafeteriaLink", "drag 22 12 22 12");
+            Assert.Equal("1", Label("Cooks"));
+
+            // Both cooks taken off at random: the kitchen's with them.
+            RemoveAtRandom("Cook", 3);
+            Assert.Equal(0, StaffType.COOK.Count);
+            Assert.Equal(0, KitchenZoneManager.GET_KITCHEN.Execute(Tile(10, 10).Zone).StaffCount);
+        }
+
+        [Fact]
+        public void AnEventHiresCounselorsAtTheEntranceWhoAreCountedAndRemovedAtRandomAsNursesAre()
+        {
+            NewGame();
+            Execute("zone EnterExitZone 150 5 155 8");
+            new HireStaffCost { staffTypeId = new NamedString("staffTypeId", "Counselor"), hireCount = new NamedInt("hireCount", 2) }.Pay();
+            Counselor[] counselors = Engine.FindObjectsOfType<Counselor>();
+            Assert.Equal(2, counselors.Length);
+            Assert.All(counselors, counselor => Assert.Equal(ZoneType.ENTER_EXIT.Id, ZoneOf(counselor).Type));
+            Assert.Equal(2, StaffType.COUNSELOR.Count);
+
+            Hire("HireNurse", 30, 30);
+            Hire("HireNurse", 30, 30);
+            RemoveAtRandom("Counselor", 1);
+            RemoveAtRandom("Nurse", 1);
+            Assert.Equal(1, GameQueries.GET_COUNSELOR_COUNT.Execute());
+            Assert.Single(Engine.FindObjectsOfType<Counselor>());
+            Assert.Equal(1, StaffType.NURSE.Count);
+        }
+
+        [Fact]
+        public void ClassesOfASubjectThatASpecialRoomServesAreHeldThereTheSectionsTakingTheRoomsInTurn()
+        {
+            NewGame();
+            Classroom first = BuildClassroom(150, 8, 2);
+            Classroom second = BuildClassroom(150, 20, 2);
+            Teacher teacher = HireTeacher("PE");
+            Execute("AddStudents 1 4",
+                "zone CourtZone 130 8 136 12", "object BasketballCourt 133 10", "object DrinkingFountain 130 8",
+                "zone OvalTrackZone 120 20 128 28", "object OvalTrack 124 24", "object DrinkingFountain 120 20",
+                "zone ArtRoomZone 142 8 146 12", "object Easel 142 8", "object Easel 144 8");
+            Engine.Frame();
+            Zone court = Tile(130, 8).Zone;
+            Zone track = Tile(120, 20).Zone;
+            Zone artRoom = Tile(142, 8).Zone;
+            ScheduleEntry Entry(Classroom classroom, string subject) => Entries(Engine.FindObjectsOfType<Student>().First(student => student.ClassroomZoneId == classroom.ZoneId).Schedule).Single(entry => entry.SubjectId == subject);
+            ScheduleEntry PE(Classroom classroom) => Entry(classroom, "PE");
+            Student[] StudentsOf(Classroom classroom) => Engine.FindObjectsOfType<Student>().Where(student => student.ClassroomZoneId == classroom.ZoneId).ToArray();
+
+            // The first section has PE at the court, the second at the oval track, both Art in
+            // the art room; the other subjects stay in their classrooms.
+            Assert.Same(court, PE(first).SpecialZone);
+            Assert.Same(track, PE(second).SpecialZone);
+            Assert.Same(artRoom, Entry(second, "Art").SpecialZone);
+            Assert.All(Entries(StudentsOf(first)[0].Schedule).Where(entry => entry.SubjectId != "PE" && entry.SubjectId != "Art"), entry => Assert.Null(entry.SpecialZone));
+
+            // At Art the students attend it in the art room.
+            RunUntilHour(Entry(first, "Art").TimeFrom, 40);
+            Assert.All(StudentsOf(first), student => Assert.Same(artRoom, ZoneOf(student)));
+            Assert.All(StudentsOf(first), student => Assert.Equal("AttendClass", Action(student)));
+
+            // At the first section's PE its students play basketball at the court, and their
+            // teacher is there with them.
+            RunUntilHour(PE(first).TimeFrom, 40);
+            Assert.All(StudentsOf(first), student => Assert.Same(court, ZoneOf(student)));
+            Assert.All(StudentsOf(first), student => Assert.Contains("Basketball", Action(student)));
+            Assert.Same(court, ZoneOf(teacher));
+
+            // At the second's, its teacher instructs at the track where its students jog.
+            RunUntilHour(PE(second).TimeFrom, 40);
+            Assert.Equal("InstructAtOvalTrack", Action(teacher));
+            Assert.All(StudentsOf(second), student => Assert.Equal("JogAtOvalTrack", Action(student)));
+
+            // Without the track both sections take the court.
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(track.Id, track.Type));
+            Assert.Same(court, PE(second).SpecialZone);
+        }
     }
 }
