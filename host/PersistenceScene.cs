@@ -47,6 +47,7 @@ namespace Host
             ("ExpelStudentHandler", "ExpelStudentHandler"), ("TrashPickupTruck", "TrashPickup"),
             ("LearningSystem", "LearningSystemData"), ("WorldCamera", "WorldCamera"),
             ("AdmissionsPanelRoot", "AdmissionsPanelHandler"),
+            ("GraduatesManager", "GraduatesManager"), ("DismantledOrDemolishedObjectsManager", "DismantledOrDemolishedObjectsManager"),
         };
 
         public static GameObject Load()

@@ -16,9 +16,11 @@ namespace Host
         /// <summary>The scenarios, by id.</summary>
         public const string PAY_THE_BANK = "PayTheBank";
         public const string PROFITABLE_SCHOOL = "ProfitableSchool";
+        public const string PROUD_GRADUATES = "ProudGraduates";
+        public const string RECYCLING_DRIVE = "RecyclingDrive";
 
         /// <summary>The goals' icons (blank art), by the ids that the goals give.</summary>
-        public static readonly string[] GOAL_ICONS = { "BankLoan", "Build", "Cashflow", "Food", "Zone" };
+        public static readonly string[] GOAL_ICONS = { "BankLoan", "Build", "Cashflow", "Food", "Funds", "Graduate", "Zone" };
 
         /// <summary>The stamp's colours: failed, passed.</summary>
         public static readonly Color[] STAMP_COLORS = { new Color(0.8f, 0.2f, 0.2f), new Color(0.2f, 0.6f, 0.2f) };
@@ -68,8 +70,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Two scenarios: paying back a starting loan while opening a library, and running the
-        /// school at a profit. The test pool is the same asset here.
+        /// Four scenarios: paying back a starting loan while opening a library, running the school
+        /// at a profit, graduating seniors and earning from recycling. The test pool is the same
+        /// asset here.
         /// </summary>
         private static ScenarioDataPool ScenariosPool()
         {
@@ -117,8 +120,34 @@ namespace Host
             profitableSchool.Goals.Add(new ClassData("Game.CashflowReached", new NamedInt("target", 1000)));
             profitableSchool.Goals.Add(new ClassData("Game.FoodQualitySetToSuperior"));
 
+            var proudGraduates = new ScenarioData
+            {
+                Id = PROUD_GRADUATES,
+                IntId = 3,
+                MapFileName = "SmallLot",
+                MapImageFileName = "SmallLot",
+                DescriptionTermId = PROUD_GRADUATES + "Description",
+                Difficulty = 2,
+                StartingFunds = 20000,
+                StartingPrestige = 20,
+            };
+            proudGraduates.Goals.Add(new ClassData("Game.GraduatedStudentCountReached", new NamedInt("studentCount", 10)));
+
+            var recyclingDrive = new ScenarioData
+            {
+                Id = RECYCLING_DRIVE,
+                IntId = 4,
+                MapFileName = "SmallLot",
+                MapImageFileName = "SmallLot",
+                DescriptionTermId = RECYCLING_DRIVE + "Description",
+                Difficulty = 1,
+                StartingFunds = 20000,
+                StartingPrestige = 20,
+            };
+            recyclingDrive.Goals.Add(new ClassData("Game.FundsEarnedFromRecycling", new NamedInt("goalFundsToEarn", 500)));
+
             var pool = ScriptableObject.CreateInstance<ScenarioDataPool>();
-            Engine.SetField(pool, "dataList", new List<ScenarioData> { payTheBank, profitableSchool });
+            Engine.SetField(pool, "dataList", new List<ScenarioData> { payTheBank, profitableSchool, proudGraduates, recyclingDrive });
             Engine.SetField(pool, "researchDataPool", ScriptableObject.CreateInstance<ResearchData>());
             pool.Sort();
             return pool;

@@ -86,6 +86,7 @@ namespace Game
 			GameQueries.GET_TRASH_PICKUP_TIME.RegisterProvider(delegate { return pickupTime; });
 			GameQueries.GET_TRASH_PICKUP_TILE.RegisterProvider(delegate { return trashDropOffTile.Position; });
 			GameQueries.IS_TRASH_TRUCK_PARKED.RegisterProvider(delegate { return trashDropOffTile != null && VectorUtils.Equals(selfTransform.position, garbageZonePosition); });
+			GameQueries.GET_FUNDS_EARNED_FROM_RECYCLING.RegisterProvider(delegate { return FundsEarnedFromRecycling; });
 		}
 
 		private void ResetFsm(ISignalParameters parameters)
@@ -109,6 +110,12 @@ namespace Game
 		}
 
 		private int stopCollectingTrashDays;
+
+		/// <summary>
+		/// What the recyclables taken away have sold for, over the whole game.
+		/// </summary>
+		[Persist(0)]
+		public int FundsEarnedFromRecycling { get; set; }
 		private bool isNotified;
 
 		private const string WAIT_PICKUP_TIME = "WaitPickupTime";
@@ -286,6 +293,7 @@ namespace Game
 				if (recyclablesCost != 0)
 				{
 					GameSignals.ADD_FUNDS.Dispatch(new FundParameters(recyclablesCost, "RecyclingIncome"));
+					FundsEarnedFromRecycling += recyclablesCost;
 				}
 
 				if (recyclingTrash != 0)

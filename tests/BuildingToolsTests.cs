@@ -427,5 +427,45 @@ namespace Game.Tests
             Engine.Frame();
             Assert.Equal(size - 0.45f, camera.orthographicSize, 4);
         }
+
+        [Fact]
+        public void DismantleAndDemolishTakeDownAndSellWhatTheyCoverAndAreCountedThroughASave()
+        {
+            NewGame();
+            AddObject("AdminTable", 60, 60);
+            AddObject("Easel", 62, 60);
+            AddObject("BrickWall", 61, 62);
+            int funds = Funds;
+            Mode("Dismantle");
+            Drag(60, 60, 62, 62);
+            // The objects go, the two-tile table once, sold at half their price; the wall stays.
+            Assert.Null(Tile(61, 60).GetItem("Objects"));
+            Assert.Null(Tile(62, 60).GetItem("Objects"));
+            Assert.NotNull(Tile(61, 62).GetItem("Structures"));
+            Assert.Equal(funds + 200 + 75, Funds);
+            Mode("Demolish");
+            Drag(61, 62, 61, 62);
+            Assert.Null(Tile(61, 62).GetItem("Structures"));
+            Assert.Equal((3, 275), (GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(), GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute()));
+
+            foreach (string line in new[] { "signal OPEN_SAVE_PANEL", "type SavePanelHandler Tools", "click SavePanelHandler.DoSave" })
+            {
+                Host.Program.Execute(line);
+            }
+            AddObject("Easel", 62, 60);
+            Mode("Dismantle");
+            Click(62, 60);
+            Assert.Equal(4, GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute());
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            foreach (string line in new[] { "signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad" })
+            {
+                Host.Program.Execute(line);
+            }
+            for (int i = 0; i < 3000 && done.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Equal((3, 275), (GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(), GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute()));
+        }
     }
 }

@@ -295,5 +295,35 @@ namespace Game.Tests
             }
             return SimpleXmlReader.Read(text.ToString()).Children[0];
         }
+
+        [Fact]
+        public void SeniorsWhoPassTheYearEndExamsGraduateAndTheirCountIsSaved()
+        {
+            PassSplash();
+            NewGame();
+            Execute("AddStudents 4 2", "AddStudents 3 1");
+            // One senior passes at the passing score, the other fails; the junior passes, but stays.
+            Student[] students = Engine.FindObjectsOfType<Student>();
+            Student[] seniors = students.Where(student => student.YearLevel == 4).ToArray();
+            foreach (Subject subject in Subject.ALL)
+            {
+                seniors[0].SubjectLearning.AddPoints(subject.textId, 50);
+                seniors[1].SubjectLearning.AddPoints(subject.textId, 10);
+                students.Single(student => student.YearLevel == 3).SubjectLearning.AddPoints(subject.textId, 60);
+            }
+            Execute("signal START_SCHOOL_YEAR", "wait 4");
+            for (int day = 0; day < 60 && GameQueries.GET_YEAR.Execute() == 1; day++)
+            {
+                Execute("signal TRANSITION_TO_NEXT_DAY", "wait 4");
+            }
+            Assert.Equal(1, GameQueries.GET_ACCUMULATED_GRADUATES_COUNT.Execute());
+
+            var graduates = Find<GraduatesManager>();
+            SimpleXmlNode saved = Save(graduates);
+            GameSignals.EXAM_RESULTS_COUNTS_PROCESSING_DONE.Dispatch(new ExamResultsParameters(2, 1, 0));
+            Assert.Equal(2, GameQueries.GET_ACCUMULATED_GRADUATES_COUNT.Execute());
+            graduates.Deserialize(saved);
+            Assert.Equal(1, GameQueries.GET_ACCUMULATED_GRADUATES_COUNT.Execute());
+        }
     }
 }

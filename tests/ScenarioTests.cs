@@ -125,8 +125,8 @@ namespace Game.Tests
         public void ChoosingAScenarioShowsItsGoalsAndItsCompletionIsKeptForThePlayer()
         {
             var entries = Entries();
-            Assert.Equal(new[] { "Pay the Bank", "A Profitable School" }, entries.Select(e => Get<Text>(e, "nameLabel").text));
-            Assert.Equal(new[] { 1, 3 }, entries.Select(e => Indicators(e).Count()));
+            Assert.Equal(new[] { "Pay the Bank", "A Profitable School", "Proud Graduates", "Recycling Drive" }, entries.Select(e => Get<Text>(e, "nameLabel").text));
+            Assert.Equal(new[] { 1, 3, 2, 1 }, entries.Select(e => Indicators(e).Count()));
             // The first scenario is chosen at the start.
             Assert.Equal("A small school starts deep in debt. Pay the bank back and open a library.", Description);
             Assert.Equal("SmallLot.png", Get<RawImage>(Handler, "scenarioMapImage").texture.name);
@@ -334,8 +334,10 @@ namespace Game.Tests
                     continue;
                 }
                 // The evaluation's and the ranking's owners answer for the grade and the rank: a
-                // new school starts last, with no exams passed.
-                if (goal is OverallEvaluationGrade or RankReached)
+                // new school starts last, with no exams passed; the graduates', the take-downs' and
+                // the recycling's owners for what they count: none yet.
+                if (goal is OverallEvaluationGrade or RankReached or GraduatedStudentCountReached or FundsEarnedFromRecycling
+                    or FundsEarnedFromDismantledOrDemolishedObjects or ObjectsDismantledOrDemolished)
                 {
                     Assert.False(goal.IsMet);
                     continue;
@@ -429,6 +431,29 @@ namespace Game.Tests
             // A save whose scenario the game no longer has loads as a plain school.
             Handler.Deserialize(SimpleXmlReader.Read("<ScenarioHandler LoadedScenario=\"Gone\" />").FindFirstNodeInChildren("ScenarioHandler"));
             Assert.False(GameQueries.IS_SCENARIO_GAME.Execute());
+        }
+
+        [Fact]
+        public void TheRecyclingScenarioCountsWhatTheTruckTakesAwayTowardItsGoal()
+        {
+            Host.Program.Execute("choose ScenarioEntry 4");
+            Assert.Equal(new[] { "Earn <color=#339933>$500</color> from recycling" }, GoalRows());
+            PlayAndLoad();
+            foreach (string line in new[] { "zone GarbageZone 10 6 12 8", "object TrashDumpster 10 6", "zone RecyclingZone 14 6 16 8", "object RecyclingBin 14 6",
+                "object RecyclablesBag 15 7", "object RecyclablesBag 16 8", "signal START_SCHOOL_YEAR" })
+            {
+                Host.Program.Execute(line);
+            }
+            var left = Record(GameSignals.TRASH_TRUCK_LEFT);
+            for (int i = 0; i < 20000 && left.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            // Two bags at 25 each; the goal wants 500.
+            Assert.Equal(50, GameQueries.GET_FUNDS_EARNED_FROM_RECYCLING.Execute());
+            var goal = Goal<FundsEarnedFromRecycling>(new NamedInt("goalFundsToEarn", 500));
+            Assert.False(goal.IsMet);
+            Assert.Equal("Earn $500 from recycling ($50 so far)", goal.TodoText);
         }
     }
 }
