@@ -18,6 +18,7 @@ namespace Host
             var root = Scene.Create("Reports");
             var finance = Scene.Create("AnnualFinanceManager", root.transform);
             Scene.Add<AnnualFinanceManager>(finance);
+            Scene.Add<AnnualPopulationManager>(finance);
 
             var timeline = Scene.Create("TimelineHandler", root.transform);
             Scene.Add<TimelineHandler>(timeline,

@@ -93,6 +93,25 @@ namespace Game
         }
 
         /// <summary>
+        /// How many staff of the kinds that someone in the game hires the school has.
+        /// </summary>
+        public static int TotalCount
+        {
+            get
+            {
+                int total = 0;
+                foreach (StaffType type in ALL)
+                {
+                    if (type.countQuery != null)
+                    {
+                        total += type.Count;
+                    }
+                }
+                return total;
+            }
+        }
+
+        /// <summary>
         /// The staff type of the id; an id that no staff type has asserts.
         /// </summary>
         public static StaffType ConvertFromId(string id)

@@ -127,17 +127,17 @@ namespace Game.Tests
         public void OwnersYearEndFiguresArePlottedOncePerYear()
         {
             StartSchoolYear();
+            RTConsole.Instance.Execute("AddStudents 1 3");
             PassYear();
             GameSignals.ANNUAL_POPULATION_COMPUTED.Dispatch(new AnnualPopulationParameters(120, 8, 4));
-            GameSignals.ANNUAL_POPULATION_COMPUTED.Dispatch(new AnnualPopulationParameters(500, 50, 40));
             GameSignals.SCHOOL_AND_RIVAL_RANKS_COMPUTED.Dispatch(new SchoolAndRivalRanksParameter(37, 27));
             GameSignals.AGGREGATE_EXAM_RESULTS_COMPUTED.Dispatch(new AggregateExamResults(72, 80, 65, 90, 55, 88));
 
-            // Only the first figures of a year are kept.
+            // Only the first figures of a year are kept: those of the year's end, its students.
             var population = Find<PopulationGraphHandler>();
-            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 120) }, Points(population, "Students"));
-            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 4) }, Points(population, "Staff"));
-            Assert.Equal(140, Graph(population).yAxis.AxisMaxValue);
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 3) }, Points(population, "Students"));
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0) }, Points(population, "Staff"));
+            Assert.Equal(10, Graph(population).yAxis.AxisMaxValue);
 
             // Ranks plot upside down, a better rank higher; the tooltip reads the rank back. The
             // year's ranks and exam results are the evaluation's, at the year's end: a school
@@ -175,9 +175,9 @@ namespace Game.Tests
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 50500) }, Points(funds, "Funds"));
             Assert.Equal(new[] { new Vector2(0, 1), new Vector2(1, 976) }, Points(rank, "Player"));
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0) }, Points(exams, "Language"));
-            // The loaded years replace those of the game: the population graph had no figures
-            // but its year-zero point when it was saved.
-            Assert.Equal(new[] { new Vector2(0, 0) }, Points(Find<PopulationGraphHandler>(), "Students"));
+            // The loaded years replace those of the game: the population graph had the year's end's
+            // figures (no students) when it was saved.
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0) }, Points(Find<PopulationGraphHandler>(), "Students"));
         }
 
         [Fact]
@@ -219,21 +219,38 @@ namespace Game.Tests
         public void AfterTwentyYearsTheXAxisShowsTheLatestTwentyOneYears()
         {
             StartSchoolYear();
-            // A game day a frame.
+            // A game day a frame; each year's end plots the year's population.
             Time.fixedStep = 24 * 60;
+            var population = Find<PopulationGraphHandler>();
+            var graph = Graph(population);
             while (GameQueries.GET_YEAR.Execute() < 22)
             {
                 Engine.Frame();
+                if (GameQueries.GET_YEAR.Execute() == 21)
+                {
+                    Assert.Equal((0, TimelineHandler.MAX_X_AXIS), (graph.xAxis.AxisMinValue, graph.xAxis.AxisMaxValue));
+                }
             }
             Time.fixedStep = Host.Program.STEP;
-            var population = Find<PopulationGraphHandler>();
-            var graph = Graph(population);
-            Assert.Equal((0, TimelineHandler.MAX_X_AXIS), (graph.xAxis.AxisMinValue, graph.xAxis.AxisMaxValue));
 
-            GameSignals.ANNUAL_POPULATION_COMPUTED.Dispatch(new AnnualPopulationParameters(120, 8, 4));
-            Assert.Equal(new Vector2(21, 120), Points(population, "Students").Last());
+            Assert.Equal(new Vector2(21, 0), Points(population, "Students").Last());
             Assert.Equal((1, 21), (graph.xAxis.AxisMinValue, graph.xAxis.AxisMaxValue));
             Assert.Equal(Enumerable.Range(1, 21).Select(year => year.ToString()), Labels(graph.xAxis));
+        }
+
+        [Fact]
+        public void TheYearsEndPlotsTheStudentsAndTheTeachers()
+        {
+            StartSchoolYear();
+            foreach (string line in new[] { "mode OpenHireTeacher", "pointer click HireSelectedTeacher", "AddStudents 1 2" })
+            {
+                Host.Program.Execute(line);
+            }
+            Assert.Equal(1, GameQueries.GET_REMOVABLE_TEACHER_COUNT.Execute());
+            PassYear();
+            var population = Find<PopulationGraphHandler>();
+            Assert.Equal(new Vector2(1, 2), Points(population, "Students").Last());
+            Assert.Equal(new Vector2(1, 1), Points(population, "Teachers").Last());
         }
     }
 }
