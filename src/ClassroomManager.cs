@@ -33,11 +33,27 @@ namespace Game
             AddSignalListener(GameSignals.ZONE_CREATED, OnZoneCreated);
             AddSignalListener(GameSignals.ZONE_REMOVED, OnZoneRemoved);
             AddSignalListener(GameSignals.ZONE_REQUIREMENTS_CHECKED, OnZoneRequirementsChecked);
+            GameSignals.PRINT_CLASSROOMS.AddListener(PrintClassrooms);
+        }
+
+        /// <summary>
+        /// The console's PrintClassrooms: each classroom of the year level, its students and seats.
+        /// </summary>
+        private void PrintClassrooms(PrintClassrooms parameters)
+        {
+            foreach (Classroom classroom in classrooms)
+            {
+                if (classroom.YearLevel == parameters.yearLevel)
+                {
+                    UnityEngine.Debug.Log($"{classroom.Name} (zone {classroom.ZoneId}): year {classroom.YearLevel}, {classroom.ClassSize}/{classroom.SlotCount} students, {(classroom.Valid ? "usable" : "not usable")}");
+                }
+            }
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            GameSignals.PRINT_CLASSROOMS.RemoveListener(PrintClassrooms);
             if (INSTANCE == this)
             {
                 INSTANCE = null;

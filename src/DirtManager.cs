@@ -27,6 +27,7 @@ namespace Game
             AddSignalListener(GameSignals.OBJECT_ADDED, OnObjectAdded);
             AddSignalListener(GameSignals.OBJECT_REMOVED, parameters => dirts.Remove(((ObjectData)parameters.GetParameter("ObjectData")).GetComponent<DirtData>()));
             GameSignals.ADD_DIRT.AddListener(AddDirt);
+            AddSignalListener(GameSignals.REMOVE_ALL_DIRT, _ => RemoveAllDirt());
             GameQueries.GET_DIRT_COUNT.RegisterProvider(_ => dirts.Count);
             GameQueries.GET_PEE_COUNT.RegisterProvider(_ => CountOf("Pee"));
             GameQueries.GET_FECES_COUNT.RegisterProvider(_ => CountOf("Feces"));
@@ -39,6 +40,20 @@ namespace Game
         {
             base.OnDestroy();
             GameSignals.ADD_DIRT.RemoveListener(AddDirt);
+        }
+
+        /// <summary>
+        /// The debug tool's RemoveAllDirt: every dirty tile is cleaned.
+        /// </summary>
+        private void RemoveAllDirt()
+        {
+            Signal signal = GameSignals.REMOVE_OBJECT;
+            foreach (DirtData dirt in new List<DirtData>(dirts))
+            {
+                signal.ClearParameters();
+                signal.AddParameter("ObjectData", dirt.ObjectData);
+                signal.Dispatch();
+            }
         }
 
         private static int CountOf(string objectId)

@@ -15,6 +15,8 @@ namespace Game
     /// </summary>
     public class ObjectsManager : SignalHandlerAcademiaComponent
     {
+        private const string ROAD_LAYER = "Road";
+
         private static readonly FloatGameVariable SELL_PRICE_RATIO = new FloatGameVariable("ObjectSellPriceRatio");
 
         private readonly HashSet<ObjectData> objects = new HashSet<ObjectData>();
@@ -31,6 +33,22 @@ namespace Game
             AddSignalListener(GameSignals.FORCE_ADD_OBJECT, Add);
             AddSignalListener(GameSignals.REMOVE_OBJECT, parameters => Remove((ObjectData)parameters.GetParameter("ObjectData")));
             AddSignalListener(GameSignals.DELAYED_REMOVE_OBJECT, parameters => delayedRemovals.Add((ObjectData)parameters.GetParameter("ObjectData")));
+            AddSignalListener(GameSignals.REMOVE_NON_ROAD_OBJECTS, _ => RemoveNonRoadObjects());
+        }
+
+        /// <summary>
+        /// The console's RemoveNonRoadObjects, for making a default map: every object but those
+        /// on the road layer is taken off.
+        /// </summary>
+        private void RemoveNonRoadObjects()
+        {
+            foreach (ObjectData objectData in new List<ObjectData>(objects))
+            {
+                if (objectData.TileData.TileLayer != ROAD_LAYER)
+                {
+                    Remove(objectData);
+                }
+            }
         }
 
         /// <summary>

@@ -122,6 +122,21 @@ namespace Game
             GameSignals.STUDENT_UNASSIGNED.AddListener(OnStudentSeatChanged);
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, _ => GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged()));
+            AddSignalListener(GameSignals.PRINT_SICK_STUDENTS, _ => PrintSickStudents());
+        }
+
+        /// <summary>
+        /// The console's PrintSickStudents: each sick student, at school or recovering at home.
+        /// </summary>
+        private void PrintSickStudents()
+        {
+            foreach (Student student in allStudents.ListEntries)
+            {
+                if (student.Health.IsSick)
+                {
+                    Debug.Log($"{student.Character.CharacterName} ({student.StudentId}): year {student.YearLevel}, {(student.Health.RecoverAtHomeStarted ? "recovering at home" : "at school")}");
+                }
+            }
         }
 
         protected override void OnDestroy()

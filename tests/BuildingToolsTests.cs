@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Common;
 using Common.Math;
 using Common.Query;
 using Common.Signal;
@@ -466,6 +467,25 @@ namespace Game.Tests
                 Engine.Frame();
             }
             Assert.Equal((3, 275), (GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(), GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute()));
+        }
+
+        [Fact]
+        public void RemoveNonRoadObjectsAndTheRemoveAllDirtToolClearTheLot()
+        {
+            NewGame();
+            AddObject("Easel", 62, 60);
+            AddObject("TrashCan", 64, 60);
+            GameSignals.ADD_DIRT.Dispatch(new AddDirtParameters(new IntVector2(70, 70), Maybe<int>.Nothing, new Maybe<int>(100), false));
+            GameSignals.ADD_DIRT.Dispatch(new AddDirtParameters(new IntVector2(71, 70), Maybe<int>.Nothing, new Maybe<int>(100), false));
+            Assert.Equal(2, GameQueries.GET_DIRT_COUNT.Execute());
+            Mode("RemoveAllDirt");
+            Click(90, 90);
+            Assert.Equal(0, GameQueries.GET_DIRT_COUNT.Execute());
+            Assert.Null(Tile(70, 70).GetItem("Dirt"));
+
+            Host.Program.Execute("RemoveNonRoadObjects");
+            Assert.Null(Tile(62, 60).GetItem("Objects"));
+            Assert.Equal(0, GameQueries.GET_OBJECT_COUNT.Execute(new ObjectName("TrashCan")));
         }
     }
 }

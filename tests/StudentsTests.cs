@@ -435,5 +435,24 @@ namespace Game.Tests
             Execute("signal OPEN_DELINQUENCY_REPORT");
             Assert.Equal("0", Label("DetentionStudents"));
         }
+
+        [Fact]
+        public void TheConsolePrintsTheClassroomsOfAYearLevelAndTheSickStudents()
+        {
+            NewGame();
+            Classroom classroom = BuildClassroom(150, 8, 2);
+            BuildClassroom(150, 20, 1);
+            Execute("AddStudents 1 2");
+            Student sick = StudentNamed("Student1");
+            sick.Health.TriggerSickness();
+            sick.Health.StartRecoveryAtHome();
+
+            Execute("PrintClassrooms 1", "PrintClassrooms 2", "PrintSickStudents");
+            // Both classrooms are freshmen's; the first seats the two students.
+            Assert.Contains($"{classroom.Name} (zone {classroom.ZoneId}): year 1, 2/2 students, usable", Output);
+            Assert.Contains(": year 1, 0/1 students, usable", Output);
+            Assert.Contains($"{sick.Character.CharacterName} ({sick.StudentId}): year 1, recovering at home", Output);
+            Assert.DoesNotContain(StudentNamed("Student2").Character.CharacterName + " (", Output);
+        }
     }
 }
