@@ -404,5 +404,31 @@ namespace Game.Tests
             Assert.DoesNotContain("Item Uploaded", Output);
             Assert.True(Get<Button>(handler, "uploadButton").interactable);
         }
+
+        [Fact]
+        public void TheLoadingLabelNamesEachStepOfALoadInTheAppliedLanguage()
+        {
+            var languages = Find<LanguageSelectionHandler>();
+            Get<Dropdown>(languages, "dropdown").value = Array.IndexOf(Language.ALL, Language.GERMAN);
+            languages.Apply();
+            PassSplash();
+            var labels = new List<string>();
+            GameSignals.UPDATE_LOADING_PROGRESS.AddListener(progress => labels.Add(progress.label));
+            GameSignals.UPDATE_LOADING_LABEL.AddListener(progress => labels.Add(progress.label));
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            foreach (string line in new[] { "signal OPEN_SAVE_PANEL", "type SavePanelHandler Sprachen", "click SavePanelHandler.DoSave",
+                "signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad" })
+            {
+                Host.Program.Execute(line);
+            }
+            for (int i = 0; i < 3000 && done.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Single(done);
+            Assert.Contains("Lade die Schule...", labels);
+            Assert.Equal("Lade die Erfolge", labels.Last());
+            Assert.DoesNotContain(labels, label => label.Contains("LoadingTexts/"));
+        }
     }
 }

@@ -128,7 +128,7 @@ namespace Game.Tests
             RunLoad();
 
             // The managers are restored in their order, one a step, up to the whole.
-            Assert.Equal(new[] { "LoadingTexts/ScenarioHandler...", "LoadingTexts/PackedTextureManager...", "LoadingTexts/SchoolManager..." }, progress.Take(3).Select(p => p.label));
+            Assert.Equal(new[] { "Loading the scenario...", "Loading the textures...", "Loading the school..." }, progress.Take(3).Select(p => p.label));
             Assert.Equal(1f, progress.Last().progress);
             Assert.Equal(funds, GameQueries.GET_FUNDS.Execute());
             Assert.True(GameQueries.HAS_ACTIVE_LOAN.Execute());
