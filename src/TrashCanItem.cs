@@ -19,6 +19,8 @@ namespace Game
         private void Awake()
         {
             Assertion.AssertNotNull(progressBar);
+            // The bar shows the free space as a ratio, so it is full at 1.
+            progressBar.MaxValue = 1f;
 
             swarm = this.GetRequiredComponent<SwarmItem>();
         }

@@ -325,5 +325,13 @@ namespace Game.Tests
             graduates.Deserialize(saved);
             Assert.Equal(1, GameQueries.GET_ACCUMULATED_GRADUATES_COUNT.Execute());
         }
+
+        [Fact]
+        public void AnEmptyTrashCansRowShowsItsFreeSpaceFull()
+        {
+            AddObject("TrashCan", 20, 20);
+            Execute("signal OPEN_SANITATION_REPORT", "show DirtDisplay");
+            Assert.Contains("TrashFreeSpace: 1 of 1", Output);
+        }
     }
 }
