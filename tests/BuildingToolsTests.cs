@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Common;
 using Common.Math;
 using Common.Query;
 using Common.Signal;
@@ -426,6 +427,65 @@ namespace Game.Tests
             Host.Program.Execute("scroll 0.5");
             Engine.Frame();
             Assert.Equal(size - 0.45f, camera.orthographicSize, 4);
+        }
+
+        [Fact]
+        public void DismantleAndDemolishTakeDownAndSellWhatTheyCoverAndAreCountedThroughASave()
+        {
+            NewGame();
+            AddObject("AdminTable", 60, 60);
+            AddObject("Easel", 62, 60);
+            AddObject("BrickWall", 61, 62);
+            int funds = Funds;
+            Mode("Dismantle");
+            Drag(60, 60, 62, 62);
+            // The objects go, the two-tile table once, sold at half their price; the wall stays.
+            Assert.Null(Tile(61, 60).GetItem("Objects"));
+            Assert.Null(Tile(62, 60).GetItem("Objects"));
+            Assert.NotNull(Tile(61, 62).GetItem("Structures"));
+            Assert.Equal(funds + 200 + 75, Funds);
+            Mode("Demolish");
+            Drag(61, 62, 61, 62);
+            Assert.Null(Tile(61, 62).GetItem("Structures"));
+            Assert.Equal((3, 275), (GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(), GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute()));
+
+            foreach (string line in new[] { "signal OPEN_SAVE_PANEL", "type SavePanelHandler Tools", "click SavePanelHandler.DoSave" })
+            {
+                Host.Program.Execute(line);
+            }
+            AddObject("Easel", 62, 60);
+            Mode("Dismantle");
+            Click(62, 60);
+            Assert.Equal(4, GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute());
+            var done = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            foreach (string line in new[] { "signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad" })
+            {
+                Host.Program.Execute(line);
+            }
+            for (int i = 0; i < 3000 && done.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Equal((3, 275), (GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(), GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute()));
+        }
+
+        [Fact]
+        public void RemoveNonRoadObjectsAndTheRemoveAllDirtToolClearTheLot()
+        {
+            NewGame();
+            AddObject("Easel", 62, 60);
+            AddObject("TrashCan", 64, 60);
+            GameSignals.ADD_DIRT.Dispatch(new AddDirtParameters(new IntVector2(70, 70), Maybe<int>.Nothing, new Maybe<int>(100), false));
+            GameSignals.ADD_DIRT.Dispatch(new AddDirtParameters(new IntVector2(71, 70), Maybe<int>.Nothing, new Maybe<int>(100), false));
+            Assert.Equal(2, GameQueries.GET_DIRT_COUNT.Execute());
+            Mode("RemoveAllDirt");
+            Click(90, 90);
+            Assert.Equal(0, GameQueries.GET_DIRT_COUNT.Execute());
+            Assert.Null(Tile(70, 70).GetItem("Dirt"));
+
+            Host.Program.Execute("RemoveNonRoadObjects");
+            Assert.Null(Tile(62, 60).GetItem("Objects"));
+            Assert.Equal(0, GameQueries.GET_OBJECT_COUNT.Execute(new ObjectName("TrashCan")));
         }
     }
 }
