@@ -74,6 +74,7 @@ namespace Host
 
         public static void Load()
         {
+            ModalsScene.Load();
             LoadTitle();
             LoadModsAndLanguages();
             LoadGame();
@@ -155,6 +156,7 @@ namespace Host
             toolHotkeys.SetActive(true);
             principalToggle.SetActive(true);
             feedback.SetActive(true);
+            ModalsScene.LoadFundsText(hud);
 
             var world = WorldScene.Load();
             var characters = CharactersScene.Load(world.GetComponentInChildren<Camera>());

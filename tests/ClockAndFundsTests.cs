@@ -464,5 +464,26 @@ namespace Game.Tests
             Assert.False(toggle.interactable);
             Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", 1));
         }
+
+        [Fact]
+        public void TheHudTellsForAFewSecondsThatFundsAreShortEachTime()
+        {
+            Text label = Get<Text>(Find<FundsTextHandler>(), "label");
+            PassSplash();
+            foreach (string line in new[] { "AddFunds -49950", "mode Objects Easel", "drag 11 11 11 11" })
+            {
+                Host.Program.Execute(line);
+                Engine.RunFor(Host.Program.SECONDS_AFTER_LINE);
+            }
+            Assert.True(label.gameObject.activeInHierarchy);
+            Assert.Equal("Not enough funds!", label.text);
+            Engine.RunFor(3f);
+            Assert.False(label.gameObject.activeInHierarchy);
+
+            Host.Program.Execute("mode OpenHireTeacher");
+            Host.Program.Execute("pointer click HireSelectedTeacher");
+            Assert.True(label.gameObject.activeInHierarchy);
+            Assert.Equal(50, GameQueries.GET_FUNDS.Execute());
+        }
     }
 }

@@ -64,8 +64,6 @@ namespace Game.Tests
         [Fact]
         public void ThePanelSavesUnderTheTypedNameAndAsksBeforeOverwriting()
         {
-            var confirmations = new List<Action>();
-            GameSignals.OPEN_CONFIRMATION_MODAL.AddListener(p => confirmations.Add((Action)p.GetParameter("Action")));
             var saves = Record(GameSignals.PROCESS_SAVE);
 
             Execute("signal OPEN_SAVE_PANEL", "type SavePanelHandler", "click SavePanelHandler.DoSave");
@@ -79,10 +77,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "ScenarioHandler", "PackedTextureManager", "SchoolManager", "AchievementsHandler", "FlagpoleHandler", "ResearchHandler" }, root.Children.Take(6).Select(c => c.TagName));
             Assert.Equal("50500", root.FindFirstNodeInChildren("SchoolManager").GetAttribute("Funds"));
 
-            Execute("AddFunds 500", "type SavePanelHandler MySchool", "click SavePanelHandler.DoSave");
-            Action overwrite = Assert.Single(confirmations);
+            // The confirmation modal asks before overwriting: No leaves the file, Yes overwrites it.
+            Execute("AddFunds 500", "type SavePanelHandler MySchool", "click SavePanelHandler.DoSave", "click ConfirmationModalHandler.DoNo");
             Assert.Contains("50500", File.ReadAllText(SavesFolder + "/MySchool.xml"));
-            overwrite();
+            Execute("click SavePanelHandler.DoSave", "click ConfirmationModalHandler.DoYes");
             Assert.Contains("51000", File.ReadAllText(SavesFolder + "/MySchool.xml"));
         }
 
@@ -159,7 +157,7 @@ namespace Game.Tests
             var modals = new List<object>();
             GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
             Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad", "wait 5");
-            Assert.Equal("SavesNoLongerSupported", Assert.Single(modals));
+            Assert.Equal("Saves from before Build 91 are no longer supported.", Assert.Single(modals));
             Assert.Empty(started);
         }
 
@@ -171,7 +169,7 @@ namespace Game.Tests
             var modals = new List<object>();
             GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
             Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad", "wait 5");
-            Assert.Equal("ErrorDuringLoading", Assert.Single(modals));
+            Assert.Equal("The file could not be loaded.", Assert.Single(modals));
             Assert.Empty(done);
             Assert.True(GameQueries.IS_DESERIALIZING.Execute());
         }
@@ -183,7 +181,7 @@ namespace Game.Tests
             GameSignals.SHOW_MODAL_MESSAGE.AddListener(p => modals.Add(p.GetParameter("BodyText")));
             GameSignals.LOAD_GAME_FILE.Dispatch(new LoadingParameter(SavesFolder + "/Gone.xml", null, null, null));
             Execute("wait 5");
-            Assert.Equal("ErrorDuringLoading", Assert.Single(modals));
+            Assert.Equal("The file could not be loaded.", Assert.Single(modals));
             Assert.Equal(Host.GameScene.STARTING_FUNDS, GameQueries.GET_FUNDS.Execute());
         }
 
@@ -257,6 +255,42 @@ namespace Game.Tests
             RunLoad();
             Assert.Equal(Host.GameScene.STARTING_FUNDS + 300, GameQueries.GET_FUNDS.Execute());
             Assert.True(GameQueries.IS_WORKSHOP_SAVE_FILE.Execute());
+        }
+
+        /// <summary>What the message or confirmation modal shows: its header and body, or null while it is closed.</summary>
+        private static (string header, string body)? Modal<T>() where T : Component
+        {
+            var handler = Engine.FindObjectOfType<T>();
+            return Get<GameObject>(handler, "panel").activeSelf ? (Get<Text>(handler, "headerText").text, Get<Text>(handler, "bodyText").text) : null;
+        }
+
+        [Fact]
+        public void ASaveThatHasGoneShowsTheLoadErrorInTheMessageModalUntilOk()
+        {
+            Execute("signal OPEN_SAVE_PANEL", "type SavePanelHandler Gone", "click SavePanelHandler.DoSave");
+            Assert.Equal(("Save Game", "Gone was saved."), Modal<MessageModalHandler>());
+            Execute("click MessageModalHandler.DoOk", "signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1");
+            File.Delete(SavesFolder + "/Gone.xml");
+
+            Execute("click LoadPanelHandler.DoLoad", "wait 5");
+            Assert.Equal(("Load Game", "The file could not be loaded."), Modal<MessageModalHandler>());
+            Execute("click MessageModalHandler.DoOk");
+            Assert.Null(Modal<MessageModalHandler>());
+        }
+
+        [Fact]
+        public void ASaveIsDeletedFromTheLoadPanelOnceTheConfirmationModalSaysYes()
+        {
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "Old");
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.AskDeleteSelectedFile");
+            Assert.Equal(("Delete Save File", "Delete Old?"), Modal<ConfirmationModalHandler>());
+            Execute("click ConfirmationModalHandler.DoNo");
+            Assert.Null(Modal<ConfirmationModalHandler>());
+            Assert.True(File.Exists(SavesFolder + "/Old.xml"));
+
+            Execute("click LoadPanelHandler.AskDeleteSelectedFile", "click ConfirmationModalHandler.DoYes");
+            Assert.False(File.Exists(SavesFolder + "/Old.xml"));
+            Assert.Null(GameObject.Find("PersistenceItemRow"));
         }
     }
 }

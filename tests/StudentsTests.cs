@@ -203,12 +203,8 @@ namespace Game.Tests
             Assert.Equal("2", Label("TopUnassignedRowCount"));
             Assert.Equal("1", Label("ClassSize"));
 
-            // The distribution is confirmed in the confirmation modal, which runs its action.
-            var confirmations = new List<Action>();
-            GameSignals.OPEN_CONFIRMATION_MODAL.AddListener(p => confirmations.Add((Action)p.GetParameter("Action")));
-            Execute("pointer click OpenDistributionConfirmation");
-            Assert.Empty(confirmations.Skip(1));
-            confirmations[0]();
+            // The distribution is confirmed in the confirmation modal, whose Yes runs it.
+            Execute("pointer click OpenDistributionConfirmation", "click ConfirmationModalHandler.DoYes");
             Assert.Equal(2, classroom.ClassSize);
             Assert.Equal(1, GameQueries.GET_TOTAL_UNASSIGNED_STUDENTS_COUNT.Execute());
             Assert.Equal("1", Label("TopUnassignedRowCount"));

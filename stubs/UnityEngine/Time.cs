@@ -12,6 +12,8 @@ namespace UnityEngine
 
         public static float deltaTime => fixedStep * timeScale;
 
+        public static float unscaledDeltaTime => fixedStep;
+
         public static float time { get; private set; }
 
         public static int frameCount { get; private set; }
