@@ -24,8 +24,12 @@ namespace Host
     ///   zone TYPE X1 Y1 X2 Y2      a drag of the zone tool: creates a zone of that type over the tiles
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
     ///   type COMPONENT TEXT        types the text into the input field of that component's panel
+    ///   type COMPONENT.FIELD TEXT  the same into its field of that object name (a panel with several)
     ///   show COMPONENT             prints the labels, fields and pictures of that component's panel (what the screen shows)
-    ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
+    ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component,
+    ///                              or on the N-th option of its drop-down
+    ///   choose COMPONENT.TOGGLE N  the same on the row's toggle of that object name
+    ///   subscribe ID               the Steam client subscribes to the workshop item of that id
     ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
     ///   mode NAME [ITEM]           a HUD tool button: picks the pointer mode, with the item it places or zones
     ///   mouse X Y                  moves the pointer over tile (X, Y)
@@ -82,7 +86,23 @@ namespace Host
             Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
         }
 
+        /// <summary>
+        /// Runs the line; as the engine does, an exception thrown while its click or signal is
+        /// handled is logged and the next line is read.
+        /// </summary>
         public static void Execute(string line)
+        {
+            try
+            {
+                Run(line);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            }
+        }
+
+        private static void Run(string line)
         {
             string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
@@ -144,7 +164,8 @@ namespace Host
                     break;
                 case "type":
                     string[] typeWords = argument.Split(' ', 2);
-                    InputField input = FindComponent(Scene.ResolveType(typeWords[0]))?.GetComponentInChildren<InputField>();
+                    string panel = SplitChild(typeWords[0], out string fieldName);
+                    InputField input = FindShown<InputField>(FindComponent(Scene.ResolveType(panel))?.transform, fieldName);
                     if (input == null)
                     {
                         Debug.Log("No input field in " + typeWords[0]);
@@ -224,6 +245,9 @@ namespace Host
                 case "script":
                     DevScriptsScene.Add(argument);
                     break;
+                case "subscribe":
+                    TorsaNex.Steam.SteamWorkshopMain.Instance.Subscribe(ulong.Parse(argument));
+                    break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);
                     var execute = query?.GetType().GetMethod("Execute");
@@ -235,6 +259,51 @@ namespace Host
                     RTConsole.Instance.Execute(line);
                     break;
             }
+        }
+
+        /// <summary>
+        /// COMPONENT.CHILD: the component's type name, and the child's object name when COMPONENT
+        /// is a type and the whole is not (null without one).
+        /// </summary>
+        private static string SplitChild(string name, out string child)
+        {
+            child = null;
+            int dot = name.LastIndexOf('.');
+            if (dot <= 0)
+            {
+                return name;
+            }
+            try
+            {
+                Scene.ResolveType(name);
+                return name;
+            }
+            catch (ArgumentException)
+            {
+                child = name.Substring(dot + 1);
+                return name.Substring(0, dot);
+            }
+        }
+
+        /// <summary>The first shown widget of that kind under the object, or the one of that object name.</summary>
+        private static T FindShown<T>(Transform transform, string name) where T : Component
+        {
+            if (transform == null || !transform.gameObject.activeInHierarchy)
+            {
+                return null;
+            }
+            if (transform.GetComponent<T>() is T widget && (name == null || transform.gameObject.name == name))
+            {
+                return widget;
+            }
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                if (FindShown<T>(transform.GetChild(i), name) is T found)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         /// <summary>Puts the pointer over the centre of the tile, as the world camera shows it.</summary>
@@ -328,10 +397,19 @@ namespace Host
         private static void Choose(string argument)
         {
             string[] words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string child = null;
+            string rowType = words.Length == 2 ? SplitChild(words[0], out child) : null;
+            // A drop-down's list: its N-th option.
+            if (words.Length == 2 && child == null && int.TryParse(words[1], out int option)
+                && FindComponent(Scene.ResolveType(rowType))?.GetComponentInChildren<Dropdown>() is Dropdown dropdown && dropdown.gameObject.activeInHierarchy)
+            {
+                dropdown.value = option - 1;
+                return;
+            }
             var rows = new System.Collections.Generic.List<Component>();
             if (words.Length == 2)
             {
-                var method = typeof(Engine).GetMethod(nameof(Engine.FindObjectsOfType)).MakeGenericMethod(Scene.ResolveType(words[0]));
+                var method = typeof(Engine).GetMethod(nameof(Engine.FindObjectsOfType)).MakeGenericMethod(Scene.ResolveType(rowType));
                 foreach (Component component in (Array)method.Invoke(null, null))
                 {
                     if (component.gameObject.activeInHierarchy)
@@ -342,7 +420,7 @@ namespace Host
             }
             rows.Sort((a, b) => a.transform.GetSiblingIndex().CompareTo(b.transform.GetSiblingIndex()));
             int index = words.Length == 2 && int.TryParse(words[1], out int n) ? n - 1 : -1;
-            Toggle toggle = index >= 0 && index < rows.Count ? rows[index].GetComponent<Toggle>() : null;
+            Toggle toggle = index >= 0 && index < rows.Count ? FindShown<Toggle>(rows[index].transform, child) : null;
             if (toggle == null)
             {
                 Debug.Log("Nothing to choose: " + argument);

@@ -7,8 +7,9 @@ namespace Game
 {
     /// <summary>
     /// Loads a language file over the current terms when asked (PARSE_LANGUAGE_XML), and tells
-    /// whether the last one loaded and which of its terms have a broken format. A file that cannot
-    /// be read leaves the loading failed and throws back to whoever asked.
+    /// whether the last one loaded and which of its terms have a broken format; the panels relabel
+    /// on LANGUAGE_CHANGED. A file that cannot be read leaves the loading failed and throws back to
+    /// whoever asked.
     /// </summary>
     public class TranslationLoader : MonoBehaviour
     {
@@ -33,6 +34,7 @@ namespace Game
             termsWithErrors.Clear();
             termsWithErrors = LocalizationCenter.Load((string)parameters.GetParameter("XmlPath"));
             loadingSuccessful = true;
+            GameSignals.LANGUAGE_CHANGED.Dispatch();
         }
     }
 }

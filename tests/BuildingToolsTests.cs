@@ -88,7 +88,13 @@ namespace Game.Tests
             Assert.Equal(3, changed.Count);
             Assert.Equal(2, subPanelsClosed.Count);
 
-            Assert.Throws<UnityEngine.Assertions.AssertionException>(() => Mode("NoSuchTool"));
+            // An unknown mode fails its assertion, which the host logs.
+            var errors = new System.IO.StringWriter();
+            var originalError = System.Console.Error;
+            System.Console.SetError(errors);
+            Mode("NoSuchTool");
+            System.Console.SetError(originalError);
+            Assert.Contains("Exception: UnityEngine.Assertions.AssertionException", errors.ToString());
         }
 
         [Fact]

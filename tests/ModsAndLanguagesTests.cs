@@ -86,6 +86,7 @@ namespace Game.Tests
         [Fact]
         public void AppliedLanguageLoadsItsTermsOverEnglishAndIsRemembered()
         {
+            Engine.Frame();
             var closed = Record(GameSignals.CLOSE_LANGUAGE_SELECTION);
             var languages = Find<LanguageSelectionHandler>();
             Assert.Equal("Day", LocalizationCenter.GetTranslation("Day"));
@@ -264,6 +265,7 @@ namespace Game.Tests
         [Fact]
         public void InstallerListsTheTermsWithBrokenFormatsOfTheLoadedLanguage()
         {
+            Engine.Frame();
             string language = Path.Combine(Application.persistentDataPath, "Broken.xml");
             File.WriteAllText(language, "<Language><Term id=\"Fine\">{0} students</Term><Term id=\"Spaced\">{ 0} students</Term><Term id=\"Open\">Costs {0</Term></Language>");
             Signal parse = CommonLocalizationSignals.PARSE_LANGUAGE_XML;
@@ -403,6 +405,42 @@ namespace Game.Tests
             Assert.Contains("Steam Error: Upload: the icon file '" + Path.Combine(development, "Desks", "PreviewImage.png") + "' does not exist", Output);
             Assert.DoesNotContain("Item Uploaded", Output);
             Assert.True(Get<Button>(handler, "uploadButton").interactable);
+        }
+
+        [Fact]
+        public void ALanguagePickedInTheDropDownRelabelsThePanels()
+        {
+            PassSplash();
+            foreach (string line in new[] { "object Computer 20 20", "mode Nothing", "drag 20 20 20 20", "choose LanguageSelectionHandler 3", "click LanguageSelectionHandler.Apply", "drag 20 20 20 20" })
+            {
+                Host.Program.Execute(line);
+                Engine.RunFor(Host.Program.SECONDS_AFTER_LINE);
+            }
+            Assert.Equal("Electricity cost <color=#FFD800FF>$3/Tag</color>", GameObject.Find("ElectricityCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(2, PlayerPrefs.GetInt("Academia.LanguageSelection.SelectedValue"));
+        }
+
+        [Fact]
+        public void ModInDevelopmentIsSubscribedFromTheHostAndAWorkshopSubscriptionStaysInstalledAtTheNextStart()
+        {
+            string development = Path.Combine(Application.persistentDataPath, "ModsDev");
+            Directory.CreateDirectory(Path.Combine(development, "Desks"));
+            AddWorkshopItem(CAMPUS_ID, "Campus", "School", ("Campus.xml", Bytes("<AcademiaSave />")));
+            Engine.Frame();
+            foreach (string line in new[] { "type ModDevelopmentHandler.Folder " + development, "click ModDevelopmentHandler.DoLoad", "choose ModDevelopmentEntryView 1", "click ModDevelopmentHandler.Subscribe", "subscribe " + CAMPUS_ID })
+            {
+                Host.Program.Execute(line);
+            }
+            Engine.RunFor(0.5f);
+            Assert.Equal(new[] { "Desks (Local)", "Campus" }, ModEntries().Select(entry => entry.ModData.Name));
+            // Install writes the list and asks to restart; the next start is a new scene.
+            Host.Program.Execute("click SubscribedModsPanelHandler.DoInstall");
+            Assert.True(Get<GameObject>(Find<ConfirmationModalHandler>(), "panel").activeSelf);
+            LoadScene();
+            Engine.Frame();
+            ModData campus = ModEntries()[1].ModData;
+            Assert.True(campus.WorkshopItem.IsInstalled);
+            Assert.True(File.Exists(Path.Combine(campus.LocalFolder, "Campus.xml")));
         }
     }
 }

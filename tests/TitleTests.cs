@@ -264,5 +264,25 @@ namespace Game.Tests
             var parameters = Get<Dictionary<string, object>>(signal, "parameters");
             return string.Concat(parameters.Select(p => " " + p.Key + "=" + p.Value));
         }
+
+        [Fact]
+        public void AnExceptionWhileALineIsHandledIsLoggedAndTheNextLineRuns()
+        {
+            var errors = new System.IO.StringWriter();
+            var originalError = System.Console.Error;
+            System.Console.SetError(errors);
+            try
+            {
+                // Subscribing with no mod in development selected fails its assertion.
+                Host.Program.Execute("click ModDevelopmentHandler.Subscribe");
+                Host.Program.Execute("AddFunds 5");
+            }
+            finally
+            {
+                System.Console.SetError(originalError);
+            }
+            Assert.StartsWith("Exception: UnityEngine.Assertions.AssertionException", errors.ToString());
+            Assert.Equal(Host.GameScene.STARTING_FUNDS + 5, GameQueries.GET_FUNDS.Execute());
+        }
     }
 }

@@ -14,7 +14,8 @@ namespace TorsaNex.Steam
     /// <summary>
     /// The workshop. Its items are the folders under Workshop in the Steam client's folder, named by
     /// their ids and described by the WorkshopItemInfo.xml that an upload writes into the content.
-    /// Subscriptions are kept in memory. Subscribing copies the item into the client's Content
+    /// Subscriptions are kept in the client's Subscriptions.txt, and a subscribed item whose Content
+    /// folder is there is installed, from one start to the next. Subscribing copies the item into the client's Content
     /// folder and uploading copies a content folder into Workshop, one file a frame, so both take
     /// time and report progress. Every call fails while Steam is not running.
     /// </summary>
@@ -28,6 +29,7 @@ namespace TorsaNex.Steam
 
         private readonly Dictionary<ulong, WorkshopItem> items = new Dictionary<ulong, WorkshopItem>();
         private readonly HashSet<ulong> subscribed = new HashSet<ulong>();
+        private string subscriptionsFile;
         private readonly List<Transfer> transfers = new List<Transfer>();
 
         /// <summary>Whether failures are also written to the log.</summary>
@@ -125,8 +127,55 @@ namespace TorsaNex.Steam
             item.PreviewImageURL = File.Exists(icon) ? new Uri(icon).AbsoluteUri : null;
             // Everything on this machine's workshop was published by its user.
             item.OwnerName = Environment.UserName;
-            item.IsSubscribed = subscribed.Contains(id);
+            item.IsSubscribed = Subscribed.Contains(id);
+            string content = Path.Combine(LocalSteam.PathOf("Content"), id.ToString());
+            if (item.IsSubscribed && !item.IsInstalled && !item.IsDownloading && Directory.Exists(content))
+            {
+                item.IsInstalled = true;
+                item.InstalledLocalFolder = content;
+                item.InstalledTimestamp = Directory.GetLastWriteTime(content);
+            }
             return item;
+        }
+
+        /// <summary>The ids subscribed to, as the client's Subscriptions.txt keeps them.</summary>
+        private HashSet<ulong> Subscribed
+        {
+            get
+            {
+                string path = LocalSteam.PathOf("Subscriptions.txt");
+                if (subscriptionsFile != path)
+                {
+                    subscriptionsFile = path;
+                    subscribed.Clear();
+                    foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : Array.Empty<string>())
+                    {
+                        subscribed.Add(ulong.Parse(line));
+                    }
+                }
+                return subscribed;
+            }
+        }
+
+        private void WriteSubscriptions()
+        {
+            Directory.CreateDirectory(LocalSteam.folder);
+            File.WriteAllLines(subscriptionsFile, System.Linq.Enumerable.Select(subscribed, id => id.ToString()));
+        }
+
+        /// <summary>
+        /// Not part of the asset: the player subscribes to the item of that id in the Steam
+        /// client, which tells the game as the asset's own subscribe does.
+        /// </summary>
+        public void Subscribe(ulong id)
+        {
+            string folder = Path.Combine(LocalSteam.PathOf("Workshop"), id.ToString());
+            if (!File.Exists(Path.Combine(folder, INFO_FILE)))
+            {
+                Fail(new WorkshopItemEventArgs(), "Subscribe: no workshop item " + id);
+                return;
+            }
+            Subscribe(Read(id, folder), null);
         }
 
         /// <summary>Subscribes and downloads the item again, which also brings an installed one up to date.</summary>
@@ -138,7 +187,8 @@ namespace TorsaNex.Steam
                 string from = Path.Combine(LocalSteam.PathOf("Workshop"), item.SteamId.ToString());
                 string to = Path.Combine(LocalSteam.PathOf("Content"), item.SteamId.ToString());
                 transfers.Add(new Transfer(item, from, to, () => Installed(item, to)));
-                subscribed.Add(item.SteamId);
+                Subscribed.Add(item.SteamId);
+                WriteSubscriptions();
                 item.IsSubscribed = true;
                 item.IsDownloading = true;
             }
@@ -166,7 +216,8 @@ namespace TorsaNex.Steam
             try
             {
                 LocalSteam.PathOf("Workshop");
-                subscribed.Remove(item.SteamId);
+                Subscribed.Remove(item.SteamId);
+                WriteSubscriptions();
                 item.IsSubscribed = false;
             }
             catch (InvalidOperationException e)

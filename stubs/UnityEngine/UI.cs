@@ -236,7 +236,7 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A list of options of which one is chosen; the value stays within the options, as the engine keeps it.</summary>
+    /// <summary>A list of options of which one is chosen; the value stays within the options, as the engine keeps it, and a change is told.</summary>
     public class Dropdown : Selectable
     {
         public class OptionData
@@ -249,14 +249,30 @@ namespace UnityEngine.UI
             public string text { get; set; }
         }
 
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
         private int valueIndex;
 
         public List<OptionData> options { get; set; } = new List<OptionData>();
 
+        /// <summary>Raised when a choice changes the value.</summary>
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+
         public int value
         {
             get => valueIndex;
-            set => valueIndex = Mathf.Clamp(value, 0, options.Count - 1);
+            set
+            {
+                int chosen = Mathf.Clamp(value, 0, options.Count - 1);
+                if (chosen == valueIndex)
+                {
+                    return;
+                }
+                valueIndex = chosen;
+                onValueChanged.Invoke(valueIndex);
+            }
         }
     }
 }
