@@ -79,8 +79,11 @@ namespace Game.Tests
                 + "<Term id=\"Hotkeys/NormalSpeed\">Normal</Term><Term id=\"Hotkeys/Time\">Tiempo</Term></Language>");
             try
             {
-                LocalizationCenter.Load(path);
-                GameSignals.LANGUAGE_CHANGED.Dispatch();
+                // Applied as a language mod's file is: the loader tells the panels.
+                Common.Signal.Signal parse = CommonLocalizationSignals.PARSE_LANGUAGE_XML;
+                parse.ClearParameters();
+                parse.AddParameter("XmlPath", path);
+                parse.Dispatch();
             }
             finally
             {

@@ -112,6 +112,7 @@ namespace Game.Tests
             languages.Apply();
 
             Assert.Equal(new[] { ("Language", "Français could not be loaded.") }, modals);
+            Assert.Equal("Français could not be loaded.", Get<Text>(Find<MessageModalHandler>(), "bodyText").text);
             Assert.Empty(closed);
             Assert.False(GameQueries.IS_TRANSLATION_LOADING_SUCCESSFUL.Execute());
             Assert.Equal("Day", LocalizationCenter.GetTranslation("Day"));
