@@ -37,8 +37,8 @@ namespace Host
         /// <summary>The message that ends the basics tutorial; its button goes back to the tutorial menu.</summary>
         public const string COMPLETE_MESSAGE = "TutorialComplete";
 
-        /// <summary>The zone that the basics tutorial blinks: the first zone of the game, the office.</summary>
-        public const int OFFICE_ZONE_ID = 1;
+        /// <summary>The zone that the basics tutorial blinks: the office, the second zone of the game after the entrance that the lot makes as its save loads.</summary>
+        public const int OFFICE_ZONE_ID = 2;
 
         /// <summary>The tutorial menu of the title screen.</summary>
         public static GameObject LoadMenu()
@@ -138,17 +138,34 @@ namespace Host
             // The to-do button: the camera tutorial waits for it to be opened.
             var todo = Scene.Create("TodoButton", root.transform);
             Scene.Add<DispatchSignalOnPointerClick>(todo, "signalName", GameSignals.OPEN_TODO_PANEL.Name, "uiElement", Scene.Add<Button>(todo));
+            Ids(todo, "Todo", false);
             todo.SetActive(true);
 
             var hotkey = Scene.Create("CloseAllPanelsHotkey", root.transform);
             Scene.Add<DispatchSignalOnKeyDown>(hotkey, "key", KeyCode.Escape, "signalName", GameSignals.CLOSE_ALL_PANELS.Name);
             hotkey.SetActive(true);
 
-            var flows = Scene.Create("TutorialFlows", root.transform);
-            Scene.Add<CameraTutorialFlow>(flows);
-            Scene.Add<TutorialSequenceFlow>(flows, "sequenceData", Pool<TutorialSequenceData, TutorialStateData>(basics));
-            Scene.Add<BasicsTutorialHandler>(flows);
-            flows.SetActive(true);
+            // Each tutorial's additive scene brings its flow: the basics sequence with its step
+            // detector, or the camera tutorial, which a one-state sequence starts.
+            UnityEngine.SceneManagement.SceneManager.Register("BasicsTutorial", () =>
+            {
+                var flows = Scene.Create("TutorialFlows");
+                Scene.Add<TutorialSequenceFlow>(flows, "sequenceData", Pool<TutorialSequenceData, TutorialStateData>(basics));
+                Scene.Add<BasicsTutorialHandler>(flows);
+                flows.SetActive(true);
+                return flows;
+            });
+            UnityEngine.SceneManagement.SceneManager.Register("CameraControlsTutorial", () =>
+            {
+                var flows = Scene.Create("TutorialFlows");
+                Scene.Add<CameraTutorialFlow>(flows);
+                var start = new List<TutorialStateData> { new TutorialStateData { Id = "StartCameraTutorial" } };
+                start[0].Actions.Add(Action("DispatchSignalSsmAction", new NamedString("signalName", GameSignals.START_CAMERA_TUTORIAL.Name)));
+                Scene.Add<TutorialSequenceFlow>(flows, "sequenceData", Pool<TutorialSequenceData, TutorialStateData>(start));
+                flows.SetActive(true);
+                return flows;
+            });
+            BuildMenu(root);
 
             var opt = Scene.Create("TutorialOpt", root.transform);
             var optHandler = Scene.Add<TutorialOptHandler>(opt);
@@ -265,6 +282,83 @@ namespace Host
             panel.SetActive(true);
             Scene.Add<UiVisibilityItem>(holder, "id", id, "targetRootObject", panel, "hiddenByDefault", true);
             holder.SetActive(true);
+        }
+
+        /// <summary>
+        /// The HUD's menus as the tutorials name them: a menu button opens its panel, a tab shows
+        /// its tools (the panel's refresh with the tab's name) and a tool picks its pointer mode.
+        /// Each carries its id, so a tutorial locks, unlocks and highlights it.
+        /// </summary>
+        private static void BuildMenu(GameObject root)
+        {
+            var hud = Scene.Create("TutorialHud", root.transform);
+            var tools = hud.AddComponent<ToggleGroup>();
+            GameObject zones = Menu(hud, "Zones", GameSignals.REFRESH_ZONES_PANEL, "Admin", true);
+            Tool(zones, tools, "OfficeZone", "Zones");
+            GameObject build = Menu(hud, "Build", null, null, true);
+            Tool(Menu(build, "Walls", GameSignals.REFRESH_BUILD_PANEL, "Walls"), tools, "BrickWallTask", "Linear");
+            Tool(Menu(build, "Doors", GameSignals.REFRESH_BUILD_PANEL, "Doors"), tools, "DoorTask", "Objects");
+            Tool(Menu(build, "Floors", GameSignals.REFRESH_BUILD_PANEL, "Floors"), tools, "ConcreteTileTask", "Rectangular");
+            GameObject office = Menu(Menu(hud, "Objects", null, null, true), "Office", GameSignals.REFRESH_OBJECTS_PANEL, "Office");
+            foreach (string item in new[] { "AdminTableTask", "FaxTask", "FileCabinetTask" })
+            {
+                Tool(office, tools, item, "Objects");
+            }
+            // The camera tutorial's: the grants panel's apply (no grants panel in the first commit) and the bank.
+            Signal(hud, "Grants", GameSignals.APPLY_GRANT);
+            Signal(hud, "BankLoan", GameSignals.OPEN_BANK_LOAN);
+            hud.SetActive(true);
+        }
+
+        /// <summary>A button that opens its panel (closed until then) and tells which it opened.</summary>
+        private static GameObject Menu(GameObject parent, string id, Common.Signal.Signal refresh, string name, bool lockable = false)
+        {
+            var button = Scene.Create(id, parent.transform);
+            var panel = Scene.Create(id + "Panel", parent.transform);
+            Scene.Add<Button>(button).onClick.AddListener(() =>
+            {
+                panel.SetActive(true);
+                if (refresh != null)
+                {
+                    refresh.ClearParameters();
+                    refresh.AddParameter("Name", name);
+                    refresh.Dispatch();
+                }
+            });
+            Ids(button, id, lockable);
+            button.SetActive(true);
+            return panel;
+        }
+
+        private static void Signal(GameObject parent, string id, Common.Signal.Signal signal)
+        {
+            var button = Scene.Create(id, parent.transform);
+            Scene.Add<DispatchSignalOnPointerClick>(button, "signalName", signal.Name, "uiElement", Scene.Add<Button>(button));
+            Ids(button, id);
+            button.SetActive(true);
+        }
+
+        private static void Tool(GameObject panel, ToggleGroup group, string item, string inputMode)
+        {
+            var tool = Scene.Create(item, panel.transform);
+            var selector = Scene.Add<BuildSelector>(tool, "toggle", Scene.Add<Toggle>(tool), "selectorRawImage", Scene.Child<RawImage>(tool, "Icon"));
+            Ids(tool, item, false);
+            tool.SetActive(true);
+            selector.Init(new BuildSelectorObject(item, panel.name, inputMode), group);
+        }
+
+        /// <summary>The item's id for highlights, and for locks where it is one of the HUD's own buttons (the tabs and tools inside stay free).</summary>
+        private static void Ids(GameObject item, string id, bool lockable = true)
+        {
+            if (lockable)
+            {
+                var lockItem = item.AddComponent<UiLockItem>();
+                lockItem.Id = id;
+                lockItem.Register();
+            }
+            var highlight = item.AddComponent<UiHighlightItem>();
+            highlight.Id = id;
+            highlight.Register();
         }
 
         private static TPool Pool<TPool, TItem>(List<TItem> items) where TPool : DataPool<TItem>, new() where TItem : class, IDataPoolItem

@@ -4,7 +4,7 @@ namespace Game
 {
     /// <summary>
     /// A UI item that a tutorial can highlight by its id (TURN_ON_UI_HIGHLIGHT,
-    /// TURN_OFF_UI_HIGHLIGHT) while it is registered.
+    /// TURN_OFF_UI_HIGHLIGHT, TURN_OFF_ALL_HIGHLIGHT_ITEMS) while it is registered.
     /// </summary>
     public class UiHighlightItem : MonoBehaviour
     {
@@ -23,6 +23,7 @@ namespace Game
             registered = true;
             GameSignals.TURN_ON_UI_HIGHLIGHT.AddListener(OnTurnOn);
             GameSignals.TURN_OFF_UI_HIGHLIGHT.AddListener(OnTurnOff);
+            GameSignals.TURN_OFF_ALL_HIGHLIGHT_ITEMS.AddListener(OnTurnOffAll);
         }
 
         public void Unregister()
@@ -34,6 +35,7 @@ namespace Game
             registered = false;
             GameSignals.TURN_ON_UI_HIGHLIGHT.RemoveListener(OnTurnOn);
             GameSignals.TURN_OFF_UI_HIGHLIGHT.RemoveListener(OnTurnOff);
+            GameSignals.TURN_OFF_ALL_HIGHLIGHT_ITEMS.RemoveListener(OnTurnOffAll);
             Highlighted = false;
         }
 
@@ -50,6 +52,11 @@ namespace Game
         private void OnTurnOn(UiHighlightParameter parameter)
         {
             Highlighted |= parameter.id == Id;
+        }
+
+        private void OnTurnOffAll(Common.Signal.ISignalParameters parameters)
+        {
+            Highlighted = false;
         }
 
         private void OnTurnOff(UiHighlightParameter parameter)

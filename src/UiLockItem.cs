@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Game
 {
     /// <summary>
-    /// A UI item that a tutorial can lock by its id (LOCK_UI_ITEM, UNLOCK_UI_ITEM,
+    /// A UI item that a tutorial can lock by its id (LOCK_UI_ITEM, UNLOCK_UI_ITEM, LOCK_ALL_ITEMS,
     /// UNLOCK_ALL_ITEMS) while it is registered: a locked item's selectable is not interactable.
     /// </summary>
     public class UiLockItem : MonoBehaviour
@@ -24,6 +24,7 @@ namespace Game
             registered = true;
             GameSignals.LOCK_UI_ITEM.AddListener(OnLock);
             GameSignals.UNLOCK_UI_ITEM.AddListener(OnUnlock);
+            GameSignals.LOCK_ALL_ITEMS.AddListener(OnLockAll);
             GameSignals.UNLOCK_ALL_ITEMS.AddListener(OnUnlockAll);
         }
 
@@ -36,6 +37,7 @@ namespace Game
             registered = false;
             GameSignals.LOCK_UI_ITEM.RemoveListener(OnLock);
             GameSignals.UNLOCK_UI_ITEM.RemoveListener(OnUnlock);
+            GameSignals.LOCK_ALL_ITEMS.RemoveListener(OnLockAll);
             GameSignals.UNLOCK_ALL_ITEMS.RemoveListener(OnUnlockAll);
             SetLocked(false);
         }
@@ -64,6 +66,11 @@ namespace Game
             {
                 SetLocked(false);
             }
+        }
+
+        private void OnLockAll(Common.Signal.ISignalParameters parameters)
+        {
+            SetLocked(true);
         }
 
         private void OnUnlockAll(Common.Signal.ISignalParameters parameters)

@@ -102,10 +102,23 @@ namespace Game.Tests
 
         private static string CurrentState() => Get<Ssm>(Find<TutorialSequenceFlow>(), "ssm").Current.Id;
 
-        /// <summary>Starts the basics tutorial and makes the player's moves until the state is reached.</summary>
+        /// <summary>The tutorial menu's Play on the tutorial of that row (from 1), run until the tutorial starts.</summary>
+        private static void Play(int row)
+        {
+            Engine.Frame();
+            Host.Program.Execute("choose TutorialMenuEntry " + row);
+            var started = Record(GameSignals.START_TUTORIAL);
+            Host.Program.Execute("click TutorialMenuHandler.Play");
+            for (int i = 0; i < 3000 && started.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+        }
+
+        /// <summary>Starts the basics tutorial from the menu and makes the player's moves until the state is reached.</summary>
         private static void PlayUntil(string stateId)
         {
-            GameSignals.START_TUTORIAL.Dispatch();
+            Play(1);
             while (CurrentState() != stateId)
             {
                 // The guides appear one tile per frame.
@@ -115,26 +128,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewGamePromptStartsTheBasicsTutorialOrFreesTheCamera()
+        public void NewGamePromptStartsTheTutorialOrFreesTheCamera()
         {
             var camera = Record(GameSignals.SET_ALLOW_CAMERA_PAN_AND_ZOOM);
-            var prompt = Record(GameSignals.OPEN_TUTORIAL_OPT, GameSignals.CLOSE_TUTORIAL_OPT);
+            var prompt = Record(GameSignals.OPEN_TUTORIAL_OPT, GameSignals.START_TUTORIAL, GameSignals.CLOSE_TUTORIAL_OPT);
             GameSignals.NEW_GAME_LOADED.Dispatch();
             Find<TutorialOptHandler>().OnSkip();
             Assert.Equal(new[] { false, true }, camera);
-            Assert.False(Shown("Welcome"));
 
             GameSignals.NEW_GAME_LOADED.Dispatch();
             Find<TutorialOptHandler>().OnContinue();
-            Assert.Equal("Welcome", CurrentState());
-            Assert.True(Shown("Welcome"));
-            Assert.Equal(new[] { "OpenTutorialOpt", "CloseTutorialOpt", "OpenTutorialOpt", "CloseTutorialOpt" }, prompt);
+            Assert.Equal(new[] { "OpenTutorialOpt", "CloseTutorialOpt", "OpenTutorialOpt", "StartTutorial", "CloseTutorialOpt" }, prompt);
         }
 
         [Fact]
         public void TutorialMovesOnlyOnItsStatesSignalAndIsUndoneAtTheTitleScreen()
         {
-            GameSignals.START_TUTORIAL.Dispatch();
+            Play(1);
             Assert.True(GameQueries.IS_TIME_CONTROLS_LOCKED.Execute());
             GameSignals.ADMIN_SELECTED.Dispatch();
             Assert.Equal("Welcome", CurrentState());
@@ -169,15 +179,16 @@ namespace Game.Tests
             {
                 signal.AddListener(switches.Add);
             }
-            GameSignals.START_TUTORIAL.Dispatch();
+            Play(1);
             Assert.Single(locks);
             Assert.Equal(new[] { false, false, false, false }, switches);
             Assert.Equal(new Vector3(61, 24, 0), focus.Single().position);
             Assert.Equal(6f, focus.Single().orthoSize.Value);
 
+            int closed = closes.Count;
             Input.Press(KeyCode.Escape);
             Engine.Frame();
-            Assert.Single(closes);
+            Assert.Equal(closed, closes.Count);
         }
 
         [Fact]
@@ -280,11 +291,12 @@ namespace Game.Tests
         [Fact]
         public void StepDetectorTellsTheGuidedOfficeAndTheDepartmentsApart()
         {
+            Play(1);
             var created = Record(GameSignals.OFFICE_ZONE_CREATED);
             // A zone that covers the office but is larger is not the office asked for.
             CreateZone(new IntVector2(58, 22), new IntVector2(63, 26));
             Assert.Empty(created);
-            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(1, "OfficeZone"));
+            GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(Host.TutorialScene.OFFICE_ZONE_ID, "OfficeZone"));
             CreateZone(Host.TutorialScene.OFFICE_MIN, Host.TutorialScene.OFFICE_MAX);
             Assert.Single(created);
 
@@ -297,13 +309,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CameraTutorialStepsThroughItsMessagesTheTodoPanelAndAGrant()
+        public void CameraControlsFromTheMenusPlayRunsTheCameraTutorialToItsEnd()
         {
-            // Before it starts, the camera tutorial ignores dismissed messages.
-            GameSignals.TUTORIAL_MESSAGE_DISMISSED.Dispatch();
-            GameSignals.START_CAMERA_TUTORIAL.Dispatch();
             var highlights = Record(GameSignals.TURN_ON_UI_HIGHLIGHT);
+            Play(2);
             var grants = Record(GameSignals.TOGGLE_GRANTS_ON);
+            // The camera tutorial's scene brings its own flow: the basics sequence does not run.
+            Assert.False(Shown("Welcome"));
             foreach (string message in new[] { "Zoom", "PanCamera", "MiddleMousePan" })
             {
                 Assert.True(Shown(message));
@@ -312,6 +324,7 @@ namespace Game.Tests
             }
             Assert.True(Shown("MoreGrants"));
             Assert.Equal("Todo", highlights.Single().id);
+            Assert.True(GameObject.Find("TodoButton").GetComponent<UiHighlightItem>().Highlighted);
             Assert.Single(grants);
 
             var unlocks = Record(GameSignals.UNLOCK_UI_ITEM);
@@ -321,9 +334,59 @@ namespace Game.Tests
 
             var order = Record(GameSignals.UNLOCK_ALL_ITEMS);
             GameSignals.LOCK_UI_ITEM.AddListener(item => order.Add(item.id));
-            GameSignals.APPLY_GRANT.Dispatch();
+            Point("click", "Grants");
             Assert.False(Shown("ApplyGrant"));
             Assert.Equal(new[] { "UnlockAllItems", "BankLoan", "Cashflow" }, order);
+            var bank = Record(GameSignals.OPEN_BANK_LOAN);
+            Point("click", "BankLoan");
+            Assert.Empty(bank);
+
+            // Back at the title screen the tutorial's scene goes with its flow.
+            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
+            Engine.Frame();
+            Assert.Null(Find<CameraTutorialFlow>());
+        }
+
+        [Fact]
+        public void BasicsFromTheMenusPlayRunsToItsLastStateWithThePlayersTools()
+        {
+            Play(1);
+            string[] lines =
+            {
+                // The camera flies to the office while the welcome shows.
+                "wait 3", "pointer click Continue", "pointer click Zones", "pointer click OfficeZone", "wait 1", "drag 59 22 63 26", "wait 2", "pointer click Continue",
+                "pointer click Build", "pointer click Walls", "pointer click BrickWallTask",
+                "drag 58 21 60 21", "drag 62 21 64 21", "drag 58 22 58 27", "drag 64 22 64 27", "drag 59 27 63 27",
+                "pointer click Doors", "pointer click DoorTask", "drag 61 21 61 21",
+                "pointer click Floors", "pointer click ConcreteTileTask", "wait 1", "drag 59 22 63 26",
+                "pointer click Objects", "pointer click Office",
+                "pointer click AdminTableTask", "drag 59 26 59 26", "pointer click FaxTask", "drag 63 26 63 26", "pointer click FileCabinetTask", "drag 59 22 59 22",
+                "pointer click Continue", "pointer click Continue",
+            };
+            foreach (string line in lines)
+            {
+                Host.Program.Execute(line);
+                Engine.RunFor(0.5f);
+            }
+            Assert.Equal(Host.TutorialScene.COMPLETE_MESSAGE, CurrentState());
+            Assert.True(Shown(Host.TutorialScene.COMPLETE_MESSAGE));
+            Assert.Equal("DoorTask", TileAt(61, 21).GetTaskItem("Structures").Data.Id);
+            Assert.Equal("AdminTableTask", TileAt(59, 26).GetTaskItem("Objects").Data.Id);
+        }
+
+        [Fact]
+        public void ALockedHudButtonCannotBePickedUntilTheSequenceUnlocksIt()
+        {
+            Play(1);
+            Point("click", "Zones");
+            Assert.Equal("Welcome", CurrentState());
+            Point("click", "Continue");
+            Assert.True(GameObject.Find("Zones").GetComponent<UiHighlightItem>().Highlighted);
+            Point("click", "Build");
+            Assert.Null(GameObject.Find("Walls"));
+            Point("click", "Zones");
+            Assert.Equal("SelectOfficeZone", CurrentState());
+            Assert.False(GameObject.Find("Zones").GetComponent<UiHighlightItem>().Highlighted);
         }
 
         [Fact]

@@ -40,24 +40,42 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly List<string> unloaded = new List<string>();
+        private static readonly Dictionary<string, System.Func<GameObject>> builders = new Dictionary<string, System.Func<GameObject>>();
+        private static readonly Dictionary<string, GameObject> loaded = new Dictionary<string, GameObject>();
 
         /// <summary>Scenes unloaded so far, in order.</summary>
         public static IReadOnlyList<string> Unloaded => unloaded;
 
-        /// <summary>The scene's objects are the host's to make; this tells that it was asked for.</summary>
+        /// <summary>The host's stand-in for a scene file: what makes that scene's objects when it loads.</summary>
+        public static void Register(string sceneName, System.Func<GameObject> build) => builders[sceneName] = build;
+
+        /// <summary>Makes the scene's objects when the host holds them (under the scene's name), else only tells that it was asked for.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             Debug.Log("Scene loaded (" + mode + "): " + sceneName);
+            if (builders.TryGetValue(sceneName, out System.Func<GameObject> build) && !loaded.ContainsKey(sceneName))
+            {
+                loaded[sceneName] = build();
+            }
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             unloaded.Add(sceneName);
             Debug.Log("Scene unloaded: " + sceneName);
+            if (loaded.Remove(sceneName, out GameObject root))
+            {
+                Object.Destroy(root);
+            }
             return new AsyncOperation();
         }
 
-        internal static void Clear() => unloaded.Clear();
+        internal static void Clear()
+        {
+            unloaded.Clear();
+            builders.Clear();
+            loaded.Clear();
+        }
     }
 }
 
