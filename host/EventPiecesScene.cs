@@ -20,6 +20,15 @@ namespace Host
         public const int POWER_SURGE = 205;
         public const int SCHOOL_VISIT = 206;
         public const int FLU_SEASON = 207;
+        public const int UTILITY_BILLS = 208;
+        public const int STRAY_DOG = 209;
+        public const int BAD_CROWD = 210;
+        public const int PARENTS_COMPLAIN = 211;
+        public const int SPONSOR = 212;
+        public const int SCHOOL_CALENDAR = 213;
+        public const int BUDGET_AND_CAMPUS = 214;
+        public const int ACCREDITATION = 215;
+        public const int RESEARCH_GRANT = 216;
 
         public static GameObject Load()
         {
@@ -115,6 +124,105 @@ namespace Host
                     new HasTeacherWithKnowledgeGreaterThanOrEqual { subject = Text("subject", "Math"), valueToCompare = Int("valueToCompare", 1) }));
             yield return EventsScene.Event(FLU_SEASON, "FluSeason", true, hasStudents,
                 EventsScene.Option("SkipTheFluShots", 100, EventsScene.Costs(), EventsScene.Effects(new StudentsWillGetSick { sickCount = Int("sickCount", 3), customTextId = Text("customTextId", "") })));
+        }
+
+        /// <summary>
+        /// The events whose options carry the remaining effects, costs and requirements, one
+        /// option each where they belong together; as the others, each asks for students.
+        /// </summary>
+        public static IEnumerable<GameEvent.EventData> MoreEvents()
+        {
+            var none = new List<GameEvent.Requirement> { new IsStudentCountGreaterThanOrEqual { valueToCompare = new NamedInt("valueToCompare", 1) } };
+            yield return EventsScene.Event(UTILITY_BILLS, "UtilityBills", true, none,
+                EventsScene.Option("ClaimTheRebate", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new AddFundsPerObject { objectName = Text("objectName", "Fax"), fundsAmount = Int("fundsAmount", 100) },
+                    new AddFundsPerElectricObject { fundsAmount = Int("fundsAmount", 10) },
+                    new AddFundsPerWaterObject { fundsAmount = Int("fundsAmount", 10) })),
+                EventsScene.Option("PayTheAudit", 100, EventsScene.Costs(
+                    new FundsPerObjectCost { objectName = Text("objectName", "Fax"), fundsAmount = Int("fundsAmount", 50) },
+                    new FundsPerElectrictObjectCost { fundsAmount = Int("fundsAmount", 5) },
+                    new FundsPerWaterObjectCost { fundsAmount = Int("fundsAmount", 5) }), EventsScene.Effects()),
+                EventsScene.Option("PayTheFines", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new DeductFundsPerObject { objectName = Text("objectName", "Fax"), fundsAmount = Int("fundsAmount", 20) },
+                    new DeductFundsPerElectricObject { fundsAmount = Int("fundsAmount", 5) },
+                    new DeductFundsPerWaterObject { fundsAmount = Int("fundsAmount", 5) },
+                    new DeductFunds { amount = Int("amount", 100) })));
+            yield return EventsScene.Event(STRAY_DOG, "StrayDog", true, none,
+                WithRequirements(EventsScene.Option("AdoptTheDog", 100, EventsScene.Costs(), EventsScene.Effects(new CreateRandomPet())), new HasNoPet()),
+                EventsScene.Option("GiveThePetAway", 100, EventsScene.Costs(), EventsScene.Effects(new RemovePet())));
+            yield return EventsScene.Event(BAD_CROWD, "BadCrowd", true, none,
+                EventsScene.Option("LookAway", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new StudentsBecomeBullies { studentCount = Int("studentCount", 1) },
+                    new StudentsBecomeRowdy { studentCount = Int("studentCount", 1) },
+                    new StudentsBecomeSmokers { studentCount = Int("studentCount", 1) },
+                    new StudentsBecomeTruants { studentCount = Int("studentCount", 1) })),
+                EventsScene.Option("BlameTheBoys", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new StudentsWithGenderBecomeTruants { studentCount = Int("studentCount", 1), gender = Text("gender", "Male") })));
+            yield return EventsScene.Event(PARENTS_COMPLAIN, "ParentsComplain", true, none,
+                EventsScene.Option("LetThemGo", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new StudentsWillLeave { studentCount = Int("studentCount", 1) },
+                    new StudentsWithGenderWillLeave { studentCount = Int("studentCount", 1), gender = Text("gender", "Female") })),
+                EventsScene.Option("ExpelTheTroublemakers", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new ExpelRandomStudents { studentCount = Int("studentCount", 1), gender = Text("gender", "") })),
+                EventsScene.Option("MakeAnExample", 100, EventsScene.Costs(new ExpelStudentsCost { studentCount = Int("studentCount", 1) }), EventsScene.Effects(
+                    new SkipTrashPickup { numberOfDays = Int("numberOfDays", 2) })));
+            yield return EventsScene.Event(SPONSOR, "Sponsor", true, none,
+                EventsScene.Option("AcceptTheFountain", 100, EventsScene.Costs(
+                    new AddObjectCost { objectId = Text("objectId", "Fountain"), xPosition = Int("xPosition", 30), yPosition = Int("yPosition", 30) },
+                    new FundsGainCost { amount = Int("amount", 1000) },
+                    new PrestigeGainCost { amount = Int("amount", 2) }), EventsScene.Effects()),
+                EventsScene.Option("CutAMathTeacher", 100, EventsScene.Costs(
+                    new RemoveTeacherInDepartment { department = Text("department", "Math"), removeCount = Int("removeCount", 1) }), EventsScene.Effects()),
+                // Gang members are not in the first commit: their visit chance ends at its signal.
+                EventsScene.Option("HireSecurity", 100, EventsScene.Costs(new ReduceGoonsVisitChanceCost { amount = new NamedFloat("amount", 0.5f) }),
+                    EventsScene.Effects(new ReduceGoonsVisitChance { amount = new NamedFloat("amount", 0.25f) })));
+            yield return EventsScene.Event(SCHOOL_CALENDAR, "SchoolCalendar", true, none,
+                WithRequirements(EventsScene.Option("MorningAssembly", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsHourGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 6) },
+                    new IsHourLesserThanOrEqual { valueToCompare = Int("valueToCompare", 12) },
+                    new IsDayGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) },
+                    new IsSchoolYearGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) }),
+                WithRequirements(EventsScene.Option("FirstDayParade", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsHourEqualTo { valueToCompare = Int("valueToCompare", 8) },
+                    new IsDayEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsDayLesserThanOrEqual { valueToCompare = Int("valueToCompare", 5) },
+                    new IsSchoolYearEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsSchoolYearLesserThanOrEqual { valueToCompare = Int("valueToCompare", 1) }));
+            yield return EventsScene.Event(BUDGET_AND_CAMPUS, "BudgetAndCampus", true, none,
+                WithRequirements(EventsScene.Option("BudgetReview", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasFundsGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 10000) },
+                    new HasFundsLesserThanOrEqual { valueToCompare = Int("valueToCompare", 100000) },
+                    new HasFundsEqualTo { valueToCompare = Int("valueToCompare", 50000) }),
+                WithRequirements(EventsScene.Option("CampusTour", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasZonesGreaterThanOrEqual { zoneType = Text("zoneType", "OfficeZone"), valueToCompare = Int("valueToCompare", 1) },
+                    new HasZonesLesserThanOrEqual { zoneType = Text("zoneType", "ClassroomZone"), valueToCompare = Int("valueToCompare", 4) },
+                    new HasZonesEqualTo { zoneType = Text("zoneType", "LibraryZone"), valueToCompare = Int("valueToCompare", 0) }),
+                WithRequirements(EventsScene.Option("CleanUpDay", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasDirtCountGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) },
+                    new HasDirtCountLesserThanOrEqual { valueToCompare = Int("valueToCompare", 100) },
+                    new HasDirtCountEqualTo { valueToCompare = Int("valueToCompare", 1) }));
+            yield return EventsScene.Event(ACCREDITATION, "Accreditation", true, none,
+                WithRequirements(EventsScene.Option("ShowTheReportCard", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsCleanlinessGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") },
+                    new IsDelinquencyGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") },
+                    new IsGraduatePedigreeGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") },
+                    new IsPassingRateGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") }),
+                WithRequirements(EventsScene.Option("ShowTheRankings", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsPlayerRankEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsPlayerRankGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) },
+                    new IsPlayerRankLesserThanOrEqual { valueToCompare = Int("valueToCompare", 3) },
+                    new IsRivalRankEqualTo { valueToCompare = Int("valueToCompare", 2) },
+                    new IsRivalRankGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) },
+                    new IsRivalRankLesserThanOrEqual { valueToCompare = Int("valueToCompare", 3) }),
+                WithRequirements(EventsScene.Option("ShowTheDisciplineRecord", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsDelinquentsEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsDelinquentsGreaterThanOrEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsDelinquentsLesserThanOrEqualTo { valueToCompare = Int("valueToCompare", 2) }));
+            yield return EventsScene.Event(RESEARCH_GRANT, "ResearchGrant", true, none,
+                WithRequirements(EventsScene.Option("StartCounseling", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new ResearchLocked { researchCategory = Text("researchCategory", "Counseling") }),
+                WithRequirements(EventsScene.Option("ExpandCounseling", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new ResearchUnlocked { researchCategory = Text("researchCategory", "Counseling") }));
         }
 
         private static GameEvent.OptionData WithRequirements(GameEvent.OptionData option, params GameEvent.Requirement[] requirements)

@@ -86,6 +86,7 @@ namespace Host
                     Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt("amount", 1) }))),
             };
             events.AddRange(EventPiecesScene.Events());
+            events.AddRange(EventPiecesScene.MoreEvents());
             Engine.SetField(pool, "events", events);
             return pool;
         }

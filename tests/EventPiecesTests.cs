@@ -265,5 +265,83 @@ namespace Game.Tests
             }
             return text.ToString();
         }
+
+        private static int Funds => GameQueries.GET_FUNDS.Execute();
+
+        [Fact]
+        public void PoolEffectsOnFundsPetsDelinquentsAndStudentsDoWhatTheySay()
+        {
+            PassSplash();
+            NewGame();
+            Execute("AddStudents 1 4", "zone OfficeZone 10 10 14 14", "object Fax 11 11");
+            int funds = Funds;
+            // $100 a fax and $10 an electric object (the fax); no water objects.
+            OpenEvent("UtilityBills");
+            Choose(1);
+            Assert.Equal(funds + 110, Funds);
+            Execute("pointer click Open");
+            Choose(3);
+            Assert.Equal(funds + 110 - 20 - 5 - 100, Funds);
+
+            OpenEvent("StrayDog");
+            Choose(1);
+            Assert.True(PetsManager.HAS_PET.Execute());
+            Execute("pointer click Open");
+            Assert.False(OptionEnabled(1));
+            Choose(2);
+            Engine.Frame();
+            Assert.False(PetsManager.HAS_PET.Execute());
+
+            OpenEvent("BadCrowd");
+            Choose(1);
+            Assert.Equal(4, GameQueries.GET_DELINQUENTS_COUNT.Execute());
+            OpenEvent("ParentsComplain");
+            Choose(2);
+            Assert.Equal(3, GameQueries.GET_STUDENT_COUNT.Execute());
+        }
+
+        [Fact]
+        public void PoolCostsPayInFundsObjectsPrestigeAndStudents()
+        {
+            PassSplash();
+            NewGame();
+            Execute("AddStudents 1 2", "zone OfficeZone 10 10 14 14", "object Fax 11 11");
+            int funds = Funds;
+            OpenEvent("UtilityBills");
+            Choose(2);
+            Assert.Equal(funds - 50 - 5, Funds);
+
+            int prestige = GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute();
+            OpenEvent("Sponsor");
+            // No math teacher to let go.
+            Assert.False(OptionEnabled(2));
+            Choose(1);
+            Assert.Equal("Fountain", TileUtils.Grid.GetTile(30, 30).GetItem("Objects").Data.Id);
+            Assert.Equal(funds - 55 + 1000, Funds);
+            Assert.Equal(prestige + 2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
+
+            OpenEvent("ParentsComplain");
+            Choose(3);
+            Assert.Equal(1, GameQueries.GET_STUDENT_COUNT.Execute());
+        }
+
+        [Fact]
+        public void PoolRequirementsFollowFundsZonesDirtAndResearch()
+        {
+            PassSplash();
+            NewGame();
+            Execute("AddStudents 1 1");
+            OpenEvent("BudgetAndCampus");
+            Assert.Equal(new[] { Funds == 50000, false, false }, new[] { OptionEnabled(1), OptionEnabled(2), OptionEnabled(3) });
+            Execute("AddFunds 1", "zone OfficeZone 10 10 14 14");
+            OpenEvent("BudgetAndCampus");
+            Assert.Equal(new[] { false, true }, new[] { OptionEnabled(1), OptionEnabled(2) });
+
+            OpenEvent("ResearchGrant");
+            Assert.Equal(new[] { true, false }, new[] { OptionEnabled(1), OptionEnabled(2) });
+            Execute("CompleteResearch \"Counseling\"");
+            OpenEvent("ResearchGrant");
+            Assert.Equal(new[] { false, true }, new[] { OptionEnabled(1), OptionEnabled(2) });
+        }
     }
 }
