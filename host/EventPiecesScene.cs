@@ -27,7 +27,7 @@ namespace Host
         public const int SPONSOR = 212;
         public const int SCHOOL_CALENDAR = 213;
         public const int BUDGET_AND_CAMPUS = 214;
-        public const int ACCREDITATION = 215;
+        public const int REVIEW_BOARD = 215;
         public const int RESEARCH_GRANT = 216;
 
         public static GameObject Load()
@@ -201,7 +201,7 @@ namespace Host
                     new HasDirtCountGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) },
                     new HasDirtCountLesserThanOrEqual { valueToCompare = Int("valueToCompare", 100) },
                     new HasDirtCountEqualTo { valueToCompare = Int("valueToCompare", 1) }));
-            yield return EventsScene.Event(ACCREDITATION, "Accreditation", true, none,
+            yield return EventsScene.Event(REVIEW_BOARD, "ReviewBoard", true, none,
                 WithRequirements(EventsScene.Option("ShowTheReportCard", 100, EventsScene.Costs(), EventsScene.Effects()),
                     new IsCleanlinessGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") },
                     new IsDelinquencyGradeEqualTo { gradeToCompare = Text("gradeToCompare", "A") },
