@@ -9,15 +9,20 @@ namespace Game
     {
         public const float FULL = 100f;
 
+        private float value = FULL;
+
         public CharacterNeed(string name)
         {
             Name = name;
-            Value = FULL;
         }
 
         public string Name { get; }
 
-        public float Value { get; set; }
+        public virtual float Value
+        {
+            get => value;
+            set => this.value = value;
+        }
 
         /// <summary>
         /// Meets it more, up to full.
@@ -37,18 +42,39 @@ namespace Game
     }
 
     /// <summary>
-    /// A student's needs, each met in full when the student comes to the school.
+    /// A student's health as one of its needs: met as well as the student is healthy.
+    /// </summary>
+    public class HealthNeed : CharacterNeed
+    {
+        private readonly Health health;
+
+        public HealthNeed(Health health) : base(SatisfactionNeedType.HEALTH.StringId)
+        {
+            this.health = health;
+        }
+
+        public override float Value
+        {
+            get => health.InternalValue;
+            set => health.InternalValue = value;
+        }
+    }
+
+    /// <summary>
+    /// A student's needs, each met in full when the student comes to the school, and last its
+    /// health.
     /// </summary>
     public class CharacterNeeds
     {
         private readonly List<CharacterNeed> needs = new List<CharacterNeed>();
 
-        public CharacterNeeds(IEnumerable<string> needNames)
+        public CharacterNeeds(IEnumerable<string> needNames, Health health)
         {
             foreach (string name in needNames)
             {
                 needs.Add(new CharacterNeed(name));
             }
+            needs.Add(new HealthNeed(health));
         }
 
         /// <summary>
@@ -69,8 +95,8 @@ namespace Game
         public int Count => needs.Count;
 
         /// <summary>
-        /// The need at the index, in the order of the names it was made with (those of the
-        /// satisfaction's needs: a SatisfactionNeedType id is its index).
+        /// The need at the index, in the order of the names it was made with and then health
+        /// (those of the satisfaction's needs: a SatisfactionNeedType id is its index).
         /// </summary>
         public CharacterNeed GetNeedAt(int index)
         {

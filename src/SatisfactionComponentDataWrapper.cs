@@ -111,8 +111,7 @@ namespace Game
             CharacterNeeds characterNeeds = student.Needs;
             for (int i = 0; i < needs.Count; i++)
             {
-                // The health satisfaction follows the student's health.
-                float met = i == SatisfactionNeedType.HEALTH.Id ? student.Health.InternalValue : characterNeeds.GetNeedAt(i).Value;
+                float met = characterNeeds.GetNeedAt(i).Value;
                 needs[i].Add((met - needs[i].Value) * CHANGE_PER_HOUR.Value);
             }
             DropoutHour = !WillDropOut ? 0 : DropoutHour > 0 ? DropoutHour : parameter.hour;

@@ -78,7 +78,7 @@ namespace Game
             YearLevel = yearLevel;
             traits[StudentTraitType.ACADEMIC] = academicTrait;
             traits[StudentTraitType.PERSONALITY] = personalityTrait;
-            Needs = new CharacterNeeds(needNames);
+            Needs = new CharacterNeeds(needNames, health);
             Motivation = new Motivation(BASE_MOTIVATION.Value);
             Discipline = new Discipline(BASE_DISCIPLINE.Value, delinquency);
             SubjectLearning.Clear();

@@ -180,4 +180,40 @@ namespace Game.Tests
             Assert.All(actors.Where(actor => actor.Role == StudentRelationshipRole.COUPLE), actor => Assert.Same(actor, actor.OtherParty.OtherParty));
         }
     }
+
+    /// <summary>
+    /// Issue 20: a sick student's health in its satisfaction and dropouts, and the unhappy thought.
+    /// </summary>
+    public class SatisfactionTests : World
+    {
+        public SatisfactionTests()
+        {
+            PassSplash();
+            NewGame();
+        }
+
+        private static void RunMinutes(int minutes)
+        {
+            Time.fixedStep = 1f;
+            Engine.RunFor(minutes);
+            Time.fixedStep = Host.Program.STEP;
+        }
+
+        [Fact]
+        public void AfterTheFluSeasonTheSickStudentsHealthCountsInTheirSatisfactionAndDropouts()
+        {
+            foreach (string line in new[] { "AddStudents 1 4", "signal START_SCHOOL_YEAR", "pointer click EventsBrowserButton", "wait 1",
+                "type GameEventsBrowserHandler FluSeason", "pointer click Open", "pointer click Option1/Select" })
+            {
+                Host.Program.Execute(line);
+            }
+            RunMinutes(60 * 10);
+            Host.Program.Execute("signal OPEN_SATISFACTION_REPORT");
+            // Some fell sick with no harm done by a cause (the first, food, stands for it); one a day may leave.
+            Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
+            var rows = GameObject.Find("UnhappyThoughts").transform.Cast<Transform>().Select(child => child.GetComponent<SatisfactionRowEntry>())
+                .Where(row => row.gameObject.activeSelf).Select(row => Get<Text>(row, "thought").text);
+            Assert.Contains("Unhappy with the food making them sick", rows);
+        }
+    }
 }
