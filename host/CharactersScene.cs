@@ -24,10 +24,11 @@ namespace Host
         /// <summary>The poses of a pet's body, one sprite set each, named after the pet (Dog1Move).</summary>
         public static readonly string[] POSES = { "Move", "Sleep", "Sit" };
 
-        /// <summary>The thoughts that the bubbles show: a pet's, a subject learned, an unhappy student's need.</summary>
+        /// <summary>The thoughts that the bubbles show: a pet's, a subject learned, an unhappy student's need (health by its harm's cause).</summary>
         public static readonly string[] THOUGHTS = { "Love", "Sleep", "PetDog", "PetCat",
             "Language", "Math", "Science", "Art", "History", "PE",
-            "Hunger", "Bladder", "Energy", "Fun", "Social", "Hygiene", "Health" };
+            "Hunger", "Bladder", "Energy", "Fun", "Social", "Hygiene", "Health",
+            "HealthFood", "HealthHygiene", "HealthBullying" };
 
         /// <summary>The pet's clip while it is stroked.</summary>
         public const string PETTED_CLIP = "Petted";

@@ -10,6 +10,7 @@ namespace Game
     [Group("Game.Satisfaction")]
     public class ShowThought : ComponentAction<Student>
     {
+        [EditorHint("Selection")]
         public NamedString Thought { get; set; }
 
         public override GoapResult Start(GoapAgent agent)

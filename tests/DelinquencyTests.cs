@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -214,6 +215,33 @@ namespace Game.Tests
             var rows = GameObject.Find("UnhappyThoughts").transform.Cast<Transform>().Select(child => child.GetComponent<SatisfactionRowEntry>())
                 .Where(row => row.gameObject.activeSelf).Select(row => Get<Text>(row, "thought").text);
             Assert.Contains("Unhappy with the food making them sick", rows);
+        }
+
+        [Fact]
+        public void AStudentThinksOfTheNeedItIsLeastSatisfiedWithOrOfWhatMadeItSick()
+        {
+            Host.Program.Execute("AddStudents 1 2");
+            Host.Program.Execute("signal START_SCHOOL_YEAR");
+            Student[] students = Engine.FindObjectsOfType<Student>();
+            students[0].Needs.GetNeedAt(SatisfactionNeedType.FUN.Id).Value = 0f;
+            students[1].Health.InternalValue = 0f;
+            var thoughts = new[] { new HashSet<string>(), new HashSet<string>() };
+            Time.fixedStep = 1f;
+            for (int minute = 0; minute < 60 * 6; minute++)
+            {
+                Engine.Frame();
+                for (int i = 0; i < students.Length; i++)
+                {
+                    var bubble = students[i].ThoughtBubbleHandler;
+                    if (Get<GameObject>(bubble, "bubble").activeSelf)
+                    {
+                        thoughts[i].Add(Get<SpriteRenderer>(bubble, "icon").sprite.name);
+                    }
+                }
+            }
+            Time.fixedStep = Host.Program.STEP;
+            Assert.Contains("Fun", thoughts[0]);
+            Assert.Contains("HealthFood", thoughts[1]);
         }
     }
 }
