@@ -22,6 +22,7 @@ namespace Game
         private ObjectOrientation orientation = ObjectOrientation.DOWN;
         private Vector3 destination;
         private bool moving;
+        private Tile walkedTile;
         private Vector3 headEulerRotation;
         private readonly System.Collections.Generic.Dictionary<string, CharacterSlot> rememberedSlots = new System.Collections.Generic.Dictionary<string, CharacterSlot>();
 
@@ -213,11 +214,31 @@ namespace Game
             {
                 transform.position = destination;
                 moving = false;
+                WearGround();
                 return;
             }
 
             Face(toDestination);
             transform.position = position + toDestination * (step / distance);
+            WearGround();
+        }
+
+        /// <summary>
+        /// Each tile with no floor that it walks onto wears (AddUnpavedGround).
+        /// </summary>
+        private void WearGround()
+        {
+            Tile tile = transform.position.ResolveTile();
+            if (tile == null || tile == walkedTile)
+            {
+                return;
+            }
+            walkedTile = tile;
+            if (!tile.HasGroundCover)
+            {
+                CommonEcs.Signal.Dispatch(Unity.Entities.World.DefaultGameObjectInjectionWorld.EntityManager,
+                    new AddUnpavedGround(new Unity.Mathematics.int2(tile.Position.x, tile.Position.y)));
+            }
         }
 
         /// <summary>

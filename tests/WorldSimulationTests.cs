@@ -234,5 +234,41 @@ namespace Game.Tests
             Engine.RunFor(1.2f);
             Assert.False(texture);
         }
+
+        [Fact]
+        public void StudentsWalkingTheLawnWearItNotTheFloorAndItRecoversDaysLater()
+        {
+            PassSplash();
+            NewGame();
+            Host.Program.Execute("AddStudents 1 4");
+            Host.Program.Execute("zone CommonAreaZone 30 30 34 34");
+            for (int x = 30; x <= 34; x++)
+            {
+                for (int y = 30; y <= 34; y++)
+                {
+                    Host.Program.Execute($"object ConcreteTile {x} {y}");
+                }
+            }
+            Host.Program.Execute("signal START_SCHOOL_YEAR");
+            Host.Program.Execute("period Recess 6 16 31 31");
+            Time.fixedStep = 1f;
+            Engine.RunFor(60f);
+            int worn = UnpavedCount;
+            Assert.True(worn > 0);
+            // The students walked to the floored common area over the lawn: only the lawn wears.
+            var map = Unity.Entities.World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<UnpavedGroundManagerSystem>().Map;
+            for (int x = 30; x <= 34; x++)
+            {
+                for (int y = 30; y <= 34; y++)
+                {
+                    Assert.False(map.ContainsKey(new int2(x, y)));
+                }
+            }
+            // Four days later (a game minute a second).
+            Time.fixedStep = 60f;
+            Engine.RunFor(60f * 24 * 4);
+            Time.fixedStep = Host.Program.STEP;
+            Assert.True(UnpavedCount < worn);
+        }
     }
 }
