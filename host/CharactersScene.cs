@@ -102,6 +102,27 @@ namespace Host
         }
 
         /// <summary>
+        /// The students' stroking of the pet, ahead of their break: out of class, one who is in
+        /// the pet's zone while nobody strokes it walks to the pet's tile and strokes it for a
+        /// while (the pet lies still until the action ends).
+        /// </summary>
+        public static GoapDomain AddPetterActions(GoapDomain domain)
+        {
+            domain.AddConditionResolver("IsSameZoneAsPet", new IsSameZoneAsPet());
+            domain.AddConditionResolver("IsPetHasPetter", new IsPetHasPetter());
+            domain.AddAction("PlayWithPet")
+                .AddPrecondition("IsClassTime", false)
+                .AddPrecondition("IsSameZoneAsPet", true)
+                .AddPrecondition("IsPetHasPetter", false)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new GetPetTilePosition { result = new NamedIntVector2("PetTile", null) })
+                .AddAtomAction(new MoveToTile { target = new NamedIntVector2("PetTile", null) })
+                .AddAtomAction(new StartPlayPet())
+                .AddAtomAction(new Idle { duration = new NamedFloat("duration", StaffScene.IDLE_DURATION) });
+            return domain;
+        }
+
+        /// <summary>
         /// A character object with its view, thought bubble and agent: the parts every kind of
         /// character has. The kind adds its own components.
         /// </summary>

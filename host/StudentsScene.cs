@@ -96,7 +96,7 @@ namespace Host
         /// </summary>
         private static GameObject StudentPrefab()
         {
-            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddAmbulanceRiderActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(DelinquencyScene.SatisfactionActions()), STUDENT_GOAL)))), STUDENT_GOAL);
+            var domain = BodiesScene.AddStudentActions(FoodScene.AddFoodFightActions(VehiclesScene.AddAmbulanceRiderActions(VehiclesScene.AddSchoolBusRiderActions(BasketballScene.AddStudentActions(StaffScene.StudentDomain(CharactersScene.AddPetterActions(DelinquencyScene.SatisfactionActions())), STUDENT_GOAL)))), STUDENT_GOAL);
             var prefab = CharactersScene.CharacterPrefab("Student", domain, VehiclesScene.RODE_AMBULANCE, VehiclesScene.RODE_SCHOOL_BUS, VehiclesScene.WAITED_FOR_SCHOOL_BUS, FoodScene.FOUGHT_FOOD, STUDENT_GOAL);
             var view = prefab.GetComponent<CharacterView>();
             Engine.SetField(view, "head", Scene.Child<SpriteRenderer>(prefab, "Head"));

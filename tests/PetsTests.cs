@@ -354,5 +354,25 @@ namespace Game.Tests
             GameSignals.CREATE_RANDOM_PET.Dispatch();
             Assert.Equal(2, ThePet().IntId);
         }
+
+        [Fact]
+        public void AStudentInThePetsZoneAtRecessStrokesItAndThePetsStatusShowsIt()
+        {
+            NewGame();
+            // Delinquents come in on the lot's first tile, in the common area where the pet hangs out.
+            foreach (string line in new[] { "zone CommonAreaZone 0 0 4 4", "AddDelinquentStudents 1 4 1", "signal START_SCHOOL_YEAR", "period Recess 6 16 1 1" })
+            {
+                Host.Program.Execute(line);
+            }
+            Run(20f);
+            Pet pet = ThePet();
+            Assert.True(pet.HasPetter);
+            Student[] students = Engine.FindObjectsOfType<Student>();
+            // One strokes it; the others, with the pet taken, take their break.
+            Assert.Single(students, student => CurrentAction(student) == "PlayWithPet");
+            Assert.Contains(students, student => ValueOf(pet.CurrentPetter) == student.Character);
+            Host.Program.Execute("select Pet");
+            Assert.Equal("Being petted", GameObject.Find("SelectedStatus").GetComponent<Text>().text);
+        }
     }
 }
