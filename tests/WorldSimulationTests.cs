@@ -240,31 +240,32 @@ namespace Game.Tests
         {
             PassSplash();
             NewGame();
-            Host.Program.Execute("AddStudents 1 4");
-            Host.Program.Execute("zone CommonAreaZone 30 30 34 34");
-            for (int x = 30; x <= 34; x++)
+            // A floored classroom far from the entrance: its students walk there over the lawn.
+            for (int x = 20; x <= 25; x++)
             {
-                for (int y = 30; y <= 34; y++)
+                for (int y = 20; y <= 25; y++)
                 {
                     Host.Program.Execute($"object ConcreteTile {x} {y}");
                 }
             }
-            Host.Program.Execute("signal START_SCHOOL_YEAR");
-            Host.Program.Execute("period Recess 6 16 31 31");
-            Time.fixedStep = 1f;
-            Engine.RunFor(60f);
-            int worn = UnpavedCount;
-            Assert.True(worn > 0);
-            // The students walked to the floored common area over the lawn: only the lawn wears.
-            var map = Unity.Entities.World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<UnpavedGroundManagerSystem>().Map;
-            for (int x = 30; x <= 34; x++)
+            foreach (string line in new[] { "zone ClassroomZone 20 20 25 25", "object StudentChair 20 20", "object StudentChair 21 20", "object OfficeTable 20 23",
+                "object Chalkboard 20 25", "AddStudents 1 2", "signal START_SCHOOL_YEAR", "period Math 6 16 22 22" })
             {
-                for (int y = 30; y <= 34; y++)
+                Host.Program.Execute(line);
+            }
+            Time.fixedStep = 1f;
+            Engine.RunFor(60f * 7);
+            int worn = UnpavedCount;
+            Assert.True(worn > 100);
+            var map = Unity.Entities.World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<UnpavedGroundManagerSystem>().Map;
+            for (int x = 20; x <= 25; x++)
+            {
+                for (int y = 20; y <= 25; y++)
                 {
                     Assert.False(map.ContainsKey(new int2(x, y)));
                 }
             }
-            // Four days later (a game minute a second).
+            // Four days later (a game minute a second), in class all day, what they walked has recovered.
             Time.fixedStep = 60f;
             Engine.RunFor(60f * 24 * 4);
             Time.fixedStep = Host.Program.STEP;
