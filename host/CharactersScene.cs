@@ -24,10 +24,11 @@ namespace Host
         /// <summary>The poses of a pet's body, one sprite set each, named after the pet (Dog1Move).</summary>
         public static readonly string[] POSES = { "Move", "Sleep", "Sit" };
 
-        /// <summary>The thoughts that the bubbles show: a pet's, a subject learned, an unhappy student's need.</summary>
+        /// <summary>The thoughts that the bubbles show: a pet's, a subject learned, an unhappy student's need (health by its harm's cause).</summary>
         public static readonly string[] THOUGHTS = { "Love", "Sleep", "PetDog", "PetCat",
             "Language", "Math", "Science", "Art", "History", "PE",
-            "Hunger", "Bladder", "Energy", "Fun", "Social", "Hygiene", "Health" };
+            "Hunger", "Bladder", "Energy", "Fun", "Social", "Hygiene", "Health",
+            "HealthFood", "HealthHygiene", "HealthBullying" };
 
         /// <summary>The pet's clip while it is stroked.</summary>
         public const string PETTED_CLIP = "Petted";
@@ -97,6 +98,27 @@ namespace Host
                 .AddAtomAction(new StayUntilPetterIsDone())
                 .AddAtomAction(new StopPetAnimation())
                 .AddAtomAction(new ChangePetViewToSit());
+            return domain;
+        }
+
+        /// <summary>
+        /// The students' stroking of the pet, ahead of their break: out of class, one who is in
+        /// the pet's zone while nobody strokes it walks to the pet's tile and strokes it for a
+        /// while (the pet lies still until the action ends).
+        /// </summary>
+        public static GoapDomain AddPetterActions(GoapDomain domain)
+        {
+            domain.AddConditionResolver("IsSameZoneAsPet", new IsSameZoneAsPet());
+            domain.AddConditionResolver("IsPetHasPetter", new IsPetHasPetter());
+            domain.AddAction("PlayWithPet")
+                .AddPrecondition("IsClassTime", false)
+                .AddPrecondition("IsSameZoneAsPet", true)
+                .AddPrecondition("IsPetHasPetter", false)
+                .AddEffect(StudentsScene.STUDENT_GOAL, true)
+                .AddAtomAction(new GetPetTilePosition { result = new NamedIntVector2("PetTile", null) })
+                .AddAtomAction(new MoveToTile { target = new NamedIntVector2("PetTile", null) })
+                .AddAtomAction(new StartPlayPet())
+                .AddAtomAction(new Idle { duration = new NamedFloat("duration", StaffScene.IDLE_DURATION) });
             return domain;
         }
 

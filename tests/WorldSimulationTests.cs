@@ -234,5 +234,42 @@ namespace Game.Tests
             Engine.RunFor(1.2f);
             Assert.False(texture);
         }
+
+        [Fact]
+        public void StudentsWalkingTheLawnWearItNotTheFloorAndItRecoversDaysLater()
+        {
+            PassSplash();
+            NewGame();
+            // A floored classroom far from the entrance: its students walk there over the lawn.
+            for (int x = 20; x <= 25; x++)
+            {
+                for (int y = 20; y <= 25; y++)
+                {
+                    Host.Program.Execute($"object ConcreteTile {x} {y}");
+                }
+            }
+            foreach (string line in new[] { "zone ClassroomZone 20 20 25 25", "object StudentChair 20 20", "object StudentChair 21 20", "object OfficeTable 20 23",
+                "object Chalkboard 20 25", "AddStudents 1 2", "signal START_SCHOOL_YEAR", "period Math 6 16 22 22" })
+            {
+                Host.Program.Execute(line);
+            }
+            Time.fixedStep = 1f;
+            Engine.RunFor(60f * 7);
+            int worn = UnpavedCount;
+            Assert.True(worn > 100);
+            var map = Unity.Entities.World.DefaultGameObjectInjectionWorld.GetOrCreateSystem<UnpavedGroundManagerSystem>().Map;
+            for (int x = 20; x <= 25; x++)
+            {
+                for (int y = 20; y <= 25; y++)
+                {
+                    Assert.False(map.ContainsKey(new int2(x, y)));
+                }
+            }
+            // Four days later (a game minute a second), in class all day, what they walked has recovered.
+            Time.fixedStep = 60f;
+            Engine.RunFor(60f * 24 * 4);
+            Time.fixedStep = Host.Program.STEP;
+            Assert.True(UnpavedCount < worn);
+        }
     }
 }
