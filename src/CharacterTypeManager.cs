@@ -48,6 +48,18 @@ namespace Game
         }
 
         /// <summary>
+        /// A load starts without the running game's characters: each is taken off the lot at once.
+        /// </summary>
+        public override void Load()
+        {
+            for (int i = characters.Count - 1; i >= 0; i--)
+            {
+                (characters[i] as Common.IRecyclable)?.Recycle();
+            }
+            characters.Clear();
+        }
+
+        /// <summary>
         /// Saves each character, which writes its own element, named after its kind, for the
         /// kind's manager to read back.
         /// </summary>

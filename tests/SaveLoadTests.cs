@@ -258,5 +258,32 @@ namespace Game.Tests
             Assert.Equal(Host.GameScene.STARTING_FUNDS + 300, GameQueries.GET_FUNDS.Execute());
             Assert.True(GameQueries.IS_WORKSHOP_SAVE_FILE.Execute());
         }
+    
+
+        /// <summary>Saves the game and loads the save back into it through the load panel.</summary>
+        private static void SaveAndLoadIntoTheRunningGame()
+        {
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+        }
+
+        [Fact]
+        public void ALoadIntoARunningGameReplacesItsAccountantsLawyersAndPet()
+        {
+            NewGame();
+            Execute("zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
+                "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
+                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing",
+                "zone GarbageZone 60 10 61 11", "wait 6");
+            (int cashflow, int pets) = (GameQueries.GET_DAILY_CASHFLOW.Execute(), Find<PetsManager>().CharacterCount);
+            Assert.NotEqual(0, pets);
+
+            SaveAndLoadIntoTheRunningGame();
+            Execute("wait 6");
+            Assert.Equal((1, 1, pets, cashflow), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute(),
+                Find<PetsManager>().CharacterCount, GameQueries.GET_DAILY_CASHFLOW.Execute()));
+            Assert.Single(Engine.FindObjectsOfType<Accountant>());
+        }
     }
 }
