@@ -21,6 +21,12 @@ namespace Game
 
         private readonly HashSet<DirtData> dirts = new HashSet<DirtData>();
 
+        /// <summary>
+        /// The loaded dirt of each tile whose dirt is not placed yet: the save is read before the
+        /// objects are.
+        /// </summary>
+        private readonly Dictionary<IntVector2, int> loaded = new Dictionary<IntVector2, int>();
+
         protected override void Awake()
         {
             base.Awake();
@@ -54,6 +60,10 @@ namespace Game
                 var dirt = new DirtData();
                 objectData.AddComponent(dirt);
                 dirts.Add(dirt);
+                if (loaded.Remove(objectData.MinPos, out int value))
+                {
+                    dirt.DirtValue = value;
+                }
             }
         }
 
@@ -95,14 +105,18 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// Runs before the objects are loaded: each tile's dirt keeps its value as it is placed
+        /// again.
+        /// </summary>
         public override void Deserialize(SimpleXmlNode node)
         {
+            loaded.Clear();
             foreach (SimpleXmlNode child in node.Children)
             {
                 if (child.TagName == DIRT)
                 {
-                    var position = new IntVector2(child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y"));
-                    AddDirt(new AddDirtParameters(position, Maybe<int>.Nothing, new Maybe<int>(child.GetAttributeAsInt("Value")), true));
+                    loaded[new IntVector2(child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y"))] = child.GetAttributeAsInt("Value");
                 }
             }
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using Common.Math;
 using Common.Signal;
 using Common.Xml;
 
@@ -15,6 +16,12 @@ namespace Game
         private const string CONTAINER = "Container";
 
         private readonly List<T> containers = new List<T>();
+
+        /// <summary>
+        /// The loaded content of each container (by its tile) that is not placed yet: the save is
+        /// read before the objects are.
+        /// </summary>
+        private readonly Dictionary<IntVector2, int> loaded = new Dictionary<IntVector2, int>();
 
         protected abstract string ItemId { get; }
 
@@ -33,6 +40,10 @@ namespace Game
                 var container = new T();
                 objectData.AddComponent(container);
                 containers.Add(container);
+                if (loaded.Remove(objectData.MinPos, out int content))
+                {
+                    container.Content = content;
+                }
                 Dispatch(GameSignals.INSTANCE_ADDED, container);
             }
         }
@@ -66,17 +77,17 @@ namespace Game
         }
 
         /// <summary>
-        /// Runs after the objects are loaded: each saved content goes to the container at its tile.
+        /// Runs before the objects are loaded: each container keeps its content as it is placed
+        /// again.
         /// </summary>
         public override void Deserialize(SimpleXmlNode node)
         {
+            loaded.Clear();
             foreach (SimpleXmlNode child in node.Children)
             {
-                T container = TileUtils.ResolveTile(child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y"))?
-                    .GetItem(TileLayers.OBJECTS)?.ObjectData.GetComponent<T>();
-                if (child.TagName == CONTAINER && container != null)
+                if (child.TagName == CONTAINER)
                 {
-                    container.Content = child.GetAttributeAsInt("Content");
+                    loaded[new IntVector2(child.GetAttributeAsInt("X"), child.GetAttributeAsInt("Y"))] = child.GetAttributeAsInt("Content");
                 }
             }
         }

@@ -276,10 +276,14 @@ namespace Game.Tests
 
             SimpleXmlNode dirt = Save(Find<DirtManager>());
             SimpleXmlNode dumpsters = Save(Find<TrashDumpsterManager>());
+            SimpleXmlNode objects = Save(Find<ObjectsManager>());
             AddDirt(5, 5, Maybe<int>.Nothing, new Maybe<int>(7), true);
             TileUtils.ResolveTile(10, 6).GetItem("Objects").ObjectData.GetComponent<TrashDumpster>().Content = 0;
+            // Read back in the load's order: the dirt and the dumpsters before the objects, which are placed again.
             Find<DirtManager>().Deserialize(dirt);
             Find<TrashDumpsterManager>().Deserialize(dumpsters);
+            Find<ObjectsManager>().Load();
+            Find<ObjectsManager>().Deserialize(objects);
             Assert.Equal(100, DirtAt(5, 5));
             Assert.Equal(0.4f, TileUtils.ResolveTile(10, 6).GetItem("Objects").ObjectData.GetComponent<TrashDumpster>().GetFullnessRatio());
         }

@@ -285,5 +285,21 @@ namespace Game.Tests
                 Find<PetsManager>().CharacterCount, GameQueries.GET_DAILY_CASHFLOW.Execute()));
             Assert.Single(Engine.FindObjectsOfType<Accountant>());
         }
+
+        [Fact]
+        public void TheDirtOnATileAndTheTrashInACanAndADumpsterSurviveALoad()
+        {
+            NewGame();
+            Execute("object ConcreteTile 20 20", "mode AddDirt", "drag 20 20 20 20", "mode Nothing", "object TrashCan 25 25",
+                "zone GarbageZone 60 10 62 12", "object TrashDumpster 60 10");
+            TrashContainer Container(int x, int y) => TileUtils.ResolveTile(x, y).GetItem(TileLayers.OBJECTS).ObjectData.GetComponent<TrashContainer>();
+            Container(25, 25).Content = 3;
+            Container(60, 10).Content = 40;
+
+            SaveAndLoadIntoTheRunningGame();
+            Execute("mouse 20 21", "mouse 20 20");
+            Assert.Equal("(20, 20); Dirt: 100)", Get<Text>(Find<PointerDebugDisplay>(), "label").text);
+            Assert.Equal((1, 3, 40), (GameQueries.GET_DIRT_COUNT.Execute(), Container(25, 25).Content, Container(60, 10).Content));
+        }
     }
 }
