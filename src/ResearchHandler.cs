@@ -1,15 +1,20 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Signal;
+using Common.Xml;
 
 namespace Game
 {
     /// <summary>
-    /// Which research is completed. Research that is not completed is locked.
+    /// Which research is completed. Research that is not completed is locked. The completed
+    /// research is saved with the game.
     /// </summary>
     public class ResearchHandler : SignalHandlerAcademiaComponent
     {
         private const string RESEARCH_CATEGORY = "ResearchCategory";
+
+        private const string RESEARCH = "Research";
 
         public static readonly Query<string, Research> GET_RESEARCH = new Query<string, Research>();
 
@@ -32,6 +37,35 @@ namespace Game
         private static string Category(ISignalParameters parameters)
         {
             return (string)parameters.GetParameter(RESEARCH_CATEGORY);
+        }
+
+        /// <summary>
+        /// A load starts with no research completed but the save's.
+        /// </summary>
+        public override void Load()
+        {
+            completed.Clear();
+        }
+
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (string category in completed)
+            {
+                writer.WriteStartElement(RESEARCH);
+                writer.WriteAttributeString("Category", category);
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                if (child.TagName == RESEARCH)
+                {
+                    completed.Add(child.GetAttribute("Category"));
+                }
+            }
         }
     }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -108,6 +110,55 @@ namespace Game
                 }
                 return best.SubjectId;
             }
+        }
+
+        /// <summary>
+        /// Writes it into the element being written: its names, gender, looks, degree, and the
+        /// trait and points in each subject given (a hired teacher's, as its training left them).
+        /// </summary>
+        public void Write(XmlWriter writer, TeacherTrait.Type trait, IEnumerable<TeacherAbility> abilityPoints)
+        {
+            var points = new List<string>();
+            foreach (TeacherAbility ability in abilityPoints)
+            {
+                points.Add(ability.SubjectId + ":" + ability.Points);
+            }
+            writer.WriteAttributeString("Name", Name ?? string.Empty);
+            writer.WriteAttributeString("FirstName", FirstName ?? string.Empty);
+            writer.WriteAttributeString("LastName", LastName ?? string.Empty);
+            writer.WriteAttributeString("Gender", Gender.Id);
+            writer.WriteAttributeString("IsUnique", IsUnique.ToString());
+            writer.WriteAttributeString("Parts", FaceId + ";" + HeadId + ";" + BodyId);
+            writer.WriteAttributeString("Degree", Degree.IntValue.ToString());
+            writer.WriteAttributeString("Trait", ((int)trait).ToString());
+            writer.WriteAttributeString("Abilities", string.Join(";", points));
+        }
+
+        /// <summary>
+        /// A teacher as Write wrote it.
+        /// </summary>
+        public static TeacherData Read(SimpleXmlNode node)
+        {
+            string[] parts = node.GetAttribute("Parts").Split(';');
+            var data = new TeacherData
+            {
+                Name = node.GetAttribute("Name") == string.Empty ? null : node.GetAttribute("Name"),
+                FirstName = node.GetAttribute("FirstName"),
+                LastName = node.GetAttribute("LastName"),
+                Gender = Gender.Convert(node.GetAttribute("Gender")),
+                IsUnique = node.GetAttributeAsBool("IsUnique"),
+                FaceId = parts[0],
+                HeadId = parts[1],
+                BodyId = parts[2],
+                Degree = TeacherDegree.Convert(node.GetAttributeAsInt("Degree")),
+                Trait = TeacherTrait.Convert((TeacherTrait.Type)node.GetAttributeAsInt("Trait")),
+            };
+            foreach (string ability in node.GetAttribute("Abilities").Split(';'))
+            {
+                string[] subjectAndPoints = ability.Split(':');
+                data.AddAbility(new TeacherAbility(subjectAndPoints[0], int.Parse(subjectAndPoints[1]), data.Degree));
+            }
+            return data;
         }
 
         /// <summary>

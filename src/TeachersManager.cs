@@ -254,26 +254,12 @@ namespace Game
         {
             foreach (Teacher teacher in Characters)
             {
-                TeacherData data = teacher.Data;
-                var abilities = new List<string>();
-                foreach (TeacherAbility ability in teacher.Abilities)
-                {
-                    abilities.Add(ability.SubjectId + ":" + ability.Points);
-                }
                 writer.WriteStartElement(TEACHER_PREFAB);
                 writer.WriteAttributeString("Id", teacher.Id.ToString());
                 writer.WriteAttributeString("X", teacher.transform.position.x.ToString(CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("Y", teacher.transform.position.y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("MoveSpeed", teacher.Character.MoveSpeed.ToString(CultureInfo.InvariantCulture));
-                writer.WriteAttributeString("Name", data.Name ?? string.Empty);
-                writer.WriteAttributeString("FirstName", data.FirstName ?? string.Empty);
-                writer.WriteAttributeString("LastName", data.LastName ?? string.Empty);
-                writer.WriteAttributeString("Gender", data.Gender.Id);
-                writer.WriteAttributeString("IsUnique", data.IsUnique.ToString());
-                writer.WriteAttributeString("Parts", data.FaceId + ";" + data.HeadId + ";" + data.BodyId);
-                writer.WriteAttributeString("Degree", data.Degree.IntValue.ToString());
-                writer.WriteAttributeString("Trait", ((int)teacher.Trait).ToString());
-                writer.WriteAttributeString("Abilities", string.Join(";", abilities));
+                teacher.Data.Write(writer, teacher.Trait, teacher.Abilities);
                 writer.WriteAttributeString("Department", teacher.AssignedDepartment);
                 teacher.GetRequiredComponent<TeacherTraining>().Serialize(writer);
                 writer.WriteEndElement();
@@ -284,25 +270,7 @@ namespace Game
         {
             foreach (SimpleXmlNode child in node.Children)
             {
-                string[] parts = child.GetAttribute("Parts").Split(';');
-                var data = new TeacherData
-                {
-                    Name = child.GetAttribute("Name") == string.Empty ? null : child.GetAttribute("Name"),
-                    FirstName = child.GetAttribute("FirstName"),
-                    LastName = child.GetAttribute("LastName"),
-                    Gender = Gender.Convert(child.GetAttribute("Gender")),
-                    IsUnique = child.GetAttributeAsBool("IsUnique"),
-                    FaceId = parts[0],
-                    HeadId = parts[1],
-                    BodyId = parts[2],
-                    Degree = TeacherDegree.Convert(child.GetAttributeAsInt("Degree")),
-                    Trait = TeacherTrait.Convert((TeacherTrait.Type)child.GetAttributeAsInt("Trait")),
-                };
-                foreach (string ability in child.GetAttribute("Abilities").Split(';'))
-                {
-                    string[] subjectAndPoints = ability.Split(':');
-                    data.AddAbility(new TeacherAbility(subjectAndPoints[0], int.Parse(subjectAndPoints[1]), data.Degree));
-                }
+                TeacherData data = TeacherData.Read(child);
                 int id = child.GetAttributeAsInt("Id");
                 idGenerator.SaveGenerated(id);
                 Teacher teacher = Create(id, data, new Vector3(child.GetAttributeAsFloat("X"), child.GetAttributeAsFloat("Y")), child.GetAttributeAsFloat("MoveSpeed"));

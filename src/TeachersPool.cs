@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Xml;
 using Common;
 using Common.Signal;
+using Common.Xml;
 using UnityEngine;
 
 namespace Game
@@ -8,10 +10,12 @@ namespace Game
     /// <summary>
     /// The candidates the school can hire as teachers: GENERATE_TEACHERS_FOR_HIRE makes new ones
     /// until there are as many as the hire panel shows, GENERATE_NEW_TEACHERS_FOR_HIRE replaces
-    /// them all. A hired candidate leaves the list.
+    /// them all. A hired candidate leaves the list. The candidates are saved with the game.
     /// </summary>
     public class TeachersPool : SignalHandlerAcademiaComponent
     {
+        private const string CANDIDATE = "Candidate";
+
         private static TeachersPool INSTANCE;
 
         [SerializeField]
@@ -59,6 +63,35 @@ namespace Game
             while (available.Count < candidateCount)
             {
                 available.Add(TeacherData.CreateRandom());
+            }
+        }
+
+        /// <summary>
+        /// A load starts without the running game's candidates.
+        /// </summary>
+        public override void Load()
+        {
+            available.Clear();
+        }
+
+        public override void Serialize(XmlWriter writer)
+        {
+            foreach (TeacherData data in available)
+            {
+                writer.WriteStartElement(CANDIDATE);
+                data.Write(writer, data.Trait.TraitType, data.Abilities);
+                writer.WriteEndElement();
+            }
+        }
+
+        public override void Deserialize(SimpleXmlNode node)
+        {
+            foreach (SimpleXmlNode child in node.Children)
+            {
+                if (child.TagName == CANDIDATE)
+                {
+                    available.Add(TeacherData.Read(child));
+                }
             }
         }
     }

@@ -301,5 +301,23 @@ namespace Game.Tests
             Assert.Equal("(20, 20); Dirt: 100)", Get<Text>(Find<PointerDebugDisplay>(), "label").text);
             Assert.Equal((1, 3, 40), (GameQueries.GET_DIRT_COUNT.Execute(), Container(25, 25).Content, Container(60, 10).Content));
         }
+
+        [Fact]
+        public void TheCompletedResearchAndTheTeacherCandidatesComeBackWithASave()
+        {
+            Execute("CompleteResearch \"StudentLimitLevel2\"", "mode OpenHireTeacher", "click HireTeacherPanelHandler.FindMore", "mode Nothing");
+            Assert.Equal(200, GameQueries.GET_POPULATION_CAP.Execute());
+            string[] candidates = TeachersPool.GetAvailableTeachers().Select(t => t.FullName + " " + t.Degree.IntValue + " " + t.Abilities[0].Points).ToArray();
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+
+            LoadScene();
+            PassSplash();
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+            Assert.Equal(200, GameQueries.GET_POPULATION_CAP.Execute());
+            Assert.Equal(candidates, TeachersPool.GetAvailableTeachers().Select(t => t.FullName + " " + t.Degree.IntValue + " " + t.Abilities[0].Points));
+            Execute("mode OpenHireTeacher");
+            Assert.Equal(TeachersPool.GetAvailableTeachers()[0].FullName, GameObject.Find("TeacherCandidate1Name").GetComponent<Text>().text);
+        }
     }
 }
