@@ -178,7 +178,9 @@ namespace Game
         private void OnDeserializationDone(ISignalParameters parameters)
         {
             // The FSM starts only once saved state is loaded, so a notify signal before that has
-            // no running state to act on.
+            // no running state to act on. A trip of the game loaded over is called off with the
+            // students it was to take.
+            ambulanceStudentsToReplan.Clear();
             fsm.Start("WaitForAmbulanceCall");
         }
 

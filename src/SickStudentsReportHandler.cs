@@ -143,6 +143,9 @@ namespace Game
         private void OnDeserializationDone(ISignalParameters parameters)
         {
             ambulanceStudents = 0;
+            // The ambulance waits for a call again once a game is loaded.
+            calledAmbulance = false;
+            UpdateCallAmbulanceButtonState();
         }
 
         private void RemoveFromSickList(CharacterParameter parameter)

@@ -319,5 +319,39 @@ namespace Game.Tests
             Execute("mode OpenHireTeacher");
             Assert.Equal(TeachersPool.GetAvailableTeachers()[0].FullName, GameObject.Find("TeacherCandidate1Name").GetComponent<Text>().text);
         }
+
+        [Fact]
+        public void AfterALoadIntoAGameWhoseAmbulanceIsOutItTakesTheSickHomeAndLeaves()
+        {
+            NewGame();
+            Execute("zone ClassroomZone 150 8 155 13", "object StudentChair 150 8", "object StudentChair 151 8", "object OfficeTable 150 11",
+                "object Chalkboard 150 13", "AddStudents 1 2");
+            Time.fixedStep = 1f;
+            while (GameQueries.GET_HOUR.Execute() != 9)
+            {
+                Engine.Frame();
+            }
+            Time.fixedStep = Host.Program.STEP;
+            foreach (Student student in Engine.FindObjectsOfType<Student>())
+            {
+                student.Health.TriggerSickness();
+            }
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+            string[] callTheAmbulance = { "signal OPEN_CLINIC_REPORT", "signal OPEN_AMBULANCE_PANEL", "type SickStudentsReportHandler 2", "click SickStudentsReportHandler.CallAmbulance" };
+            Execute(callTheAmbulance);
+            Execute("wait 8");
+            Assert.True(GameQueries.IS_AMBULANCE_PARKED.Execute());
+
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+            var report = Find<SickStudentsReportHandler>();
+            var left = Record(GameSignals.AMBULANCE_LEFT);
+            Execute("signal OPEN_CLINIC_REPORT");
+            Assert.True(Get<Button>(report, "openCallAmbulanceButton").interactable);
+            Execute(callTheAmbulance);
+            Engine.RunFor(60f);
+            Assert.Equal(("2", "0"), (Get<Text>(report, "sickAtHomeCount").text, Get<Text>(report, "sickInSchoolCount").text));
+            Assert.Single(left);
+        }
     }
 }
