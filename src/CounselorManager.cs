@@ -120,6 +120,21 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// The running game's counselors leave with their session rows before the save's come.
+        /// </summary>
+        public override void Load()
+        {
+            foreach (Counselor counselor in Characters)
+            {
+                Signal removed = GameSignals.MANAGED_CHARACTER_REMOVED;
+                removed.ClearParameters();
+                removed.AddParameter("ManagedCharacter", counselor.gameObject);
+                removed.Dispatch();
+            }
+            base.Load();
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             foreach (Counselor counselor in Characters)

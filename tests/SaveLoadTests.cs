@@ -274,7 +274,8 @@ namespace Game.Tests
             NewGame();
             Execute("zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
                 "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
-                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode Nothing",
+                "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11", "CompleteResearch \"Counseling\"",
+                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode HireCounselor", "drag 71 11 71 11", "mode Nothing",
                 "zone GarbageZone 60 10 61 11", "wait 6");
             (int cashflow, int pets) = (GameQueries.GET_DAILY_CASHFLOW.Execute(), Find<PetsManager>().CharacterCount);
             Assert.NotEqual(0, pets);
@@ -284,6 +285,9 @@ namespace Game.Tests
             Assert.Equal((1, 1, pets, cashflow), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute(),
                 Find<PetsManager>().CharacterCount, GameQueries.GET_DAILY_CASHFLOW.Execute()));
             Assert.Single(Engine.FindObjectsOfType<Accountant>());
+            // A counselor's session row in the delinquency report.
+            Transform rows = Get<Transform>(Find<CounselorSessionDisplay>(), "contentRoot");
+            Assert.Equal((1, 1), (GameQueries.GET_COUNSELOR_COUNT.Execute(), Enumerable.Range(0, rows.childCount).Count(i => rows.GetChild(i).gameObject.activeSelf)));
         }
 
         [Fact]
