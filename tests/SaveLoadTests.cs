@@ -292,5 +292,104 @@ namespace Game.Tests
             Assert.False(File.Exists(SavesFolder + "/Old.xml"));
             Assert.Null(GameObject.Find("PersistenceItemRow"));
         }
+    
+
+        /// <summary>Saves the game and loads the save back into it through the load panel.</summary>
+        private static void SaveAndLoadIntoTheRunningGame()
+        {
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+        }
+
+        [Fact]
+        public void ALoadIntoARunningGameReplacesItsAccountantsLawyersAndPet()
+        {
+            NewGame();
+            Execute("zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
+                "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
+                "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11", "CompleteResearch \"Counseling\"",
+                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode HireCounselor", "drag 71 11 71 11", "mode Nothing",
+                "zone GarbageZone 60 10 61 11", "wait 6");
+            (int cashflow, int pets) = (GameQueries.GET_DAILY_CASHFLOW.Execute(), Find<PetsManager>().CharacterCount);
+            Assert.NotEqual(0, pets);
+
+            SaveAndLoadIntoTheRunningGame();
+            Execute("wait 6");
+            Assert.Equal((1, 1, pets, cashflow), (GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute(),
+                Find<PetsManager>().CharacterCount, GameQueries.GET_DAILY_CASHFLOW.Execute()));
+            Assert.Single(Engine.FindObjectsOfType<Accountant>());
+            // A counselor's session row in the delinquency report.
+            Transform rows = Get<Transform>(Find<CounselorSessionDisplay>(), "contentRoot");
+            Assert.Equal((1, 1), (GameQueries.GET_COUNSELOR_COUNT.Execute(), Enumerable.Range(0, rows.childCount).Count(i => rows.GetChild(i).gameObject.activeSelf)));
+        }
+
+        [Fact]
+        public void TheDirtOnATileAndTheTrashInACanAndADumpsterSurviveALoad()
+        {
+            NewGame();
+            Execute("object ConcreteTile 20 20", "mode AddDirt", "drag 20 20 20 20", "mode Nothing", "object TrashCan 25 25",
+                "zone GarbageZone 60 10 62 12", "object TrashDumpster 60 10");
+            TrashContainer Container(int x, int y) => TileUtils.ResolveTile(x, y).GetItem(TileLayers.OBJECTS).ObjectData.GetComponent<TrashContainer>();
+            Container(25, 25).Content = 3;
+            Container(60, 10).Content = 40;
+
+            SaveAndLoadIntoTheRunningGame();
+            Execute("mouse 20 21", "mouse 20 20");
+            Assert.Equal("(20, 20); Dirt: 100)", Get<Text>(Find<PointerDebugDisplay>(), "label").text);
+            Assert.Equal((1, 3, 40), (GameQueries.GET_DIRT_COUNT.Execute(), Container(25, 25).Content, Container(60, 10).Content));
+        }
+
+        [Fact]
+        public void TheCompletedResearchAndTheTeacherCandidatesComeBackWithASave()
+        {
+            Execute("CompleteResearch \"StudentLimitLevel2\"", "mode OpenHireTeacher", "click HireTeacherPanelHandler.FindMore", "mode Nothing");
+            Assert.Equal(200, GameQueries.GET_POPULATION_CAP.Execute());
+            string[] candidates = TeachersPool.GetAvailableTeachers().Select(t => t.FullName + " " + t.Degree.IntValue + " " + t.Abilities[0].Points).ToArray();
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+
+            LoadScene();
+            PassSplash();
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+            Assert.Equal(200, GameQueries.GET_POPULATION_CAP.Execute());
+            Assert.Equal(candidates, TeachersPool.GetAvailableTeachers().Select(t => t.FullName + " " + t.Degree.IntValue + " " + t.Abilities[0].Points));
+            Execute("mode OpenHireTeacher");
+            Assert.Equal(TeachersPool.GetAvailableTeachers()[0].FullName, GameObject.Find("TeacherCandidate1Name").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void AfterALoadIntoAGameWhoseAmbulanceIsOutItTakesTheSickHomeAndLeaves()
+        {
+            NewGame();
+            Execute("zone ClassroomZone 150 8 155 13", "object StudentChair 150 8", "object StudentChair 151 8", "object OfficeTable 150 11",
+                "object Chalkboard 150 13", "AddStudents 1 2");
+            Time.fixedStep = 1f;
+            while (GameQueries.GET_HOUR.Execute() != 9)
+            {
+                Engine.Frame();
+            }
+            Time.fixedStep = Host.Program.STEP;
+            foreach (Student student in Engine.FindObjectsOfType<Student>())
+            {
+                student.Health.TriggerSickness();
+            }
+            Dispatch(GameSignals.PROCESS_SAVE, "Name", "School");
+            string[] callTheAmbulance = { "signal OPEN_CLINIC_REPORT", "signal OPEN_AMBULANCE_PANEL", "type SickStudentsReportHandler 2", "click SickStudentsReportHandler.CallAmbulance" };
+            Execute(callTheAmbulance);
+            Execute("wait 8");
+            Assert.True(GameQueries.IS_AMBULANCE_PARKED.Execute());
+
+            Execute("signal OPEN_LOAD_PANEL", "choose PersistenceItemRow 1", "click LoadPanelHandler.DoLoad");
+            RunLoad();
+            var report = Find<SickStudentsReportHandler>();
+            var left = Record(GameSignals.AMBULANCE_LEFT);
+            Execute("signal OPEN_CLINIC_REPORT");
+            Assert.True(Get<Button>(report, "openCallAmbulanceButton").interactable);
+            Execute(callTheAmbulance);
+            Engine.RunFor(60f);
+            Assert.Equal(("2", "0"), (Get<Text>(report, "sickAtHomeCount").text, Get<Text>(report, "sickInSchoolCount").text));
+            Assert.Single(left);
+        }
     }
 }
