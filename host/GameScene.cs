@@ -77,6 +77,7 @@ namespace Host
             LoadTitle();
             LoadModsAndLanguages();
             LoadGame();
+            NewSchoolScene.Load();
             LoadAchievements();
             PersistenceScene.Load();
         }
@@ -418,6 +419,7 @@ namespace Host
 
             var managers = Scene.Create("Managers");
             Scene.Add<GameLoadTimer>(managers);
+            Scene.Add<StartupLoadingHandler>(managers);
             Scene.Add<ConsoleCommandsInstaller>(managers);
 
             foreach (var go in new[] { splash, loading, title, calendar, fade, managers, LoadHelp(), LoadCredits(), LoadUserReport(), TutorialScene.LoadMenu() })

@@ -23,7 +23,7 @@ namespace Host
     ///   query NAME                 prints what a parameterless game query answers (what the HUD shows)
     ///   zone TYPE X1 Y1 X2 Y2      a drag of the zone tool: creates a zone of that type over the tiles
     ///   object ITEM X Y            a click of the object tool: places the object on tile (X, Y)
-    ///   type COMPONENT TEXT        types the text into the input field of that component's panel
+    ///   type COMPONENT TEXT        types the text into the input field of that component's panel (or the field of that object name)
     ///   show COMPONENT             prints the labels, fields and pictures of that component's panel (what the screen shows)
     ///   choose COMPONENT N         a click on the toggle of the list's N-th row (from 1) of that component
     ///   select OBJECT              a click on the character of that name: its context panel (a student's profile) opens
@@ -144,7 +144,7 @@ namespace Host
                     break;
                 case "type":
                     string[] typeWords = argument.Split(' ', 2);
-                    InputField input = FindComponent(Scene.ResolveType(typeWords[0]))?.GetComponentInChildren<InputField>();
+                    InputField input = GameObject.Find(typeWords[0])?.GetComponent<InputField>() ?? FindComponent(Scene.ResolveType(typeWords[0]))?.GetComponentInChildren<InputField>();
                     if (input == null)
                     {
                         Debug.Log("No input field in " + typeWords[0]);

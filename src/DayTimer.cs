@@ -42,7 +42,10 @@ namespace Game
         private int hour;
         private int day = 1;
         private int totalDays = 1;
-        private int year = 1;
+        /// <summary>
+        /// Year 0 is the new school before its first school year.
+        /// </summary>
+        private int year;
 
         public int Minutes => minutes;
 
@@ -159,11 +162,13 @@ namespace Game
         }
 
         /// <summary>
-        /// The build phase ends: the school year begins with day 1 on the next morning.
+        /// The build phase ends: the school year begins with day 1 on the next morning. A new
+        /// school's first school year is year 1.
         /// </summary>
         private void StartSchoolYear(ISignalParameters parameters)
         {
             schoolStarted = true;
+            year = Mathf.Max(year, 1);
             day = 0;
             GameSignals.REQUEST_SCENE_TRANSITION.Dispatch(new TransitionParameter(GoToNextDay, GameSignals.SCHOOL_YEAR_STARTED.Dispatch, true));
         }

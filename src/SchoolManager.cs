@@ -87,6 +87,7 @@ namespace Game
             writer.WriteAttributeString("Funds", funds.ToString());
             writer.WriteAttributeString("Prestige", prestige.ToString());
             writer.WriteAttributeString("Name", schoolData.Name);
+            writer.WriteAttributeString("Motto", schoolData.Motto);
             writer.WriteAttributeString("SandboxMode", schoolData.SandboxMode.ToString());
             writer.WriteAttributeString("PetDataId", schoolData.PetDataId ?? string.Empty);
         }
@@ -96,6 +97,7 @@ namespace Game
             funds = node.GetAttributeAsInt("Funds");
             prestige = node.GetAttributeAsInt("Prestige");
             schoolData.Name = node.GetAttribute("Name");
+            schoolData.Motto = node.GetAttribute("Motto");
             schoolData.SandboxMode = node.GetAttributeAsBool("SandboxMode");
             string petDataId = node.GetAttribute("PetDataId");
             schoolData.PetDataId = string.IsNullOrEmpty(petDataId) ? null : petDataId;

@@ -156,10 +156,11 @@ namespace Game.Tests
             Engine.Frame();
             Assert.DoesNotContain("Search time:", Output);
 
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            NewGame();
+            int loaded = Output.Length;
             Engine.Frame();
             Engine.Frame();
-            Assert.Equal(2, Output.Split(Environment.NewLine).Count(line => line.StartsWith("Search time:") && line.EndsWith(" milliseconds")));
+            Assert.Equal(2, Output.Substring(loaded).Split(Environment.NewLine).Count(line => line.StartsWith("Search time:") && line.EndsWith(" milliseconds")));
             Assert.True(Get<JumpPointSearchResolution>(benchmark, "jps").Path.Reachable);
             Assert.Equal(new IntVector2(144, 17), Get<JumpPointSearchResolution>(benchmark, "jps").Path.Destination.Position);
             var resolution = Get<Common.SimpleList<JumpPointSearchResolution>>(blockFrame, "resolutions")[0];

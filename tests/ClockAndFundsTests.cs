@@ -144,15 +144,14 @@ namespace Game.Tests
         [Fact]
         public void LightMapTintsByHourOnceTheSchoolIsLoaded()
         {
-            Engine.Frame();
+            NewGame();
             var lightMap = Find<LightMapHandler>();
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
             AssertNear(TimeColor(1), Tint(lightMap));
             var texture = (Texture2D)Get<Material>(lightMap, "material").GetTexture("_TileTex");
             Assert.Equal(Host.GameScene.LOT_COLUMNS, texture.width);
             Assert.Equal(Host.GameScene.LOT_ROWS, Get<SpriteRenderer>(lightMap, "spriteHolder").sprite.texture.height);
 
-            RunMinutes(3 * 60);
+            RunMinutes(3 * 60 - GameQueries.GET_MINUTES.Execute());
             AssertNear(Color.Lerp(TimeColor(1), TimeColor(2), 0.5f), Tint(lightMap));
 
             GameSignals.PLAY_FORWARD.Dispatch();
@@ -170,11 +169,14 @@ namespace Game.Tests
         [Fact]
         public void LightMapFindsTheLastBandOnALoadAtNight()
         {
-            Engine.Frame();
+            NewGame();
             var lightMap = Find<LightMapHandler>();
             RunMinutes(15 * 60);
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
-            AssertNear(Color.Lerp(TimeColor(3), TimeColor(4), 0.5f), Tint(lightMap));
+            // The tint as the load leaves it.
+            Color tint = default;
+            GameSignals.DESERIALIZATION_DONE.AddListener(_ => tint = Tint(lightMap));
+            SaveAndLoad();
+            AssertNear(Color.Lerp(TimeColor(3), TimeColor(4), 0.5f), tint);
         }
 
         [Fact]
@@ -430,21 +432,21 @@ namespace Game.Tests
         [Fact]
         public void PrincipalToggleNeedsAUsableOfficeAndAPrincipal()
         {
-            Engine.Frame();
+            NewGame();
             var toggle = Get<Toggle>(Find<MainHudButtonHandler>(), "toggle");
             CompleteGrant("PrincipalsOffice");
             int notifications = NotificationManager.Notifications.Count;
 
-            // Before a load is done, an office that cannot be used disables the toggle silently.
+            // An office that cannot be used disables the toggle, and the player is told.
             Dispatch(GameSignals.CREATE_ZONE, "ZoneType", "OfficeZone", "MinTilePosition", new IntVector2(14, 14), "MaxTilePosition", new IntVector2(10, 10));
             Assert.False(toggle.interactable);
-            Assert.Equal(notifications, NotificationManager.Notifications.Count);
+            Assert.Equal(notifications + 1, NotificationManager.Notifications.Count);
 
             foreach (string item in new[] { "AdminTable", "Fax", "FileCabinet" })
             {
                 Dispatch(GameSignals.FORCE_ADD_OBJECT, "TileItemStaticData", TileUtils.ResolveStaticData(item), "MinTilePosition", new IntVector2(11, 12), "Orientation", null);
             }
-            Zone office = ZoneUtils.GetZoneWithId("OfficeZone", 1);
+            Zone office = TileUtils.ResolveTileGrid().GetTile(12, 12).Zone;
             Assert.True(office.IsUsable);
             Assert.False(toggle.interactable);
 
@@ -453,7 +455,6 @@ namespace Game.Tests
             Assert.Equal(1, GameQueries.GET_PRINCIPAL_COUNT.Execute());
 
             // Taking an office object away makes the office unusable again.
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
             Dispatch(GameSignals.REMOVE_OBJECT, "ObjectData", office.GetObjects("Fax")[0]);
             Assert.False(toggle.interactable);
             Assert.Equal("The principal's office is not usable.", NotificationManager.Notifications.Last().text);
@@ -462,7 +463,7 @@ namespace Game.Tests
             Assert.True(toggle.interactable);
             GameSignals.REMOVE_ZONE.Dispatch(new ZoneDetailsParameter(office.Id, office.Type));
             Assert.False(toggle.interactable);
-            Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", 1));
+            Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", office.Id));
         }
     }
 }

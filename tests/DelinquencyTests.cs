@@ -15,8 +15,7 @@ namespace Game.Tests
     {
         public DelinquencyTests()
         {
-            PassSplash();
-            Execute("signal NEW_GAME_LOADED");
+            NewGame();
         }
 
         private static void Execute(params string[] lines)
@@ -128,7 +127,7 @@ namespace Game.Tests
             Execute("AddStudents 1 4", "signal START_SCHOOL_YEAR");
             RunMinutes(5);
             int prestige = GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute();
-            Execute("signal DESERIALIZATION_DONE", "ForceDropOut");
+            Execute("ForceDropOut");
             RunMinutes(2);
             Assert.Equal(prestige - 2, GameQueries.GET_CURRENT_PRESTIGE_VALUE.Execute());
             Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
@@ -149,7 +148,7 @@ namespace Game.Tests
                 student.Needs.GetNeedAt(SatisfactionNeedType.FUN.Id).Value = 0f;
             }
             RunMinutes(60 * 9);
-            Execute("signal DESERIALIZATION_DONE", "signal OPEN_SATISFACTION_REPORT");
+            Execute("signal OPEN_SATISFACTION_REPORT");
             // Four students, five in a hundred of them and one more may leave a day.
             Assert.Equal(1, GameQueries.GET_DROPPED_OUT_FRESHMEN_COUNT.Execute());
             Assert.Contains("Unhappy with fun 3", Rows("UnhappyThoughts"));
@@ -160,9 +159,7 @@ namespace Game.Tests
         {
             // Students in school all day, on a free period.
             Execute("AddStudents 1 6", "signal START_SCHOOL_YEAR", "zone CommonAreaZone 30 30 34 34");
-            RunMinutes(5);
-            Execute("signal DESERIALIZATION_DONE");
-            RunMinutes(1);
+            RunMinutes(6);
             Execute("period Recess 6 16 31 31");
             var actors = Engine.FindObjectsOfType<StudentRelationshipActorComponent>();
             RunMinutes(60);

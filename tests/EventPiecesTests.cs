@@ -220,7 +220,7 @@ namespace Game.Tests
             var button = Find<StaffBuildSelector>();
             GameObject portrait = Get<CharacterUiPortrait>(button, "characterUiPortrait").gameObject;
             Assert.False(portrait.activeSelf);
-            Execute("signal NEW_GAME_LOADED");
+            NewGame();
             Assert.True(portrait.activeSelf);
             Assert.Equal(new[] { "PrincipalMaleBodyDown", "TeacherMaleHeadDown", "GenericMaleFaceDown" }, Sprites(portrait));
             Execute("click SpecialPrincipalHandler.SelectNext");

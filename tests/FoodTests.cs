@@ -138,7 +138,7 @@ namespace Game.Tests
         [Fact]
         public void TheDeliveryPanelCountsTheCratesAndTheirCostAtTheKitchensQualitiesAsTheyCome()
         {
-            Run("signal DESERIALIZATION_DONE");
+            NewGame();
             Zone kitchen = CreateZone("KitchenZone", 10, 10, 13, 13);
             Run("object Refrigerator 10 10");
             Run("object Refrigerator 12 10");
@@ -199,20 +199,12 @@ namespace Game.Tests
         [Fact]
         public void AKitchensFoodQualityIsSavedAndComesBackWithTheLoad()
         {
+            NewGame();
             Zone kitchen = CreateZone("KitchenZone", 10, 10, 13, 13);
             KitchenZoneManager.GET_KITCHEN.Execute(kitchen).SetFoodQuality(FoodQuality.SUPERIOR);
-            var manager = Find<KitchenZoneManager>();
-            var text = new StringWriter();
-            using (var writer = XmlWriter.Create(text))
-            {
-                writer.WriteStartElement("KitchenManager");
-                manager.Serialize(writer);
-                writer.WriteEndElement();
-            }
 
-            KitchenZoneManager.GET_KITCHEN.Execute(kitchen).SetFoodQuality(FoodQuality.BASIC);
-            manager.Deserialize(SimpleXmlReader.Read(text.ToString()).Children[0]);
-            Run("signal DESERIALIZATION_DONE");
+            SaveAndLoad(() => KitchenZoneManager.GET_KITCHEN.Execute(kitchen).SetFoodQuality(FoodQuality.BASIC));
+            kitchen = TileUtils.ResolveTileGrid().GetTile(11, 11).Zone;
             Assert.Same(FoodQuality.SUPERIOR, KitchenZoneManager.GET_KITCHEN.Execute(kitchen).FoodQuality);
         }
 

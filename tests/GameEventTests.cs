@@ -144,7 +144,7 @@ namespace Game.Tests
             Assert.False(Data<IsDayGreaterThanOrEqual>(new NamedInt("valueToCompare", 2)).IsMet());
             Assert.True(Data<IsHourLesserThanOrEqual>(new NamedInt("valueToCompare", 6)).IsMet());
             Assert.False(Data<IsHourGreaterThanOrEqual>(new NamedInt("valueToCompare", 7)).IsMet());
-            Assert.True(Data<IsSchoolYearEqualTo>(new NamedInt("valueToCompare", 1)).IsMet());
+            Assert.True(Data<IsSchoolYearEqualTo>(new NamedInt("valueToCompare", 0)).IsMet());
 
             var locked = Data<ResearchLocked>(new NamedString("researchCategory", "Library"));
             var unlocked = Data<ResearchUnlocked>(new NamedString("researchCategory", "Library"));

@@ -60,7 +60,8 @@ namespace Game.Tests
         [Fact]
         public void SickStudentsAreCountedAndTheAmbulanceTakesThoseItWasPaidFor()
         {
-            Execute("signal DESERIALIZATION_DONE", "AddStudents 1 3", "AddStudents 2 1", "wait 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3",
+            NewGame();
+            Execute("AddStudents 1 3", "AddStudents 2 1", "wait 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3",
                 "pointer click EventsBrowserButton", "wait 1", "type GameEventsBrowserHandler FluSeason", "pointer click Open");
             // The effect picks at random and may stop short once it meets the sick again: a fixed draw.
             UnityEngine.Random.InitState(1);
@@ -204,36 +205,20 @@ namespace Game.Tests
             Assert.NotEmpty(closes);
         }
 
-        /// <summary>The manager's element, written as the persistence manager writes it.</summary>
-        private static string Save(AcademiaComponent manager)
-        {
-            var text = new System.IO.StringWriter();
-            using (var writer = System.Xml.XmlWriter.Create(text))
-            {
-                writer.WriteStartElement("Save");
-                manager.Serialize(writer);
-                writer.WriteEndElement();
-            }
-            return text.ToString();
-        }
-
         [Fact]
         public void MedicinePaperCoffeeAndNursesComeBackWithALoad()
         {
+            NewGame();
             Execute("zone ClinicZone 10 10 13 13", "zone ToiletZone 20 10 22 12", "zone StaffLoungeZone 30 10 32 12", "signal HIRE_NURSE");
             var medicine = Zone(10, 10).GetComponent<ClinicMedicine>();
             var paper = Zone(20, 10).GetComponent<ToiletPaper>();
             var coffee = Zone(30, 10).GetComponent<CoffeeZone>();
             (medicine.MedicineQualityId, paper.ToiletPaperQualityId, coffee.CoffeeChoiceId) = (2, 1, 2);
-            AcademiaComponent[] managers = { Find<ClinicMedicineManager>(), Find<ToiletPaperManager>(), Find<CoffeeZonesManager>(), Find<NursesManager>() };
-            string[] saves = managers.Select(Save).ToArray();
-            (medicine.MedicineQualityId, paper.ToiletPaperQualityId, coffee.CoffeeChoiceId) = (0, 0, 0);
-            Execute("signal FIRE_NURSE");
-            for (int i = 0; i < managers.Length; i++)
+            SaveAndLoad(() =>
             {
-                managers[i].Deserialize(Common.Xml.SimpleXmlReader.Read(saves[i]).Children[0]);
-            }
-            Execute("signal DESERIALIZATION_DONE");
+                (medicine.MedicineQualityId, paper.ToiletPaperQualityId, coffee.CoffeeChoiceId) = (0, 0, 0);
+                Execute("signal FIRE_NURSE");
+            });
             Assert.Equal(2, Zone(10, 10).GetComponent<ClinicMedicine>().MedicineQualityId);
             Assert.Equal(1, Zone(20, 10).GetComponent<ToiletPaper>().ToiletPaperQualityId);
             Assert.Equal(2, GameQueries.GET_STAFF_LOUNGE_COFFEE_CHOICE.Execute(Zone(30, 10).Id));

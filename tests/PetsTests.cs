@@ -185,12 +185,14 @@ namespace Game.Tests
         [Fact]
         public void PetSelectionPagesThroughThePetsAndTheNewGameGetsTheChosenOne()
         {
+            // The title screen's New Game opens the new school's panel with the pet selection.
+            PassSplash();
+            Host.Program.Execute("click TitleScreenHandler.StartGame");
+            Engine.RunFor(1.5f);
             var handler = Find<PetSelectionHandler>();
             string Label(string field) => Get<Text>(handler, field).text;
             string Portrait(string field) => Get<Image>(Get<CharacterUiPortrait>(Get<PetUiPortrait>(handler, field), "portrait"), "body").sprite.name;
 
-            GameSignals.TILED_TEXTURE_POOL_LOADED.Dispatch();
-            GameSignals.OPEN_CUSTOM_LOGO_PANEL.Dispatch();
             Assert.Equal("1/2", Label("pageLabel"));
             Assert.Equal("Dog 1", Label("petLabel"));
             Assert.Equal(new[] { "Cat1SitDown", "Dog1SitDown", "Cat1SitDown" }, new[] { Portrait("previousPortrait"), Portrait("currentPortrait"), Portrait("nextPortrait") });
@@ -202,9 +204,13 @@ namespace Game.Tests
             handler.SelectNext();
             Assert.Equal("Cat 1", Label("petLabel"));
 
-            GameSignals.PREPARE_SCHOOL_DATA.Dispatch();
+            var loaded = Record(GameSignals.NEW_GAME_LOADED);
+            Host.Program.Execute("click SchoolCustomizationHandler.StartGame");
             Assert.Equal("Cat1", QuerySystem.Query<SchoolData>("GetSchoolData").PetDataId);
-            GameSignals.NEW_GAME_LOADED.Dispatch();
+            for (int frame = 0; frame < 3000 && loaded.Count == 0; frame++)
+            {
+                Engine.Frame();
+            }
             Assert.Equal(PetType.CAT, ThePet().Type);
             Assert.Equal("Cat", ThePet().Name);
         }
@@ -315,9 +321,16 @@ namespace Game.Tests
         [Fact]
         public void APetIsSavedAndLoadedAndALoadWithoutOneGetsARandomPet()
         {
-            // A save that recorded no pet: five seconds after loading, a random pet comes and the
-            // school keeps its id.
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            // A save that recorded no pet, continued from the title screen: five seconds after
+            // loading, a random pet comes and the school keeps its id.
+            File.WriteAllText(Application.persistentDataPath + "/Saves/NoPet.xml", "<AcademiaSave Build=\"91\" />");
+            PassSplash();
+            var loaded = Record(GameSignals.DESERIALIZATION_DONE);
+            Host.Program.Execute("click ContinueGameHandler.DoContinueGame");
+            for (int frame = 0; frame < 3000 && loaded.Count == 0; frame++)
+            {
+                Engine.Frame();
+            }
             Run(4.5f);
             Assert.False(PetsManager.HAS_PET.Execute());
             Run(1f);
@@ -327,26 +340,19 @@ namespace Game.Tests
             Assert.Equal(1, pet.IntId);
             pet.Name = "Rex";
 
-            var text = new StringWriter();
-            using (XmlWriter writer = XmlWriter.Create(text))
+            SaveAndLoad(() =>
             {
-                writer.WriteStartElement("PetsManager");
-                pet.Serialize(writer);
-                writer.WriteEndElement();
-            }
-            GameSignals.DESTROY_ALL_PETS.Dispatch();
-            Assert.False(PetsManager.HAS_PET.Execute());
-
-            var manager = Find<PetsManager>();
-            manager.Deserialize(SimpleXmlReader.Read(text.ToString()).Children[0]);
-            Pet loaded = ThePet();
-            Assert.Equal(pet.PetDataId, loaded.PetDataId);
-            Assert.Equal(1, loaded.IntId);
-            Assert.Equal("Rex", loaded.Name);
+                GameSignals.DESTROY_ALL_PETS.Dispatch();
+                Assert.False(PetsManager.HAS_PET.Execute());
+            });
+            Pet loadedPet = ThePet();
+            Assert.Equal(pet.PetDataId, loadedPet.PetDataId);
+            Assert.Equal(1, loadedPet.IntId);
+            Assert.Equal("Rex", loadedPet.Name);
 
             // The school's pet id is kept, so this load brings no other pet; a new pet gets the
             // next id.
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            var manager = Find<PetsManager>();
             Run(6f);
             Assert.Equal(1, manager.CharacterCount);
             GameSignals.NEW_GAME_STARTED.Dispatch();
