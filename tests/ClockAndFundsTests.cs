@@ -465,5 +465,23 @@ namespace Game.Tests
             Assert.False(toggle.interactable);
             Assert.Null(ZoneUtils.GetZoneWithId("OfficeZone", office.Id));
         }
+
+        [Fact]
+        public void ANewSchoolIsInYearZeroUntilItsFirstSchoolYearWhoseFiguresTheGraphsKeepAfterTheSeed()
+        {
+            NewGame();
+            Assert.Equal(0, GameQueries.GET_YEAR.Execute());
+            GameSignals.START_SCHOOL_YEAR.Dispatch();
+            Engine.RunFor(5f);
+            Assert.Equal(1, GameQueries.GET_YEAR.Execute());
+            int daysPerYear = new IntGameVariable("DaysPerYear").Value;
+            for (int day = 0; day < daysPerYear; day++)
+            {
+                NextDay();
+            }
+            Assert.Equal(2, GameQueries.GET_YEAR.Execute());
+            var funds = Get<CappedRecentList<FundsGraphData>>(Find<FundsGraphHandler>(), "dataList");
+            Assert.Equal(new[] { 0, 1 }, Enumerable.Range(0, funds.Count).Select(i => funds[i].Year));
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void PointerDebugDisplayShowsTheTileUnderThePointerAndItsDirt()
         {
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            NewGame();
             AddDirt(12, 14, Maybe<int>.Nothing, new Maybe<int>(40));
             Host.Program.MoveMouse(12, 14);
             Engine.Frame();
@@ -153,7 +153,7 @@ namespace Game.Tests
         [Fact]
         public void ClassroomsReportSortsItsRowsKeepsThemCurrentAndAveragesThemInItsFooter()
         {
-            Execute("signal DESERIALIZATION_DONE");
+            NewGame();
             Classroom big = BuildClassroom(150, 8, 3);
             Classroom small = BuildClassroom(150, 20, 1);
             Execute("mode OpenHireTeacher", "pointer click HireSelectedTeacher");

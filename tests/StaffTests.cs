@@ -272,7 +272,7 @@ namespace Game.Tests
         public void EachClassGetsTheTeachersOfItsSubjectsDepartmentsWhoTeachItInItsClassroom()
         {
             // The game loaded, its entrance at the lot's right edge, a classroom near it.
-            Execute("signal DESERIALIZATION_DONE");
+            NewGame();
             Classroom classroom = BuildClassroom(150, 8, 2);
             Teacher math = HireTeacher("Math");
             Teacher science = HireTeacher("Science");
@@ -323,8 +323,9 @@ namespace Game.Tests
         [Fact]
         public void StudentsAttendTheirClassesLearnAndFeelTheTeachersTraitAtEachTenMinuteMarkButTruantsDoNot()
         {
+            NewGame();
             UnityEngine.Random.InitState(7);
-            Execute("signal DESERIALIZATION_DONE", "signal START_SCHOOL_YEAR");
+            Execute("signal START_SCHOOL_YEAR");
             BuildClassroom(150, 8, 2);
             Teacher teacher = HireTeacher("Math");
             teacher.TraitData = TeacherTrait.STRICT;
@@ -365,7 +366,7 @@ namespace Game.Tests
         [Fact]
         public void ASeminarTakesTheTeacherAwayForItsDaysAfterAWarningAndItsResultIsReviewed()
         {
-            Execute("signal DESERIALIZATION_DONE");
+            NewGame();
             BuildClassroom(150, 8, 2);
             Teacher teacher = HireTeacher("Math");
             Execute("signal START_SCHOOL_YEAR");
@@ -417,8 +418,8 @@ namespace Game.Tests
         [Fact]
         public void AReviewRaisesEverySubjectAndARandomTraitCanChangeButNotBeforeTheYearStarts()
         {
+            NewGame();
             UnityEngine.Random.InitState(3);
-            Execute("signal DESERIALIZATION_DONE");
             Teacher teacher = HireTeacher("Math");
             // In the build phase the train button stays off, even as the tabs change.
             Execute($"train {teacher.gameObject.name}", "pointer click SeminarTab", "pointer click ReviewTab");
@@ -467,8 +468,9 @@ namespace Game.Tests
         [Fact]
         public void BreaksMoveAndSwapTheTeacherSwitchIsSetAndClassesWithoutTeachersAreReported()
         {
+            NewGame();
             Classroom classroom = BuildClassroom(20, 20, 2);
-            Execute("signal DESERIALIZATION_DONE", "signal OPEN_SCHEDULE_PANEL");
+            Execute("signal OPEN_SCHEDULE_PANEL");
             Engine.Frame();
             Assert.True(GameObject.Find("ScheduleTabFreshmen").GetComponent<Toggle>().isOn);
 

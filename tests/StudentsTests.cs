@@ -79,42 +79,47 @@ namespace Game.Tests
         public void AdmissionsSplitTheInterestedStudentsAcrossTheYearLevelsWithinTheCap()
         {
             var allAdmitted = Record(GameSignals.ALL_YEAR_LEVELS_ADMITTED);
-            // 60 students and half the prestige are interested: 160, split 30, 25, 25 and 20 in a hundred.
-            Execute("AddPrestige 200", "signal NEW_GAME_LOADED", "signal OPEN_ADMISSIONS_PANEL");
+            // A new sandbox school before its first year: the level-3 cap of 400 interested, the
+            // same share for each level.
+            NewGame(true);
+            Execute("signal OPEN_ADMISSIONS_PANEL");
             Assert.True(GameQueries.IS_ADMISSION_OPENED.Execute());
-            Assert.Equal(new[] { "48", "40", "40", "32" }, new[] { "Freshmen", "Sophomore", "Junior", "Senior" }.Select(level => Label("Interested" + level)));
+            Assert.Equal(new[] { "100", "100", "100", "100" }, new[] { "Freshmen", "Sophomore", "Junior", "Senior" }.Select(level => Label("Interested" + level)));
 
-            Execute("pointer click AddAllFreshmen", "pointer click AddAllSophomore", "pointer click AddAllJunior");
-            // The cap of 100 stops the juniors at 12; the increase buttons close at the cap.
-            Assert.Equal("12", Label("StudentsJunior"));
-            Assert.Equal("28", Label("InterestedJunior"));
+            Execute("pointer click AddAllFreshmen", "pointer click AddAllSophomore");
+            // The cap of 100 stops the sophomores at 0; the increase buttons close at the cap.
+            Assert.Equal("0", Label("StudentsSophomore"));
+            Assert.Equal("100", Label("InterestedSophomore"));
             Assert.Equal("100/100", Label("TotalStudents"));
             Assert.False(GameObject.Find("IncreaseSenior").GetComponent<Button>().interactable);
             Execute("pointer click IncreaseSenior");
             Assert.Equal("0", Label("StudentsSenior"));
 
             // Typing a count takes students back to the interested pool, one at a time.
-            Execute("type AdmissionsRow 10");
+            Execute("type AdmissionsRow 10", "pointer click AddAllSophomore", "pointer click AddAllJunior");
             Assert.Equal("10", Label("StudentsFreshmen"));
-            Assert.Equal("38", Label("InterestedFreshmen"));
-            Assert.Equal("+$68,400", Label("TotalTuition"));
-            Assert.Equal("+6,320 / day", Label("TotalSubsidy"));
+            Assert.Equal("90", Label("InterestedFreshmen"));
+            Assert.Equal("90", Label("StudentsSophomore"));
+            Assert.Equal("0", Label("StudentsJunior"));
+            Assert.Equal("+$109,000", Label("TotalTuition"));
+            Assert.Equal("+10,000 / day", Label("TotalSubsidy"));
 
             // The student limit research raises the cap; a student in each level is reported.
-            Execute("CompleteResearch \"StudentLimitLevel2\"", "pointer click IncreaseSenior");
+            Execute("pointer click DecreaseSophomore", "CompleteResearch \"StudentLimitLevel2\"", "pointer click IncreaseJunior", "pointer click IncreaseSenior");
             Assert.Equal(200, GameQueries.GET_POPULATION_CAP.Execute());
-            Assert.Equal("63/200", Label("TotalStudents"));
+            Assert.Equal("101/200", Label("TotalStudents"));
             Assert.Single(allAdmitted);
             Execute("pointer click RemoveAllSophomore", "pointer click DecreaseSophomore");
-            Assert.Equal("40", Label("InterestedSophomore"));
-            Assert.Equal(23, GameQueries.GET_TOTAL_INCOMING_STUDENT.Execute());
+            Assert.Equal("100", Label("InterestedSophomore"));
+            Assert.Equal(12, GameQueries.GET_TOTAL_INCOMING_STUDENT.Execute());
         }
 
         [Fact]
         public void StartingTheYearAdmitsTheStudentsSeatsThemAndBooksTheirTuitionWarningOfMissingSeats()
         {
+            NewGame();
             Classroom classroom = BuildClassroom(20, 20, 5);
-            Execute("signal NEW_GAME_LOADED", "signal OPEN_ADMISSIONS_PANEL");
+            Execute("signal OPEN_ADMISSIONS_PANEL");
             Execute("pointer click IncreaseFreshmen", "pointer click IncreaseFreshmen");
             Execute("pointer click IncreaseSophomore", "pointer click IncreaseSophomore", "pointer click IncreaseSophomore");
             // Seats stand against the students of their own level only.
@@ -236,6 +241,7 @@ namespace Game.Tests
         [Fact]
         public void ExpellingAStudentCostsGrowingPrestigeAndTheStudentLeavesAtTheDaysEnd()
         {
+            NewGame();
             Execute("AddPrestige 50", "AddStudents 1 2", "select Student1");
             Assert.True(GameQueries.IS_STUDENT_PROFILE_OPENED.Execute());
             // Without a principal in a usable office the expel button shows its lock; the office
@@ -288,8 +294,8 @@ namespace Game.Tests
             Execute("SetDelinquents \"Bully\" 5");
             Assert.Equal(2, GameQueries.GET_DELINQUENTS_COUNT.Execute());
 
-            // The students who leave do not return next year.
-            Execute("signal NEW_GAME_LOADED");
+            // The students who leave do not return next year, as a load counts them.
+            SaveAndLoad();
             Assert.Equal("2", Get<Text>(Engine.FindObjectsOfType<AdmissionsRow>().First(row => Get<int>(row, "yearLevel") == 2), "returning").text);
             NextDay();
             Assert.Equal(2, GameQueries.GET_TOTAL_STUDENT_COUNT.Execute());

@@ -234,9 +234,9 @@ namespace Game.Tests
         [Fact]
         public void ThePointerShowsAWornObjectsNoticeAndTheTooltipFollowsIt()
         {
+            NewGame();
             AddObject("Computer", 20, 20);
             AddObject("DrinkingFountain", 22, 20);
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
             Break(20, 20, 0);
             Break(22, 20, 15);
 

@@ -264,5 +264,60 @@ namespace Game.Tests
             var parameters = Get<Dictionary<string, object>>(signal, "parameters");
             return string.Concat(parameters.Select(p => " " + p.Key + "=" + p.Value));
         }
+
+        [Fact]
+        public void TheStartLoadsToTheTitleScreenWhereContinueLoadsTheNewestSaveAndTheBugFormWritesNoAutosave()
+        {
+            string saves = Application.persistentDataPath + "/Saves/";
+            System.IO.File.WriteAllText(saves + "Older.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"100\" Prestige=\"0\" /></AcademiaSave>");
+            System.IO.File.SetLastWriteTime(saves + "Older.xml", DateTime.Now.AddHours(-1));
+            System.IO.File.WriteAllText(saves + "Newer.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"200\" Prestige=\"0\" /></AcademiaSave>");
+            // The program started again, with the two saves.
+            LoadScene();
+            var steps = Record(GameSignals.TILED_TEXTURE_POOL_LOADED, GameSignals.INSTALL_MODS, GameSignals.MODS_INSTALLED, GameSignals.OPEN_TITLE_SCREEN);
+            var autosaves = Record(GameSignals.AUTO_SAVE);
+            PassSplash();
+            // Each is recorded once its listeners are done: the title opens on MODS_INSTALLED, which
+            // the install sends.
+            Assert.Equal(new[] { "TiledTexturePoolLoaded", "OpenTitleScreen", "ModsInstalled", "InstallMods" }, steps);
+            Assert.True(GameQueries.ARE_SPRITES_PACKED.Execute());
+
+            Host.Program.Execute("click HudUserReportHandler.DoOpenBugForm");
+            Assert.Empty(autosaves);
+            var loaded = Record(GameSignals.LOAD_GAME_FILE_DONE_AFTER_TRANSITION);
+            Host.Program.Execute("click ContinueGameHandler.DoContinueGame");
+            Engine.RunFor(10f);
+            Assert.Single(loaded);
+            Assert.Equal(200, GameQueries.GET_FUNDS.Execute());
+        }
+
+        [Fact]
+        public void NewGameNamesTheSchoolTakesItsPetAndLoadsItsEmptyLotBeforeTheFirstSchoolYear()
+        {
+            PassSplash();
+            var loaded = Record(GameSignals.NEW_GAME_LOADED);
+            foreach (string line in new[] { "click TitleScreenHandler.StartGame", "wait 1.5", "type SchoolName Hill High", "type SchoolMotto Learning together", "pointer click SelectNextPet", "click SchoolCustomizationHandler.StartGame", "wait 10" })
+            {
+                Host.Program.Execute(line);
+            }
+            Assert.Single(loaded);
+            Assert.Equal(PetType.CAT, Find<Pet>().Type);
+            Assert.Equal(0, GameQueries.GET_YEAR.Execute());
+            Assert.False(GameQueries.IS_SANDBOX_MODE.Execute());
+            Host.Program.Execute("signal OPEN_GAMEPLAY_EVALUATION_PANEL");
+            var card = Find<GameplayEvaluationReportCard>();
+            Assert.Equal("Hill High", Get<Text>(card, "schoolName").text);
+            Assert.Equal("Learning together", Get<Text>(card, "schoolMotto").text);
+
+            // Another new game: Randomize picks the pet, and the old one goes.
+            foreach (string line in new[] { "click TitleScreenHandler.StartSandboxMode", "wait 1.5", "click SchoolCustomizationHandler.Randomize", "click SchoolCustomizationHandler.StartGame", "wait 10" })
+            {
+                Host.Program.Execute(line);
+            }
+            Assert.Equal(2, loaded.Count);
+            Assert.Single(Engine.FindObjectsOfType<Pet>());
+            Assert.True(GameQueries.IS_SANDBOX_MODE.Execute());
+            Assert.Equal(string.Empty, QuerySystem.Query<SchoolData>("GetSchoolData").Name);
+        }
     }
 }

@@ -20,6 +20,12 @@ namespace Game.Tests
     /// </summary>
     public class TutorialTests : World
     {
+        /// <summary>The tutorials start from the title screen, which opens once the start has loaded.</summary>
+        public TutorialTests()
+        {
+            PassSplash();
+        }
+
         /// <summary>The player's move that ends each state of the basics tutorial, as the panels and tools would send it.</summary>
         private static readonly Dictionary<string, Action> PLAYER_MOVES = new Dictionary<string, Action>
         {
@@ -119,12 +125,13 @@ namespace Game.Tests
         {
             var camera = Record(GameSignals.SET_ALLOW_CAMERA_PAN_AND_ZOOM);
             var prompt = Record(GameSignals.OPEN_TUTORIAL_OPT, GameSignals.CLOSE_TUTORIAL_OPT);
-            GameSignals.NEW_GAME_LOADED.Dispatch();
+            NewGame();
             Find<TutorialOptHandler>().OnSkip();
-            Assert.Equal(new[] { false, true }, camera);
+            // The load stops any tutorial, then the prompt holds the camera until it is answered.
+            Assert.Equal(new[] { true, false, true }, camera);
             Assert.False(Shown("Welcome"));
 
-            GameSignals.NEW_GAME_LOADED.Dispatch();
+            NewGame();
             Find<TutorialOptHandler>().OnContinue();
             Assert.Equal("Welcome", CurrentState());
             Assert.True(Shown("Welcome"));
@@ -401,24 +408,19 @@ namespace Game.Tests
             var panel = Record(GameSignals.OPEN_BUILDING_FLOW_PANEL, GameSignals.CLOSE_BUILDING_FLOW_PANEL);
             var handler = Find<BuildingFlowHandler>();
             var showAgain = Get<Toggle>(handler, "showAgainToggle");
-            GameSignals.NEW_GAME_LOADED.Dispatch();
+            // The new school's load closes the guide and raises its canvas over the title screen's.
+            NewGame();
             Assert.True(showAgain.isOn);
+            Assert.Equal(new[] { "CloseBuildingFlowPanel", "OpenBuildingFlowPanel" }, panel);
+            var canvas = Get<Canvas>(handler, "canvas");
+            Assert.Equal(2, canvas.sortingOrder);
             showAgain.isOn = false;
-            GameSignals.NEW_GAME_LOADED.Dispatch();
-            Assert.Equal(new[] { "OpenBuildingFlowPanel" }, panel);
+            NewGame();
+            Assert.Equal(new[] { "CloseBuildingFlowPanel", "OpenBuildingFlowPanel", "CloseBuildingFlowPanel" }, panel);
             Assert.Equal(0, PlayerPrefs.GetInt("VelbeNix.Academia.ShowBuildingFlow"));
 
-            var canvas = Get<Canvas>(handler, "canvas");
-            GameSignals.PROCESS_SAVE.ClearParameters();
-            GameSignals.PROCESS_SAVE.AddParameter("Name", "School");
-            GameSignals.PROCESS_SAVE.Dispatch();
-            GameSignals.PROCESS_LOAD.ClearParameters();
-            GameSignals.PROCESS_LOAD.AddParameter("Name", "School");
-            GameSignals.PROCESS_LOAD.Dispatch();
-            Assert.Equal(2, canvas.sortingOrder);
             GameSignals.OPEN_TITLE_SCREEN.Dispatch();
             Assert.Equal(1, canvas.sortingOrder);
-            Assert.Equal(new[] { "OpenBuildingFlowPanel", "CloseBuildingFlowPanel" }, panel);
         }
 
         [Fact]

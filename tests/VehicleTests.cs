@@ -138,6 +138,7 @@ namespace Game.Tests
         [Fact]
         public void FoodTruckBringsTheCratesThatTheRefrigeratorsNeedAndLeavesOnceTheyAreCarriedOff()
         {
+            NewGame();
             BuildKitchen(3);
             // One of the zone's three tiles already holds a crate.
             Execute("zone DeliveryZone 50 6 52 6", "object FoodCrate 52 6");
@@ -145,8 +146,6 @@ namespace Game.Tests
             var delivered = Record(GameSignals.FOOD_DELIVERED);
             var tasks = new List<Tile>();
             GameSignals.ADD_CARRY_FOOD_DELIVERY_TASK.AddListener(parameters => tasks.Add((Tile)parameters.GetParameter("Tile")));
-            // A loaded school: the truck starts waiting for its hour.
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
 
             RunMinutes(60 + 8);
             Assert.Single(delivered);
@@ -169,9 +168,9 @@ namespace Game.Tests
         [Fact]
         public void FoodTruckStaysAwayWithoutAUsableKitchenAndWaitsForADeliveryZone()
         {
+            NewGame();
             var tasks = Record(GameSignals.UPDATE_OTHER_TASK_IN_TODO_PANEL);
             Execute("AddStudents 1 25");
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
             RunMinutes(60 + 8);
             // No kitchen: nothing to deliver, and 25 students need two refrigerators.
             Assert.Equal((Vector2)GameObject.Find("FoodTruckStart").transform.position, (Vector2)FoodTruck().position);
@@ -200,9 +199,7 @@ namespace Game.Tests
         /// </summary>
         private static Zone SchoolWithABusStop(int freshmen)
         {
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
-            // The building tools work once the title screen has gone.
-            PassSplash();
+            NewGame();
             Execute("mode FreshmenBusStopZone BusStopZone", "drag 150 6 152 8", "object BusStopSign 150 8", $"AddStudents 1 {freshmen}");
             Execute("pointer click IncreaseBusFreshmen", "pointer click IncreaseBusFreshmen", "pointer click ConfirmBusSeats");
             Execute("signal START_SCHOOL_YEAR");
@@ -320,8 +317,8 @@ namespace Game.Tests
         [Fact]
         public void AmbulanceComesWhenCalledAndLeavesOnceNoStudentOnItsListIsLeftToTake()
         {
-            // A loaded school, its entrance at the lot's right edge, with two students.
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            // A new school, its entrance at the lot's right edge, with two students.
+            NewGame();
             Execute("AddStudents 2 2");
             Student[] students = Students();
             var counts = Record(GameSignals.YEAR_LEVEL_STUDENT_COUNT_CHANGED);

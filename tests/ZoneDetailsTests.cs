@@ -214,6 +214,7 @@ namespace Game.Tests
         [Fact]
         public void EnterExitZoneStaysOneTileAtTheLotsRightEdge()
         {
+            NewGame();
             int edge = Host.GameScene.LOT_COLUMNS - 1;
             SimpleList<Zone> zones = ZoneUtils.GetZonesOfType("EnterExitZone");
             GameSignals.BOUGHT_LAND.Dispatch();
@@ -232,7 +233,8 @@ namespace Game.Tests
             Assert.Same(first, zones[0]);
             Assert.Equal(1, zones.Count);
 
-            GameSignals.DESERIALIZATION_DONE.Dispatch();
+            SaveAndLoad();
+            zones = ZoneUtils.GetZonesOfType("EnterExitZone");
             Assert.Equal(1, zones.Count);
             Assert.NotSame(first, zones[0]);
             Assert.Same(zones[0], TileUtils.ResolveTileGrid().GetTile(edge, 6).Zone);
