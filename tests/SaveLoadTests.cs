@@ -212,18 +212,19 @@ namespace Game.Tests
         public void AutosavesAndQuickSavesKeepTheirNewestFilesEachSetApart()
         {
             Dispatch(GameSignals.QUICK_SAVE);
-            Assert.True(File.Exists(SavesFolder + "/QUICKSAVE  Y1 D1.xml"));
+            // The school is in year 0 before its first school year.
+            Assert.True(File.Exists(SavesFolder + "/QUICKSAVE  Y0 D1.xml"));
             // Three older autosaves: the oldest goes when the count is reached.
             for (int day = 1; day <= 3; day++)
             {
-                File.WriteAllText(SavesFolder + $"/AUTOSAVE  Y0 D{day}.xml", "<AcademiaSave Build=\"91\" />");
-                File.SetLastWriteTime(SavesFolder + $"/AUTOSAVE  Y0 D{day}.xml", DateTime.Now.AddDays(day - 10));
+                File.WriteAllText(SavesFolder + $"/AUTOSAVE  Y9 D{day}.xml", "<AcademiaSave Build=\"91\" />");
+                File.SetLastWriteTime(SavesFolder + $"/AUTOSAVE  Y9 D{day}.xml", DateTime.Now.AddDays(day - 10));
             }
             File.WriteAllText(SavesFolder + "/AUTOSAVE Scenario  Y0 D1.xml", "<AcademiaSave Build=\"91\" />");
             Dispatch(GameSignals.AUTO_SAVE);
             Dispatch(GameSignals.AUTO_SAVE);
             var names = Directory.GetFiles(SavesFolder, "AUTOSAVE*").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n);
-            Assert.Equal(new[] { "AUTOSAVE  Y0 D1", "AUTOSAVE  Y0 D3", "AUTOSAVE  Y1 D1", "AUTOSAVE Scenario  Y0 D1" }, names);
+            Assert.Equal(new[] { "AUTOSAVE  Y0 D1", "AUTOSAVE  Y9 D1", "AUTOSAVE  Y9 D3", "AUTOSAVE Scenario  Y0 D1" }, names);
         }
 
         [Fact]

@@ -24,8 +24,9 @@ namespace Game.Tests
     {
         public ScenarioTests()
         {
-            // The scenario screen lists the scenarios when it starts.
-            Engine.Frame();
+            // The scenario screen lists the scenarios when it starts; the player comes to it from
+            // the title screen.
+            PassSplash();
         }
 
         private static ScenarioHandler Handler => Find<ScenarioHandler>();

@@ -269,9 +269,9 @@ namespace Game.Tests
         public void TheStartLoadsToTheTitleScreenWhereContinueLoadsTheNewestSaveAndTheBugFormWritesNoAutosave()
         {
             string saves = Application.persistentDataPath + "/Saves/";
-            System.IO.File.WriteAllText(saves + "Older.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"100\" Prestige=\"0\" /></AcademiaSave>");
+            System.IO.File.WriteAllText(saves + "Older.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"100\" Prestige=\"0\" Name=\"Old\" SandboxMode=\"False\" /></AcademiaSave>");
             System.IO.File.SetLastWriteTime(saves + "Older.xml", DateTime.Now.AddHours(-1));
-            System.IO.File.WriteAllText(saves + "Newer.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"200\" Prestige=\"0\" /></AcademiaSave>");
+            System.IO.File.WriteAllText(saves + "Newer.xml", "<AcademiaSave Build=\"91\"><SchoolManager Funds=\"200\" Prestige=\"0\" Name=\"New\" SandboxMode=\"False\" /></AcademiaSave>");
             // The program started again, with the two saves.
             LoadScene();
             var steps = Record(GameSignals.TILED_TEXTURE_POOL_LOADED, GameSignals.INSTALL_MODS, GameSignals.MODS_INSTALLED, GameSignals.OPEN_TITLE_SCREEN);
@@ -289,6 +289,7 @@ namespace Game.Tests
             Engine.RunFor(10f);
             Assert.Single(loaded);
             Assert.Equal(200, GameQueries.GET_FUNDS.Execute());
+            Assert.Equal("New", GameQueries.GET_SCHOOL_NAME.Execute());
         }
 
         [Fact]
