@@ -72,8 +72,7 @@ namespace Game.Tests
         [Fact]
         public void LanguageChangeRelabelsCreditsHelpAndHotkeys()
         {
-            Engine.Frame();
-            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
+            PassSplash();
             string path = Path.Combine(Application.persistentDataPath, "Test.xml");
             File.WriteAllText(path, "<Language><Term id=\"Development\">Desarrollo</Term><Term id=\"YouThePlayer\">Tú</Term>"
                 + "<Term id=\"Hotkeys/NormalSpeed\">Normal</Term><Term id=\"Hotkeys/Time\">Tiempo</Term></Language>");
@@ -102,7 +101,8 @@ namespace Game.Tests
         [Fact]
         public void HotkeyRowsShowEachActionsKeysAndLockMouseBindings()
         {
-            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
+            PassSplash();
+            // The title screen opens again (back from a game).
             GameSignals.OPEN_TITLE_SCREEN.Dispatch();
 
             var handler = Find<RewiredHotkeyHandler>();
@@ -120,7 +120,6 @@ namespace Game.Tests
         public void RebindingMovesTheActionToTheNewKeyUntilTheDefaultsAreLoaded()
         {
             PassSplash();
-            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
             var popup = Record(GameSignals.OPEN_BIND_KEY_POPUP, GameSignals.CLOSE_BIND_KEY_POPUP);
             var fast = Record(GameSignals.PLAY_FORWARD);
 
@@ -143,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void ClosingTheBindPopupStopsListeningForAKey()
         {
-            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
+            PassSplash();
             HotkeyRow("ZoomIn").SecondaryKey.onClick.Invoke();
             GameSignals.CLOSE_BIND_KEY_POPUP.Dispatch();
             Press(KeyCode.G);
@@ -164,7 +163,7 @@ namespace Game.Tests
         public void OnTheTitleScreenTheReportHasNoSaveOrScreenshot()
         {
             var saves = Record(GameSignals.AUTO_SAVE);
-            GameSignals.OPEN_TITLE_SCREEN.Dispatch();
+            PassSplash();
             GameSignals.OPEN_USER_REPORT_PANEL.Dispatch();
 
             Assert.Empty(saves);

@@ -159,7 +159,7 @@ namespace Game.Tests
             Assert.Single(achievements);
 
             // A new language relabels the list and chooses the first scenario again.
-            GameSignals.LANGUAGE_CHANGED.Dispatch();
+            Find<LanguageSelectionHandler>().Apply();
             Assert.StartsWith("A small school", Description);
         }
 

@@ -226,7 +226,7 @@ namespace Game.Tests
             GameObject.Find("ItemName").GetComponent<Text>().text = "stale";
             Click(20, 20);
             Assert.Equal("stale", Label("ItemName"));
-            GameSignals.LANGUAGE_CHANGED.Dispatch();
+            Find<LanguageSelectionHandler>().Apply();
             Click(20, 20);
             Assert.Equal("Computer", Label("ItemName"));
         }
