@@ -404,5 +404,20 @@ namespace Game.Tests
             Assert.DoesNotContain("Item Uploaded", Output);
             Assert.True(Get<Button>(handler, "uploadButton").interactable);
         }
+
+        [Fact]
+        public void AModMarkedForLoadingDuringTheSplashIsInstalledBeforeTheTitleScreen()
+        {
+            SubscribeLocalMod("Desks", 11, ("Commands.xml", "<Commands><EnableModObjects><Item id=\"Desk\" /></EnableModObjects></Commands>"));
+            Get<Toggle>(ModEntries()[0], "loadToggle").isOn = true;
+            var selectors = Record(GameSignals.ENABLE_BUILD_SELECTORS);
+            var title = Record(GameSignals.OPEN_TITLE_SCREEN);
+            PassSplash();
+
+            Assert.Single(selectors);
+            Assert.Single(title);
+            string log = Get<Text>(Get<LogManager>(Find<ModsInstaller>(), "logManager"), "logText").text;
+            Assert.Equal("Installing Desks (Local)...\nDesks (Local) was installed.\n\n", log);
+        }
     }
 }
