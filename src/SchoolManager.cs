@@ -21,8 +21,13 @@ namespace Game
 
         private readonly SchoolData schoolData = new SchoolData();
 
+        private int startingFunds;
+        private int startingPrestige;
+
         private void Awake()
         {
+            startingFunds = funds;
+            startingPrestige = prestige;
             QuerySystem.RegisterResolver("GetSchoolData", request => schoolData);
             GameQueries.IS_SANDBOX_MODE.RegisterProvider(a => schoolData.SandboxMode);
             GameQueries.GET_FUNDS.RegisterProvider(a => funds);
@@ -77,6 +82,16 @@ namespace Game
         private void SetPrestige(int value)
         {
             prestige = value;
+        }
+
+        /// <summary>
+        /// A load begins from a new school's funds and prestige: the new school's lot has none of
+        /// its own, and a save's replace them.
+        /// </summary>
+        public override void Load()
+        {
+            funds = startingFunds;
+            prestige = startingPrestige;
         }
 
         /// <summary>

@@ -330,8 +330,8 @@ namespace Game.Tests
             Assert.Equal("Hill High", Get<Text>(card, "schoolName").text);
             Assert.Equal("Learning together", Get<Text>(card, "schoolMotto").text);
 
-            // Another new game: Randomize picks the pet, and the old one goes.
-            foreach (string line in new[] { "click TitleScreenHandler.StartSandboxMode", "wait 1.5", "click SchoolCustomizationHandler.Randomize", "click SchoolCustomizationHandler.StartGame", "wait 10" })
+            // Another new game: Randomize picks the pet, the old one goes, and the funds start anew.
+            foreach (string line in new[] { "AddFunds 500", "click TitleScreenHandler.StartSandboxMode", "wait 1.5", "click SchoolCustomizationHandler.Randomize", "click SchoolCustomizationHandler.StartGame", "wait 10" })
             {
                 Host.Program.Execute(line);
             }
@@ -339,6 +339,7 @@ namespace Game.Tests
             Assert.Single(Engine.FindObjectsOfType<Pet>());
             Assert.True(GameQueries.IS_SANDBOX_MODE.Execute());
             Assert.Equal(string.Empty, QuerySystem.Query<SchoolData>("GetSchoolData").Name);
+            Assert.Equal(Host.GameScene.STARTING_FUNDS, GameQueries.GET_FUNDS.Execute());
         }
     }
 }
