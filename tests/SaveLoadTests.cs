@@ -190,7 +190,8 @@ namespace Game.Tests
         {
             var button = Get<Button>(Find<ContinueGameHandler>(), "continueGame");
             var loads = Record(GameSignals.PROCESS_LOADED_ACHIEVEMENTS);
-            Execute("signal OPEN_TITLE_SCREEN", "click ContinueGameHandler.DoContinueGame", "wait 3");
+            PassSplash();
+            Execute("click ContinueGameHandler.DoContinueGame", "wait 3");
             Assert.False(button.interactable);
             Assert.Empty(loads);
 
@@ -199,6 +200,7 @@ namespace Game.Tests
             File.SetLastWriteTime(SavesFolder + "/Older.xml", DateTime.Now.AddHours(-1));
             Execute("AddFunds 100");
             Dispatch(GameSignals.PROCESS_SAVE, "Name", "Newer");
+            // Back at the title screen, Continue is offered.
             Execute("AddFunds 100", "signal OPEN_TITLE_SCREEN");
             Assert.True(button.interactable);
             Execute("click ContinueGameHandler.DoContinueGame");
