@@ -38,6 +38,7 @@ namespace Game
 
 		protected override void OnDestroy()
 		{
+			base.OnDestroy();
 			RemoveTransitionListenerFromCurrentState();
 		}
 
