@@ -227,10 +227,12 @@ namespace Game
         }
 
         /// <summary>
-        /// A load starts from a lot without zones: the zones of the running game are removed.
+        /// A load starts from a lot without zones: the zones of the running game are removed and the
+        /// ids start again from the first, as the loaded lot's do (a save without zones has none).
         /// </summary>
         public override void Load()
         {
+            nextId = 1;
             foreach (SimpleList<Zone> zones in zonesOfType.Values)
             {
                 while (zones.Count > 0)

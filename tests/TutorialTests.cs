@@ -353,10 +353,9 @@ namespace Game.Tests
             Assert.Null(Find<CameraTutorialFlow>());
         }
 
-        [Fact]
-        public void BasicsFromTheMenusPlayRunsToItsLastStateWithThePlayersTools()
+        /// <summary>The player's lines from the welcome to the basics tutorial's last state.</summary>
+        private static void PlayBasics()
         {
-            Play(1);
             string[] lines =
             {
                 // The camera flies to the office while the welcome shows.
@@ -378,6 +377,25 @@ namespace Game.Tests
             Assert.True(Shown(Host.TutorialScene.COMPLETE_MESSAGE));
             Assert.Equal("DoorTask", TileAt(61, 21).GetTaskItem("Structures").Data.Id);
             Assert.Equal("AdminTableTask", TileAt(59, 26).GetTaskItem("Objects").Data.Id);
+        }
+
+        /// <summary>Each run's office is the zone that the blink asks for; the ended tutorial's flow leaves with its scene.</summary>
+        [Fact]
+        public void BasicsFromTheMenusPlayRunsToItsLastStateTwiceThenCameraControlsRunsAlone()
+        {
+            for (int run = 0; run < 2; run++)
+            {
+                Play(1);
+                PlayBasics();
+                Point("click", "Continue");
+                Engine.RunFor(3f);
+            }
+            Play(2);
+            Assert.False(Shown("Welcome"));
+            Assert.False(GameQueries.IS_TIME_CONTROLS_LOCKED.Execute());
+            Point("click", "Continue");
+            Assert.True(Shown("PanCamera"));
+            Assert.False(Shown("SelectAdmin"));
         }
 
         [Fact]
