@@ -159,7 +159,9 @@ namespace Host
             {
                 var flows = Scene.Create("TutorialFlows");
                 Scene.Add<CameraTutorialFlow>(flows);
+                // Grants stays locked until the camera tutorial's ApplyGrant step unlocks it.
                 var start = new List<TutorialStateData> { new TutorialStateData { Id = "StartCameraTutorial" } };
+                start[0].Actions.Add(Action("LockUiItem", new NamedString("id", "Grants")));
                 start[0].Actions.Add(Action("DispatchSignalSsmAction", new NamedString("signalName", GameSignals.START_CAMERA_TUTORIAL.Name)));
                 Scene.Add<TutorialSequenceFlow>(flows, "sequenceData", Pool<TutorialSequenceData, TutorialStateData>(start));
                 flows.SetActive(true);

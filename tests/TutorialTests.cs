@@ -319,6 +319,10 @@ namespace Game.Tests
         {
             var highlights = Record(GameSignals.TURN_ON_UI_HIGHLIGHT);
             Play(2);
+            // Grants is locked until the step that asks for it.
+            var applied = Record(GameSignals.APPLY_GRANT);
+            Point("click", "Grants");
+            Assert.Empty(applied);
             var grants = Record(GameSignals.TOGGLE_GRANTS_ON);
             // The camera tutorial's scene brings its own flow: the basics sequence does not run.
             Assert.False(Shown("Welcome"));
