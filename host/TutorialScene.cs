@@ -146,7 +146,8 @@ namespace Host
             hotkey.SetActive(true);
 
             // Each tutorial's additive scene brings its flow: the basics sequence with its step
-            // detector, or the camera tutorial, which a one-state sequence starts.
+            // detector, or the camera tutorial, which a one-state sequence starts. A new game's load
+            // brings the basics one too, for the tutorial prompt.
             UnityEngine.SceneManagement.SceneManager.Register("BasicsTutorial", () =>
             {
                 var flows = Scene.Create("TutorialFlows");
@@ -169,10 +170,13 @@ namespace Host
             });
             BuildMenu(root);
 
+            // The prompt shows on its open signal and hides on its close signal.
             var opt = Scene.Create("TutorialOpt", root.transform);
+            var prompt = Scene.Create("Prompt", opt.transform);
             var optHandler = Scene.Add<TutorialOptHandler>(opt);
-            Scene.Child<Button>(opt, "Continue").onClick.AddPersistentListener(optHandler, "OnContinue");
-            Scene.Child<Button>(opt, "Skip").onClick.AddPersistentListener(optHandler, "OnSkip");
+            Scene.Add<GuiPanelHandler>(opt, "root", prompt, "openSignal", GameSignals.OPEN_TUTORIAL_OPT.Name, "closeSignal", GameSignals.CLOSE_TUTORIAL_OPT.Name);
+            Scene.Child<Button>(prompt, "Continue").onClick.AddPersistentListener(optHandler, "OnContinue");
+            Scene.Child<Button>(prompt, "Skip").onClick.AddPersistentListener(optHandler, "OnSkip");
             opt.SetActive(true);
 
             var buildingFlow = Scene.Create("BuildingFlow", root.transform);

@@ -3,6 +3,7 @@ using Common;
 using Common.Query;
 using Common.Signal;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Game
@@ -11,11 +12,15 @@ namespace Game
     /// The new school's panel (OPEN_CUSTOM_LOGO_PANEL), after the title screen's New Game or
     /// Sandbox: the school's name and motto, and the pet that PetSelectionHandler pages through.
     /// Start prepares the school's data, loads the new school's empty lot through the game's own
-    /// load, as a scenario's template is loaded, and tells that the new game is loaded.
+    /// load, as a scenario's template is loaded, and tells that the new game is loaded. The load
+    /// brings the basics tutorial's scene, as the tutorial menu's Play does, so that the tutorial
+    /// prompt's Continue has its flow to start; it goes at the title screen or the next load.
     /// </summary>
     public class SchoolCustomizationHandler : SignalHandlerAcademiaComponent
     {
         private const string NEW_SCHOOL_LOT = "BaseGame/Scenario/SaveTemplates/NewSchool.xml";
+        private const string TUTORIAL_SCENE = "BasicsTutorial";
+        private bool tutorialLoaded;
 
         [SerializeField]
         private GameObject root;
@@ -35,6 +40,23 @@ namespace Game
 
             root.Deactivate();
             AddSignalListener(GameSignals.OPEN_CUSTOM_LOGO_PANEL, OnOpen);
+            AddSignalListener(GameSignals.OPEN_TITLE_SCREEN, UnloadTutorial);
+            AddSignalListener(GameSignals.LOAD_PROCESS_STARTED, UnloadTutorial);
+        }
+
+        private void LoadTutorial()
+        {
+            SceneManager.LoadScene(TUTORIAL_SCENE, LoadSceneMode.Additive);
+            tutorialLoaded = true;
+        }
+
+        private void UnloadTutorial(ISignalParameters parameters)
+        {
+            if (tutorialLoaded)
+            {
+                SceneManager.UnloadSceneAsync(TUTORIAL_SCENE);
+                tutorialLoaded = false;
+            }
         }
 
         private void OnOpen(ISignalParameters parameters)
@@ -64,7 +86,7 @@ namespace Game
             GameSignals.NEW_GAME_STARTED.Dispatch();
             GameSignals.PREPARE_SCHOOL_DATA.Dispatch();
             string lotPath = Path.Combine(Application.streamingAssetsPath, NEW_SCHOOL_LOT);
-            GameSignals.LOAD_GAME_FILE.Dispatch(new LoadingParameter(lotPath, null, null, GameSignals.NEW_GAME_LOADED.Dispatch));
+            GameSignals.LOAD_GAME_FILE.Dispatch(new LoadingParameter(lotPath, null, LoadTutorial, GameSignals.NEW_GAME_LOADED.Dispatch));
         }
     }
 }

@@ -134,17 +134,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewGamePromptStartsTheTutorialOrFreesTheCamera()
+        public void NewGamePromptShowsAfterStartHidesOnItsButtonsAndContinueRunsTheBasicsOnTheNewLot()
         {
             var camera = Record(GameSignals.SET_ALLOW_CAMERA_PAN_AND_ZOOM);
-            var prompt = Record(GameSignals.OPEN_TUTORIAL_OPT, GameSignals.START_TUTORIAL, GameSignals.CLOSE_TUTORIAL_OPT);
             NewGame();
-            Find<TutorialOptHandler>().OnSkip();
+            Point("click", "Skip");
             Assert.Equal(new[] { false, true }, camera);
+            Assert.Null(GameObject.Find("Skip"));
 
             NewGame();
-            Find<TutorialOptHandler>().OnContinue();
-            Assert.Equal(new[] { "OpenTutorialOpt", "CloseTutorialOpt", "OpenTutorialOpt", "StartTutorial", "CloseTutorialOpt" }, prompt);
+            Point("click", "Continue");
+            Assert.Null(GameObject.Find("Skip"));
+            PlayBasics();
         }
 
         [Fact]
