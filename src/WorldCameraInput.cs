@@ -54,6 +54,8 @@ namespace Game
             currentOrthographicSize = worldCamera.OrthographicSize;
             player = ReInput.players.GetPlayer(0);
             eventSystem = QuerySystem.Query<EventSystem>("GetEventSystem");
+            // Tutorials and the tutorial prompt lock the camera's pan and zoom and free it again.
+            GameSignals.SET_ALLOW_CAMERA_PAN_AND_ZOOM.AddListener(allow => panZoom.enabled = allow);
 
             inputProcessor.SetInputProcess(()=>
                                             {

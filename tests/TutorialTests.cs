@@ -136,10 +136,16 @@ namespace Game.Tests
         [Fact]
         public void NewGamePromptShowsAfterStartHidesOnItsButtonsAndContinueRunsTheBasicsOnTheNewLot()
         {
-            var camera = Record(GameSignals.SET_ALLOW_CAMERA_PAN_AND_ZOOM);
+            Camera camera = GameObject.Find("WorldCamera").GetComponent<Camera>();
             NewGame();
+            float size = camera.orthographicSize;
+            Host.Program.Execute("scroll 0.5");
+            Engine.Frame();
+            Assert.Equal(size, camera.orthographicSize);
             Point("click", "Skip");
-            Assert.Equal(new[] { false, true }, camera);
+            Host.Program.Execute("scroll 0.5");
+            Engine.Frame();
+            Assert.Equal(size - 0.5f, camera.orthographicSize, 4);
             Assert.Null(GameObject.Find("Skip"));
 
             NewGame();
