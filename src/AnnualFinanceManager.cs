@@ -58,6 +58,16 @@ namespace Game
             Expenses = 0;
         }
 
+        /// <summary>
+        /// A load begins the year's totals from zero: the new school's lot and the scenarios'
+        /// templates have none, and a save's replace them.
+        /// </summary>
+        public override void Load()
+        {
+            Income = 0;
+            Expenses = 0;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             WRITER.WriteProperties(writer, this);

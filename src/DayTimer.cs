@@ -174,6 +174,20 @@ namespace Game
         }
 
         /// <summary>
+        /// A load begins from a new school's clock, the first morning of year 0: a scenario's
+        /// template has no clock of its own, and a save's replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            minutes = 0;
+            hour = dayStartHour;
+            day = 1;
+            totalDays = 1;
+            year = 0;
+            schoolStarted = false;
+        }
+
+        /// <summary>
         /// Saves the time of day, the day, the year and whether the school year has started.
         /// </summary>
         public override void Serialize(XmlWriter writer)

@@ -82,6 +82,16 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// A load begins with nothing taken down: the new school's lot and the scenarios'
+        /// templates count none, and a save's counts replace it.
+        /// </summary>
+        public override void Load()
+        {
+            ObjectsCount = 0;
+            FundsEarned = 0;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             WRITER.WriteProperties(writer, this);

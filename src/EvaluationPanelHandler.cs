@@ -36,7 +36,7 @@ namespace Game
             new[] { GameQueries.GET_EXPELLED_SENIOR_COUNT, GameQueries.GET_DROPPED_OUT_SENIOR_COUNT },
         };
 
-        private readonly EvaluationData evaluationData = new EvaluationData();
+        private EvaluationData evaluationData = new EvaluationData();
         private int passingRate;
         private int graduatePedigree;
         private int overallGradePoints;
@@ -176,6 +176,18 @@ namespace Game
 
             GameSignals.EXAM_RESULTS_COUNTS_PROCESSING_DONE.Dispatch(new ExamResultsParameters(passedCount, examined - passedCount, left));
             GameSignals.AGGREGATE_EXAM_RESULTS_COMPUTED.Dispatch(new AggregateExamResults(averages[0], averages[1], averages[2], averages[3], averages[4], averages[5]));
+        }
+
+        /// <summary>
+        /// A load begins from a new school's evaluation, with no exams taken, at the rank the
+        /// ranking (loaded before it) gives; a save's replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            evaluationData = new EvaluationData();
+            passingRate = 0;
+            graduatePedigree = 0;
+            Start();
         }
 
         public override void Serialize(XmlWriter writer)

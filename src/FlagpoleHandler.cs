@@ -95,6 +95,14 @@ namespace Game
             });
         }
 
+        /// <summary>
+        /// A load begins with a new school's flag; a save's replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            schoolFlagId = 0;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             writer.WriteAttributeString("SchoolFlagId", schoolFlagId.ToString());

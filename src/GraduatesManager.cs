@@ -37,6 +37,15 @@ namespace Game
             AccumulatedGraduatesCount += evaluation.GetYearLevelResultsData(YearLevel.SENIOR.Level - 1).PassCount;
         }
 
+        /// <summary>
+        /// A load begins with no graduates: the new school's lot and the scenarios' templates have
+        /// none, and a save's count replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            AccumulatedGraduatesCount = 0;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             WRITER.WriteProperties(writer, this);

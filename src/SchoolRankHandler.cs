@@ -74,6 +74,14 @@ namespace Game
             return leagues[index];
         }
 
+        /// <summary>
+        /// A load begins from a new school's rank, last with no points; a save's points replace it.
+        /// </summary>
+        public override void Load()
+        {
+            UpdateRanks(0);
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             writer.WriteAttributeString("Points", playerPoints.ToString());

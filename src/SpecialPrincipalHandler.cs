@@ -43,6 +43,15 @@ namespace Game
             GameSignals.APPLY_SPECIAL_PRINCIPAL_EFFECTS.Dispatch();
         }
 
+        /// <summary>
+        /// A load begins with the first kind, as a new school has it; a save's replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            current = 0;
+            ApplyEffects();
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             writer.WriteAttributeString("PrincipalName", principals[current].PrincipalName);

@@ -352,6 +352,16 @@ namespace Game
 			}
 		}
 
+		/// <summary>
+		/// A load begins with nothing earned from recycling and the collection running, as a new
+		/// school does: its lot and the scenarios' templates have no truck of their own.
+		/// </summary>
+		public override void Load()
+		{
+			FundsEarnedFromRecycling = 0;
+			stopCollectingTrashDays = 0;
+		}
+
 		public override void Serialize(System.Xml.XmlWriter writer)
 		{
 			base.Serialize(writer);

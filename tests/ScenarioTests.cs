@@ -456,5 +456,32 @@ namespace Game.Tests
             Assert.False(goal.IsMet);
             Assert.Equal("Earn $500 from recycling ($50 so far)", goal.TodoText);
         }
+
+        [Fact]
+        public void AScenarioPlayedAgainStartsFromItsTemplateNotFromTheLastGame()
+        {
+            Host.Program.Execute("choose ScenarioEntry 4");
+            PlayAndLoad();
+            foreach (string line in new[] { "zone GarbageZone 10 6 12 8", "object TrashDumpster 10 6", "zone RecyclingZone 14 6 16 8", "object RecyclingBin 14 6",
+                "object RecyclablesBag 15 7", "object Easel 20 20", "object Easel 22 20", "mode Dismantle", "drag 20 20 22 20", "mode Nothing",
+                "signal OPEN_ADMISSIONS_PANEL", "pointer click StartSchoolYear" })
+            {
+                Host.Program.Execute(line);
+            }
+            var left = Record(GameSignals.TRASH_TRUCK_LEFT);
+            for (int i = 0; i < 20000 && left.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            int[] Counts() => new[] { GameQueries.GET_FUNDS_EARNED_FROM_RECYCLING.Execute(), GameQueries.GET_DISMANTLED_OR_DEMOLISHED_OBJECTS_COUNT.Execute(),
+                GameQueries.GET_FUNDS_EARNED_FROM_DISMANTLED_OR_DEMOLISHED_OBJECTS.Execute(), GameQueries.GET_YEAR.Execute() };
+            Assert.Equal(new[] { 25, 2, 150, 1 }, Counts());
+
+            // Back at the scenario screen, the same scenario again.
+            Host.Program.Execute("signal OPEN_SCENARIOS_SCREEN");
+            Host.Program.Execute("choose ScenarioEntry 4");
+            PlayAndLoad();
+            Assert.Equal(new[] { 0, 0, 0, 0 }, Counts());
+        }
     }
 }
