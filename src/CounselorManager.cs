@@ -62,14 +62,6 @@ namespace Game
             character.MoveSpeed = Random.Range(0.45f, 0.65f);
             character.Gender = Gender.ResolveRandomGender();
             character.GenerateName();
-            CharacterView view = counselor.GetComponent<CharacterView>();
-            view.Unique = false;
-            view.Type = STAFF_PREFAB;
-            view.HeadType = "Teacher";
-            view.FaceType = "Generic";
-            view.Gender = character.Gender.Id;
-            view.FaceGender = view.Gender;
-            view.HeadGender = view.Gender;
             counselor.Id = idGenerator.Generate();
 
             Signal signal = GameSignals.ASSIGN_OFFICE_OCCUPANT_ID;
@@ -101,8 +93,20 @@ namespace Game
             return counselor;
         }
 
+        /// <summary>
+        /// A hired or loaded counselor is drawn by its gender, as the session rows' portraits
+        /// show it, and told of.
+        /// </summary>
         private void Register(Counselor counselor)
         {
+            CharacterView view = counselor.GetComponent<CharacterView>();
+            view.Unique = false;
+            view.Type = STAFF_PREFAB;
+            view.HeadType = "Teacher";
+            view.FaceType = "Generic";
+            view.Gender = counselor.Character.Gender.Id;
+            view.FaceGender = view.Gender;
+            view.HeadGender = view.Gender;
             Add(counselor);
             Signal added = GameSignals.MANAGED_CHARACTER_ADDED;
             added.ClearParameters();

@@ -305,15 +305,18 @@ namespace Game.Tests
             RunLoad();
         }
 
+        /// <summary>An accountant, a lawyer and a counselor hired, each into an office of its own.</summary>
+        private static readonly string[] HIRE_OFFICE_STAFF = { "zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
+            "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
+            "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11", "CompleteResearch \"Counseling\"",
+            "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode HireCounselor", "drag 71 11 71 11", "mode Nothing" };
+
         [Fact]
         public void ALoadIntoARunningGameReplacesItsAccountantsLawyersAndPet()
         {
             NewGame();
-            Execute("zone OfficeZone 40 10 43 13", "object AdminTable 40 10", "object Fax 42 10", "object FileCabinet 40 11",
-                "zone OfficeZone 50 10 53 13", "object AdminTable 50 10", "object Fax 52 10", "object FileCabinet 50 11",
-                "zone OfficeZone 70 10 73 13", "object AdminTable 70 10", "object Fax 72 10", "object FileCabinet 70 11", "CompleteResearch \"Counseling\"",
-                "mode HireAccountant", "drag 41 11 41 11", "mode HireLawyer", "drag 51 11 51 11", "mode HireCounselor", "drag 71 11 71 11", "mode Nothing",
-                "zone GarbageZone 60 10 61 11", "wait 6");
+            Execute(HIRE_OFFICE_STAFF);
+            Execute("zone GarbageZone 60 10 61 11", "wait 6");
             (int cashflow, int pets) = (GameQueries.GET_DAILY_CASHFLOW.Execute(), Find<PetsManager>().CharacterCount);
             Assert.NotEqual(0, pets);
 
@@ -325,6 +328,20 @@ namespace Game.Tests
             // A counselor's session row in the delinquency report.
             Transform rows = Get<Transform>(Find<CounselorSessionDisplay>(), "contentRoot");
             Assert.Equal((1, 1), (GameQueries.GET_COUNSELOR_COUNT.Execute(), Enumerable.Range(0, rows.childCount).Count(i => rows.GetChild(i).gameObject.activeSelf)));
+        }
+
+        [Fact]
+        public void ASaveWithACounselorContinuedFromTheTitleBringsBackEveryStaffMember()
+        {
+            NewGame();
+            Execute(HIRE_OFFICE_STAFF);
+            Execute("signal OPEN_SAVE_PANEL", "type SavePanelHandler School", "click SavePanelHandler.DoSave");
+
+            LoadScene();
+            PassSplash();
+            Execute("click ContinueGameHandler.DoContinueGame");
+            RunLoad();
+            Assert.Equal((1, 1, 1), (GameQueries.GET_COUNSELOR_COUNT.Execute(), GameQueries.GET_ACCOUNTANT_COUNT.Execute(), GameQueries.GET_LAWYER_COUNT.Execute()));
         }
 
         [Fact]
