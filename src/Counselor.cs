@@ -48,6 +48,24 @@ namespace Game
         [Persist(NO_PATIENT)]
         public int PatientStudentId { get; set; } = NO_PATIENT;
 
+        /// <summary>
+        /// Its office zone's id (OfficeOccupant.NO_OFFICE for none), kept with the save: a loaded
+        /// counselor takes that office back, as the zones are loaded before it.
+        /// </summary>
+        [Persist(OfficeOccupant.NO_OFFICE)]
+        public int OfficeZoneId
+        {
+            get => officeOccupant.OfficeZoneId;
+            set
+            {
+                Zone office = ZoneUtils.GetZoneWithId(ZoneType.OFFICE.Id, value);
+                if (office != null)
+                {
+                    officeOccupant.TakeOffice(office);
+                }
+            }
+        }
+
         public Character Character => character;
 
         public OfficeOccupant OfficeOccupant => officeOccupant;

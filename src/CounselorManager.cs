@@ -151,7 +151,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Each saved counselor comes back with its id, patient and character.
+        /// Each saved counselor comes back with its id, patient, character and office.
         /// </summary>
         public override void Deserialize(SimpleXmlNode node)
         {

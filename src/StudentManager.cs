@@ -481,9 +481,9 @@ namespace Game
 
         /// <summary>
         /// Saves each student: its id, level, place, what it is like (gender, speed, name, parts,
-        /// traits), its delinquency, its classroom, its needs, discipline and learning (points of
-        /// each subject), its satisfaction, its part in the relationships, its health and its
-        /// leaving.
+        /// traits), its delinquency (kind, group and hold), its classroom, its needs, discipline
+        /// and learning (points of each subject), its satisfaction, its part in the relationships,
+        /// its health and its leaving.
         /// </summary>
         public override void Serialize(XmlWriter writer)
         {
@@ -504,6 +504,8 @@ namespace Game
                 writer.WriteAttributeString("AcademicTrait", student.GetStudentTrait(StudentTraitType.ACADEMIC));
                 writer.WriteAttributeString("PersonalityTrait", student.GetStudentTrait(StudentTraitType.PERSONALITY));
                 writer.WriteAttributeString("Delinquency", student.Delinquency.Active ? student.Delinquency.DelinquencyTypeInt.ToString() : string.Empty);
+                writer.WriteAttributeString("DelinquencyGroup", student.Delinquency.GroupTypeInt.ToString());
+                writer.WriteAttributeString("DelinquencyHold", student.Delinquency.Stat.ToString(CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("Classroom", student.ClassroomZoneId.ToString());
                 var needs = new List<string>();
                 for (int n = 0; n < student.Needs.Count; n++)
@@ -539,6 +541,9 @@ namespace Game
                 if (!string.IsNullOrEmpty(child.GetAttribute("Delinquency")))
                 {
                     student.Delinquency.SetType(DelinquencyType.Convert(child.GetAttributeAsInt("Delinquency")));
+                    // Back in its group, with its hold worn down as far as it was.
+                    student.Delinquency.SetGroupType(child.GetAttributeAsInt("DelinquencyGroup"));
+                    student.Delinquency.WearDown(Delinquency.FULL_STAT - child.GetAttributeAsFloat("DelinquencyHold"));
                 }
                 string[] needs = child.GetAttribute("Needs").Split(';');
                 for (int n = 0; n < needs.Length; n++)

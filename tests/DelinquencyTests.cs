@@ -118,6 +118,29 @@ namespace Game.Tests
             Assert.Equal("No session", Label("SessionStudent"));
         }
 
+        [Fact]
+        public void ALoadedCounselorKeepsItsOfficeAndItsSessions()
+        {
+            Execute("CompleteResearch \"Counseling\"");
+            HireCounselor();
+            Execute("AddDelinquentStudents 1 2 1", "pointer click OpenGroupRowdy", "pointer click GroupRowCounseling", "pointer click MoveAllDelinquentsDown");
+            RunMinutes(5);
+            string Sessions()
+            {
+                int start = Output.Length;
+                Execute("signal OPEN_DELINQUENCY_REPORT", "show CounselorSessionDisplay");
+                return Output.Substring(start);
+            }
+            string before = Sessions();
+            Assert.Contains("StudentPortraitBody", before);
+            Assert.Contains("DelinquencyReportSessionsWaiting: 1", before);
+            SaveAndLoad();
+            Assert.Equal(before, Sessions());
+            // In its office, the session goes on to its end.
+            RunMinutes(100);
+            Assert.Equal(1, GameQueries.GET_DELINQUENTS_COUNT.Execute());
+        }
+
         /// <summary>The texts of the active rows of a satisfaction list.</summary>
         private static string[] Rows(string list) => GameObject.Find(list).transform.Cast<Transform>().Select(child => child.GetComponent<SatisfactionRowEntry>())
             .Where(row => row.gameObject.activeSelf).Select(row => Get<Text>(row, "thought").text + " " + row.Count).ToArray();
