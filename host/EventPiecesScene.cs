@@ -29,6 +29,8 @@ namespace Host
         public const int BUDGET_AND_CAMPUS = 214;
         public const int REVIEW_BOARD = 215;
         public const int RESEARCH_GRANT = 216;
+        public const int MAINTENANCE = 217;
+        public const int BUDGET_CUTS = 218;
 
         public static GameObject Load()
         {
@@ -80,7 +82,10 @@ namespace Host
             var hasStudents = new List<GameEvent.Requirement> { new IsStudentCountGreaterThanOrEqual { valueToCompare = new NamedInt("valueToCompare", 1) } };
             yield return EventsScene.Event(STUDENT_FEES, "StudentFees", true, hasStudents,
                 EventsScene.Option("ChargeFieldTripFee", 100, EventsScene.Costs(new FundsPerStudentCost { fundsAmount = Int("fundsAmount", 50) }), EventsScene.Effects(new AddFundsPerStudent { fundsAmount = Int("fundsAmount", 80) })),
-                EventsScene.Option("PayFieldTrip", 100, EventsScene.Costs(), EventsScene.Effects(new DeductFundsPerStudent { fundsAmount = Int("fundsAmount", 20) })));
+                EventsScene.Option("PayFieldTrip", 100, EventsScene.Costs(), EventsScene.Effects(new DeductFundsPerStudent { fundsAmount = Int("fundsAmount", 20) })),
+                WithRequirements(EventsScene.Option("WaiveTheFees", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new IsStudentCountEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new IsStudentCountLesserThanOrEqual { valueToCompare = Int("valueToCompare", 10) }));
             yield return EventsScene.Event(STAFF_REVIEW, "StaffReview", true,
                 new List<GameEvent.Requirement> { new HasStaffGreaterThanOrEqual { staffType = Text("staffType", "Principal"), valueToCompare = Int("valueToCompare", 1) } },
                 EventsScene.Option("HireAccountants", 100, EventsScene.Costs(
@@ -99,7 +104,12 @@ namespace Host
                     new AddLearningToYearLevel { subject = Text("subject", "Science"), amount = Int("amount", 5), yearLevel = Int("yearLevel", 1) })),
                 EventsScene.Option("SportsFestival", 100, EventsScene.Costs(), EventsScene.Effects(
                     new DeductLearningToAllStudents { subject = Text("subject", "Math"), amount = Int("amount", 4) },
-                    new DeductLearningToYearLevel { subject = Text("subject", "Science"), amount = Int("amount", 2), yearLevel = Int("yearLevel", 1) })));
+                    new DeductLearningToYearLevel { subject = Text("subject", "Science"), amount = Int("amount", 2), yearLevel = Int("yearLevel", 1) })),
+                // Year level 0: the average of every year level.
+                WithRequirements(EventsScene.Option("HonorRoll", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    Learning(new HasAverageLearningPointsGreaterThanOrEqual(), "Math", 0, 10),
+                    Learning(new HasAverageLearningPointsLesserThanOrEqual(), "Science", 1, 50),
+                    Learning(new HasAverageLearningPointsEqualTo(), "History", 0, 0)));
             yield return EventsScene.Event(CAMPUS_FAIR, "CampusFair", true, hasStudents,
                 EventsScene.Option("ExamCram", 100, EventsScene.Costs(), EventsScene.Effects(
                     new DeductNeedToAllStudents { need = Text("need", "Energy"), amount = Int("amount", 30) },
@@ -123,7 +133,9 @@ namespace Host
                 WithRequirements(EventsScene.Option("MathDemonstration", 100, EventsScene.Costs(), EventsScene.Effects(new AddPrestige { amount = Int("amount", 1) })),
                     new HasTeacherWithKnowledgeGreaterThanOrEqual { subject = Text("subject", "Math"), valueToCompare = Int("valueToCompare", 1) }));
             yield return EventsScene.Event(FLU_SEASON, "FluSeason", true, hasStudents,
-                EventsScene.Option("SkipTheFluShots", 100, EventsScene.Costs(), EventsScene.Effects(new StudentsWillGetSick { sickCount = Int("sickCount", 3), customTextId = Text("customTextId", "") })));
+                EventsScene.Option("SkipTheFluShots", 100, EventsScene.Costs(), EventsScene.Effects(new StudentsWillGetSick { sickCount = Int("sickCount", 3), customTextId = Text("customTextId", "") })),
+                // Nothing in the game cures the sick: never available.
+                WithRequirements(EventsScene.Option("VaccinateEveryone", 100, EventsScene.Costs(), EventsScene.Effects()), new CantBeMet()));
         }
 
         /// <summary>
@@ -171,8 +183,9 @@ namespace Host
                     new AddObjectCost { objectId = Text("objectId", "Fountain"), xPosition = Int("xPosition", 30), yPosition = Int("yPosition", 30) },
                     new FundsGainCost { amount = Int("amount", 1000) },
                     new PrestigeGainCost { amount = Int("amount", 2) }), EventsScene.Effects()),
-                EventsScene.Option("CutAMathTeacher", 100, EventsScene.Costs(
+                WithRequirements(EventsScene.Option("CutAMathTeacher", 100, EventsScene.Costs(
                     new RemoveTeacherInDepartment { department = Text("department", "Math"), removeCount = Int("removeCount", 1) }), EventsScene.Effects()),
+                    new CanRemoveTeachers { count = Int("count", 1) }),
                 // Gang members are not in the first commit: their visit chance ends at its signal.
                 EventsScene.Option("HireSecurity", 100, EventsScene.Costs(new ReduceGoonsVisitChanceCost { amount = new NamedFloat("amount", 0.5f) }),
                     EventsScene.Effects(new ReduceGoonsVisitChance { amount = new NamedFloat("amount", 0.25f) })));
@@ -223,9 +236,38 @@ namespace Host
                     new ResearchLocked { researchCategory = Text("researchCategory", "Counseling") }),
                 WithRequirements(EventsScene.Option("ExpandCounseling", 100, EventsScene.Costs(), EventsScene.Effects()),
                     new ResearchUnlocked { researchCategory = Text("researchCategory", "Counseling") }));
+            yield return EventsScene.Event(MAINTENANCE, "Maintenance", true, none,
+                WithRequirements(EventsScene.Option("ServiceTheWornObjects", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasAlmostBrokenObjectsGreaterThanOrEqual { valueToCompare = Int("valueToCompare", 1) }),
+                WithRequirements(EventsScene.Option("PassTheInspection", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasAlmostBrokenObjectsLesserThanOrEqual { valueToCompare = Int("valueToCompare", 0) },
+                    new HasBrokenObjectsLesserThanOrEqual { valueToCompare = Int("valueToCompare", 0) }),
+                WithRequirements(EventsScene.Option("ReplaceTheBrokenOne", 100, EventsScene.Costs(), EventsScene.Effects()),
+                    new HasBrokenObjectsEqualTo { valueToCompare = Int("valueToCompare", 1) },
+                    new HasAlmostBrokenObjectsEqualTo { valueToCompare = Int("valueToCompare", 0) }));
+            // The staff hired by count and the counselors, removed at random through their kind's signal.
+            yield return EventsScene.Event(BUDGET_CUTS, "BudgetCuts", true, none,
+                EventsScene.Option("CutTheClinicAndCounseling", 100, EventsScene.Costs(
+                    new RemoveStaffCost { staffTypeId = Text("staffTypeId", "Nurse"), removeCount = Int("removeCount", 2) },
+                    new StaffCost { staffTypeId = Text("staffTypeId", "Counselor"), removeCount = Int("removeCount", 1) }), EventsScene.Effects()),
+                EventsScene.Option("CutTheSupportStaff", 100, EventsScene.Costs(), EventsScene.Effects(
+                    new RemoveStaff { staffTypeId = Text("staffTypeId", "Worker"), removeCount = Int("removeCount", 1), descriptionTextId = Text("descriptionTextId", "Effect.WorkersLeave") },
+                    new RemoveStaff { staffTypeId = Text("staffTypeId", "Cook"), removeCount = Int("removeCount", 1), descriptionTextId = Text("descriptionTextId", "Effect.CooksLeave") },
+                    new RemoveStaff { staffTypeId = Text("staffTypeId", "Janitor"), removeCount = Int("removeCount", 1), descriptionTextId = Text("descriptionTextId", "Effect.JanitorsLeave") },
+                    new RemoveStaff { staffTypeId = Text("staffTypeId", "Monitor"), removeCount = Int("removeCount", 1), descriptionTextId = Text("descriptionTextId", "Effect.MonitorsLeave") })));
         }
 
-        private static GameEvent.OptionData WithRequirements(GameEvent.OptionData option, params GameEvent.Requirement[] requirements)
+        /// <summary>An average learning requirement in the subject, of the year level or (0) of every one.</summary>
+        private static GameEvent.Requirement Learning(HasAverageLearningPointsComparison requirement, string subject, int yearLevel, int value)
+        {
+            requirement.subject = Text("subject", subject);
+            requirement.allYearLevel = new NamedBool("allYearLevel", yearLevel == 0);
+            requirement.yearLevel = Int("yearLevel", yearLevel);
+            requirement.valueToCompare = Int("valueToCompare", value);
+            return requirement;
+        }
+
+        internal static GameEvent.OptionData WithRequirements(GameEvent.OptionData option, params GameEvent.Requirement[] requirements)
         {
             Engine.SetField(option, "requirements", new List<GameEvent.Requirement>(requirements));
             return option;

@@ -83,7 +83,10 @@ namespace Host
                     Option("KeepTeacherPay", 100, Costs(), Effects(new DeductPrestige { amount = new NamedInt("amount", 3) }))),
                 Event(ALUMNI_DONATION, "AlumniDonation", false, new List<GameEvent.Requirement> { new HasPrestigeGreaterThanOrEqual { valueToCompare = new NamedInt("valueToCompare", 10) } },
                     Option("ThankTheAlumni", 80, Costs(new PrestigeCost { amount = new NamedInt("amount", 2) }), Effects(new AddFunds { amount = new NamedInt("amount", 5000) })),
-                    Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt("amount", 1) }))),
+                    Option("DeclineTheDonation", 100, Costs(), Effects(new AddPrestige { amount = new NamedInt("amount", 1) })),
+                    EventPiecesScene.WithRequirements(Option("NameAHallAfterThem", 100, Costs(), Effects()),
+                        new HasPrestigeEqualTo { valueToCompare = new NamedInt("valueToCompare", 10) },
+                        new HasPrestigeLesserThanOrEqual { valueToCompare = new NamedInt("valueToCompare", 20) })),
             };
             events.AddRange(EventPiecesScene.Events());
             events.AddRange(EventPiecesScene.MoreEvents());

@@ -18,7 +18,7 @@ namespace Game
     /// a student who has left goes home at the end of the day and is taken off the lot. A
     /// classroom lets its students go with CLEAR_STUDENT_SLOT. Each student follows its classroom's
     /// timetable, taken on as the schedule makes the timetables (SCHEDULE_ENTRIES_UPDATED) and as
-    /// it takes a seat, and is told the hour. It answers the student counts, the
+    /// it takes a seat, and is told the hour. It answers the student counts, their average learning, the
     /// students (GetAllStudents) and each by id, and how many students are interested in coming
     /// next year; SCHOOL_POPULATION_CHANGED tells when students come or leave. As the hours pass,
     /// the students' schedules come to each hour's entries and the change is told (SCHEDULE_CHANGED).
@@ -98,6 +98,8 @@ namespace Game
             GameQueries.GET_DROPPED_OUT_JUNIOR_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.JUNIOR));
             GameQueries.GET_DROPPED_OUT_SENIOR_COUNT.RegisterProvider(_ => CountDroppedOut(YearLevel.SENIOR));
             GameQueries.GET_YEAR_END_INTERESTED_STUDENTS_COUNT.RegisterProvider(_ => ComputeInterestedStudents());
+            GameQueries.GET_AVERAGE_LEARNING_POINTS.RegisterProvider(subject => AverageLearning(subject, _ => true));
+            GameQueries.GET_AVERAGE_LEARNING_BY_YEAR_LEVEL.RegisterProvider(level => AverageLearning(level.subject, student => student.YearLevel == level.yearLevel));
             QueryManager.RegisterProvider<GetStudentWithId, Student>(request => allStudents.Find(request.StudentId));
             QueryManager.RegisterProvider<GetRandomAvailableStudent, Student>(_ =>
             {
@@ -189,6 +191,26 @@ namespace Game
                 }
             }
             return count;
+        }
+
+        /// <summary>
+        /// The average learning points in the subject (its text id) of the students in school
+        /// that the condition takes; 0 without any.
+        /// </summary>
+        private float AverageLearning(string subject, System.Func<Student, bool> condition)
+        {
+            float total = 0;
+            int count = 0;
+            for (int i = 0; i < CharacterCount; i++)
+            {
+                Student student = GetCharacterByIndex(i);
+                if (!student.LeavingComponent.LeftSchool && condition(student))
+                {
+                    total += student.SubjectLearning.GetLearningData(subject).Points;
+                    count++;
+                }
+            }
+            return count == 0 ? 0 : total / count;
         }
 
         /// <summary>

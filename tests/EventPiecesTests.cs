@@ -343,5 +343,34 @@ namespace Game.Tests
             OpenEvent("ResearchGrant");
             Assert.Equal(new[] { false, true }, new[] { OptionEnabled(1), OptionEnabled(2) });
         }
+
+        private static string Unmet(int option) => GameObject.Find($"Option{option}").GetComponent<PointerFollowingTooltipDispatcher>().Body;
+
+        [Fact]
+        public void PoolOptionsFollowAverageLearningAndWornObjectsAndRemoveNursesAndCounselors()
+        {
+            PassSplash();
+            NewGame();
+            Execute("AddStudents 1 2", "CompleteResearch \"Counseling\"", "zone OfficeZone 10 10 14 14", "object AdminTable 10 10", "object Fax 12 10",
+                "object FileCabinet 10 12", "mode HireCounselor", "drag 11 11 11 11", "mode HireNurse", "drag 30 30 30 30", "drag 30 30 30 30", "mode Nothing");
+            OpenEvent("StudyWeek");
+            Assert.Equal("Needs an average Math learning of at least 10 for the whole school.", Unmet(3));
+            Choose(1);
+            Execute("pointer click Open");
+            Assert.True(OptionEnabled(3));
+
+            // Nothing is worn; then the surge breaks the fax.
+            OpenEvent("Maintenance");
+            Assert.Equal(new[] { false, true, false }, new[] { OptionEnabled(1), OptionEnabled(2), OptionEnabled(3) });
+            OpenEvent("PowerSurge");
+            Choose(1);
+            OpenEvent("Maintenance");
+            Assert.Equal(new[] { false, false, true }, new[] { OptionEnabled(1), OptionEnabled(2), OptionEnabled(3) });
+            Assert.Equal("Needs at most 0 broken objects.", Unmet(2));
+
+            OpenEvent("BudgetCuts");
+            Choose(1);
+            Assert.Equal(new[] { 0, 0 }, new[] { StaffType.NURSE.Count, StaffType.COUNSELOR.Count });
+        }
     }
 }
