@@ -372,5 +372,19 @@ namespace Game.Tests
             Choose(1);
             Assert.Equal(new[] { 0, 0 }, new[] { StaffType.NURSE.Count, StaffType.COUNSELOR.Count });
         }
+
+        [Fact]
+        public void AnEventsExpulsionAndAStudentInClassReadAsText()
+        {
+            PassSplash();
+            NewGame();
+            Execute("zone ClassroomZone 20 20 25 25", "object StudentChair 20 20", "object StudentChair 21 20", "object OfficeTable 20 23", "object Chalkboard 20 25",
+                "AddStudents 1 2", "signal OPEN_ADMISSIONS_PANEL", "pointer click StartSchoolYear", "period Math 6 16 22 22", "wait 420");
+            OpenEvent("ParentsComplain");
+            Choose(2);
+            Assert.Equal("1 students were expelled.", NotificationManager.Notifications.Last().text);
+            Execute("select Student1");
+            Assert.Equal("Attending class", GameObject.Find("SelectedStatus").GetComponent<Text>().text);
+        }
     }
 }

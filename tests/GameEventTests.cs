@@ -221,7 +221,7 @@ namespace Game.Tests
             Assert.Equal(DelinquencyType.TRUANT.Id, delinquents[0].delinquencyType);
             Assert.Equal(4, expelled[0].count);
             Assert.True(expelled[0].genderIndex.IsNone);
-            Assert.Equal("XStudentsExpelled", NotificationManager.Notifications.Last().text);
+            Assert.Equal("4 students were expelled.", NotificationManager.Notifications.Last().text);
         }
     
         [Fact]
@@ -231,7 +231,7 @@ namespace Game.Tests
             var hasFax = Data<HasObjectEventRequirement>(new NamedString("objectId", "Fax"));
             var perFax = Data<FundsPerObjectCost>(new NamedString("objectName", "Fax"), new NamedInt("fundsAmount", 100));
             Assert.False(hasFax.IsMet());
-            Assert.Equal("Events/Requirement.HasObjectEventRequirement.Unmet", hasFax.UnmetText);
+            Assert.Equal("Needs a Fax.", hasFax.UnmetText);
 
             var addFax = Data<AddObjectCost>(new NamedString("objectId", "Fax"), new NamedInt("xPosition", 4), new NamedInt("yPosition", 5));
             addFax.Pay();

@@ -77,7 +77,7 @@ namespace Game.Tests
             Click(22, 20);
             Assert.Single(opened);
             Click(24, 20);
-            Assert.Equal("Build BrickWall", Label("ItemName"));
+            Assert.Equal("Build Brick Wall", Label("ItemName"));
             Assert.True(Shown("CancelTask"));
             Assert.False(Shown("Dismantle"));
 
