@@ -80,11 +80,19 @@ namespace Game
         }
 
         /// <summary>
-        /// The hour it is now, as the character's owner tells it.
+        /// The hour it is now, as the character's owner tells it. A character whose class ends
+        /// with it (on its way there, in it, or at its PE activity) plans again, for the entry
+        /// that follows: the room of the next class, say.
         /// </summary>
         public void RememberTime(int hour)
         {
+            ScheduleEntry entry = ResolveCurrentSchedule();
+            bool inClass = IsCurrentScheduleRequiresClass();
             this.hour = hour;
+            if (inClass && ResolveCurrentSchedule() != entry)
+            {
+                this.GetRequiredComponent<GoalSelector>().ClearAndReplan();
+            }
         }
 
         /// <summary>

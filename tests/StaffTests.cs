@@ -598,6 +598,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWalkToClassThatThePeriodOvertakesGoesOnToTheRoomOfTheClassThatFollows()
+        {
+            NewGame();
+            Classroom classroom = BuildClassroom(150, 8, 2);
+            Teacher teacher = HireTeacher("History");
+            Execute("zone ArtRoomZone 110 8 114 12", "object Easel 110 8", "object Easel 112 8");
+
+            // Students who come during Art set out for the far art room; History begins on their
+            // way, and they take it in their classroom with its teacher.
+            RunUntilHour(13, 40);
+            Execute("AddStudents 1 2");
+            RunUntilHour(14, 45);
+            Assert.All(Engine.FindObjectsOfType<Student>(), student => Assert.Same(classroom.Zone, ZoneOf(student)));
+            Assert.Same(classroom.Zone, ZoneOf(teacher));
+        }
+
+        [Fact]
         public void ClassesOfASubjectThatASpecialRoomServesAreHeldThereTheSectionsTakingTheRoomsInTurn()
         {
             NewGame();
