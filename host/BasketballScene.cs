@@ -8,16 +8,13 @@ namespace Host
 {
     /// <summary>
     /// The basketball games' part of the scene: the pool of the balls that fly between the
-    /// players, the courts' game handlers' manager, and the domains of the players (the students)
-    /// and of the referee.
+    /// players, the courts' game handlers' manager, and the actions of the players (the students)
+    /// and of the referee (a teacher) in their domains.
     /// </summary>
     public static class BasketballScene
     {
         /// <summary>The ball's prefab, as the ball pool asks for it.</summary>
         public const string BALL_PREFAB = "MovableBasketball";
-
-        /// <summary>The referee's goal: a game refereed.</summary>
-        public const string REFEREE_GOAL = "RefereedBasketball";
 
         // The conditions of the players' and the referee's domains.
         public const string PLAYER_REGISTERED = "IsBasketballPlayerRegistered";
@@ -26,6 +23,7 @@ namespace Host
         public const string PLAYING_STARTED = "IsPlayingStarted";
         public const string REFEREE_REGISTERED = "IsBasketballRefereeRegistered";
         public const string REFEREE_READY = "IsBasketballRefereeReady";
+        public const string COURT_PERIOD = "IsCourtPeriod";
 
         /// <summary>The agent's variable that holds the kind of zone a character walks to before it is ready.</summary>
         private const string COURT_ZONE_TYPE = "CourtZoneType";
@@ -98,13 +96,13 @@ namespace Host
         }
 
         /// <summary>
-        /// The referee's domain (a teacher's, in a period at a court): it registers with the
-        /// court's game, walks onto the court and gets ready, then moves about the court; a
-        /// ready referee holds the ball at each inbound.
+        /// Adds the teachers' refereeing: in a period at a court the teacher referees its game. It
+        /// registers with the court's game, walks onto the court and gets ready, then moves about
+        /// the court; a ready referee holds the ball at each inbound.
         /// </summary>
-        public static GoapDomain RefereeDomain()
+        public static GoapDomain AddRefereeActions(GoapDomain domain, string goal)
         {
-            var domain = new GoapDomain();
+            domain.AddConditionResolver(COURT_PERIOD, new IsScheduledAtZoneType { zoneType = new NamedString("zoneType", ZoneType.COURT.Id) });
             domain.AddConditionResolver(REFEREE_REGISTERED, new IsBasketballRefereeRegistered());
             domain.AddConditionResolver(REFEREE_READY, new IsBasketballRefereeReady());
             domain.AddAction("RegisterAsBasketballReferee")
@@ -118,8 +116,9 @@ namespace Host
                 .AddAtomAction(new MoveToZoneTile { zoneType = new NamedString(COURT_ZONE_TYPE, ZoneType.COURT.Id) })
                 .AddAtomAction(new MarkBasketballRefereeReady());
             domain.AddAction("RefereeBasketball")
+                .AddPrecondition(COURT_PERIOD, true)
                 .AddPrecondition(REFEREE_READY, true)
-                .AddEffect(REFEREE_GOAL, true)
+                .AddEffect(goal, true)
                 .AddAtomAction(new MoveAroundInCourt());
             return domain;
         }

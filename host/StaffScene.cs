@@ -170,24 +170,27 @@ namespace Host
 
         /// <summary>
         /// The teachers' domain: while their schedule has them teach a class they go to its
-        /// classroom (or the special room where it is held; at an oval track they instruct) and
-        /// teach it until it ends; at lunch they go to a cafeteria, if the lot has
-        /// one, until lunch ends; otherwise they stay where they are for a while.
+        /// classroom (or the special room where it is held; at an oval track they instruct, at a
+        /// court they referee its game) and teach it until it ends; at lunch they go to a
+        /// cafeteria, if the lot has one, until lunch ends; otherwise they stay where they are for
+        /// a while.
         /// </summary>
         public static GoapDomain TeacherDomain()
         {
-            var domain = BodiesScene.AddTeacherActions(new GoapDomain(), TEACHER_GOAL);
+            var domain = BasketballScene.AddRefereeActions(BodiesScene.AddTeacherActions(new GoapDomain(), TEACHER_GOAL), TEACHER_GOAL);
             domain.AddConditionResolver("HasClass", new HasClassNow());
             domain.AddConditionResolver("InClassroom", new IsInClassroom());
             domain.AddConditionResolver("IsLunchTime", new IsScheduledActivity { activity = new NamedString("activity", "Lunch") });
             domain.AddConditionResolver("HasCafeteria", new HasZoneOfType { zoneType = new NamedString("zoneType", ZoneType.CAFETERIA.Id) });
             domain.AddAction("GoToClass")
                 .AddPrecondition("HasClass", true)
+                .AddPrecondition(BasketballScene.COURT_PERIOD, false)
                 .AddPrecondition("InClassroom", false)
                 .AddEffect("InClassroom", true)
                 .AddAtomAction(new MoveToClassroom());
             domain.AddAction("Teach")
                 .AddPrecondition("HasClass", true)
+                .AddPrecondition(BasketballScene.COURT_PERIOD, false)
                 .AddPrecondition("InClassroom", true)
                 .AddEffect(TEACHER_GOAL, true)
                 .AddAtomAction(new StayForCurrentEntry());
@@ -247,7 +250,10 @@ namespace Host
             return domain;
         }
 
-        /// <summary>A teacher character: a body with a head and a face, a schedule and its abilities.</summary>
+        /// <summary>
+        /// A teacher character: a body with a head and a face, a schedule, its abilities, and its
+        /// referee's part (with the ball it holds).
+        /// </summary>
         private static GameObject TeacherPrefab()
         {
             var prefab = CharactersScene.CharacterPrefab("Teacher", TeacherDomain(), TEACHER_GOAL);
@@ -259,6 +265,8 @@ namespace Host
             Scene.Add<Teacher>(prefab);
             Scene.Add<Staff>(prefab);
             Scene.Add<TeacherTraining>(prefab);
+            Scene.Add<TaskDoer>(prefab);
+            Scene.Add<BasketballReferee>(prefab);
             return prefab;
         }
 

@@ -91,26 +91,6 @@ namespace Game.Tests
             RunUntil(() => State(handler) == "GiveBall", 40f);
         }
 
-        /// <summary>
-        /// A referee (a teacher's part) with its own period at the court from hour 6 to 8, standing
-        /// beside the court; the hour is its own to remember, as the teachers' owner will do.
-        /// </summary>
-        private static BasketballReferee AddReferee()
-        {
-            var prefab = Host.CharactersScene.CharacterPrefab("Referee", Host.BasketballScene.RefereeDomain(), Host.BasketballScene.REFEREE_GOAL);
-            Host.Scene.Add<Schedule>(prefab);
-            Host.Scene.Add<TaskDoer>(prefab);
-            Host.Scene.Add<BasketballReferee>(prefab);
-            GameObject go = UnityEngine.Object.Instantiate(prefab);
-            go.transform.position = TileUtils.ResolveTileGrid().GetTile(18, 12).Cell.bottomCenterWorldPosition;
-            go.SetActive(true);
-            go.GetComponent<Character>().MoveSpeed = 1f;
-            var schedule = go.GetComponent<Schedule>();
-            schedule.Add(new ScheduleEntry { SpecialZone = TileUtils.ResolveTileGrid().GetTile(COURT_TILE.x, COURT_TILE.y).Zone, TimeFrom = 6, TimeTo = 8, SubjectId = "PE" });
-            schedule.RememberTime(6);
-            return go.GetComponent<BasketballReferee>();
-        }
-
         [Fact]
         public void StudentsInACourtPeriodSignUpAndUpToTenAreDraftedIntoTwoTeamsThatPlayOnceAllAreReady()
         {
@@ -293,18 +273,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AReadyRefereeHoldsTheBallInboundAndPassesItToAPlayerUntilTheGameEnds()
+        public void TheTeacherOfAPeriodAtACourtRefereesItsGameHoldingTheBallInboundUntilTheGameEnds()
         {
-            BasketballGameHandler handler = BuildCourt();
-            BasketballReferee referee = AddReferee();
-            List<Student> students = AddStudents(4);
-            Host.Program.Execute("period PE 6 8 13 12");
-            Engine.Frame();
-            Assert.True(referee.Registered);
-            Assert.Same(referee, handler.Referee);
+            // The freshmen's timetable has PE at the court (at 15), and their PE teacher.
+            NewGame();
+            foreach (string line in new[] { "zone ClassroomZone 150 8 155 13", "object StudentChair 150 8", "object StudentChair 151 8", "object StudentChair 152 8",
+                "object StudentChair 153 8", "object OfficeTable 150 11", "object Chalkboard 150 13", "zone CourtZone 140 8 146 12", "object BasketballCourt 143 10",
+                "object DrinkingFountain 140 8", "AddStudents 1 4", "mode OpenHireTeacher", "pointer click HireSelectedTeacher" })
+            {
+                Host.Program.Execute(line);
+            }
+            BasketballReferee referee = Engine.FindObjectOfType<BasketballReferee>();
+            referee.GetComponent<Teacher>().AssignedDepartment = "PE";
+            GameSignals.UPDATE_SCHEDULE.Dispatch();
+            BasketballGameHandler handler = TileUtils.ResolveTileGrid().GetTile(143, 10).Zone.GetComponent<BasketballGameHandler>();
+            var students = QuerySystem.Query<ListDictionary<int, Student>>("GetAllStudents").ListEntries;
 
-            RunUntilPlaying(handler);
-            Assert.True(handler.IsRefereeReady);
+            // At an inbound of its game the referee, ready on the court, holds the ball.
+            RunUntil(() => handler.IsRefereeReady && State(handler) == "GiveBall", 600f);
+            Assert.Same(referee, handler.Referee);
             Assert.True(OnCourt(referee, handler));
             Assert.Equal("RefereeBasketball", CurrentAction(referee));
             Assert.Equal("Basketball", referee.TaskDoer.CarriedItemId);
