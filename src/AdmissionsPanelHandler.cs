@@ -194,9 +194,19 @@ namespace Game
             UpdateDisplay();
         }
 
+        /// <summary>
+        /// A load begins with a new school's rows, no returning or admitted students, before the
+        /// first manager's step checks the seats against them; a save's entries replace them.
+        /// </summary>
         private void OnDeserializationStarted(ISignalParameters parameters)
         {
             ResetEntries();
+            for (var index = 0; index < rows.Length; index++)
+            {
+                rows[index].UpdateReturningStudent(0);
+            }
+
+            UpdateDisplay();
         }
 
         private void OnOpen(ISignalParameters parameters)

@@ -446,6 +446,14 @@ namespace Game
 			this.defaultAssignment.SetAssignment(this.delinquencyType, parameter.groupType);
 		}
 
+		/// <summary>
+		/// A load begins with a new school's default groups; a save's replace them.
+		/// </summary>
+		public override void Load()
+		{
+			this.defaultAssignment = new DelinquencyGroupDefaultAssignment();
+		}
+
 		public override void Serialize(XmlWriter writer)
 		{
 			DelinquencyGroupHandler.WRITER.WriteProperties(writer, this);

@@ -589,6 +589,14 @@ namespace Game
         }
         #endregion
 
+        /// <summary>
+        /// A load begins with a new school's ignore damage, the configured one; a save's replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            currentIgnoreDamage = IGNORE_EVENT_PRESTIGE_DAMAGE.Value;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             WRITER.WriteProperties(writer, this);

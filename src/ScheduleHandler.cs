@@ -417,6 +417,15 @@ namespace Game
 			GameSignals.UPDATE_SCHEDULE.Dispatch();
 		}
 
+		/// <summary>
+		/// A load begins with a new school's teacher switch, after each section; a save's replaces it.
+		/// </summary>
+		public override void Load()
+		{
+			switchEvery = 1;
+			scheduleRuleSwitch.Init(switchEvery);
+		}
+
 		public override void Serialize(XmlWriter writer)
 		{
 			SCHEDULE_HANDLER_WRITER.WriteProperties(writer, this);

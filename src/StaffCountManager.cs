@@ -58,6 +58,15 @@ namespace Game
             count--;
         }
 
+        /// <summary>
+        /// A load begins with none of the kind, as a new school has: its lot and the scenarios'
+        /// templates hire none, and a save's count replaces it.
+        /// </summary>
+        public override void Load()
+        {
+            count = 0;
+        }
+
         public override void Serialize(XmlWriter writer)
         {
             writer.WriteAttributeString("Count", count.ToString());

@@ -411,5 +411,33 @@ namespace Game.Tests
             Assert.Equal(("2", "0"), (Get<Text>(report, "sickAtHomeCount").text, Get<Text>(report, "sickInSchoolCount").text));
             Assert.Single(left);
         }
+
+        [Fact]
+        public void ANewGameKeepsNoStaffDefaultGroupIgnoreDamageTeacherSwitchOrReturningStudentsOfTheLastGame()
+        {
+            NewGame();
+            Execute("mode HireWorker", "drag 30 30 30 30", "mode HireCook", "drag 30 30 30 30", "mode HireJanitor", "drag 30 30 30 30", "mode HireMonitor", "drag 30 30 30 30",
+                "mode HireNurse", "drag 30 30 30 30", "mode Nothing", "CompleteResearch \"Counseling\"", "pointer click OpenGroupRowdy", "pointer click DefaultCounseling",
+                "signal OPEN_SCHEDULE_PANEL", "pointer click IncreaseTeacherSwitchFreshmen", "pointer click IncreaseTeacherSwitchFreshmen", "signal CLOSE_SCHEDULE_PANEL",
+                "AddStudents 1 5", "object Easel 11 11", "signal OPEN_ADMISSIONS_PANEL", "pointer click StartSchoolYear");
+            // The day's event is announced and ignored.
+            var popups = Record(GameSignals.OPEN_EVENT_POPUP);
+            Time.fixedStep = 1f;
+            for (int i = 0; i < 20000 && popups.Count == 0; i++)
+            {
+                Engine.Frame();
+            }
+            Time.fixedStep = Host.Program.STEP;
+            Execute("click GameEventPopupHandler.Ignore", "AddDelinquentStudents 1 1 1");
+            int[] State() => new[] { GameQueries.GET_DAILY_CASHFLOW.Execute(), GameQueries.GET_DELINQUENTS_GROUP_COUNT.Execute(DelinquencyGroupType.UNASSIGNED.Id),
+                GameEventsHandler.GET_IGNORE_DAMAGE.Execute(), Find<ScheduleHandler>().SwitchEvery };
+            Assert.Equal(new[] { -662, 0, 20, 3 }, State());
+
+            int seen = NotificationManager.Notifications.Count;
+            NewGame();
+            Execute("AddDelinquentStudents 1 1 1");
+            Assert.Equal(new[] { 0, 1, 10, 1 }, State());
+            Assert.DoesNotContain(NotificationManager.Notifications.Skip(seen), notification => notification.text.Contains("seats"));
+        }
     }
 }
