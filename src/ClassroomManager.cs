@@ -34,6 +34,19 @@ namespace Game
             AddSignalListener(GameSignals.ZONE_REMOVED, OnZoneRemoved);
             AddSignalListener(GameSignals.ZONE_REQUIREMENTS_CHECKED, OnZoneRequirementsChecked);
             GameSignals.PRINT_CLASSROOMS.AddListener(PrintClassrooms);
+            AddSignalListener(GameSignals.PRINT_CLASSROOMS_STATES, _ => PrintClassroomsStates());
+        }
+
+        /// <summary>
+        /// The console's PrintClassroomsStates: every classroom, its year level, students and seats,
+        /// whether it is usable and whether it holds detention.
+        /// </summary>
+        private void PrintClassroomsStates()
+        {
+            foreach (Classroom classroom in classrooms)
+            {
+                UnityEngine.Debug.Log($"{classroom.Name} (zone {classroom.ZoneId}): year {classroom.YearLevel}, {classroom.ClassSize}/{classroom.SlotCount} students, {(classroom.Valid ? "usable" : "not usable")}{(classroom.IsDetentionRoom ? ", detention room" : "")}");
+            }
         }
 
         /// <summary>

@@ -125,6 +125,19 @@ namespace Game
             GameSignals.HOUR_CHANGED.AddListener(OnHourChanged);
             AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, _ => GameSignals.SCHOOL_POPULATION_CHANGED.Dispatch(new SchoolPopulationChanged()));
             AddSignalListener(GameSignals.PRINT_SICK_STUDENTS, _ => PrintSickStudents());
+            AddSignalListener(GameSignals.PRINT_STUDENTS, _ => PrintStudents());
+        }
+
+        /// <summary>
+        /// The console's PrintStudents: each student on the lot, its year level and classroom.
+        /// </summary>
+        private void PrintStudents()
+        {
+            foreach (Student student in allStudents.ListEntries)
+            {
+                string classroom = ClassroomManager.GetClassroomWithZoneId(student.ClassroomZoneId)?.Name ?? "no classroom";
+                Debug.Log($"{student.Character.CharacterName} ({student.StudentId}): year {student.YearLevel}, {classroom}{(student.IsLeavingOrLeft ? ", left school" : "")}");
+            }
         }
 
         /// <summary>

@@ -48,6 +48,24 @@ namespace Game
             GameSignals.CHANGE_CAFETERIA_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyCafeteria);
             GameSignals.CHANGE_TOILET_AUTO_STAFF_ONLY.AddListener(SetStaffOnlyToilet);
             AddSignalListener(GameSignals.CHANGE_TOILET_AUTO_GENDER, parameters => toiletGender = (Gender)parameters.GetParameter(ParameterId.GENDER));
+            AddSignalListener(GameSignals.PRINT_ZONE_TILE_COUNT, _ => PrintZoneTileCount());
+        }
+
+        /// <summary>
+        /// The console's PrintZoneTileCount: the tiles of each zone, then of all of them.
+        /// </summary>
+        private void PrintZoneTileCount()
+        {
+            int total = 0;
+            foreach (SimpleList<Zone> zones in zonesOfType.Values)
+            {
+                for (int i = 0; i < zones.Count; i++)
+                {
+                    Debug.Log($"{zones[i].Type} (zone {zones[i].Id}): {zones[i].Positions.Count} tiles");
+                    total += zones[i].Positions.Count;
+                }
+            }
+            Debug.Log($"Zone tiles: {total}");
         }
 
         protected override void OnDestroy()

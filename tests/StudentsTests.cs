@@ -456,5 +456,25 @@ namespace Game.Tests
             Assert.Contains($"{sick.Character.CharacterName} ({sick.StudentId}): year 1, recovering at home", Output);
             Assert.DoesNotContain(StudentNamed("Student2").Character.CharacterName + " (", Output);
         }
+
+        [Fact]
+        public void TheConsolePrintsTheStudentsTheZoneTilesAndTheClassroomsStates()
+        {
+            NewGame();
+            Classroom first = BuildClassroom(150, 8, 3);
+            Classroom second = BuildClassroom(150, 20, 2);
+            Execute("zone ArtRoomZone 130 8 134 12", "AddStudents 1 5", "PrintStudents", "PrintZoneTileCount", "PrintClassroomsStates");
+            for (int id = 1; id <= 5; id++)
+            {
+                Student student = StudentNamed("Student" + id);
+                Assert.Contains($"{student.Character.CharacterName} ({id}): year 1, Classroom {student.ClassroomZoneId}", Output);
+            }
+            Assert.Contains($"ClassroomZone (zone {second.ZoneId}): 36 tiles", Output);
+            // The new lot's entrance is zone 1, of one tile.
+            Assert.Contains("ArtRoomZone (zone 4): 25 tiles", Output);
+            Assert.Contains("Zone tiles: 98", Output);
+            Assert.Contains($"{first.Name} (zone {first.ZoneId}): year 1, 3/3 students, usable", Output);
+            Assert.Contains($"{second.Name} (zone {second.ZoneId}): year 1, 2/2 students, usable", Output);
+        }
     }
 }
