@@ -105,11 +105,11 @@ namespace Host
                 EventsScene.Option("SportsFestival", 100, EventsScene.Costs(), EventsScene.Effects(
                     new DeductLearningToAllStudents { subject = Text("subject", "Math"), amount = Int("amount", 4) },
                     new DeductLearningToYearLevel { subject = Text("subject", "Science"), amount = Int("amount", 2), yearLevel = Int("yearLevel", 1) })),
-                // Year level 0: the average of every year level.
+                // The whole school's averages carry a real year level too: their text names it.
                 WithRequirements(EventsScene.Option("HonorRoll", 100, EventsScene.Costs(), EventsScene.Effects()),
-                    Learning(new HasAverageLearningPointsGreaterThanOrEqual(), "Math", 0, 10),
-                    Learning(new HasAverageLearningPointsLesserThanOrEqual(), "Science", 1, 50),
-                    Learning(new HasAverageLearningPointsEqualTo(), "History", 0, 0)));
+                    Learning(new HasAverageLearningPointsGreaterThanOrEqual(), "Math", true, 4, 10),
+                    Learning(new HasAverageLearningPointsLesserThanOrEqual(), "Science", false, 1, 50),
+                    Learning(new HasAverageLearningPointsEqualTo(), "History", true, 4, 0)));
             yield return EventsScene.Event(CAMPUS_FAIR, "CampusFair", true, hasStudents,
                 EventsScene.Option("ExamCram", 100, EventsScene.Costs(), EventsScene.Effects(
                     new DeductNeedToAllStudents { need = Text("need", "Energy"), amount = Int("amount", 30) },
@@ -257,11 +257,11 @@ namespace Host
                     new RemoveStaff { staffTypeId = Text("staffTypeId", "Monitor"), removeCount = Int("removeCount", 1), descriptionTextId = Text("descriptionTextId", "Effect.MonitorsLeave") })));
         }
 
-        /// <summary>An average learning requirement in the subject, of the year level or (0) of every one.</summary>
-        private static GameEvent.Requirement Learning(HasAverageLearningPointsComparison requirement, string subject, int yearLevel, int value)
+        /// <summary>An average learning requirement in the subject, of the year level (1 to 4) or of every one.</summary>
+        private static GameEvent.Requirement Learning(HasAverageLearningPointsComparison requirement, string subject, bool allYearLevel, int yearLevel, int value)
         {
             requirement.subject = Text("subject", subject);
-            requirement.allYearLevel = new NamedBool("allYearLevel", yearLevel == 0);
+            requirement.allYearLevel = new NamedBool("allYearLevel", allYearLevel);
             requirement.yearLevel = Int("yearLevel", yearLevel);
             requirement.valueToCompare = Int("valueToCompare", value);
             return requirement;

@@ -92,8 +92,10 @@ namespace Game {
 			get {
 				string subjectDescription = LocalizationCenter.GetTranslation(this.subject.Value);
 				this.unmetText.SetParameter(0, subjectDescription);
-				// With allYearLevel the text names every year level, as IsMet ignores yearLevel.
-				this.unmetText.SetParameter(1, this.allYearLevel.Value ? LocalizationCenter.GetTranslation("AllYearLevels") : YearLevel.Convert(this.yearLevel.Value).LocalizedDescription);
+				// The year level is converted even when allYearLevel is set, so the text always
+				// uses yearLevel.
+				YearLevel level = YearLevel.Convert(this.yearLevel.Value);
+				this.unmetText.SetParameter(1, level.LocalizedDescription);
 				this.unmetText.SetParameter(2, this.valueToCompare.Value.ToString());
 
 				return this.unmetText.ToString();

@@ -354,7 +354,7 @@ namespace Game.Tests
             Execute("AddStudents 1 2", "CompleteResearch \"Counseling\"", "zone OfficeZone 10 10 14 14", "object AdminTable 10 10", "object Fax 12 10",
                 "object FileCabinet 10 12", "mode HireCounselor", "drag 11 11 11 11", "mode HireNurse", "drag 30 30 30 30", "drag 30 30 30 30", "mode Nothing");
             OpenEvent("StudyWeek");
-            Assert.Equal("Needs an average Math learning of at least 10 for the whole school.", Unmet(3));
+            Assert.Equal("Needs an average Math learning of at least 10 for the Seniors.", Unmet(3));
             Choose(1);
             Execute("pointer click Open");
             Assert.True(OptionEnabled(3));
