@@ -45,7 +45,7 @@ namespace Game
         {
             foreach (Classroom classroom in classrooms)
             {
-                UnityEngine.Debug.Log($"{classroom.Name} (zone {classroom.ZoneId}): year {classroom.YearLevel}, {classroom.ClassSize}/{classroom.SlotCount} students, {(classroom.Valid ? "usable" : "not usable")}{(classroom.IsDetentionRoom ? ", detention room" : "")}");
+                UnityEngine.Debug.Log(Describe(classroom) + (classroom.IsDetentionRoom ? ", detention room" : ""));
             }
         }
 
@@ -58,9 +58,15 @@ namespace Game
             {
                 if (classroom.YearLevel == parameters.yearLevel)
                 {
-                    UnityEngine.Debug.Log($"{classroom.Name} (zone {classroom.ZoneId}): year {classroom.YearLevel}, {classroom.ClassSize}/{classroom.SlotCount} students, {(classroom.Valid ? "usable" : "not usable")}");
+                    UnityEngine.Debug.Log(Describe(classroom));
                 }
             }
+        }
+
+        /// <summary>A classroom's line in the console: its zone, year level, students, seats and use.</summary>
+        private static string Describe(Classroom classroom)
+        {
+            return $"{classroom.Name} (zone {classroom.ZoneId}): year {classroom.YearLevel}, {classroom.ClassSize}/{classroom.SlotCount} students, {(classroom.Valid ? "usable" : "not usable")}";
         }
 
         protected override void OnDestroy()
