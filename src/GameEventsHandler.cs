@@ -595,6 +595,7 @@ namespace Game
         public override void Load()
         {
             currentIgnoreDamage = IGNORE_EVENT_PRESTIGE_DAMAGE.Value;
+            openedEvents.Clear();
         }
 
         public override void Serialize(XmlWriter writer)

@@ -424,6 +424,8 @@ namespace Game
 		{
 			switchEvery = 1;
 			scheduleRuleSwitch.Init(switchEvery);
+			recessIndex = origRecessIndex;
+			lunchIndex = ORIG_LUNCH_INDEX;
 		}
 
 		public override void Serialize(XmlWriter writer)

@@ -413,30 +413,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewGameKeepsNoStaffDefaultGroupIgnoreDamageTeacherSwitchOrReturningStudentsOfTheLastGame()
+        public void ANewGameKeepsNoStaffDefaultGroupIgnoreDamageTeacherSwitchBreakSlotOpenedEventOrReturningStudentsOfTheLastGame()
         {
             NewGame();
             Execute("mode HireWorker", "drag 30 30 30 30", "mode HireCook", "drag 30 30 30 30", "mode HireJanitor", "drag 30 30 30 30", "mode HireMonitor", "drag 30 30 30 30",
                 "mode HireNurse", "drag 30 30 30 30", "mode Nothing", "CompleteResearch \"Counseling\"", "pointer click OpenGroupRowdy", "pointer click DefaultCounseling",
-                "signal OPEN_SCHEDULE_PANEL", "pointer click IncreaseTeacherSwitchFreshmen", "pointer click IncreaseTeacherSwitchFreshmen", "signal CLOSE_SCHEDULE_PANEL",
-                "AddStudents 1 5", "object Easel 11 11", "signal OPEN_ADMISSIONS_PANEL", "pointer click StartSchoolYear");
-            // The day's event is announced and ignored.
+                "zone ClassroomZone 20 20 25 25", "object StudentChair 20 20", "object OfficeTable 20 23", "object Chalkboard 20 25",
+                "signal OPEN_SCHEDULE_PANEL", "pointer click IncreaseTeacherSwitchFreshmen", "pointer click IncreaseTeacherSwitchFreshmen", "pointer click MoveDownRecess",
+                "signal CLOSE_SCHEDULE_PANEL", "AddStudents 1 5", "object Easel 11 11", "signal OPEN_ADMISSIONS_PANEL", "pointer click StartSchoolYear");
+            // One day's event (the school visit) is accepted, the next day's is ignored.
             var popups = Record(GameSignals.OPEN_EVENT_POPUP);
             Time.fixedStep = 1f;
-            for (int i = 0; i < 20000 && popups.Count == 0; i++)
+            foreach (string[] answer in new[] { new[] { "click GameEventPopupHandler.Accept", "pointer click Option2/Select" }, new[] { "click GameEventPopupHandler.Ignore" } })
             {
-                Engine.Frame();
+                popups.Clear();
+                for (int i = 0; i < 20000 && popups.Count == 0; i++)
+                {
+                    Engine.Frame();
+                }
+                Execute(answer);
             }
             Time.fixedStep = Host.Program.STEP;
-            Execute("click GameEventPopupHandler.Ignore", "AddDelinquentStudents 1 1 1");
+            Execute("AddDelinquentStudents 1 1 1");
+            var schedule = Find<ScheduleHandler>();
+            var opened = Get<HashSet<int>>(Get<OpenedEventsHandler>(Find<GameEventsHandler>(), "openedEvents"), "openedEvents");
             int[] State() => new[] { GameQueries.GET_DAILY_CASHFLOW.Execute(), GameQueries.GET_DELINQUENTS_GROUP_COUNT.Execute(DelinquencyGroupType.UNASSIGNED.Id),
-                GameEventsHandler.GET_IGNORE_DAMAGE.Execute(), Find<ScheduleHandler>().SwitchEvery };
-            Assert.Equal(new[] { -662, 0, 20, 3 }, State());
+                GameEventsHandler.GET_IGNORE_DAMAGE.Execute(), schedule.SwitchEvery, schedule.RecessIndex, schedule.LunchIndex, opened.Count };
+            Assert.Equal(new[] { -662, 0, 20, 3, 3, 4, 1 }, State());
 
             int seen = NotificationManager.Notifications.Count;
             NewGame();
             Execute("AddDelinquentStudents 1 1 1");
-            Assert.Equal(new[] { 0, 1, 10, 1 }, State());
+            Assert.Equal(new[] { 0, 1, 10, 1, 2, 4, 0 }, State());
             Assert.DoesNotContain(NotificationManager.Notifications.Skip(seen), notification => notification.text.Contains("seats"));
         }
     }
