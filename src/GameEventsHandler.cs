@@ -590,7 +590,8 @@ namespace Game
         #endregion
 
         /// <summary>
-        /// A load begins with a new school's ignore damage, the configured one; a save's replaces it.
+        /// A load begins with a new school's ignore damage, the configured one, and no event opened
+        /// this year; a save's replace them.
         /// </summary>
         public override void Load()
         {

@@ -418,7 +418,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// A load begins with a new school's teacher switch, after each section; a save's replaces it.
+		/// A load begins with a new school's teacher switch, after each section, and its recess and
+		/// lunch slots; a save's replace them.
 		/// </summary>
 		public override void Load()
 		{
