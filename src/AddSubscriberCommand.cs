@@ -30,9 +30,8 @@ namespace Game
 
         public void Execute()
         {
-            // Values are pasted into the JSON unescaped, so quotes in name or email would break
-            // the body.
-            string json = "{\"email_address\": \"" + email + "\", \"status\": \"subscribed\", \"merge_fields\": {\"FNAME\": \"" + name + "\"}, \"tags\": [\"academia_app\"]}";
+            // Values are escaped as JSON string content before being placed in the body.
+            string json = "{\"email_address\": \"" + EscapeJson(email) + "\", \"status\": \"subscribed\", \"merge_fields\": {\"FNAME\": \"" + EscapeJson(name) + "\"}, \"tags\": [\"academia_app\"]}";
             CallMailchimpApi("us1", "lists/" + listId + "/members", json, apiKey);
             Debug.Log("Added " + name + ": " + email);
         }
@@ -81,6 +80,34 @@ namespace Game
                     }
                 }
             }
+        }
+
+        private static string EscapeJson(string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            StringBuilder sb = new StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    default:
+                        if (c < 0x20)
+                        {
+                            sb.Append("\\u").Append(((int)c).ToString("x4"));
+                        }
+                        else
+                        {
+                            sb.Append(c);
+                        }
+                        break;
+                }
+            }
+            return sb.ToString();
         }
 
         private static void SetBasicAuthHeader(WebRequest request, string username, string password)
