@@ -567,10 +567,18 @@ namespace Game
 
         public void OnInputValueChanged(int rowIndex)
         {
-            // Throws on non-numeric text. The change is replayed one step at a time through
-            // Increase/DecreaseStudents so the interested pool stays in balance; totalStudents is
-            // refreshed by each step's UpdateDisplay, so the cap check sees the running total.
-            var difference = int.Parse(rows[rowIndex].Students.text) - rows[rowIndex].Entry.StudentCount;
+            // Non-numeric text leaves the counts as they are. The change is replayed one step at a
+            // time through Increase/DecreaseStudents so the interested pool stays in balance;
+            // totalStudents is refreshed by each step's UpdateDisplay, so the cap check sees the
+            // running total.
+            int typedCount;
+            if (!int.TryParse(rows[rowIndex].Students.text, out typedCount))
+            {
+                UpdateDisplay();
+                return;
+            }
+
+            var difference = typedCount - rows[rowIndex].Entry.StudentCount;
             var absDifference = Math.Abs(difference);
 
             var populationCap = GetPopulationCap();

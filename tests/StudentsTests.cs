@@ -103,6 +103,9 @@ namespace Game.Tests
             Assert.Equal("0", Label("StudentsJunior"));
             Assert.Equal("+$109,000", Label("TotalTuition"));
             Assert.Equal("+10,000 / day", Label("TotalSubsidy"));
+            // A lone minus sign changes nothing and shows the count again.
+            Execute("type AdmissionsRow -");
+            Assert.Equal("10", Label("StudentsFreshmen"));
 
             // The student limit research raises the cap; a student in each level is reported.
             Execute("pointer click DecreaseSophomore", "CompleteResearch \"StudentLimitLevel2\"", "pointer click IncreaseJunior", "pointer click IncreaseSenior");
