@@ -9,11 +9,12 @@ namespace Game {
         public NamedIntVector2 minPosition { get; set; }
         public NamedIntVector2 maxPosition { get; set; }
 
+        private CoroutineHandle createHandle;
+
         public override void OnEnter() {
             // Tiles are added one per frame so they appear progressively. If the action exits
-            // before the coroutine finishes, the coroutine keeps adding tiles after OnExit has
-            // already run.
-            Timing.RunCoroutine(Create());
+            // before the coroutine finishes, OnExit stops the coroutine.
+            createHandle = Timing.RunCoroutine(Create());
         }
 
         private IEnumerator<float> Create() {
@@ -44,6 +45,7 @@ namespace Game {
         }
 
         public override void OnExit() {
+            Timing.KillCoroutines(createHandle);
             IntVector2 min = minPosition.Value;
             IntVector2 max = maxPosition.Value;
             
