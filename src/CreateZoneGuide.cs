@@ -11,9 +11,11 @@ namespace Game {
 
         private readonly IntVector2 tilePosition = new IntVector2();
 
+        private CoroutineHandle guideHandle;
+
         public override void OnEnter() {
             base.OnEnter();
-            Timing.RunCoroutine(CreateGuide());
+            guideHandle = Timing.RunCoroutine(CreateGuide());
         }
 
         private IEnumerator<float> CreateGuide() {
@@ -31,13 +33,14 @@ namespace Game {
                     signal.AddParameter("Orientation", ObjectOrientation.DOWN);
                     signal.Dispatch();
                     // The yield spreads creation over frames. An exit before the coroutine ends
-                    // leaves later tiles to be added anyway.
+                    // stops it, so later tiles are not added.
                     yield return 0f;
                 }
             }
         }
 
         public override void OnExit() {
+            Timing.KillCoroutines(guideHandle);
             RemoveGuide();
         }
 
