@@ -111,8 +111,12 @@ namespace Game
 		protected override void OnDestroy()
 		{
 			GameSignals.HOUR_CHANGED.RemoveListener(this.OnHourChanged);
+			GameSignals.TOGGLE_DELINQUENCY_TYPE_IN_DELINQUENCY_GROUP.RemoveListener(this.ToggleDelinquencyType);
+			GameSignals.SELECT_DELINQUENCY_TYPE.RemoveListener(this.SelectDelinquencyType);
+			GameSignals.LANGUAGE_CHANGED.RemoveListener(this.OnLanguageChanged);
 			SET_DEFAULT_DELINQUENCY_GROUP_TO_SELECTED_DELINQUENCY_TYPE.RemoveListener(
 				this.SetDefaultGroupAssignment);
+			base.OnDestroy();
 		}
 
 		private void OnHourChanged(HourChanged parameter)
