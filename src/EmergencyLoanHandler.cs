@@ -19,6 +19,11 @@ namespace Game {
             GameSignals.DAY_CHANGED.AddListener(OnDayChanged);
         }
 
+        private void OnDestroy() {
+            GameSignals.OPEN_EMERGENCY_LOAN_SCREEN.RemoveListener(UpdateText);
+            GameSignals.DAY_CHANGED.RemoveListener(OnDayChanged);
+        }
+
         /// <summary>
         /// A new day closes the notice.
         /// </summary>
