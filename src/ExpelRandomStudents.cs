@@ -19,8 +19,8 @@ namespace Game {
 
         public override void Apply()
         {
-            // The gender field is not used here, as the parameter is built without it.
-            GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS.Dispatch(new StudentLeaveParameter(studentCount.Value, false));
+            // The gender field, when set, limits which students are expelled.
+            GameSignals.EXPEL_RANDOM_NUMBER_OF_STUDENTS.Dispatch(ResolveParameter());
             // The parameter array is reused between calls.
             notificationParameter[0] = studentCount.Value.ToString();
             NotificationManager.AddNotification("XStudentsExpelled", notificationParameter, null);

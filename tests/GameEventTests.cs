@@ -222,6 +222,9 @@ namespace Game.Tests
             Assert.Equal(4, expelled[0].count);
             Assert.True(expelled[0].genderIndex.IsNone);
             Assert.Equal("4 students were expelled.", NotificationManager.Notifications.Last().text);
+            // A gender, when set, limits the expelled students too.
+            Data<ExpelRandomStudents>(new NamedInt("studentCount", 1), new NamedString("gender", "Female")).Apply();
+            Assert.Equal(1, expelled[1].genderIndex.Match(new DelegateFuncOptionMatcher<int, int>(index => index)));
         }
     
         [Fact]
