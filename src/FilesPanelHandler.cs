@@ -35,6 +35,8 @@ namespace Game
         /// </summary>
         private static readonly SaveFilesManager SAVE_FILES = new SaveFilesManager();
 
+        private static FilesPanelHandler providerOwner;
+
         protected virtual void Awake()
         {
             Assertion.AssertNotNull(pool);
@@ -46,15 +48,21 @@ namespace Game
             {
                 GameQueries.GET_LAST_SAVED_FILE_PATH.RegisterProvider(a =>
                 {
+                    FilesPanelHandler owner = providerOwner;
+                    if (owner == null)
+                    {
+                        return null;
+                    }
+
                     //Reset sorting values
-                    this.sortByDateAscending = false;
-                    this.sortByFilename = false;
+                    owner.sortByDateAscending = false;
+                    owner.sortByFilename = false;
 
                     //Return result
-                    this.RepopulateItems();
-                    if (this.rowEntriesList.Count > 0)
+                    owner.RepopulateItems();
+                    if (owner.rowEntriesList.Count > 0)
                     {
-                        string fileName = this.rowEntriesList[0].FileName;
+                        string fileName = owner.rowEntriesList[0].FileName;
                         if (!string.IsNullOrEmpty(fileName))
                         {
                             return fileName;
@@ -64,11 +72,20 @@ namespace Game
                     return null;
                 });
             }
+
+            if (providerOwner == null)
+            {
+                providerOwner = this;
+            }
         }
 
         protected virtual void OnDestroy()
         {
             GameSignals.SELECT_SAVE_SLOT.RemoveListener(OnSelectSaveSlot);
+            if (providerOwner == this)
+            {
+                providerOwner = null;
+            }
         }
 
         private void Start()
