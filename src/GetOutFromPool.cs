@@ -23,7 +23,7 @@ namespace Game
             character.StopHandsAnimation();
             
             var position = character.WorldPosition;
-            position.x += GetIntoPool.X_OFFSET;
+            position.x -= GetIntoPool.X_OFFSET;
             // Negated bounds raise the character by 0.0278 to 0.1034, undoing the random drop from
             // entry only on average, so the height can drift slightly.
             position.y += UnityEngine.Random.Range(-GetIntoPool.MIN_Y_OFFSET, -GetIntoPool.MAX_Y_OFFSET);

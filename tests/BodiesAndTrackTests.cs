@@ -250,6 +250,13 @@ namespace Game.Tests
             Assert.False(view.ShadowVisible);
             Assert.Equal("Swimming", character.HandsAnimation);
 
+            // Out of the pool, the swimmer is moved back by the step that took it in.
+            float swimX = character.WorldPosition.x;
+            while (!view.BodyVisible)
+            {
+                Engine.Frame();
+            }
+            Assert.Equal(swimX - GetIntoPool.X_OFFSET, character.WorldPosition.x, 4);
             RunUntilHour(8);
             Assert.True(view.BodyVisible);
             Assert.True(view.ShadowVisible);
