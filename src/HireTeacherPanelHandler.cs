@@ -58,6 +58,17 @@ namespace Game
             GameSignals.OPEN_EMERGENCY_LOAN_SCREEN.AddListener(CloseHireTeacherPanel);
         }
 
+        private void OnDestroy()
+        {
+            GameSignals.DESERIALIZATION_DONE.RemoveListener(OnDeserializationDone);
+            GameSignals.LOCK_BUILD_SELECTOR.RemoveListener(OnLock);
+            GameSignals.UNLOCK_BUILD_SELECTOR.RemoveListener(OnUnlock);
+            GameSignals.CLEAR_ALL.RemoveListener(OnClearAll);
+            GameSignals.OPEN_GAME_OVER_SCREEN.RemoveListener(CloseHireTeacherPanel);
+            GameSignals.OPEN_EMERGENCY_LOAN_SCREEN.RemoveListener(CloseHireTeacherPanel);
+            GameSignals.SELECT_TEACHER_ADMIN_POOL_TAB.RemoveListener(OnSelectTeacherAdminPoolTab);
+        }
+
         private void OnClearAll(ISignalParameters parameters)
         {
             // Resets to the unscaled base cost; OnOpen applies the research multiplier again.
