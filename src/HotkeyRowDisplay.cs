@@ -28,9 +28,8 @@ namespace Game
         {
             entry = newEntry;
             keyLabel.text = entry.Key;
-            // The localizer gets the bare function id, while UpdateText adds the "Hotkeys/" prefix
-            // itself.
-            localize.TermId = entry.Function;
+            // The localizer gets the same "Hotkeys/" prefixed term that UpdateText uses.
+            localize.TermId = "Hotkeys/" + entry.Function;
             UpdateText();
         }
 
