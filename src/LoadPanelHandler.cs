@@ -256,8 +256,9 @@ namespace Game
 
             GameSignals.LOADING_FILE_FROM_LOAD_PANEL_STARTED.Dispatch();
 
-            // Clears any callbacks left over from an earlier LoadGameFile request so a panel load
-            // runs none of them.
+            // Clears the path flag and any callbacks left over from an earlier LoadGameFile request
+            // so a panel load uses the selection and runs none of them.
+            loadGameFile = false;
             loadGameFileTransitionAction = null;
             loadGameFileBeginAction = null;
             loadGameFileFinishAction = null;
