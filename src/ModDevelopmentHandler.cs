@@ -207,7 +207,7 @@ namespace Game {
         /// </summary>
         private static string ResolveFolderName(string fullPath) {
             fullPath = fullPath.TrimEnd('/', '\\');
-            var index = fullPath.LastIndexOf('/');
+            var index = fullPath.LastIndexOfAny(new[] { '/', '\\' });
             if (index < 0) {
                 index = fullPath.LastIndexOf('\\');
             }
