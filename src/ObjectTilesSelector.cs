@@ -238,8 +238,8 @@ namespace Game {
         }
 
         /// <summary>
-        /// If the max corner is off the grid, the root view, sprite and validity keep their last
-        /// state.
+        /// If the max corner is off the grid, the root view and sprite keep their last state and
+        /// every highlighter is marked invalid.
         /// </summary>
         public void Move(IntVector2 minTilePos) {
             minTile = grid.GetTile(minTilePos);
@@ -254,6 +254,7 @@ namespace Game {
                 minTileGridCell.y + rotatedLayout.Height - 1);
             Tile maxTile = grid.GetTile(maxTilePos);
             if (maxTile == null) {
+                MarkAllHighlighterAsInvalid();
                 return;
             }
             var maxTileGridCell = maxTile.Cell;

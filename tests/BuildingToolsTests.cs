@@ -234,6 +234,11 @@ namespace Game.Tests
             Click(30, 20);
             Assert.NotNull(Tile(30, 21).GetItem("Objects"));
             Assert.Null(Tile(31, 20).GetItem("Objects"));
+            // With its far end past the lot's top edge, it can't be placed.
+            Host.Program.MoveMouse(35, 98);
+            Engine.Frame();
+            Click(35, 99);
+            Assert.Null(Tile(35, 99).GetItem("Objects"));
 
             // Short of funds, the cost shows in red and a drag places nothing.
             List<ShowFundsText> messages = Record(GameSignals.SHOW_FUNDS_TEXT);
