@@ -20,6 +20,12 @@ namespace Game
             GameSignals.ANNUAL_POPULATION_COMPUTED.AddListener(StoreNewData);
         }
 
+        protected override void OnDestroy()
+        {
+            GameSignals.ANNUAL_POPULATION_COMPUTED.RemoveListener(StoreNewData);
+            base.OnDestroy();
+        }
+
         private void StoreNewData(AnnualPopulationParameters parameters)
         {
             var currentYear = ResolveCurrentYear();
