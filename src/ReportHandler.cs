@@ -230,7 +230,7 @@ namespace Game
                     // used as the icon index.
                     component.Init(zone, DetermineZoneType(zone)); // need to do this prior to setting icon as I cache the zone type before
                     //so I use it as an index
-                    if (component.Icon != null)
+                    if (component.Icon != null && icons.Length > 0)
                     {
                         component.Icon.sprite = icons[component.Type];
                     }
