@@ -160,8 +160,16 @@ namespace Game
 			{
 				// The clamp keeps the insert valid if the list is now shorter than the stored
 				// slot.
-				cellDisplay.Insert(Mathf.Clamp(recessIndex, 0, cellDisplay.Count), recess);
-				cellDisplay.Insert(Mathf.Clamp(lunchIndex, 0, cellDisplay.Count), lunch);
+				if (lunchIndex < recessIndex)
+				{
+					cellDisplay.Insert(Mathf.Clamp(lunchIndex, 0, cellDisplay.Count), lunch);
+					cellDisplay.Insert(Mathf.Clamp(recessIndex, 0, cellDisplay.Count), recess);
+				}
+				else
+				{
+					cellDisplay.Insert(Mathf.Clamp(recessIndex, 0, cellDisplay.Count), recess);
+					cellDisplay.Insert(Mathf.Clamp(lunchIndex, 0, cellDisplay.Count), lunch);
+				}
 			}
 		}
 
