@@ -250,8 +250,8 @@ namespace Game
 
         public void CallAmbulance()
         {
-            // Set before the funds check, so even a refused call disables the open button until
-            // AMBULANCE_LEFT resets it.
+            // Set before the funds check; a refused call clears it again, otherwise AMBULANCE_LEFT
+            // resets it.
             calledAmbulance = true;
             UpdateCallAmbulanceButtonState();
 
@@ -263,6 +263,8 @@ namespace Game
             {
                 var translation = LocalizationCenter.GetTranslation("NotEnoughFundsForAmbulance");
                 GameSignals.SHOW_FUNDS_TEXT.Dispatch(new ShowFundsText(translation, false));
+                calledAmbulance = false;
+                UpdateCallAmbulanceButtonState();
                 return;
             }
 

@@ -84,6 +84,11 @@ namespace Game.Tests
             Assert.Equal("3", Get<InputField>(report, "ambulanceStudentsInput").text);
             Assert.Equal("$600", Label(report, "ambulanceStudentsCost"));
             int funds = GameQueries.GET_FUNDS.Execute();
+            // A call that the funds no longer cover is refused and can be made again.
+            GameSignals.SET_FUNDS.Dispatch(600);
+            report.CallAmbulance();
+            Assert.True(Get<Button>(report, "openCallAmbulanceButton").interactable);
+            GameSignals.SET_FUNDS.Dispatch(funds);
             var listed = Record(GameSignals.ADD_STUDENT_TO_AMBULANCE);
             report.CallAmbulance();
             Assert.Equal(funds - 600, GameQueries.GET_FUNDS.Execute());
