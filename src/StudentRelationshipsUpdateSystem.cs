@@ -264,6 +264,11 @@ namespace Game
                 {
                     continue;
                 }
+                // A straight student only gets a love interest of the other gender
+                if (actor.SexualOrientation == SexualOrientation.STRAIGHT && student.Character.GenderIndex == student2.Character.GenderIndex)
+                {
+                    continue;
+                }
 
                 var student2Actor = student2.StudentRelationshipActor;
                 if (!StudentRelationshipData.ALLOW_LOVE_TRIANGLES.Value && student2Actor.HasOtherParty)

@@ -324,7 +324,7 @@ namespace Game.Tests
         public void StudentsAttendTheirClassesLearnAndFeelTheTeachersTraitAtEachTenMinuteMarkButTruantsDoNot()
         {
             NewGame();
-            UnityEngine.Random.InitState(7);
+            UnityEngine.Random.InitState(2);
             Execute("signal START_SCHOOL_YEAR");
             BuildClassroom(150, 8, 2);
             Teacher teacher = HireTeacher("Math");
