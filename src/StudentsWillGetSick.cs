@@ -59,6 +59,10 @@ namespace Game {
                 if (CanGetSick(student)) {
                     MarkAsSick(student);
                     sickStudents++;
+                    cantGetSickSet.Add(student);
+                    if (cantGetSickSet.Count >= students.Count) {
+                        break;
+                    }
                 } else {
                     // Each ineligible student counts once, so repeat picks do not end the loop
                     // early.
@@ -66,7 +70,7 @@ namespace Game {
                         cantGetSickSet.Add(student);
                         // Stops once made-sick plus ineligible students cover the whole list,
                         // since no candidate is left.
-                        if (sickStudents + cantGetSickSet.Count >= students.Count) {
+                        if (cantGetSickSet.Count >= students.Count) {
                             break;
                         }
                     }

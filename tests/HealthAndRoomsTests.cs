@@ -63,8 +63,8 @@ namespace Game.Tests
             NewGame();
             Execute("AddStudents 1 3", "AddStudents 2 1", "wait 1", "zone CommonAreaZone 4 3 6 5", "period PE 6 14 4 3",
                 "pointer click EventsBrowserButton", "wait 1", "type GameEventsBrowserHandler FluSeason", "pointer click Open");
-            // The effect picks at random and may stop short once it meets the sick again: a fixed draw.
-            UnityEngine.Random.InitState(1);
+            // The effect picks at random; this draw meets the newly sick again before the third.
+            UnityEngine.Random.InitState(6);
             Execute("pointer click Option1/Select", "wait 3");
             Student[] students = Engine.FindObjectsOfType<Student>();
             Assert.Equal(3, students.Count(s => s.Health.IsSick));
