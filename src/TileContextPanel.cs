@@ -174,7 +174,7 @@ namespace Game
 			electricityCostRoot.Deactivate();
 			countryDropdownParent.SetActive(false);
 			flagDescriptionGameObject.SetActive(false);
-			// With no item on the tile, OnOpenMatcher does nothing and the panel is not opened.
+			// With no item on the tile, OnOpenMatcher only forgets the tile and the panel is not opened.
 			tileItem = parameters.GetParameterAsOption<TileItem>("TileItem");
 			tileItem.Match(new OnOpenMatcher(this));
 		}
@@ -608,6 +608,7 @@ namespace Game
 				//DIRT ISN'T ALLOWED TO BE DISPLAYED
 				if (StringExtensions.EqualsFast("Dirt", item.Layer))
 				{
+					panel.previousTile = Option<Tile>.NONE;
 					return;
 				}
 				
@@ -623,6 +624,7 @@ namespace Game
 
 			public void OnNone()
 			{
+				panel.previousTile = Option<Tile>.NONE;
 			}
 		}
 

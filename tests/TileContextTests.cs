@@ -217,6 +217,11 @@ namespace Game.Tests
             Assert.False(Opened);
 
             Host.Program.Execute("mode Nothing");
+            // Dirt opens nothing, on a second click either.
+            AddObject("Dirt", 22, 20);
+            Click(22, 20);
+            Click(22, 20);
+            Assert.False(Opened);
             Click(20, 20);
             GameSignals.CLEAR_ALL.Dispatch();
             Assert.False(Opened);
