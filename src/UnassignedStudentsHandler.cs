@@ -78,6 +78,8 @@ namespace Game {
 			if (!unassignedStudentsByYear[student.YearLevel - 1].Contains(student.StudentId)) return;
 
 			RemoveUnassignedStudent(student.YearLevel, student.StudentId);
+
+			DispatchOtherTask();
 		}
 
 		private void OnHourChanged(HourChanged parameter) {
