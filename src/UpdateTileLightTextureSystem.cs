@@ -79,6 +79,7 @@ namespace Game {
             // The Apply signal is recorded only after the colours are written;
             // TileLightTextureSystem also completes this handle before reading them.
             lastJobHandle = dispatchSystemSignalJob.Schedule(jobHandle);
+            barrier.AddJobHandleForProducer(lastJobHandle);
             return lastJobHandle;
         }
 
