@@ -38,6 +38,7 @@ namespace Game
             base.OnDestroy();
             GameSignals.OPEN_UPLOAD_MAP_PANEL.RemoveListener(OnOpen);
             GameSignals.CLOSE_UPLOAD_MAP_PANEL.RemoveListener(OnClose);
+            GameSignals.DESERIALIZATION_DONE.RemoveListener(OnDeserializationDone);
         }
 
         /// <summary>
