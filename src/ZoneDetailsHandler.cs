@@ -30,9 +30,8 @@ namespace Game {
       Assertion.AssertNotNull(rootView);
       // Loading a save closes the panel so it never shows a zone from the replaced game state.
       AddSignalListener(GameSignals.DESERIALIZATION_STARTED, ClosePanel);
-      // Subscribed directly rather than through AddSignalListener, so this listener is not removed
-      // by the base class handling.
-      GameSignals.GetSignal(openSignalName).AddListener(OnSignal);
+      // Subscribed through AddSignalListener, so this listener is removed by the base class handling.
+      AddSignalListener(GameSignals.GetSignal(openSignalName), OnSignal);
       closeSignal = GameSignals.GetSignal(closeSignalName);
     }
 
