@@ -138,6 +138,8 @@ namespace Game
             // subjects would be shown at once.
             ResetZoneColors();
 
+            Timing.KillCoroutines(createLineViewsHandle);
+
             GameSignals.CLEAR_ALL_ZONE_LINK_LINE_VIEWS.Dispatch();
 
             selectedZone = Option<Zone>.Some(zoneToSelect);
