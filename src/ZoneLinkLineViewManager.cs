@@ -48,6 +48,12 @@ namespace Game {
       SHOW_TENTATIVE_ZONE_LINK_VIEW.AddListener(ShowTentativeView);
     }
 
+    protected override void OnDestroy() {
+      ADD_ZONE_LINK_VIEW.RemoveListener(AddView);
+      SHOW_TENTATIVE_ZONE_LINK_VIEW.RemoveListener(ShowTentativeView);
+      base.OnDestroy();
+    }
+
     /// <summary>
     /// The tentative line is requested once and kept for the lifetime of this manager; it is only
     /// toggled active, never recycled.
