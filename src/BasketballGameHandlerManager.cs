@@ -14,6 +14,7 @@ namespace Game
         protected override void OnDestroy()
         {
             GameSignals.SCHEDULE_CHANGED.RemoveListener(OnScheduleChanged);
+            base.OnDestroy();
         }
 
         private void OnScheduleChanged(ScheduleChanged parameter)
