@@ -25,6 +25,7 @@ namespace Game {
         protected override void OnDestroy() {
             GameSignals.UPDATE_LOADING_PROGRESS.RemoveListener(UpdateProgress);
             GameSignals.UPDATE_LOADING_LABEL.RemoveListener(UpdateLabel);
+            base.OnDestroy();
         }
 
         private void OnOpen(ISignalParameters parameters) {
