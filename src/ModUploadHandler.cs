@@ -56,6 +56,7 @@ namespace Game
 				SteamWorkshopMain.Instance.OnUploaded -= ShowSuccessMessage;
 				SteamWorkshopMain.Instance.OnError -= ShowErrorMessage;
 			}
+			base.OnDestroy();
 		}
 		#endregion
 
