@@ -54,6 +54,7 @@ namespace Game {
       GameSignals.SHOW_ADD_ZONE_LINK_ICON.RemoveListener(ShowAddIcon);
       GameSignals.SHOW_REMOVE_ZONE_LINK_ICON.RemoveListener(ShowRemoveIcon);
       GameSignals.SHOW_DISABLED_ZONE_LINK_ICON.RemoveListener(ShowDisabledIcon);
+      base.OnDestroy();
     }
 
     /// <summary>
