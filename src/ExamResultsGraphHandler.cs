@@ -20,6 +20,12 @@ namespace Game
 			GameSignals.AGGREGATE_EXAM_RESULTS_COMPUTED.AddListener(StoreNewData);
 		}
 
+		protected override void OnDestroy()
+		{
+			GameSignals.AGGREGATE_EXAM_RESULTS_COMPUTED.RemoveListener(StoreNewData);
+			base.OnDestroy();
+		}
+
 		private void StoreNewData(AggregateExamResults examResults)
 		{
 			var year = ResolveCurrentYear();
