@@ -21,6 +21,12 @@ namespace Game
 			GameSignals.ANNUAL_FINANCE_COMPUTED.AddListener(StoreNewData);
 		}
 
+		protected override void OnDestroy()
+		{
+			GameSignals.ANNUAL_FINANCE_COMPUTED.RemoveListener(StoreNewData);
+			base.OnDestroy();
+		}
+
 		private void StoreNewData(AnnualFinanceParameters parameters)
 		{
 			var year = ResolveCurrentYear();
