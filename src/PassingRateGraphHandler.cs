@@ -31,6 +31,12 @@ namespace Game
             GameSignals.EXAM_RESULTS_COUNTS_PROCESSING_DONE.AddListener(StoreNewData);
         }
 
+        protected override void OnDestroy()
+        {
+            GameSignals.EXAM_RESULTS_COUNTS_PROCESSING_DONE.RemoveListener(StoreNewData);
+            base.OnDestroy();
+        }
+
         protected override PassingRateGraphData GenerateYearZeroData()
         {
             // Year 0 has a total of 1 and zero counts, so all three series plot 0%.
