@@ -25,6 +25,12 @@ namespace Game
             GameSignals.SCHOOL_AND_RIVAL_RANKS_COMPUTED.AddListener(StoreNewData);
         }
 
+        protected override void OnDestroy()
+        {
+            GameSignals.SCHOOL_AND_RIVAL_RANKS_COMPUTED.RemoveListener(StoreNewData);
+            base.OnDestroy();
+        }
+
         private void StoreNewData(SchoolAndRivalRanksParameter parameter)
         {
             int currentYear = ResolveCurrentYear();
