@@ -186,7 +186,7 @@ namespace Host
                 WithRequirements(EventsScene.Option("CutAMathTeacher", 100, EventsScene.Costs(
                     new RemoveTeacherInDepartment { department = Text("department", "Math"), removeCount = Int("removeCount", 1) }), EventsScene.Effects()),
                     new CanRemoveTeachers { count = Int("count", 1) }),
-                // Gang members are not in the first commit: their visit chance ends at its signal.
+                // Gang members are not in the game's sources: their visit chance ends at its signal.
                 EventsScene.Option("HireSecurity", 100, EventsScene.Costs(new ReduceGoonsVisitChanceCost { amount = new NamedFloat("amount", 0.5f) }),
                     EventsScene.Effects(new ReduceGoonsVisitChance { amount = new NamedFloat("amount", 0.25f) })));
             yield return EventsScene.Event(SCHOOL_CALENDAR, "SchoolCalendar", true, none,

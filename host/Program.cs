@@ -453,7 +453,7 @@ namespace Host
         /// A click on a character: the pointer goes over it, which the character selection handler
         /// shows (the selected character's display), and its click asks the staff's, goon's, pet's
         /// and teacher's context panels to open with it. A student's profile opens, as the
-        /// student's context panel (not in the first commit) opens it.
+        /// student's context panel (not in the game's sources) opens it.
         /// </summary>
         private static void Select(string name)
         {
@@ -477,13 +477,13 @@ namespace Host
             }
             else if (character.GetComponent<Teacher>() != null)
             {
-                // The teacher's context panel (not in the first commit) tells that it opened.
+                // The teacher's context panel (not in the game's sources) tells that it opened.
                 Dispatch(GameSignals.TEACHER_CONTEXT_OPENED, "CharacterObject", character.gameObject);
             }
         }
 
         /// <summary>
-        /// The staff context panel's fire button (the panel is not in the first commit): the fire
+        /// The staff context panel's fire button (the panel is not in the game's sources): the fire
         /// signal of the staff member's kind, with its object.
         /// </summary>
         private static void Fire(string name)

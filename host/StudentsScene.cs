@@ -38,7 +38,7 @@ namespace Host
         public static readonly string[] FEMALE_BODY_SETS = { "FemaleBody1" };
 
         /// <summary>
-        /// The students' goal: to attend their classes (area I's domain, `StaffScene.StudentDomain`),
+        /// The students' goal: to attend their classes (`StaffScene.StudentDomain`),
         /// with the basketball games' actions (a period at a court), and before it they ride the
         /// school bus when they have a stop (VehiclesScene.AddSchoolBusRiderActions) and the ambulance
         /// they were sent to (VehiclesScene.AddAmbulanceRiderActions); their other
@@ -131,7 +131,7 @@ namespace Host
         /// The admissions panel: a row for each year level, with its buttons bound to the handler
         /// with the row's index, and the seats against the students of each level. The rows stay
         /// awake while the panel is closed, so only the totals are in the panel's frame. Its Start
-        /// button is the admissions' end, not in the first commit: the new students come, then the
+        /// button is the admissions' end, not in the game's sources: the new students come, then the
         /// school year starts.
         /// </summary>
         private static GameObject AdmissionsPanel(GameObject root)

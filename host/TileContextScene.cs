@@ -10,7 +10,7 @@ namespace Host
     /// The tile context's part of the scene: the grid selector that a click on the world goes
     /// through, the tile context panel (closed by a change of tool), the owners of doors (doors
     /// and fence doors), flagpoles and their flags, and objects' durability, the character context
-    /// panels that hold the tile context back (their contents are not in the first commit), the
+    /// panels that hold the tile context back (their contents are not in the game's sources), the
     /// pointer's durability notice and a tooltip that follows the pointer over the HUD's
     /// "TooltipIcon".
     /// </summary>

@@ -310,7 +310,7 @@ namespace Host
             {
                 Tool(office, tools, item, "Objects");
             }
-            // The camera tutorial's: the grants panel's apply (no grants panel in the first commit) and the bank.
+            // The camera tutorial's: the grants panel's apply (no grants panel in the game's sources) and the bank.
             Signal(hud, "Grants", GameSignals.APPLY_GRANT);
             Signal(hud, "BankLoan", GameSignals.OPEN_BANK_LOAN);
             hud.SetActive(true);

@@ -1,5 +1,5 @@
 // The save system's foundation namespace. BusStopZoneManager imports it, but nothing that is built
-// draws a type from it (the save system is area E's), so it is declared here and holds none yet.
+// draws a type from it, so it is declared here and holds none yet.
 namespace Game.Persistence.Foundation
 {
 }

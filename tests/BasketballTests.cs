@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area K1's basketball games: students in a period at a court sign up with the court's game,
+    /// Basketball games: students in a period at a court sign up with the court's game,
     /// are drafted into two teams and get ready; the game gives the ball inbound (to the referee
     /// when there is a ready one), passes it, shoots at the ring, and the ball goes to the ground
     /// or is rebounded; the hour's change ends the game; a removed court's ball goes back to its

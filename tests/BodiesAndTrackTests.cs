@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 13: the characters' bodies and the objects they use (desk work with its clip and use
+    /// The characters' bodies and the objects they use (desk work with its clip and use
     /// count), the character selection and the camera's following, the oval track's joggers and
     /// instructor, the pool's swimmers and dividers, the court's stands and the chalkboards.
     /// </summary>

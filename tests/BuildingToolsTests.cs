@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area F: the pointer modes and the building tools as the HUD picks them and the mouse uses
+    /// The pointer modes and the building tools as the HUD picks them and the mouse uses
     /// them: zones, objects, walls and floors, routes, task priorities, the debug dirt and litter
     /// tools, the camera's zoom and the cursor.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area B: the game clock, funds and prestige, bank loans, tuition and the main HUD's hotkeys.
+    /// The game clock, funds and prestige, bank loans, tuition and the main HUD's hotkeys.
     /// </summary>
     public class ClockAndFundsTests : World
     {

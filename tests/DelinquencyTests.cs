@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 11: the delinquency group panel, the counselors and their sessions.
+    /// The delinquency group panel, the counselors and their sessions.
     /// </summary>
     public class DelinquencyTests : World
     {
@@ -203,7 +203,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Issue 20: a sick student's health in its satisfaction and dropouts, and the unhappy thought.
+    /// A sick student's health in its satisfaction and dropouts, and the unhappy thought.
     /// </summary>
     public class SatisfactionTests : World
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area C's pieces on staff, learning, needs, durability and students: the events of the pool
+    /// The events' pieces on staff, learning, needs, durability and students: the events of the pool
     /// that carry them, opened from the events browser as the host opens them.
     /// </summary>
     public class EventPiecesTests : World

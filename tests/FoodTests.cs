@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 8, the food: kitchens and their link mini panel, the kitchen, cafeteria and delivery
+    /// The food: kitchens and their link mini panel, the kitchen, cafeteria and delivery
     /// zone panels with the food quality picker, and the students' food fights.
     /// </summary>
     public class FoodTests : World

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area C: daily events, their options' costs and effects, and the requirements they rest on.
+    /// Daily events, their options' costs and effects, and the requirements they rest on.
     /// </summary>
     public class GameEventTests : World
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area P: the help panel and hotkey rebinding, the credits, feedback and bug reports, data
+    /// The help panel and hotkey rebinding, the credits, feedback and bug reports, data
     /// privacy, and the newsletter and survey services (against a local server).
     /// </summary>
     public class HelpAndCreditsTests : World

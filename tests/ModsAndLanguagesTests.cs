@@ -17,7 +17,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area O: mods from the workshop and in development, language selection and language mods,
+    /// Mods from the workshop and in development, language selection and language mods,
     /// and the Steam achievements.
     /// </summary>
     public class ModsAndLanguagesTests : World

@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area K2's pets: a pet comes from an event or a new game, hangs out in the school's zones
+    /// Pets: a pet comes from an event or a new game, hangs out in the school's zones
     /// through its agent, is stroked by characters, opens its context panel, is saved and loaded,
     /// and leaves.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area J: the yearly graphs of funds, exam results, passing rate, population and rank, the
+    /// The yearly graphs of funds, exam results, passing rate, population and rank, the
     /// year's finances that feed the funds graph, and the timeline that keeps the graphs with the
     /// save.
     /// </summary>

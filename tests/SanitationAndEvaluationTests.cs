@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 10: the sanitation report, the pointer's debug display, the recycling zone's panel,
+    /// The sanitation report, the pointer's debug display, the recycling zone's panel,
     /// the classrooms report and the evaluation report card.
     /// </summary>
     public class SanitationAndEvaluationTests : World

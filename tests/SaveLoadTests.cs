@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area E: saving through the save panel, loading through the load panel and Continue,
+    /// Saving through the save panel, loading through the load panel and Continue,
     /// autosaves and quick saves, and the loader's rules.
     /// </summary>
     public class SaveLoadTests : World

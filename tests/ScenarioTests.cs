@@ -17,7 +17,7 @@ using Assert = Xunit.Assert;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area D: choosing and starting scenarios, their goals on the school's state, their
+    /// Choosing and starting scenarios, their goals on the school's state, their
     /// completion and the player's progress, and their cost modifiers.
     /// </summary>
     public class ScenarioTests : World

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area I: the staff (principal, vice principal, accountants and lawyers) hired into their
+    /// The staff (principal, vice principal, accountants and lawyers) hired into their
     /// offices, at work through their day, fired and taken off the lot; the mass firing toggle;
     /// teachers hired from the hire panel's candidates and fired; the class schedule: the
     /// sections' timetables with their teachers by department, breaks that move, the teacher

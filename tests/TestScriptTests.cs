@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area Q: the in-game test scripts, run in the player loop.
+    /// The in-game test scripts, run in the player loop.
     /// </summary>
     public class TestScriptTests : World
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 14: a click on the world opens the tile context of the top item there; the panel's
+    /// A click on the world opens the tile context of the top item there; the panel's
     /// labels and buttons act on it (selling, cancelling, repairing, doors, flags, the trophy
     /// case); the pointer's durability notice, the panel's closing on a change of tool and the
     /// pointer's tooltip.

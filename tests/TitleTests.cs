@@ -16,7 +16,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area A: the start, the title screen, scene transitions and the developer console.
+    /// The start, the title screen, scene transitions and the developer console.
     /// </summary>
     public class TitleTests : World
     {

@@ -15,7 +15,7 @@ using Assert = Xunit.Assert;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area N: the tutorial menu, the basics and camera tutorials with their scripted-sequence
+    /// The tutorial menu, the basics and camera tutorials with their scripted-sequence
     /// actions, the interface objects that tutorials show by id, and the pointer-hover helpers.
     /// </summary>
     public class TutorialTests : World

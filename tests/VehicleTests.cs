@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area L: the vehicles that come to the school on their own hours: the garbage truck.
+    /// The vehicles that come to the school on their own hours: the garbage truck.
     /// </summary>
     public class VehicleTests : World
     {

@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area M: worn ground and its footprints, movement over a duration, clouds, the theme and the
+    /// Worn ground and its footprints, movement over a duration, clouds, the theme and the
     /// loading screen's random art.
     /// </summary>
     public class WorldSimulationTests : World

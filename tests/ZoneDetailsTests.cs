@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area G1: the zones' details panels, the rooms' indoor and outdoor labels and the lot's
+    /// The zones' details panels, the rooms' indoor and outdoor labels and the lot's
     /// enter/exit zone.
     /// </summary>
     public class ZoneDetailsTests : World

@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Area G2: the zone link screens, which link classrooms to cafeterias, common areas and the
+    /// The zone link screens, which link classrooms to cafeterias, common areas and the
     /// principal's office, and kitchens to cafeterias, with the links' lines, icons and mini panels.
     /// </summary>
     public class ZoneLinkTests : World
