@@ -3,7 +3,7 @@ using Common;
 using Game;
 using Game.Console;
 using Rewired;
-using TorsaNex.Steam.UI;
+using LapinerTools.Steam.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;

@@ -266,7 +266,7 @@ namespace Host
                     DevScriptsScene.Add(argument);
                     break;
                 case "subscribe":
-                    TorsaNex.Steam.SteamWorkshopMain.Instance.Subscribe(ulong.Parse(argument));
+                    LapinerTools.Steam.SteamWorkshopMain.Instance.Subscribe(ulong.Parse(argument));
                     break;
                 case "query":
                     var query = typeof(GameQueries).GetField(argument)?.GetValue(null);

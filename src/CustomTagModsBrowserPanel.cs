@@ -2,7 +2,7 @@ namespace Game {
     using Common.Signal;
     using UnityEngine;
     using UnityEngine.UI;
-    using TorsaNex.Steam.UI;
+    using LapinerTools.Steam.UI;
     using System.Collections.Generic;
 
     /// <summary>

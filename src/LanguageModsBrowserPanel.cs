@@ -2,7 +2,7 @@ namespace Game {
     using System.Collections.Generic;
     using Common;
     using Common.Signal;
-    using TorsaNex.Steam.UI;
+    using LapinerTools.Steam.UI;
     using UnityEngine;
 
     /// <summary>

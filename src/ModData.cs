@@ -1,7 +1,7 @@
 namespace Game {
     using System.Collections;
     using Common;
-    using TorsaNex.Steam.Data;
+    using LapinerTools.Steam.Data;
     using UnityEngine;
     using IO = System.IO;
 

@@ -4,7 +4,7 @@ namespace Game {
     using Common;
     using Common.Signal;
     using Common.Xml;
-    using TorsaNex.Steam.Data;
+    using LapinerTools.Steam.Data;
     using Steamworks;
     using UnityEngine;
     using UnityEngine.Events;

@@ -1,7 +1,7 @@
 namespace Game {
     using Common;
     using Common.Signal;
-    using TorsaNex.Steam.Data;
+    using LapinerTools.Steam.Data;
     using UnityEngine;
     using UnityEngine.UI;
     using UnityEngine.Events;

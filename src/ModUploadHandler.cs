@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using Common;
 using Common.Signal;
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
-using TorsaNex.uMyGUI;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
+using LapinerTools.uMyGUI;
 using UnityEngine;
 
 namespace Game

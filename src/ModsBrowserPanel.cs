@@ -2,8 +2,8 @@ using System.IO;
 using Common;
 using Common.Signal;
 using Common.Query;
-using TorsaNex.Steam;
-using TorsaNex.Steam.UI;
+using LapinerTools.Steam;
+using LapinerTools.Steam.UI;
 using UnityEngine;
 
 namespace Game

@@ -2,13 +2,13 @@ using Common;
 using Common.Signal;
 using Unity.Entities;
 using System.IO;
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
 using System;
 using System.Collections.Generic;
 using System.Xml;
 using Common.Xml;
-using TorsaNex.uMyGUI;
+using LapinerTools.uMyGUI;
 using System.Collections;
 using MEC;
 

@@ -1,7 +1,7 @@
-using TorsaNex.Steam;
-using TorsaNex.Steam.Data;
-using TorsaNex.Steam.UI;
-using TorsaNex.uMyGUI;
+using LapinerTools.Steam;
+using LapinerTools.Steam.Data;
+using LapinerTools.Steam.UI;
+using LapinerTools.uMyGUI;
 using MEC;
 using System;
 using System.Collections.Generic;
@@ -147,7 +147,7 @@ namespace Game
             SteamMainBase<SteamWorkshopMain>.Instance.IsDebugLogEnabled = true;
             if (SteamWorkshopUIUpload.Instance == null)
             {
-                string error = "SteamWorkshopUpdateOwnedItemExampleStatic: you have no SteamWorkshopUIUpload in this scene! Please drag an drop the 'SteamWorkshopItemUpload' prefab from 'TorsaNex/Steam/Workshop' into your Canvas object!";
+                string error = "SteamWorkshopUpdateOwnedItemExampleStatic: you have no SteamWorkshopUIUpload in this scene! Please drag an drop the 'SteamWorkshopItemUpload' prefab from 'LapinerTools/Steam/Workshop' into your Canvas object!";
                 Debug.LogError(error);
                 uMyGUI_PopupText popup = (uMyGUI_PopupText)uMyGUI_PopupManager.Instance.ShowPopup("text");
                 popup.SetText("Error", error);

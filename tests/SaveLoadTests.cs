@@ -240,8 +240,8 @@ namespace Game.Tests
             LoadScene();
             PassSplash();
             GameSignals.OPEN_SCHOOLS_BROWSER.Dispatch();
-            var schools = Get<List<TorsaNex.Steam.Data.WorkshopItem>>(Find<CustomTagModsBrowserPanel>().GetComponent<TorsaNex.Steam.UI.SteamWorkshopUIBrowse>(), "items");
-            TorsaNex.Steam.SteamWorkshopMain.Instance.Subscribe(Assert.Single(schools), null);
+            var schools = Get<List<LapinerTools.Steam.Data.WorkshopItem>>(Find<CustomTagModsBrowserPanel>().GetComponent<LapinerTools.Steam.UI.SteamWorkshopUIBrowse>(), "items");
+            LapinerTools.Steam.SteamWorkshopMain.Instance.Subscribe(Assert.Single(schools), null);
             Engine.RunFor(0.5f);
             Find<SubscribedModsManager>().RefreshWithPopup();
             var entry = Get<List<ModEntry>>(Find<SubscribedModsPanelHandler>(), "entries")[0];

@@ -1,10 +1,10 @@
-// Stand-in for the Steam workshop asset's browser (TorsaNex.Steam.UI). Nothing is drawn: the
+// Stand-in for the Steam workshop asset's browser (LapinerTools.Steam.UI). Nothing is drawn: the
 // browser lists the workshop's items and prints a line for each.
 using System.Collections.Generic;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam.Data;
 using UnityEngine;
 
-namespace TorsaNex.Steam.UI
+namespace LapinerTools.Steam.UI
 {
     /// <summary>Lists the first page of the workshop's items, only those with any of its tags when it has tags.</summary>
     public class SteamWorkshopUIBrowse : MonoBehaviour

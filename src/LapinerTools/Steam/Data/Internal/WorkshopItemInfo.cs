@@ -1,7 +1,7 @@
 using UnityEngine;
 using Steamworks;
 
-namespace TorsaNex.Steam.Data.Internal
+namespace LapinerTools.Steam.Data.Internal
 {
     /// <summary>
     /// Plain data holder for a published item; every property is freely settable.

@@ -1,4 +1,4 @@
-namespace TorsaNex.Steam.Data
+namespace LapinerTools.Steam.Data
 {
     /// <summary>
     /// Where workshop items are listed from.

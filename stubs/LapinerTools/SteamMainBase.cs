@@ -1,8 +1,8 @@
-// Stand-in for the Steam asset's base of its main objects (TorsaNex.Steam): the one instance of
+// Stand-in for the Steam asset's base of its main objects (LapinerTools.Steam): the one instance of
 // each, made on first use.
 using UnityEngine;
 
-namespace TorsaNex.Steam
+namespace LapinerTools.Steam
 {
     public class SteamMainBase<T> : MonoBehaviour where T : SteamMainBase<T>
     {

@@ -1,10 +1,10 @@
-// Stand-in for the Steam workshop asset's data (TorsaNex.Steam.Data): workshop items, item lists,
+// Stand-in for the Steam workshop asset's data (LapinerTools.Steam.Data): workshop items, item lists,
 // item updates for upload and the event arguments of the workshop's calls.
 using System;
 using System.Collections.Generic;
 using Steamworks;
 
-namespace TorsaNex.Steam.Data
+namespace LapinerTools.Steam.Data
 {
     public class ErrorEventArgs : EventArgs
     {
@@ -89,7 +89,7 @@ namespace TorsaNex.Steam.Data
 
     /// <summary>
     /// Which items a list holds. The source is the game's copy of the asset's EWorkshopSource
-    /// (src/TorsaNex/Steam/Data), read by name since this project cannot see the game's assembly.
+    /// (src/LapinerTools/Steam/Data), read by name since this project cannot see the game's assembly.
     /// There are no votes on this machine, so every query lists the items by id.
     /// </summary>
     public class WorkshopSortMode

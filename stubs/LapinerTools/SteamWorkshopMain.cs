@@ -1,15 +1,15 @@
-// Stand-in for the Steam workshop asset's main object (TorsaNex.Steam.SteamWorkshopMain), over the
+// Stand-in for the Steam workshop asset's main object (LapinerTools.Steam.SteamWorkshopMain), over the
 // local Steam client of the Steamworks stand-in: the workshop is a folder on this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using Steamworks;
-using TorsaNex.Steam.Data;
-using ErrorEventArgs = TorsaNex.Steam.Data.ErrorEventArgs;
+using LapinerTools.Steam.Data;
+using ErrorEventArgs = LapinerTools.Steam.Data.ErrorEventArgs;
 using UnityEngine;
 
-namespace TorsaNex.Steam
+namespace LapinerTools.Steam
 {
     /// <summary>
     /// The workshop. Its items are the folders under Workshop in the Steam client's folder, named by

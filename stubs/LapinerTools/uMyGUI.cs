@@ -1,10 +1,10 @@
-// Stand-in for the uMyGUI popups that come with the Steam workshop asset (TorsaNex.uMyGUI). Nothing
+// Stand-in for the uMyGUI popups that come with the Steam workshop asset (LapinerTools.uMyGUI). Nothing
 // is drawn: a popup is an object that is active while shown, and a text popup prints its text.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace TorsaNex.uMyGUI
+namespace LapinerTools.uMyGUI
 {
     /// <summary>Shows and hides the popups by name; "text" is a text popup.</summary>
     public class uMyGUI_PopupManager : MonoBehaviour

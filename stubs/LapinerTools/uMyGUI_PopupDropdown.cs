@@ -1,8 +1,8 @@
-// Stand-in for uMyGUI's dropdown popup (TorsaNex.uMyGUI): it keeps its entries and the action to
+// Stand-in for uMyGUI's dropdown popup (LapinerTools.uMyGUI): it keeps its entries and the action to
 // run with the index chosen; nothing is drawn.
 using System;
 
-namespace TorsaNex.uMyGUI
+namespace LapinerTools.uMyGUI
 {
     public class uMyGUI_PopupDropdown : uMyGUI_PopupBase
     {

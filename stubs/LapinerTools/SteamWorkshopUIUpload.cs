@@ -1,13 +1,13 @@
-// Stand-in for the Steam workshop asset's upload form (TorsaNex.Steam.UI). Nothing is drawn: the
+// Stand-in for the Steam workshop asset's upload form (LapinerTools.Steam.UI). Nothing is drawn: the
 // form keeps the item to upload, its name and description fields, a screenshot as its icon (a blank
 // picture here) and uploads it to the workshop of the SteamWorkshopMain stand-in.
 using System;
 using System.IO;
-using TorsaNex.Steam.Data;
+using LapinerTools.Steam.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace TorsaNex.Steam.UI
+namespace LapinerTools.Steam.UI
 {
     public class SteamWorkshopUIUpload : MonoBehaviour
     {
