@@ -177,7 +177,7 @@ namespace Game
         private void AddStudentToList(SatisfactionStudentReportsEntryParameter parameter)
         {
             int id = parameter.StudentId;
-            if ((bool)IS_STUDENT_EXPELLED.Execute(id))
+            if (IS_STUDENT_EXPELLED.Execute(id))
             {
                 studentInformationMap.Remove(id);
                 return;
