@@ -208,9 +208,6 @@ namespace Game {
         private static string ResolveFolderName(string fullPath) {
             fullPath = fullPath.TrimEnd('/', '\\');
             var index = fullPath.LastIndexOfAny(new[] { '/', '\\' });
-            if (index < 0) {
-                index = fullPath.LastIndexOf('\\');
-            }
             if (index < 0) return fullPath;
             return fullPath.Substring(index + 1);
         }
