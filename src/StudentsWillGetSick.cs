@@ -11,7 +11,7 @@ namespace Game {
         public NamedInt sickCount { get; set; }
         public NamedString customTextId { get; set; }
         /// <summary>
-        /// Reused on each call to record students found unable to get sick.
+        /// Reused on each call to record the students picked: made sick, or found unable to get sick.
         /// </summary>
         readonly HashSet<Student> cantGetSickSet = new HashSet<Student>();
         LocalizedFormattedText text;
@@ -59,21 +59,13 @@ namespace Game {
                 if (CanGetSick(student)) {
                     MarkAsSick(student);
                     sickStudents++;
-                    cantGetSickSet.Add(student);
-                    if (cantGetSickSet.Count >= students.Count) {
-                        break;
-                    }
-                } else {
-                    // Each ineligible student counts once, so repeat picks do not end the loop
-                    // early.
-                    if (!cantGetSickSet.Contains(student)) {
-                        cantGetSickSet.Add(student);
-                        // Stops once made-sick plus ineligible students cover the whole list,
-                        // since no candidate is left.
-                        if (cantGetSickSet.Count >= students.Count) {
-                            break;
-                        }
-                    }
+                }
+                // Each picked student counts once, made sick or ineligible, so repeat picks do not
+                // end the loop early. It stops once they cover the whole list, since no candidate
+                // is left.
+                cantGetSickSet.Add(student);
+                if (cantGetSickSet.Count >= students.Count) {
+                    break;
                 }
             }
         }
