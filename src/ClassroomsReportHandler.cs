@@ -165,11 +165,9 @@ namespace Game
 			row.Init(classroom);
 			row.SetYearIcons(yearIcons);
 			row.UpdateDisplay();
-			// Sort runs before the new row is added to rowList, so the new row is not part of this
-			// sort and stays first until the next sort.
-			Sort();
 			rowList.Add(row);
 			rowMap[classroom] = row;
+			Sort();
 		}
 
 		private void OnClassroomRemoved(ISignalParameters parameters)
