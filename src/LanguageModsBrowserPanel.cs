@@ -39,9 +39,9 @@ namespace Game {
         private void OnOpen(ISignalParameters parameters) {
             steamWorkshopBrowse.SetTags(TAGS);
             steamWorkshopBrowse.ReloadItems();
-            // The panel is shown only when the stored flag is not 1, so the seeded default of 1
-            // keeps it hidden.
-            localizationPromptPanel.SetActive(PlayerPrefs.GetInt(SHOW_LOCALIZATION_PROMPT_KEY) != 1);
+            // The panel is shown while the stored flag is 1, the seeded default, until the player
+            // turns it off.
+            localizationPromptPanel.SetActive(PlayerPrefs.GetInt(SHOW_LOCALIZATION_PROMPT_KEY) == 1);
         }
 
         public void OpenLocalizationPage() {

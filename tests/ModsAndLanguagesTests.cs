@@ -223,17 +223,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LocalizationPromptShowsOnlyOnceThePlayerAsksForIt()
+        public void LocalizationPromptShowsUntilThePlayerTurnsItOff()
         {
             var panel = Find<LanguageModsBrowserPanel>();
             var prompt = Get<GameObject>(panel, "localizationPromptPanel");
 
             GameSignals.OPEN_LANGUAGE_MODS_BROWSER.Dispatch();
+            Assert.True(prompt.activeSelf);
+            GameSignals.CLOSE_LOCALIZATION_PROMPT.Dispatch();
             Assert.False(prompt.activeSelf);
             panel.SetShowLocalizationKey(false);
             GameSignals.OPEN_LANGUAGE_MODS_BROWSER.Dispatch();
-            Assert.True(prompt.activeSelf);
-            GameSignals.CLOSE_LOCALIZATION_PROMPT.Dispatch();
             Assert.False(prompt.activeSelf);
         }
 
