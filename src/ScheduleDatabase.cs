@@ -53,8 +53,8 @@ namespace Game
             });
             QueryManager.RegisterProvider<GetScheduleRuleSwitch, int>(request =>
             {
-                // Every grade is answered with the first grade's switch setting.
-                return schedules[0].SwitchEvery;
+                // Index 0 holds year level 1.
+                return schedules[request.YearLevel - 1].SwitchEvery;
             });
             QueryManager.RegisterProvider<GetAllScheduleEntries, System.Collections.Generic.IReadOnlyList<ScheduleEntry>>(_ =>
             {

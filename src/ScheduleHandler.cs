@@ -410,10 +410,9 @@ namespace Game
 
 		private void OnTeacherSwitch(TeacherSwitch parameter)
 		{
-			// The interval is kept even for other year levels, but only this year's signal
-			// triggers a refresh.
-			switchEvery = parameter.scheduleInterval;
+			// Each year level keeps its own interval; other years' signals are ignored.
 			if (parameter.yearLevel != yearLevel) return;
+			switchEvery = parameter.scheduleInterval;
 			GameSignals.UPDATE_SCHEDULE.Dispatch();
 		}
 

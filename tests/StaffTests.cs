@@ -490,6 +490,9 @@ namespace Game.Tests
             Assert.Equal("2", Label("TeacherSwitchFreshmen"));
             GetScheduleRuleSwitch.INSTANCE.YearLevel = 1;
             Assert.Equal(2, Common.QueryManager.Query<GetScheduleRuleSwitch, int>(GetScheduleRuleSwitch.INSTANCE));
+            // The sophomores keep their own.
+            GetScheduleRuleSwitch.INSTANCE.YearLevel = 2;
+            Assert.Equal(1, Common.QueryManager.Query<GetScheduleRuleSwitch, int>(GetScheduleRuleSwitch.INSTANCE));
 
             // A new day finds the freshmen's class without teachers: a notice that focuses on it,
             // and a to-do task.
