@@ -204,10 +204,13 @@ namespace Game
         {
             base.OnDestroy();
 
-            // Only this listener is removed here; the other signal listeners and query providers
-            // registered in Awake stay in place.
+            // The query providers stay until the next manager registers its own.
             GameSignals.CHANGE_BUS_STOP_AUTO_YEAR_LEVEL.RemoveListener(
                 ChangeAutoYearLevel);
+            GameSignals.COLLECT_SCHOOL_BUS_RIDERS.RemoveListener(CollectSchoolBusRiders);
+            GameSignals.SCHOOL_BUS_IS_PARKED_AT_BUS_STOP.RemoveListener(OnBusStopParked);
+            GameSignals.SCHOOL_BUS_LEFT_THE_SCHOOL.RemoveListener(OnSchoolBusLeft);
+            GameSignals.NOTIFY_STUDENT_LEFT.RemoveListener(OnStudentLeft);
         }
 
         private void ResetWaitingStudents()
