@@ -50,15 +50,22 @@ namespace Game {
 
 			GameSignals.STUDENT_ASSIGNED.AddListener(StudentAssigned);
 			GameSignals.STUDENT_UNASSIGNED.AddListener(StudentUnassigned);
-			GameSignals.STUDENT_YEAR_LEVEL_CHANGED.AddListener(OnStudentYearLevelChanged);
-			GameSignals.NOTIFY_STUDENT_LEFT.AddListener(OnStudentLeft);
-			GameSignals.CLEAR_ALL.AddListener(OnClearAll);
+			AddSignalListener(GameSignals.STUDENT_YEAR_LEVEL_CHANGED, OnStudentYearLevelChanged);
+			AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, OnStudentLeft);
+			AddSignalListener(GameSignals.CLEAR_ALL, OnClearAll);
 			
-			GameSignals.LANGUAGE_CHANGED.AddListener(_ => DispatchOtherTask());
+			AddSignalListener(GameSignals.LANGUAGE_CHANGED, _ => DispatchOtherTask());
 
 			// Callers pass a zero-based index here, unlike the one-based years in the signals.
 			GameQueries.GET_UNASSIGNED_STUDENTS_BY_YEAR.RegisterProvider(yearLevel => unassignedStudentsByYear[yearLevel]);
 			GameQueries.GET_TOTAL_UNASSIGNED_STUDENTS_COUNT.RegisterProvider(_ => totalUnassignedStudents);
+		}
+
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			GameSignals.HOUR_CHANGED.RemoveListener(OnHourChanged);
+			GameSignals.STUDENT_ASSIGNED.RemoveListener(StudentAssigned);
+			GameSignals.STUDENT_UNASSIGNED.RemoveListener(StudentUnassigned);
 		}
 		
 		private void OnExamResultsDone(ISignalParameters parameters) {
@@ -119,7 +126,10 @@ namespace Game {
 			if (unassignedStudentsByYear[yearLevelIndex - 1].Contains(studentId)) {
 				RemoveUnassignedStudent(yearLevelIndex, studentId);
 
-				if (student.Graduated) return;
+				if (student.Graduated) {
+					DispatchOtherTask();
+					return;
+				}
 
 				AddUnassignedStudent(yearLevel, studentId);
 			}
