@@ -17,8 +17,8 @@ namespace Game
         /// </summary>
         private readonly AssignedZonesResolver principalToClassroomResolver = new AssignedZonesResolver(ZoneAssignmentType.CLASSROOMS_TO_PRINCIPALS_OFFICE);
         /// <summary>
-        /// Fetched once and kept for later openings; zones built after the first fetch are not
-        /// picked up here.
+        /// Fetched once and kept for later openings; the zone manager keeps the same list up to
+        /// date as offices come and go.
         /// </summary>
         private SimpleList<Zone> officeZones;
 
