@@ -42,10 +42,10 @@ namespace Game
             GameSignals.CHANGE_BUS_STOP_AUTO_YEAR_LEVEL.AddListener(
                 ChangeAutoYearLevel);
 
-            GameSignals.COLLECT_SCHOOL_BUS_RIDERS.AddListener(CollectSchoolBusRiders);
+            AddSignalListener(GameSignals.COLLECT_SCHOOL_BUS_RIDERS, CollectSchoolBusRiders);
             GameSignals.SCHOOL_BUS_IS_PARKED_AT_BUS_STOP.AddListener(OnBusStopParked);
-            GameSignals.SCHOOL_BUS_LEFT_THE_SCHOOL.AddListener(OnSchoolBusLeft);
-            GameSignals.NOTIFY_STUDENT_LEFT.AddListener(OnStudentLeft);
+            AddSignalListener(GameSignals.SCHOOL_BUS_LEFT_THE_SCHOOL, OnSchoolBusLeft);
+            AddSignalListener(GameSignals.NOTIFY_STUDENT_LEFT, OnStudentLeft);
 
             GameQueries.GET_BUS_STOP_AUTO_YEAR_LEVEL.RegisterProvider(
                 (_) => autoYearLevel);
@@ -204,13 +204,11 @@ namespace Game
         {
             base.OnDestroy();
 
-            // The query providers stay until the next manager registers its own.
+            // The base removes the listeners added through AddSignalListener; the query providers
+            // stay until the next manager registers its own.
             GameSignals.CHANGE_BUS_STOP_AUTO_YEAR_LEVEL.RemoveListener(
                 ChangeAutoYearLevel);
-            GameSignals.COLLECT_SCHOOL_BUS_RIDERS.RemoveListener(CollectSchoolBusRiders);
             GameSignals.SCHOOL_BUS_IS_PARKED_AT_BUS_STOP.RemoveListener(OnBusStopParked);
-            GameSignals.SCHOOL_BUS_LEFT_THE_SCHOOL.RemoveListener(OnSchoolBusLeft);
-            GameSignals.NOTIFY_STUDENT_LEFT.RemoveListener(OnStudentLeft);
         }
 
         private void ResetWaitingStudents()
